@@ -1,0 +1,6 @@
+namespace Dalderen
+{
+    public partial class Datalet
+    {
+    }
+}

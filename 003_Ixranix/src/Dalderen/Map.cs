@@ -1,0 +1,9 @@
+namespace Dalderen
+{
+    /// <summary>
+    /// Holds no members yet.
+    /// </summary>
+    public class Map
+    {
+    }
+}

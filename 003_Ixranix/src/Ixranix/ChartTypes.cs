@@ -1,0 +1,16 @@
+namespace Ixranix
+{
+	/// <summary>
+	/// Histo is the zero member and so the default for this type.
+	/// </summary>
+	public enum ChartTypes
+	{
+		Histo,
+		RunChart,
+		BoxPlot,
+		XY_Plot,
+		Probability,
+		Pareto,
+		BoxAndHisto
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace nChart
+{
+	public partial class App : Application
+	{
+	}
+}
