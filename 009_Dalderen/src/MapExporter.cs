@@ -5,9 +5,7 @@ using System.IO;
 
 namespace Dalderen
 {
-    public delegate void ProgressChangedEventHandler(int i);
     public delegate void ExtractCompleteEventHandler(String SavedFolder);
-    public delegate void ErrorHappendEventHandler(String msg);
 
     /// <summary>
     /// Writes one workbook per lot key in WaferMapsDict into FolderName, with a summary row per
@@ -33,12 +31,12 @@ namespace Dalderen
         public string FolderName { get; set; }
         public bool IsMapInSameSheet { get; set; }
         public int OriginLocation { get; set; }
-        public Dictionary<string, List<WFDF>> WaferMapsDict { get; set; }
+        public Dictionary<string, List<WaferMapData>> WaferMapsDict { get; set; }
         private Dictionary<ushort, string> ValZoneDict = new Dictionary<ushort, string>();
 
         private int CurrMapIdx = 0;
 
-        private void WriteExcelMap(string CurrLot, List<WFDF> MapList, string fileName)
+        private void WriteExcelMap(string CurrLot, List<WaferMapData> MapList, string fileName)
         {
             if (MapList.Count > 0)
             {
@@ -92,7 +90,7 @@ namespace Dalderen
                     int TotalTested = 0, TotalPass = 0, TotalFail = 0, i = 0;
                     double TotalYield = 0.0;
                     Dictionary<ushort, uint> BinSummaryDict = new Dictionary<ushort,uint>();
-                    foreach (WFDF wMap in MapList)
+                    foreach (WaferMapData wMap in MapList)
                     {
                         #region Adding local bin result
                         TotalTested += (int)wMap.TotalCount;
@@ -118,7 +116,7 @@ namespace Dalderen
                         // Dictionary.Add throws if a wafer's info already holds "Total", "Retest",
                         // "Good" or "Fail", so those keys must not come from the source map.
                         WaferInfoDict_List[WaferInfoDict_List.Count - 1].Add("Total", wMap.TotalCount.ToString());
-                        if (wMap.MapType == MapTypes.WaferMap)
+                        if (wMap.MapType == MapTypes.Bin)
                         {
                             WaferInfoDict_List[WaferInfoDict_List.Count - 1].Add("Retest", wMap.RetestCount.ToString());
                             WaferInfoDict_List[WaferInfoDict_List.Count - 1].Add("Good", wMap.GoodCount.ToString());
@@ -212,7 +210,7 @@ namespace Dalderen
                     {
                         // Only wafer maps are written, and other map types are reported through
                         // ReportError instead.
-                        if (MapList[0].MapType == MapTypes.WaferMap)
+                        if (MapList[0].MapType == MapTypes.Bin)
                         {
                             MapWriterObj.OriginLocation = OriginLocation;
                             MapWriterObj.WriteLotWaferMap(LocalFileName, LotInfoDict, ConsolidatedSumTable, WaferInfoDict_List, NewExcel, BinSumDict_List, PassBinList, BinNameDict, MapSize, IsMapInSameSheet);

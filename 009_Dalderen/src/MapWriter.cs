@@ -11,7 +11,6 @@ using NPOI.XSSF.UserModel;
 using NPOI.HSSF;
 using System.Data;
 
-using WMDF.WmdfData;
 using NPOI.POIFS.FileSystem;
 
 namespace Dalderen
@@ -329,7 +328,7 @@ namespace Dalderen
                     {
                         // Para maps show colour only. Other map types also print the bin number in
                         // the cell.
-                        if (this.MapType != MapTypes.Para)
+                        if (this.MapType != MapTypes.Parametric)
                         {
                             currCell.SetCellValue(currBin);
                         }

@@ -11,6 +11,9 @@ namespace Dalderen
     {
         private WaferMapData CurMap = null;
 
+        // Separates x and y in the "<x>x<y>" coordinate keys of the searched dies.
+        private const char CoordinationDivider = 'x';
+
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string _ConfigFilePath = null;
 

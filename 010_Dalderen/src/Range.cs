@@ -99,7 +99,16 @@ namespace Dalderen
         //-----------------------------------------------------------------------
         private bool GetConnectionStatus(int RowIndex, int ColumnIndex, AdjacentDirections Direction, WaferMapData CurrMap)
         {
-            return false;
+            // The cell at [RowIndex][ColumnIndex] holds no die. The area is open to the outside of
+            // the wafer when no die follows it in the same direction up to the edge of the array.
+            int RowStep = Direction == AdjacentDirections.Top ? -1 : (Direction == AdjacentDirections.Bottom ? 1 : 0);
+            int ColumnStep = Direction == AdjacentDirections.Left ? -1 : (Direction == AdjacentDirections.Right ? 1 : 0);
+            for (; RowIndex >= 0 && RowIndex < CurrMap.MapTable.Rows.Count && ColumnIndex >= 0 && ColumnIndex < CurrMap.MapTable.Columns.Count; RowIndex += RowStep, ColumnIndex += ColumnStep)
+            {
+                if (CurrMap.MapTable.Rows[RowIndex][ColumnIndex] != DBNull.Value)
+                    return false;
+            }
+            return true;
         }
 
         //-----------------------------------------------------------------------

@@ -89,7 +89,7 @@ namespace CompactRecords
             WriteString(bytes, GetTitle());
             WriteString(bytes, GetDescription());
 
-            FinalizePacket(bytes);
+            WriteLengthHeader(bytes);
 
             return bytes.ToArray();
         }

@@ -119,7 +119,7 @@ namespace ExtendedRecords
             bytes.Add((byte)0);
 
             // FinalizePacket runs on the full list, so every field must be added before this call.
-            FinalizePacket(bytes);
+            WriteLengthHeader(bytes);
 
             return bytes.ToArray();
         }

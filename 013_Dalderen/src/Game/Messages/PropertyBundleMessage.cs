@@ -165,7 +165,7 @@ namespace Game.Messages
             WriteNullableSingle(bytes, 0);
             WriteNullableSingle(bytes, 0);
             bytes.Add(0x00);
-            DSBicksQ7(bytes);
+            WriteLengthHeader(bytes);
             return bytes.ToArray();
         }
     }

@@ -149,7 +149,7 @@ namespace Packets.Device
             WriteString(bytes, GetDisplayName());
             // Called last, after both strings. The returned array is the list as it stands after
             // this call.
-            DSBicksQ7(bytes);
+            WriteLengthHeader(bytes);
             return bytes.ToArray();
         }
 

@@ -228,7 +228,7 @@ namespace Packets.Sensor
             WriteString(bytes, GetModel());
             // Called once all fields are in the list. Bytes added after it would not be covered by
             // it.
-            DSBicksQ7(bytes);
+            WriteLengthHeader(bytes);
             return bytes.ToArray();
         }
 

@@ -184,7 +184,7 @@ namespace Packets.Telemetry
             bytes.Add((byte)0);
             // Runs on the finished list after every field has been added. Anything appended after
             // this call falls outside whatever it does with the bytes.
-            DSBicksQ7(bytes);
+            WriteLengthHeader(bytes);
             return bytes.ToArray();
         }
 

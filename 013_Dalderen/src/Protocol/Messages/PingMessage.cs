@@ -92,7 +92,7 @@ namespace Protocol.Messages {
             // than failing.
             WriteNullableUInt32(list, GetTimestamp());
             WriteString(list, GetPayload());
-            WriteTrailer(list);
+            WriteLengthHeader(list);
             return list.ToArray();
         }
     }

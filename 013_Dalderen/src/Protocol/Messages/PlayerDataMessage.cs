@@ -304,7 +304,7 @@ namespace Protocol.Messages {
             WriteString(list, GetUserAgent());
             // The trailer is written only after all fields, so nothing may be appended after this
             // call.
-            WriteTrailer(list);
+            WriteLengthHeader(list);
             return list.ToArray();
         }
     }

@@ -1,0 +1,80 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using Xunit;
+
+namespace Ixranix.Tests
+{
+    public class SumGenTests : IDisposable
+    {
+        private readonly string file = Path.Combine(Path.GetTempPath(), "sum-" + Guid.NewGuid().ToString("N") + ".txt");
+
+        public void Dispose()
+        {
+            File.Delete(file);
+        }
+
+        /// <summary>A generator for one lot: hard bin 1 (pass) and hard bin 2 (fail) with the counts given.</summary>
+        private static SumGen Generator(string lot, int pass, int fail)
+        {
+            var header = new DataTable();
+            header.Columns.Add("LOT");
+            header.Columns.Add("OPERATION_NAME");
+            header.Columns.Add("DEVICE");
+            header.Rows.Add(lot, "FT1", "DEV7");
+
+            var bins = new DataTable();
+            bins.Columns.Add("SumTestNumber", typeof(int));
+            bins.Columns.Add("Site", typeof(int));
+            bins.Columns.Add("HardBin", typeof(int));
+            bins.Columns.Add("HardBinCount", typeof(int));
+            bins.Columns.Add("BinName");
+            bins.Rows.Add(DBNull.Value, DBNull.Value, 1, pass, "Passed");
+            bins.Rows.Add(DBNull.Value, DBNull.Value, 2, fail, "Failed");
+
+            return new SumGen
+            {
+                SumHeaderRow = header.Rows[0],
+                SumBinTable = bins,
+                MirCfgHash = new Hashtable { ["DEVICE"] = "Device" },
+            };
+        }
+
+        [Fact]
+        public void SummaryWritesTheCountsAndBinsGiven()
+        {
+            Assert.True(Generator("NA", 90, 10).GenerateSummary(file));
+
+            string text = File.ReadAllText(file);
+            Assert.Contains("ERROR4 : MIR Data Unavailable", text);
+            Assert.Contains("Device               : DEV7", text);
+            Assert.Contains("  TEST COUNT : 100", text);
+            Assert.Matches(@"PASS COUNT : 90 +90\.000%", text);
+            Assert.Matches(@"FAIL COUNT : 10 +10\.000%", text);
+            Assert.Matches(@"BIN :   1  -  PASS +COUNT : 90 +90\.000", text);
+            Assert.Contains("Bin File : " + Path.GetFileNameWithoutExtension(file) + ".bin", text);
+        }
+
+        [Fact]
+        public void LotWithHeaderWritesTheEvaluationLayout()
+        {
+            Assert.True(Generator("L123", 30, 70).GenerateSummary(file));
+
+            string text = File.ReadAllText(file);
+            Assert.Contains("EVALUATION BIN SUMMARY", text);
+            Assert.DoesNotContain("ERROR4", text);
+            Assert.Contains("Device               : DEV7", text);
+            Assert.Contains("END OF BIN SUMMARY  TEST COUNT: T100 FAIL WHOLE FILE: F70", text);
+        }
+
+        [Fact]
+        public void SummaryThatCannotBeCreatedReportsFalse()
+        {
+            var gen = Generator("L123", 1, 0);
+
+            Assert.False(gen.GenerateSummary(Path.Combine(file, "no", "such", "dir.txt")));
+            Assert.StartsWith("Can Not create file", gen.ErrorMsg);
+        }
+    }
+}
