@@ -13,7 +13,7 @@ namespace Dalderen
     /// </summary>
     public class GeneralCsvLoader
     {
-        public event ExtractionProgressChanged ProgressChanged;
+        public event ProgressChangedEventHandler ProgressChanged;
         public event ExtractionCompleteEventHandler ExtractionComplete;
         public event ErrorHappendEventHandler ReportError;
 

@@ -538,7 +538,7 @@ namespace Ixranix
                         CsvLoader.FileName = FilePath;
                         CsvLoader.ExtractionComplete += new Dalderen.ExtractionCompleteEventHandler(CsvLoader_ExtractComplete_Function);
                         CsvLoader.ReportError += new Dalderen.ErrorHappendEventHandler(CsvLoader_ReportError_Function);
-                        CsvLoader.ProgressChanged += new Dalderen.ExtractionProgressChanged(CsvLoader_ReportProgress_Function);
+                        CsvLoader.ProgressChanged += new Dalderen.ProgressChangedEventHandler(CsvLoader_ReportProgress_Function);
 
                         progressBar.Visible = true;
                         progressBar.Value = 0;

@@ -177,7 +177,7 @@ namespace ReportExport
                     {
                         // B-stage maps show colour only. Other map types also write the bin number
                         // into the cell.
-                        if (MapType() != Dalderen.MapTypes.BStage) { cell.SetCellValue(bin); }
+                        if (MapType() != Dalderen.MapTypes.Parametric) { cell.SetCellValue(bin); }
                         // A bin with no entry in the style table is drawn like an empty position.
                         if (styles.ContainsKey(bin)) cell.CellStyle = styles[bin];
                         else cell.CellStyle = emptyStyle;
@@ -800,13 +800,13 @@ namespace ReportExport
         /// Builds one { minX, maxX, minY, maxY } for all wafers, starting from the first wafer. The
         /// order matches the range parameter used by DrawAxes.
         /// </summary>
-        private short[] GetCoordinateRange(Dictionary<string, List<Dalderen.WFDF>> wafers)
+        private short[] GetCoordinateRange(Dictionary<string, List<Dalderen.WaferMapData>> wafers)
         {
             short[] range = new short[4];
             bool initialized = false;
             foreach (string lot in wafers.Keys)
             {
-                foreach (Dalderen.WFDF wafer in wafers[lot])
+                foreach (Dalderen.WaferMapData wafer in wafers[lot])
                 {
                     if (initialized == false)
                     {
@@ -831,12 +831,12 @@ namespace ReportExport
         /// Per-bin counts keyed by lot name, with both names pre-seeded at 0. A later wafer with
         /// the same lot key overwrites an earlier one's count.
         /// </summary>
-        private Dictionary<ushort, Dictionary<string, int>> BuildBinCountsByLot(Dictionary<string, List<Dalderen.WFDF>> wafers, string firstName, string secondName)
+        private Dictionary<ushort, Dictionary<string, int>> BuildBinCountsByLot(Dictionary<string, List<Dalderen.WaferMapData>> wafers, string firstName, string secondName)
         {
             Dictionary<ushort, Dictionary<string, int>> result = new Dictionary<ushort, Dictionary<string, int>>();
             foreach (string lot in wafers.Keys)
             {
-                foreach (Dalderen.WFDF wafer in wafers[lot])
+                foreach (Dalderen.WaferMapData wafer in wafers[lot])
                 {
                     foreach (ushort bin in wafer.BinSumDict.Keys)
                     {
@@ -855,7 +855,7 @@ namespace ReportExport
         /// Per-bin counts of two wafers keyed by their display names. A bin missing from one wafer
         /// gets 0 for that wafer, so every entry has both keys.
         /// </summary>
-        private Dictionary<ushort, Dictionary<string, int>> BuildBinComparison(string firstName, string secondName, Dalderen.WFDF first, Dalderen.WFDF second)
+        private Dictionary<ushort, Dictionary<string, int>> BuildBinComparison(string firstName, string secondName, Dalderen.WaferMapData first, Dalderen.WaferMapData second)
         {
             Dictionary<ushort, Dictionary<string, int>> result = new Dictionary<ushort, Dictionary<string, int>>();
             foreach (ushort bin in first.BinSumDict.Keys)
@@ -887,12 +887,12 @@ namespace ReportExport
         /// For each bin, keeps the count from the first wafer that has it. The counts serve as the
         /// key set for BuildBinStyles.
         /// </summary>
-        private Dictionary<ushort, int> MergeBinCounts(Dictionary<string, List<Dalderen.WFDF>> wafers)
+        private Dictionary<ushort, int> MergeBinCounts(Dictionary<string, List<Dalderen.WaferMapData>> wafers)
         {
             Dictionary<ushort, int> counts = new Dictionary<ushort, int>();
             foreach (string lot in wafers.Keys)
             {
-                foreach (Dalderen.WFDF wafer in wafers[lot])
+                foreach (Dalderen.WaferMapData wafer in wafers[lot])
                 {
                     foreach (ushort bin in wafer.BinSumDict.Keys)
                     {
@@ -907,7 +907,7 @@ namespace ReportExport
         /// The union of both wafers' bins. The second wafer's count wins where both have a bin.
         /// Only the keys matter to BuildBinStyles.
         /// </summary>
-        private Dictionary<ushort, int> MergePairBinCounts(string firstName, string secondName, Dalderen.WFDF first, Dalderen.WFDF second)
+        private Dictionary<ushort, int> MergePairBinCounts(string firstName, string secondName, Dalderen.WaferMapData first, Dalderen.WaferMapData second)
         {
             Dictionary<ushort, int> counts = new Dictionary<ushort, int>();
             foreach (ushort bin in first.BinSumDict.Keys) { counts[bin] = first.BinSumDict[bin]; }
@@ -919,12 +919,12 @@ namespace ReportExport
         /// The union of all bins, in ascending order. It sets the row order of the comparison
         /// table.
         /// </summary>
-        private List<ushort> GetSortedBins(Dictionary<string, List<Dalderen.WFDF>> wafers)
+        private List<ushort> GetSortedBins(Dictionary<string, List<Dalderen.WaferMapData>> wafers)
         {
             List<ushort> bins = new List<ushort>();
             foreach (string lot in wafers.Keys)
             {
-                foreach (Dalderen.WFDF wafer in wafers[lot])
+                foreach (Dalderen.WaferMapData wafer in wafers[lot])
                 {
                     foreach (ushort bin in wafer.BinSumDict.Keys)
                     {
@@ -936,12 +936,12 @@ namespace ReportExport
             return bins;
         }
 
-        private List<ushort> GetPassBins(Dictionary<string, List<Dalderen.WFDF>> wafers)
+        private List<ushort> GetPassBins(Dictionary<string, List<Dalderen.WaferMapData>> wafers)
         {
             List<ushort> bins = new List<ushort>();
             foreach (string lot in wafers.Keys)
             {
-                foreach (Dalderen.WFDF wafer in wafers[lot])
+                foreach (Dalderen.WaferMapData wafer in wafers[lot])
                 {
                     foreach (ushort bin in wafer.PassBinList)
                     {
@@ -955,12 +955,12 @@ namespace ReportExport
         /// <summary>
         /// For each bin, keeps the name from the first wafer that defines it.
         /// </summary>
-        private Dictionary<ushort, string> GetBinNames(Dictionary<string, List<Dalderen.WFDF>> wafers)
+        private Dictionary<ushort, string> GetBinNames(Dictionary<string, List<Dalderen.WaferMapData>> wafers)
         {
             Dictionary<ushort, string> names = new Dictionary<ushort, string>();
             foreach (string lot in wafers.Keys)
             {
-                foreach (Dalderen.WFDF wafer in wafers[lot])
+                foreach (Dalderen.WaferMapData wafer in wafers[lot])
                 {
                     foreach (ushort bin in wafer.BinNameDict.Keys)
                     {
@@ -1138,15 +1138,15 @@ namespace ReportExport
         /// the first two wafers of one lot. Writes a summary sheet, both maps, a difference map, a
         /// list of differences and a bin transition matrix.
         /// </summary>
-        public void ExportWaferComparison(string path, Dictionary<string, List<Dalderen.WFDF>> wafers, int mapOrientation = 1)
+        public void ExportWaferComparison(string path, Dictionary<string, List<Dalderen.WaferMapData>> wafers, int mapOrientation = 1)
         {
             List<string> lotIds = wafers.Keys.ToList();
             if (lotIds.Count == 2 || wafers[lotIds[0]].Count == 2)
             {
                 orientation = mapOrientation;
-                Dalderen.WFDF first = wafers[lotIds[0]][0];
+                Dalderen.WaferMapData first = wafers[lotIds[0]][0];
                 // Starts as the same wafer and is replaced in both branches below.
-                Dalderen.WFDF second = first;
+                Dalderen.WaferMapData second = first;
                 string firstName = lotIds[0] + StringResources.StringTable.GetString(318) + first.WAFER_ID;
                 string secondName = "";
                 if (lotIds.Count == 2)
