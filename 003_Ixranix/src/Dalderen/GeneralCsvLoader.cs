@@ -286,6 +286,7 @@ namespace Dalderen
                                             // order: the first lot is 0, the next new lot 1, and
                                             // so on.
                                             progTypeTable[items0] = progTypeTable.Count;
+                                            nrow_master_wafer["WaferID"] = progTypeTable[items0];
                                         }
                                     }
                                     if (DataConfig.ColIdx_2nd_Series.HasValue && j == DataConfig.ColIdx_2nd_Series.Value)
@@ -802,12 +803,13 @@ namespace Dalderen
         }
 
         /// <summary>
-        /// Accepts an optional sign, digits and at most one dot. Exponent forms such as "1e-3" are
-        /// rejected, so their cells stay unset.
+        /// Accepts an optional sign, digits and at most one dot, with at least one digit, so a
+        /// blank cell stays unset. Exponent forms such as "1e-3" are rejected, so their cells stay
+        /// unset.
         /// </summary>
         bool IsFloat(string str)
         {
-            return Regex.IsMatch(str, @"^[+-]?\d*[.]?\d*$");
+            return Regex.IsMatch(str, @"^[+-]?(\d+[.]?\d*|[.]\d+)$");
         }
 
         private bool isCancelled;
