@@ -190,7 +190,7 @@ namespace Ixranix
                 }
 
                 SpreadsheetExporter OutputExcel = new SpreadsheetExporter();
-                OutputExcel.MQ2AdscJLs(ExcelFile, LotKeyDictionaryTable, CopiedLotSummary, subbinList,
+                OutputExcel.generateWithHeaderTable(ExcelFile, LotKeyDictionaryTable, CopiedLotSummary, subbinList,
                     WaferMapTables, Lots_site_bin_list, BinList,
                     UnitLoc, !Form1.SplitExcelMap);
                 // Disposed only on success; an exception in the export skips this call.

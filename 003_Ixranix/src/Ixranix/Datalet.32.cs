@@ -247,7 +247,7 @@ namespace Ixranix
 
                     SpreadsheetExporter export = new SpreadsheetExporter();
                     // The last argument is true when the SplitExcelMap setting is off.
-                    export.Export(file, HeadData, columnTable, BinData, TestResultDS, xlPartCount, BIN, matrixIndex, !Form1.SplitExcelMap);
+                    export.generateWithHeaderTable(file, HeadData, columnTable, BinData, TestResultDS, xlPartCount, BIN, matrixIndex, !Form1.SplitExcelMap);
 
                     export.Dispose();
                 }
@@ -382,7 +382,7 @@ namespace Ixranix
                     List<Dictionary<string, string>> BinData = BuildLotBinRecords(LotInfoDr, WaferInfoDr, BIN, HeadData);
 
                     SpreadsheetExporter export = new SpreadsheetExporter();
-                    export.Export(file, HeadData, columnTable, BinData, TestResultDS, xlPartCount, BIN, matrixIndex, !Form1.SplitExcelMap);
+                    export.generateWithHeaderTable(file, HeadData, columnTable, BinData, TestResultDS, xlPartCount, BIN, matrixIndex, !Form1.SplitExcelMap);
 
                     export.Dispose();
                 }
