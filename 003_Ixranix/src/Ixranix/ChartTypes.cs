@@ -11,6 +11,11 @@ namespace Ixranix
 		XY_Plot,
 		Probability,
 		Pareto,
-		BoxAndHisto
+		BoxAndHisto,
+		Histo_Horiz,
+		HistogramUnit,
+		ScatterUnit,
+		BoxPlotLot,
+		HistogramLot
 	}
 }

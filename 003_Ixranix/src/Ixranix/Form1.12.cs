@@ -152,7 +152,7 @@ namespace Ixranix
                     if (bSaveAs)
                     {
                         // Out to .ndf
-                        Dalderen.NdfReader newNdf = new Dalderen.NdfReader();
+                        NDF.NdfReader newNdf = new NDF.NdfReader();
                         // The file is created first, then every table is written, then it is
                         // closed; the writer must not be used after Dispose.
                         newNdf.CreateNdf(saveinfile, "Demo");

@@ -11,6 +11,7 @@ namespace Ixranix
     using System.Windows.Forms;
     using System.Management;
     using Microsoft.Win32;
+    using NDF;
 
     public partial class Form1 : Form
     {

@@ -24,6 +24,7 @@ namespace Ixranix
             LicenseSetting = new LicenseConfig();
             WaferMapSetting = new MapConfig();
             ExtractionSetting = new ExtractConfig();
+            FileSetting = new FileConfig();
             DataProcessManager = new Dictionary<string, DataOperation>();
         }
 
@@ -36,6 +37,7 @@ namespace Ixranix
         public LicenseConfig LicenseSetting { get; set; }
         public MapConfig WaferMapSetting { get; set; }
         public ExtractConfig ExtractionSetting { get; set; }
+        public FileConfig FileSetting { get; set; }
         public Dictionary<string,DataOperation> DataProcessManager { get; set; }
         /// <summary>
         /// A public field, not a property. Json.NET serializes public fields as well, so it is
@@ -88,6 +90,20 @@ namespace Ixranix
             }
             return re;
         }
+    }
+
+    /// <summary>
+    /// Texts for the file outputs; FilterFileMsg is the status text shown while the tests for a
+    /// map file are chosen.
+    /// </summary>
+    public class FileConfig
+    {
+        public FileConfig()
+        {
+            this.FilterFileMsg = "Choose the tests for the map file...";
+        }
+
+        public string FilterFileMsg { get; set; }
     }
 
 }

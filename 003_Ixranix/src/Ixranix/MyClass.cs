@@ -11,6 +11,15 @@ namespace Ixranix
         /// Nullable, so a die can carry no measured value; null is distinct from a measured zero.
         /// </summary>
         public float? ParaResult { get; set; }
+        public string LOT_ID { get; set; }
+        public uint SBIN_COUNT { get; set; }
+        public double SBIN_FAIL_RATE { get; set; }
+        public uint TEST_QTY { get; set; }
+        public uint FAIL_QTY { get; set; }
+        /// <summary>
+        /// Every cell of the die's row, each in braces: "{a}{b}{c}".
+        /// </summary>
+        public string ALL_COL { get; set; }
     }
     public class UnitDie
     {

@@ -87,7 +87,7 @@ namespace Ixranix
 			switch (ApplicationConfig.Lang)
 			{
 				case "":
-					cmbox_Language.Text = LangLib.English.English;
+					cmbox_Language.Text = LangLib.English.Name;
 					break;
 
 				case Const.LANG_CHIN_SIMP:
@@ -218,7 +218,7 @@ namespace Ixranix
 			string selectedLang = cmbox_Language.Text.Trim();
 			switch (selectedLang)
 			{ 
-				case LangLib.English.English:
+				case LangLib.English.Name:
 					ApplicationConfig.Lang = "";
 					break;
 
