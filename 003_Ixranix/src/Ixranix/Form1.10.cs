@@ -148,7 +148,7 @@ namespace Ixranix
                                 float maxValue = 0f;
                                 bool hasMin = false;
                                 float minValue = 0f;
-                                Charting.BoxPlotAttribute[] boxPlots = new Charting.BoxPlotAttribute[itemCount];
+                                FanG.BoxPlotAttribute[] boxPlots = new FanG.BoxPlotAttribute[itemCount];
 
                                 //Collect columns, ranges and box plots
                                 for (int i = 0; i < group.Count; i++)
@@ -188,7 +188,7 @@ namespace Ixranix
 
                                     if (item.Median != null && item.Q1 != null && item.Q3 != null)
                                     {
-                                        Charting.BoxPlotAttribute box = new Charting.BoxPlotAttribute();
+                                        FanG.BoxPlotAttribute box = new FanG.BoxPlotAttribute();
                                         box.Median = (float)item.Median;
                                         box.Q1 = (float)item.Q1;
                                         box.Q3 = (float)item.Q3;

@@ -193,7 +193,7 @@ namespace Ixranix {
                 bool hasMin = false;
                 float minValue = 0f;
                 int startr = 0;
-                Charting.BoxPlotAttribute[] boxPlots = new Charting.BoxPlotAttribute[groupCount];
+                FanG.BoxPlotAttribute[] boxPlots = new FanG.BoxPlotAttribute[groupCount];
                 for (int k = 0; k < groupCount; k++)
                 {
                     Histo histo = histos[j, k];
@@ -247,7 +247,7 @@ namespace Ixranix {
                     // entry, so the array index still lines up with the column.
                     if (histo.Median != null && histo.Q1 != null && histo.Q3 != null)
                     {
-                        boxPlots[k] = new Charting.BoxPlotAttribute();
+                        boxPlots[k] = new FanG.BoxPlotAttribute();
                         boxPlots[k].Median = (float)(histo.Median);
                         boxPlots[k].Q1 = (float)(histo.Q1);
                         boxPlots[k].Q3 = (float)(histo.Q3);

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Charting;
+using FanG;
 using System.Drawing.Imaging;
 
 namespace Ixranix
