@@ -177,7 +177,9 @@ namespace Ixranix
                     ChartDictionary[name] = tempdata;
                 }
 
-                MainWindow win = new MainWindow(charttype, NewDistributionGroupName, Statistics, ChartDictionary);
+                // The window's kinds for tabs 6, 7, 9, 10: histogram, XBar-R trend, boxplot, probability.
+                var windowChartType = charttype switch { ChartTypes.ScatterUnit => Garmevio.Models.ChartTypes.Scatter, ChartTypes.BoxPlotLot => Garmevio.Models.ChartTypes.Boxp, ChartTypes.HistogramLot => Garmevio.Models.ChartTypes.Cumulative, _ => Garmevio.Models.ChartTypes.Histo };
+                MainWindow win = new MainWindow(windowChartType, NewDistributionGroupName, Statistics, ChartDictionary);
                 // Needed so keyboard input reaches a WPF window shown modelessly from a Windows
                 // Forms application.
                 System.Windows.Forms.Integration.ElementHost.EnableModelessKeyboardInterop(win);

@@ -10,9 +10,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 
 using System.IO;
-using Tw.LogUtil;
 using Garmevio.Models;
-using Tw.DaoUtil;
 using System.Text.RegularExpressions;
 using Ixranix.ExportUtil;
 

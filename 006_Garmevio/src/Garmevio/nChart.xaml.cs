@@ -17,6 +17,8 @@ using PointF = System.Windows.Point;
 
 namespace Garmevio
 {
+    public delegate void PrintMsgToParentWin(string msg);
+
     public partial class nChart :UserControl
     {
         public ChartTypes ChartType { get; set; }

@@ -20,10 +20,9 @@ using System.Diagnostics;
 
 using ReportExport;
 
-using StringResources;
-
 namespace MapViewer
 {
+    using StringResources;
     public partial class MainWindow : Window
     {
         private Brush passBrush = Brushes.Lime;
@@ -37,7 +36,7 @@ namespace MapViewer
         private int originLocation = 0;
         private int mapOrigin = 1;
         private bool mapSplitToSheets = true;
-        private Dictionary<string, List<WFDF>> waferMapsDict = new Dictionary<string, List<WFDF>>();
+        private Dictionary<string, List<WaferMapData>> waferMapsDict = new Dictionary<string, List<WaferMapData>>();
         private int mapXCount = 120;
         private int mapYCount = 100;
         private int viewXStart = 0;
@@ -48,7 +47,7 @@ namespace MapViewer
         private int zoomCenterY = 60;
         private double zoomScale = 1.0;
         private Rectangle lastSelectedDie = null;
-        private NotchDirection waferNotch = NotchDirection.NOTCH;
+        private NotchDirection waferNotch = NotchDirection.UP;
         private Dictionary<ushort, Brush> binBrushDict = new Dictionary<ushort, Brush>();
         private Dictionary<ushort, VisualBrush> inkBrushDict = new Dictionary<ushort, VisualBrush>();
         private List<string> selectedDieList = new List<string>();
@@ -78,7 +77,7 @@ namespace MapViewer
         }
 
         #region constructor
-        public MainWindow(Dictionary<string, List<WFDF>> wafermaps_dict, int origin_loc = 0, bool map_split_to_sheets = true)
+        public MainWindow(Dictionary<string, List<WaferMapData>> wafermaps_dict, int origin_loc = 0, bool map_split_to_sheets = true)
         {
             originLocation = origin_loc;
             // An origin location of 0 means the origin is derived per wafer from its wafer info
@@ -120,9 +119,9 @@ namespace MapViewer
                 bool CompareFlag = true;
                 foreach (string LotId in wafermaps_dict.Keys)
                 {
-                    foreach (WFDF wf in wafermaps_dict[LotId])
+                    foreach (WaferMapData wf in wafermaps_dict[LotId])
                     {
-                        if (wf.MapType != MapTypes.SORT)
+                        if (wf.MapType != MapTypes.Bin)
                             CompareFlag = false;
                     }
                 }
@@ -199,8 +198,8 @@ namespace MapViewer
             InkBins.Items.Clear();
             if (waferMapsDict.ContainsKey(currentLotId))
             {
-                WFDF wfdfObj = waferMapsDict[currentLotId][currentWaferIndex];
-                if (wfdfObj.MapType == MapTypes.SORT)
+                WaferMapData wfdfObj = waferMapsDict[currentLotId][currentWaferIndex];
+                if (wfdfObj.MapType == MapTypes.Bin)
                 {
                     // Only fail bins are offered as ink targets, sorted ascending, and the lowest
                     // is preselected.
@@ -250,7 +249,7 @@ namespace MapViewer
 
             if (waferMapsDict.ContainsKey(currentLotId))
             {
-                if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.PARAMETRIC)
+                if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Parametric)
                 {
                     RangeLabel.Visibility = Visibility.Visible;
                     RangeSelector.Visibility = Visibility.Visible;
@@ -262,7 +261,7 @@ namespace MapViewer
                     RangeSelector.Visibility = Visibility.Collapsed;
                     ToolToPF.Visibility = Visibility.Collapsed;
                 }
-                if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.SORT)
+                if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Bin)
                 {
                     ToolToStack.Visibility = Visibility.Visible;
                 }
@@ -280,7 +279,7 @@ namespace MapViewer
                 if (waferMapsDict[currentLotId].Count > 0)
                 {
                     LegendListBox.Items.Clear();
-                    if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.PARAMETRIC)
+                    if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Parametric)
                     {
                         paramLegendDict.Clear();
                         // There is one legend row per range bucket, one more than the boundaries:
@@ -343,7 +342,7 @@ namespace MapViewer
                             ColorBlock.Fill = binBrushDict[BinVal];
 
                             TextBlock LegendStr = new TextBlock();
-                            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.SORT) 
+                            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Bin) 
                                 LegendStr.Text = "Bin: " + BinVal.ToString() + " --- " + BinSumDict[BinVal].ToString();
                             else
                                 LegendStr.Text = "Yield: " + BinVal.ToString() + " --- " + BinSumDict[BinVal].ToString();
@@ -372,7 +371,7 @@ namespace MapViewer
 
                     switch (waferMapsDict[currentLotId][currentWaferIndex].MapType)
                     {
-                        case MapTypes.SORT:
+                        case MapTypes.Bin:
 
                             int colorIndex = 0;
                             List<ushort> BinValList = waferMapsDict[currentLotId][currentWaferIndex].BinSumDict.Keys.ToList();
@@ -397,7 +396,7 @@ namespace MapViewer
                                 }
                             }
                             break;
-                        case MapTypes.ETEST:
+                        case MapTypes.Count:
 
                             int colorCount = 0;
                             // The bin count is made even and split in half. Fail bins in the first
@@ -438,7 +437,7 @@ namespace MapViewer
 
 
                             break;
-                        case MapTypes.PARAMETRIC:
+                        case MapTypes.Parametric:
 
                             float MaxSpec = waferMapsDict[currentLotId][currentWaferIndex].MaxVal.Value;
                             float MinSpec = waferMapsDict[currentLotId][currentWaferIndex].MinVal.Value;
@@ -519,7 +518,7 @@ namespace MapViewer
             if (waferMapsDict.ContainsKey(currentLotId))
             {
                 WaferSelector.Items.Clear();
-                foreach (WFDF WfdfObj in waferMapsDict[currentLotId])
+                foreach (WaferMapData WfdfObj in waferMapsDict[currentLotId])
                 {
                     ListBoxItem WaferItem = new ListBoxItem();
                     WaferItem.Content = WfdfObj.WAFER_ID;
@@ -551,7 +550,7 @@ namespace MapViewer
                             InfoListView.Items.Add(new KeyValue<string, string>(waferkey, waferMapsDict[currentLotId][currentWaferIndex].WaferInfoDict[waferkey]));
                         }
                         InfoListView.Items.Add(new KeyValue<string, string>("Total Die", waferMapsDict[currentLotId][currentWaferIndex].TotalCount.ToString()));
-                        if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.SORT)
+                        if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Bin)
                         {
                             InfoListView.Items.Add(new KeyValue<string, string>("Yield Die", waferMapsDict[currentLotId][currentWaferIndex].GoodCount.ToString()));
                             InfoListView.Items.Add(new KeyValue<string, string>("Fail Die", waferMapsDict[currentLotId][currentWaferIndex].FailCount.ToString()));
@@ -665,14 +664,14 @@ namespace MapViewer
         /// Clears and rebuilds the canvas for the current view window and enables inking only for
         /// SORT maps.
         /// </summary>
-        private void AddMapBlocks(Canvas MapCnv, WFDF wfdfObj)
+        private void AddMapBlocks(Canvas MapCnv, WaferMapData wfdfObj)
         {
             Cursor = Cursors.Wait;
             MapCnv.Children.Clear();
 
             double WndWidth = MapCnv.ActualWidth;
             double WndHeight = MapCnv.ActualHeight;
-            if (wfdfObj.MapType == MapTypes.SORT)
+            if (wfdfObj.MapType == MapTypes.Bin)
             {
                 ToolInk.IsEnabled = true;
                 InkBins.IsEnabled = true;
@@ -700,7 +699,7 @@ namespace MapViewer
             Cursor = Cursors.Arrow;
         }
 
-        private void Add_MapBlocks(Canvas MapCnv, double windowWidth, double windowHeight, WFDF wfdfObj)
+        private void Add_MapBlocks(Canvas MapCnv, double windowWidth, double windowHeight, WaferMapData wfdfObj)
         {
             // mapOrigin is reset on every draw. With originLocation 0 it is taken from the first
             // letters of FlatNotchLoc and ProberType: D+R→1, D+L→4, U+R→2, U+L→3. Any other
@@ -791,7 +790,7 @@ namespace MapViewer
                     }
                     else
                     {
-                        if ((wfdfObj.MapType == MapTypes.PARAMETRIC))
+                        if ((wfdfObj.MapType == MapTypes.Parametric))
                         {
                             float paramVal = (float)dieValObj;
                             ushort binVal = 0;
@@ -878,7 +877,7 @@ namespace MapViewer
                 PointB1 = widthUnit / 2 + NotchWidth / 2;
                 PointB2 = 3;
             }
-            else if (WaferNotch == NotchDirection.NOTCH)
+            else if (WaferNotch == NotchDirection.UP)
             {
                 NotchWidth = widthUnit / 5;
                 PointA1 = widthUnit / 2 + NotchWidth / 2;
@@ -1085,7 +1084,7 @@ namespace MapViewer
             // canvasLoaded prevents drawing before the canvas has a size.
             if (waferMapsDict.ContainsKey(currentLotId) && waferMapsDict[currentLotId].Count > 0 && canvasLoaded)
             {
-                Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                 MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
             }
         }
@@ -1112,7 +1111,7 @@ namespace MapViewer
             {
                 if (waferMapsDict[currentLotId].Count > 0)
                 {
-                    Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                    Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                     MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
 
                     this.Title = "MapViewer-" + currentLotId;
@@ -1228,7 +1227,7 @@ namespace MapViewer
 
                     // Drawing is queued on the dispatcher rather than run inline, so the canvas is
                     // rebuilt after the current input event finishes.
-                    Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                    Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                     MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
 
                     StatusLabel.Content = "Center (X,Y) = " + zoomCenterX.ToString() + ", " + zoomCenterY.ToString();
@@ -1261,7 +1260,7 @@ namespace MapViewer
                             if (blockTag == legendTagStr)
                             {
                                 block.StrokeThickness = 1;
-                                if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.PARAMETRIC)
+                                if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Parametric)
                                 {
                                     count++;
                                 }
@@ -1272,7 +1271,7 @@ namespace MapViewer
                             }
                         }
                     }
-                    if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.PARAMETRIC)
+                    if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Parametric)
                     {
                         StatusLabel.Content = "Number of dies selected: " + count.ToString() + "/" + waferMapsDict[currentLotId][currentWaferIndex].TotalCount.ToString();
                     }
@@ -1320,9 +1319,9 @@ namespace MapViewer
         private string SaveFileSelector(string Fileextension)
         {
             string SaveFileName = StringTable.mDKWwM2ogx(4418);
-            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == Dalderen.MapTypes.ETEST)
+            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == Dalderen.MapTypes.Count)
                 SaveFileName = StringTable.mDKWwM2ogx(4440);
-            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == Dalderen.MapTypes.PARAMETRIC)
+            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == Dalderen.MapTypes.Parametric)
                 SaveFileName = StringTable.mDKWwM2ogx(4466);
             SaveFileName += currentLotId + StringTable.mDKWwM2ogx(4498);
             // The wafer ID is appended to the suggested name only when the filter text lacks the
@@ -1384,7 +1383,7 @@ namespace MapViewer
         {
             if (waferMapsDict.ContainsKey(currentLotId) && waferMapsDict[currentLotId].Count > 0 && canvasLoaded)
             {
-                Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                 MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
                 this.Title = "MapViewer-" + currentLotId;
             }
@@ -1447,13 +1446,13 @@ namespace MapViewer
                         string currentFileName = LotID;
                         switch (AutomicReportObj.MapType())
                         {
-                            case MapTypes.SORT:
+                            case MapTypes.Bin:
                                 currentFileName = SaveFileName + StringTable.mDKWwM2ogx(4418) + currentFileName.Replace("_-_", "-") + StringTable.mDKWwM2ogx(4944);
                                 break;
-                            case MapTypes.ETEST:
+                            case MapTypes.Count:
                                 currentFileName = SaveFileName + StringTable.mDKWwM2ogx(4440) + currentFileName.Replace("_-_", "-") + StringTable.mDKWwM2ogx(4944);
                                 break;
-                            case MapTypes.PARAMETRIC:
+                            case MapTypes.Parametric:
                                 currentFileName = SaveFileName + StringTable.mDKWwM2ogx(4466) + currentFileName.Replace("_-_", "-") + StringTable.mDKWwM2ogx(4944);
                                 break;
                             default:
@@ -1469,7 +1468,7 @@ namespace MapViewer
                         AdjustInfoListView();
 
                         LotInfo = waferMapsDict[LotID][0].LotInfoDict;
-                        foreach (WFDF DieInfoObj in waferMapsDict[LotID])
+                        foreach (WaferMapData DieInfoObj in waferMapsDict[LotID])
                         {
                             if (DieInfoObj.MaxXCoord > HardXYLimit[1])
                                 HardXYLimit[1] = DieInfoObj.MaxXCoord;
@@ -1479,7 +1478,7 @@ namespace MapViewer
                                 HardXYLimit[3] = DieInfoObj.MaxYCoord;
                             if (DieInfoObj.MinYCoord > HardXYLimit[2])
                                 HardXYLimit[2] = DieInfoObj.MinYCoord;
-                            if (DieInfoObj.MapType == MapTypes.PARAMETRIC)
+                            if (DieInfoObj.MapType == MapTypes.Parametric)
                             {
                                 MapsDataSet.Tables.Add(ToParamBinTable(DieInfoObj));
                             }
@@ -1494,7 +1493,7 @@ namespace MapViewer
                             }
 
                             WaferInfo.Add(new Dictionary<string, string>(DieInfoObj.WaferInfoDict));
-                            if (DieInfoObj.MapType == MapTypes.PARAMETRIC)
+                            if (DieInfoObj.MapType == MapTypes.Parametric)
                             {
                                 WaferInfo[WaferInfo.Count - 1]["Lot_ID"] = DieInfoObj.LOT_ID;
                                 WaferInfo[WaferInfo.Count - 1]["Lot_Process"] = DieInfoObj.LotInfoDict["Lot_Process"];
@@ -1502,7 +1501,7 @@ namespace MapViewer
                             }
 
                             WaferInfo[WaferInfo.Count - 1].Add("TotalDie", DieInfoObj.TotalCount.ToString());
-                            if (DieInfoObj.MapType == MapTypes.SORT)
+                            if (DieInfoObj.MapType == MapTypes.Bin)
                             {
                                 WaferInfo[WaferInfo.Count - 1].Add("GoodCount", DieInfoObj.RetestCount.ToString());
                                 WaferInfo[WaferInfo.Count - 1].Add("Yield", DieInfoObj.GoodCount.ToString());
@@ -1521,7 +1520,7 @@ namespace MapViewer
                             WaferInfoDataRow["Total_die"] = DieInfoObj.TotalCount;
                             WaferInfoDataRow["Pass_die"] = DieInfoObj.GoodCount;
                             WaferInfoDataRow["Yield"] = "0";
-                            if (DieInfoObj.MapType == MapTypes.SORT)
+                            if (DieInfoObj.MapType == MapTypes.Bin)
                             {
                                 if (DieInfoObj.TotalCount != 0)
                                     WaferInfoDataRow["Yield"] = (DieInfoObj.GoodCount * 100.0 / DieInfoObj.TotalCount).ToString("0.00") + "%";
@@ -1532,7 +1531,7 @@ namespace MapViewer
                             }
                             WaferInfoDataTable.Rows.Add(WaferInfoDataRow);
 
-                            if (DieInfoObj.MapType != MapTypes.PARAMETRIC)
+                            if (DieInfoObj.MapType != MapTypes.Parametric)
                             {
                                 
                                 // The wafer's own MapTable is renamed in place, and the new name
@@ -1545,7 +1544,7 @@ namespace MapViewer
 
                         try
                         {
-                            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.PARAMETRIC)
+                            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Parametric)
                             {
                                 AutomicReportObj.ExportWaferBinWorkbook(currentFileName, paramLegendDict, WaferInfo, MapsDataSet, HardXYLimit, mapOrigin, false);
                             }
@@ -1583,7 +1582,7 @@ namespace MapViewer
                 string LotWfIdInfiles = "";
                 foreach (string keyStr in waferMapsDict.Keys)
                 {
-                    foreach (WFDF wfObj in waferMapsDict[keyStr])
+                    foreach (WaferMapData wfObj in waferMapsDict[keyStr])
                         LotWfIdInfiles += "_-_" + wfObj.LOT_ID + "-" + wfObj.WAFER_ID;
                 }
                 string saveFileName = SaveFolderSelector();
@@ -1628,7 +1627,7 @@ namespace MapViewer
             }
         }
 
-        private DataTable ToParamBinTable(WFDF wfdfObj)
+        private DataTable ToParamBinTable(WaferMapData wfdfObj)
         {
             // Builds a ushort table with the same shape as the map. Each non-empty cell holds its
             // range bucket index, and empty cells stay DBNull.
@@ -1690,7 +1689,7 @@ namespace MapViewer
 
         private void Button_ColorPickerScale(object ImConvertBtnObj, RoutedEventArgs args)
         {
-            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.SORT)
+            if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Bin)
             {
                 if (waferMapsDict[currentLotId].Count > 0)
                 {
@@ -1701,7 +1700,7 @@ namespace MapViewer
                         ReportExport.WaferMapExcelExporter AutomicReportObj = new ReportExport.WaferMapExcelExporter();
                         foreach (string LotID in waferMapsDict.Keys)
                         {
-                            foreach (WFDF wfdfObj in waferMapsDict[LotID])
+                            foreach (WaferMapData wfdfObj in waferMapsDict[LotID])
                             {
                                 // One text map is written per wafer of every lot. A failure on one
                                 // wafer is reported and the loop goes on with the next.
@@ -1739,13 +1738,13 @@ namespace MapViewer
 
         private void ExportLotView_Click(object ExportLotViewBtnObj, RoutedEventArgs args)
         {
-            Dictionary<string, List<WFDF>> UpdatedMapListDict = new Dictionary<string, List<WFDF>>();
+            Dictionary<string, List<WaferMapData>> UpdatedMapListDict = new Dictionary<string, List<WaferMapData>>();
             foreach (string LotID in waferMapsDict.Keys)
             {
-                List<WFDF> UpdatedwfdfObjList = new List<WFDF>();
-                foreach (WFDF wfdfObj in waferMapsDict[LotID])
+                List<WaferMapData> UpdatedwfdfObjList = new List<WaferMapData>();
+                foreach (WaferMapData wfdfObj in waferMapsDict[LotID])
                 {
-                    WFDF NewWfdfObj = new WFDF(wfdfObj.WAFER_ID, MapTypes.SORT, wfdfObj.MinXCoord, wfdfObj.MaxXCoord, wfdfObj.MinYCoord, wfdfObj.MaxYCoord);
+                    WaferMapData NewWfdfObj = new WaferMapData(wfdfObj.WAFER_ID, MapTypes.Bin, wfdfObj.MinXCoord, wfdfObj.MaxXCoord, wfdfObj.MinYCoord, wfdfObj.MaxYCoord);
 
                     for (int YIndex = 0; YIndex < wfdfObj.MapTable.Rows.Count; YIndex++)
                     {
@@ -1819,7 +1818,7 @@ namespace MapViewer
             {
                 foreach (string LotID in waferMapsDict.Keys)
                 {
-                    foreach (WFDF wfdfObj in waferMapsDict[LotID])
+                    foreach (WaferMapData wfdfObj in waferMapsDict[LotID])
                     {
                         if (!LotIDs.Contains(LotID))
                             LotIDs.Add(LotID);
@@ -1838,7 +1837,7 @@ namespace MapViewer
             }
             else
             {
-                foreach (WFDF wfdfObj in waferMapsDict[currentLotId])
+                foreach (WaferMapData wfdfObj in waferMapsDict[currentLotId])
                 {
                     if (!LotIDs.Contains(currentLotId))
                         LotIDs.Add(currentLotId);
@@ -1859,7 +1858,7 @@ namespace MapViewer
             foreach (string waferIdStr in WafIDs)
                 allWaferIdStr += waferIdStr + ",";
             allWaferIdStr = allWaferIdStr.TrimEnd(',');
-            WFDF NewWfdfObj = new WFDF(allWaferIdStr, MapTypes.ETEST, XCoordMin, XCoordMax, YCoordMin, YCoordMax);
+            WaferMapData NewWfdfObj = new WaferMapData(allWaferIdStr, MapTypes.Count, XCoordMin, XCoordMax, YCoordMin, YCoordMax);
             for (int YIndex = 0; YIndex < NewWfdfObj.MapTable.Rows.Count; YIndex++)
             {
                 for (int XIndex = 0; XIndex < NewWfdfObj.MapTable.Columns.Count; XIndex++)
@@ -1870,7 +1869,7 @@ namespace MapViewer
                     {
                         foreach (string LotID in waferMapsDict.Keys)
                         {
-                            foreach (WFDF wfdfObj in waferMapsDict[LotID])
+                            foreach (WaferMapData wfdfObj in waferMapsDict[LotID])
                             {
                                 // Cells are matched by table index, not by real coordinate. Wafers
                                 // smaller than the stack table are skipped where they have no
@@ -1902,7 +1901,7 @@ namespace MapViewer
                     }
                     else
                     {
-                        foreach (WFDF wfdfObj in waferMapsDict[currentLotId])
+                        foreach (WaferMapData wfdfObj in waferMapsDict[currentLotId])
                         {
                             if (wfdfObj.MapTable.Rows.Count > YIndex && wfdfObj.MapTable.Columns.Count > XIndex)
                             {
@@ -1931,11 +1930,11 @@ namespace MapViewer
                     }
                 }
             }
-            Dictionary<string, List<WFDF>> UpdatedMapListDict = new Dictionary<string, List<WFDF>>();
+            Dictionary<string, List<WaferMapData>> UpdatedMapListDict = new Dictionary<string, List<WaferMapData>>();
             string lotidStr = currentLotId;
             if (AllLots)
                 lotidStr = "ALL_Lots";
-            UpdatedMapListDict.Add(lotidStr, new List<WFDF>() { NewWfdfObj });
+            UpdatedMapListDict.Add(lotidStr, new List<WaferMapData>() { NewWfdfObj });
             // Bin 0, meaning no wafer failed, is the pass bin of the stacked map.
             NewWfdfObj.PassBinList.Add(0);
             // Lot IDs are stored as Lot0, Lot1, … in the order they were first met.
@@ -2046,7 +2045,7 @@ namespace MapViewer
             }
         }
 
-        public void LoadComplete_Function(Dictionary<string, List<WFDF>> MapListDict)
+        public void LoadComplete_Function(Dictionary<string, List<WaferMapData>> MapListDict)
         {
             // The loaded maps replace the whole dictionary, and the view moves to the first lot
             // and wafer. An empty result makes First() throw.
@@ -2303,25 +2302,25 @@ namespace MapViewer
             InkRuleConfigs MyRuleCfgs = new InkRuleConfigs();
             // Default rules, written to disk when no rule file exists. The outside rule has three
             // search conditions, and the inside rule inks at most 10 dies inward.
-            MyRuleCfgs.InlineMode = InlineTypes.PUREINLINE;
+            MyRuleCfgs.InlineMode = InlineTypes.PureInline;
 
             if (MyRuleCfgs.OutsideInkRule == null)
             {
                 MyRuleCfgs.OutsideInkRule = new InkRule();
             }
             MyRuleCfgs.OutsideInkRule.RuleName = "Rule 1";
-            MyRuleCfgs.OutsideInkRule.InkConfig = new InkCondition { ConnectionType = AdjacentTypes.ORTHOGONAL, InkDir = InkDirections.AWAYFROM };
-            MyRuleCfgs.OutsideInkRule.SerachConfigs.Add("Cond1", new SearchCondition { ConnectionType = AdjacentTypes.ORTHOGONAL, Inline = true, AcceptPassHole = false, MinCount = 5, MaxCount = 0 });
-            MyRuleCfgs.OutsideInkRule.SerachConfigs.Add("Cond2", new SearchCondition { ConnectionType = AdjacentTypes.DIAGONAL, Inline = true, AcceptPassHole = false, MinCount = 8, MaxCount = 0 });
-            MyRuleCfgs.OutsideInkRule.SerachConfigs.Add("Cond3", new SearchCondition { ConnectionType = AdjacentTypes.ORTHOGONAL, Inline = false, AcceptPassHole = false, MinCount = 12, MaxCount = 20 });
+            MyRuleCfgs.OutsideInkRule.InkConfig = new InkCondition { ConnectionType = AdjacentTypes.Border, InkDir = InkDirections.InkOutside };
+            MyRuleCfgs.OutsideInkRule.SerachConfigs.Add("Cond1", new SearchCondition { ConnectionType = AdjacentTypes.Border, Inline = true, AcceptPassHole = false, MinCount = 5, MaxCount = 0 });
+            MyRuleCfgs.OutsideInkRule.SerachConfigs.Add("Cond2", new SearchCondition { ConnectionType = AdjacentTypes.Corner, Inline = true, AcceptPassHole = false, MinCount = 8, MaxCount = 0 });
+            MyRuleCfgs.OutsideInkRule.SerachConfigs.Add("Cond3", new SearchCondition { ConnectionType = AdjacentTypes.Border, Inline = false, AcceptPassHole = false, MinCount = 12, MaxCount = 20 });
 
             if (MyRuleCfgs.InsideInkRule == null)
             {
                 MyRuleCfgs.InsideInkRule = new InkRule();
             }
             MyRuleCfgs.InsideInkRule.RuleName = "Rule 2";
-            MyRuleCfgs.InsideInkRule.InkConfig = new InkCondition { ConnectionType = AdjacentTypes.ORTHOGONAL, MaxCount = 10, MinCount = 0, InkDir = InkDirections.INWARD };
-            MyRuleCfgs.InsideInkRule.SerachConfigs.Add("Cond1", new SearchCondition { ConnectionType = AdjacentTypes.ORTHOGONAL, Inline = false, AcceptPassHole = true, MinCount = 8, MaxCount = 0 });
+            MyRuleCfgs.InsideInkRule.InkConfig = new InkCondition { ConnectionType = AdjacentTypes.Border, MaxCount = 10, MinCount = 0, InkDir = InkDirections.InkInside };
+            MyRuleCfgs.InsideInkRule.SerachConfigs.Add("Cond1", new SearchCondition { ConnectionType = AdjacentTypes.Border, Inline = false, AcceptPassHole = true, MinCount = 8, MaxCount = 0 });
 
             return MyRuleCfgs;
         }
@@ -2335,7 +2334,7 @@ namespace MapViewer
             if (mapInker != null && inkRuleConfigs != null)
             {
                 //Inline or Non-Inline, this is a question!
-                if (inkRuleConfigs.InlineMode == InlineTypes.UNIONINLINE)
+                if (inkRuleConfigs.InlineMode == InlineTypes.UnionInline)
                     patternRange = mapInker.ExecuteOutsideRules_UnionInline(inkRuleConfigs.OutsideInkRule);
                 else
                     patternRange = mapInker.ExecuteOutsideInkRules_PureInline(inkRuleConfigs.OutsideInkRule);
@@ -2557,10 +2556,10 @@ namespace MapViewer
                     if (MapCnv != null && canvasLoaded)
                     {
                         Cursor = Cursors.Wait;
-                        Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                        Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                         MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
                         Cursor = Cursors.Arrow;
-                        if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.SORT)
+                        if (waferMapsDict[currentLotId][currentWaferIndex].MapType == MapTypes.Bin)
                         {
                             ToolBarInk.Visibility = Visibility.Visible;
                         }
@@ -2587,7 +2586,7 @@ namespace MapViewer
             {
                 AdjustInfoCanvas();
 
-                Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                 MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
             }
         }
@@ -2598,10 +2597,10 @@ namespace MapViewer
             // Opens one window per wafer and then closes this one.
             foreach (string lotKey in waferMapsDict.Keys)
             {
-                foreach (WFDF wfObj in waferMapsDict[lotKey])
+                foreach (WaferMapData wfObj in waferMapsDict[lotKey])
                 {
-                    Dictionary<string, List<WFDF>> splitMapListDict = new Dictionary<string, List<WFDF>>();
-                    splitMapListDict.Add(lotKey, new List<WFDF>() { wfObj });
+                    Dictionary<string, List<WaferMapData>> splitMapListDict = new Dictionary<string, List<WaferMapData>>();
+                    splitMapListDict.Add(lotKey, new List<WaferMapData>() { wfObj });
                     MainWindow NewMapViewerWindow = new MainWindow(splitMapListDict);
                     NewMapViewerWindow.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
                     NewMapViewerWindow.Show();
@@ -2620,7 +2619,7 @@ namespace MapViewer
                 // Every wafer of the lot is rotated, so switching wafers keeps the same
                 // orientation. Stored selections, ink marks and undo entries refer to the old
                 // coordinates and are dropped.
-                foreach (WFDF wfdfObj in waferMapsDict[currentLotId])
+                foreach (WaferMapData wfdfObj in waferMapsDict[currentLotId])
                 {
                     wfdfObj.RotateMap();
                 }
@@ -2630,7 +2629,7 @@ namespace MapViewer
                 lastSelectedDie = null;
                 AdjustInfoCanvas();
 
-                Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                 MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
 
                 ListView InfoListView = this.InfoListView;
@@ -2667,7 +2666,7 @@ namespace MapViewer
                     AdjustInfoListView();
 
                     AdjustInfoCanvas();
-                    Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                    Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                     MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
                 }
             }
@@ -2917,7 +2916,7 @@ namespace MapViewer
                 if (waferMapsDict[currentLotId].Count > 0 && canvasLoaded)
                 {
                     AdjustInfoCanvas();
-                    Action<Canvas, WFDF> DelAddMapBlocks = new Action<Canvas, WFDF>(AddMapBlocks);
+                    Action<Canvas, WaferMapData> DelAddMapBlocks = new Action<Canvas, WaferMapData>(AddMapBlocks);
                     MapCnv.Dispatcher.BeginInvoke(DelAddMapBlocks, MapCnv, waferMapsDict[currentLotId][currentWaferIndex]);
                 }
             }
@@ -2934,7 +2933,7 @@ namespace MapViewer
             {
                 // The stored pattern is replaced by its surrounding pass area, so repeated clicks
                 // grow it further.
-                patternRange = patternRange.GetSurroundingPassArea(waferMapsDict[currentLotId][currentWaferIndex], AdjacentTypes.ALL);
+                patternRange = patternRange.GetSurroundingPassArea(waferMapsDict[currentLotId][currentWaferIndex], AdjacentTypes.Both);
                 List<string> CoordStrList = patternRange.GetDieInfoList(waferMapsDict[currentLotId][currentWaferIndex].MinXCoord, waferMapsDict[currentLotId][currentWaferIndex].MinYCoord);
                 for (int XIndex = 0; XIndex < MapCnv.Children.Count - 1; XIndex++)
                 {
