@@ -23,6 +23,7 @@ namespace Ixranix
             this.InitializeComponent();
             string file = Application.StartupPath.TrimEnd('\\') + "\\" + PropertyDictionary.NSTR_BinXmlSetFilePathName;
             this.comboFormat.Items.AddRange(new XmlParser(file).GetNodesAttributes("/BinReportSet/Format", "name"));
+            if (this.comboFormat.Items.Count > 0) this.comboFormat.SelectedIndex = 0;
             this.comboType.Items.AddRange(new object[] { PropertyDictionary.STR_SWBIN, "HWBIN" });
             this.comboType.SelectedIndex = 0;
         }

@@ -30,6 +30,7 @@ namespace Ixranix
                 this.comboWafer.Items.AddRange(Form1.CurrentRawdataTable.AsEnumerable()
                     .Where(r => r["WAFER_ID"] != DBNull.Value).Select(r => r["WAFER_ID"]).Distinct().ToArray());
             }
+            if (this.comboWafer.Items.Count > 0) this.comboWafer.SelectedIndex = 0;
         }
 
         private void buttonOK_Click(object sender, EventArgs e)
