@@ -44,7 +44,6 @@ namespace Ixranix
 
         }
 
-        private DataCache cache = new DataCache();
 
         /// <summary>
         /// 모든 Lot의 모든 wafer에 분석에 사용된 Separator
@@ -224,7 +223,6 @@ namespace Ixranix
         private bool HasWaferMap = false;
         private bool HasExistingTests = false;
         private int waferIndex = 0;
-        private int HeadIndex = 0;
         private string ChipLabel = "";
         private long TotalTestTime = 0L;
         private long MaxTestTime = 0L;
@@ -279,7 +277,6 @@ namespace Ixranix
         public bool AllRetestAll = true;
         public Dictionary<int, string> LotsRetestBinDict = new Dictionary<int, string>();
 
-        private string GroupField = "●";
         private int RetestIndex = 0;
 
         public bool Flag_PTR = true;
@@ -296,7 +293,6 @@ namespace Ixranix
         private int CurrentIndex = -1;
         private List<byte> AddedKeys = new List<byte>();
         private Dictionary<byte, int> EntryCounts = new Dictionary<byte, int>();
-        private int CurrentScale = 0;
         private object DefaultLotValue = System.DBNull.Value;
         private object DefaultWaferValue = System.DBNull.Value;
         private object DefaultSiteValue = System.DBNull.Value;
@@ -308,7 +304,6 @@ namespace Ixranix
         private Hashtable RowIndexByKey = new Hashtable();
         private Hashtable BinLimitMap = new Hashtable();
 
-        DataTable TestCountTable_ForRepair = new DataTable();
 
         private ReportMode ReportModeValue = default(ReportMode);
 

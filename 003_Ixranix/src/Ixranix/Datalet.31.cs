@@ -9,8 +9,6 @@ namespace Ixranix
 {
     public partial class Datalet : Control
     {       
-        private bool hasError;
-        private string errorMessage;
 
         /// <summary>
         /// Builds the lot summary table, per-wafer bin counts and wafer maps, then exports one
