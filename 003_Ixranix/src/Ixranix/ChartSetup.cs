@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Drawing;
 using Charting;
-using nChart;
 
 namespace Ixranix
 {

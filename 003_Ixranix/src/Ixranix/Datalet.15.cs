@@ -83,7 +83,7 @@ namespace Ixranix
                             // Single quotes in the lot id are doubled so the DataTable filter
                             // expression stays well formed.
                             string strSelect = "Lot_Id='" + WaferInfoTable.Rows[i]["Lot_Id"].ToString().Replace("'", "''")
-                                + StringTable.Lookup(18156) + WaferInfoTable.Rows[i][StringTable.Lookup(816)].ToString()
+                                + StringTable.StringTable.Lookup(18156) + WaferInfoTable.Rows[i][StringTable.StringTable.Lookup(816)].ToString()
                                 + "' and Y_Wafer=" + tempy.ToString();
                             DataRow[] Sel_dr = ResultTable.Select(strSelect, "X_Wafer");
                             if (Sel_dr.Length > 0)
@@ -196,7 +196,7 @@ namespace Ixranix
                         FullPath += "\\";
                     }
                     FullPath += "HBIN_Stacked_Fail_Count_Map.html";
-                    string Path1 = StringTable.Lookup(22676);// File name
+                    string Path1 = StringTable.StringTable.Lookup(22676);// File name
                     string[] MapStrings = LoadTemplateSections(StackedMapFormatPath, Path1);
                     FileStream fs_OutHtml = new FileStream(FullPath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
                     StreamWriter sw_WriteOutHtml = new StreamWriter(fs_OutHtml);
@@ -212,7 +212,7 @@ namespace Ixranix
                     short min_y = (short)ResultTable.Compute("min(Y_Wafer)", "");
 
                     sw_WriteOutHtml.Write("<br><table style='font-family: Times New Roman;font-size:12pt;' Align = center cellSpacing=0 cellPadding=1 width='80%' border=1>\n<tr><th align='left' nowrap='nowrap'><b>Lot Level Stack Wafer Map "
-                        + LotInfoTable.Rows[0][StringTable.Lookup(790)].ToString()
+                        + LotInfoTable.Rows[0][StringTable.StringTable.Lookup(790)].ToString()
                         + "</b></th></tr>\n");
 
                     int tempy;

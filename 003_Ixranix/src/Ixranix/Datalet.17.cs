@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using NDF;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json.Linq;
-using WMDF;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Data;

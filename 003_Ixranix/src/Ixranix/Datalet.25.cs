@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Drawing;
 using System.ComponentModel;
-using SumGen;
 using System.Text.RegularExpressions;
 using MathNet.Numerics.Statistics;
 using System.Drawing.Drawing2D;

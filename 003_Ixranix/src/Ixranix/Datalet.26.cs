@@ -437,7 +437,7 @@ namespace Ixranix
         /// in target column 2+5-3 = 4. A source larger than target in either dimension leaves
         /// target unchanged.
         /// </summary>
-        private Dalderen.WaferFailData MergeWaferMaps(Dalderen.WaferFailData target, Dalderen.WaferFailData source)
+        private Dalderen.WaferMapData MergeWaferMaps(Dalderen.WaferMapData target, Dalderen.WaferMapData source)
         {
             if (source.MapTable.Rows.Count > target.MapTable.Rows.Count || source.MapTable.Columns.Count > target.MapTable.Columns.Count)
             {

@@ -16,9 +16,9 @@ namespace Ixranix
         /// Returns wafer maps keyed by LOT_ID. MapBinType names the result column read as each
         /// die's bin, so the same code can build a soft-bin or hard-bin map.
         /// </summary>
-        public Dictionary<string, List<Dalderen.WaferFailData>> GetWaferMaps(string MapBinType = "SOFT_BIN")
+        public Dictionary<string, List<Dalderen.WaferMapData>> GetWaferMaps(string MapBinType = "SOFT_BIN")
         {
-            Dictionary<string, List<Dalderen.WaferFailData>> lis = new Dictionary<string, List<Dalderen.WaferFailData>>();
+            Dictionary<string, List<Dalderen.WaferMapData>> lis = new Dictionary<string, List<Dalderen.WaferMapData>>();
 
             for (int i = 0; i < this.ResultDataTables.Tables.Count; i++)
             {
@@ -104,7 +104,7 @@ namespace Ixranix
                         //資料already是sorting by PART_FLG=1
                         List<WaferDie> waferSet = (from row in Form1.DataStore.ResultDataTables.Tables[i].AsEnumerable()
                                                    where row.Field<int?>("WAFER_ID") == waferNo
-                                                   select new WaferDie { SOFT_BIN = row.Field<UInt16>(MapBinType), X_COORD = row.Field<short>("X_COORD"), Y_COORD = row.Field<short>("Y_COORD"), SITE_NUM = row.Field<byte>("SITE_NUM"), PART_FLG = row.Field<byte>("PART_FLG") }).ToList();//改為用新的
+                                                   select new WaferDie { SOFT_BIN = row.Field<UInt16>(MapBinType), X_COORD = row.Field<short>("X_COORD"), Y_COORD = row.Field<short>("Y_COORD"), SITE_NUM = row.Field<byte>("SITE_NUM"), PART_FLG = (char)row.Field<byte>("PART_FLG") }).ToList();//改為用新的
 
                         // A wafer with no dies in this result table produces no map.
                         if (waferSet.Count > 0)
@@ -116,7 +116,7 @@ namespace Ixranix
                             short MaxPosX = waferSet.Max(d => d.X_COORD);
                             short MaxPosY = waferSet.Max(d => d.Y_COORD);
 
-                            Dalderen.WaferFailData wf = new Dalderen.WaferFailData(waferID, Dalderen.MapTypes.BIN, MinPosX, MaxPosX, MinPosY, MaxPosY);
+                            Dalderen.WaferMapData wf = new Dalderen.WaferMapData(waferID, Dalderen.MapTypes.Bin, MinPosX, MaxPosX, MinPosY, MaxPosY);
 
                             wf.PassBinList = PassBin;
                             wf.BinNameDict = BinNameDict;
@@ -152,7 +152,7 @@ namespace Ixranix
                                 switch ((char)waferConfigRow["WAFER_NOTCH_POSITION"])
                                 {
                                     case 'U':
-                                        wf.WaferNotch = NotchDirection.TOP;
+                                        wf.WaferNotch = NotchDirection.UP;
                                         break;
                                     case 'D':
                                         wf.WaferNotch = NotchDirection.DOWN;
@@ -214,14 +214,14 @@ namespace Ixranix
                             {
                                 // Dies are applied in row order. Because the rows are sorted by
                                 // PART_FLG, PART_FLG=1 dies are written first.
-                                wf.UpdateDie((short)die.X_COORD, (short)die.Y_COORD, (UInt16)die.SOFT_BIN, (byte)die.SITE_NUM, (byte)die.PART_FLG);
+                                wf.UpdateDie((short)die.X_COORD, (short)die.Y_COORD, (UInt16)die.SOFT_BIN, (byte)die.SITE_NUM, (char)die.PART_FLG);
                             }
 
                             // The first wafer of a lot creates that lot's list. Later wafers
                             // either merge with a copy of the same wafer or are appended.
                             if (!lis.ContainsKey(lot_id))
                             {
-                                lis[lot_id] = new List<Dalderen.WaferFailData>();
+                                lis[lot_id] = new List<Dalderen.WaferMapData>();
                                 lis[lot_id].Add(wf);
                             }
                             else

@@ -13,12 +13,12 @@ namespace Ixranix
         /// <summary>
         /// 取的 Wafer Map 的 堆疊 List, 目前的預設值是 所有結果共用一個 pass bin, 只有一個共同堆疊資料
         /// </summary>
-        public Dictionary<string, List<Dalderen.WaferFailData>> GetStackedMaps()
+        public Dictionary<string, List<Dalderen.WaferMapData>> GetStackedMaps()
         {
-            Dictionary<string, List<Dalderen.WaferFailData>> _returnMaps = new Dictionary<string, List<Dalderen.WaferFailData>>();
+            Dictionary<string, List<Dalderen.WaferMapData>> _returnMaps = new Dictionary<string, List<Dalderen.WaferMapData>>();
 
             string _table_name = Form1.CurrentRawdataTable.TableName;
-            _returnMaps.Add(_table_name, new List<Dalderen.WaferFailData>());
+            _returnMaps.Add(_table_name, new List<Dalderen.WaferMapData>());
 
             List<string> _LotInfoStrings = new List<string>(); //可能有兩個以上的lot
             List<string> _waferIDs = new List<string>(); //可能有兩個以上的wafer
@@ -30,7 +30,7 @@ namespace Ixranix
             short _y_range_max = 0;
             short _y_range_min = 0;
 
-            List<Dalderen.WaferFailData> _maps = new List<Dalderen.WaferFailData>();
+            List<Dalderen.WaferMapData> _maps = new List<Dalderen.WaferMapData>();
             // Only EDS rows choose which wafers are built, but the die query below reads every row
             // with that PROD_ID regardless of test type.
             List<string> _waferIDList = Form1.CurrentRawdataTable //可能有兩個以上的wafer, 將同一片wafer 分成兩個測試程序來執行
@@ -99,12 +99,12 @@ namespace Ixranix
                         TEST_QTY = dr.Field<UInt32>("TEST_QTY"),
                         SOFT_BIN = dr.Field<UInt16>("SBIN_NUM"),
                         FAIL_QTY = dr.Field<UInt32>("FAIL_QTY"),
-                        PART_FLG = (byte)dr.Field<short>("PARTFLG"),
+                        PART_FLG = (char)(byte)dr.Field<short>("PARTFLG"),
                         LOT_ID = dr.Field<string>("LOT_ID"),
                         X_COORD = Convert.ToInt16(dr.Field<float>("X_COORD")),
                         Y_COORD = Convert.ToInt16(dr.Field<float>("Y_COORD")),
                         ALL_COL = "{" + string.Join("}{", dr.ItemArray) + "}",
-                        SITE_NUM = (ushort?)test_site,
+                        SITE_NUM = (byte)(ushort?)test_site,
                     })
                     .ToList();
 
@@ -121,7 +121,7 @@ namespace Ixranix
                     if (_ymax > _y_range_max) _y_range_max = _ymax;
                     if (_ymin < _y_range_min) _y_range_min = _ymin;
 
-                    Dalderen.WaferFailData _m = new Dalderen.WaferFailData(waferID, Dalderen.MapTypes.NORMAL, _xmin, _xmax, _ymin, _ymax);
+                    Dalderen.WaferMapData _m = new Dalderen.WaferMapData(waferID, Dalderen.MapTypes.Bin, _xmin, _xmax, _ymin, _ymax);
                     _m.PassBinList = PassBinList;
                     // With no pass bin configured, bin 1 is treated as the pass bin. This adds to
                     // the list object taken from the query, which each wafer gets separately.
@@ -190,7 +190,7 @@ namespace Ixranix
                     {
                         // Later rows with the same coordinate overwrite earlier ones through
                         // UpdateDie.
-                        _m.UpdateDie(die.X_COORD, die.Y_COORD, die.SOFT_BIN, (int?)die.SITE_NUM, die.PART_FLG);
+                        _m.UpdateDie(die.X_COORD, die.Y_COORD, die.SOFT_BIN, (byte)die.SITE_NUM, die.PART_FLG);
                     }
 
                     _maps.Add(_m);
@@ -198,7 +198,7 @@ namespace Ixranix
             }
 
             // 共用一個 pass bin, 只有一個共同堆疊資料
-            Dalderen.WaferFailData common_map = new Dalderen.WaferFailData(Form1.CurrentRawdataTable.TableName, Dalderen.MapTypes.STACK, _x_range_min, _x_range_max, _y_range_min, _y_range_max);//這裡的WaferID的給值是為了方便在TOTAL的窗格看到資訊,並顯示在stack的視窗的標籤上
+            Dalderen.WaferMapData common_map = new Dalderen.WaferMapData(Form1.CurrentRawdataTable.TableName, Dalderen.MapTypes.Count, _x_range_min, _x_range_max, _y_range_min, _y_range_max);//這裡的WaferID的給值是為了方便在TOTAL的窗格看到資訊,並顯示在stack的視窗的標籤上
             // Walks the union bounding box of all wafers; map cells are indexed from the range
             // minimum, e.g. x range -3..5 gives column index mydx + 3, so x = -3 is column 0.
             for (short mydy = _y_range_min; mydy <= _y_range_max; mydy++)
@@ -210,7 +210,7 @@ namespace Ixranix
 
                     ushort? stackBin = null;
 
-                    foreach (Dalderen.WaferFailData map in _maps)
+                    foreach (Dalderen.WaferMapData map in _maps)
                     {
                         // Each wafer map starts at its own minimum, yet the same offset from the
                         // union minimum is read here, so wafers whose minimum differs from the

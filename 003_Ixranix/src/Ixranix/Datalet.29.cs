@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Dalderen;
-using WMDF;
 using System.Management;
 using NDF;
 
@@ -19,9 +18,9 @@ namespace Ixranix
         /// Builds one map per test row and wafer, grouped under "softbin + separator + item" so
         /// that all wafers for one test share a key.
         /// </summary>
-        public Dictionary<string, List<WaferFailData>> GetParametricMaps(int TableIdx, DataTable SelectedTestsTableForChart)
+        public Dictionary<string, List<WaferMapData>> GetParametricMaps(int TableIdx, DataTable SelectedTestsTableForChart)
         {
-            var returnValue = new Dictionary<string, List<WaferFailData>>();
+            var returnValue = new Dictionary<string, List<WaferMapData>>();
             foreach (DataRow dr in SelectedTestsTableForChart.Rows)
             {
                 string paraColumn = global::StringTable.StringTable.Lookup(836) + dr[global::StringTable.StringTable.Lookup(498)].ToString();
@@ -95,7 +94,7 @@ namespace Ixranix
                             // lacks a result, so the value range covers measured dies only.
                             float? minimumValue = dies.Min(x => x.ParaResult);
                             float? maximumValue = dies.Max(x => x.ParaResult);
-                            WaferFailData wm = new WaferFailData(lotID + global::StringTable.StringTable.Lookup(6) + waferID, MapTypes.Parametric, minX, maxX, minY, maxY)
+                            WaferMapData wm = new WaferMapData(lotID + global::StringTable.StringTable.Lookup(6) + waferID, MapTypes.Parametric, minX, maxX, minY, maxY)
                             {
                                 USL = USL,
                                 LSL = LSL,
@@ -125,25 +124,25 @@ namespace Ixranix
                                 switch ((char)waferConfigDr[global::StringTable.StringTable.Lookup(978)])
                                 {
                                     case 'U':
-                                        wm.WaferNotch = NotchDirection.NotchUp;
+                                        wm.WaferNotch = NotchDirection.UP;
                                         break;
                                     case 'D':
-                                        wm.WaferNotch = NotchDirection.NotchDown;
+                                        wm.WaferNotch = NotchDirection.DOWN;
                                         break;
                                     case 'L':
-                                        wm.WaferNotch = NotchDirection.NotchLeft;
+                                        wm.WaferNotch = NotchDirection.LEFT;
                                         break;
                                     case 'R':
-                                        wm.WaferNotch = NotchDirection.NotchRight;
+                                        wm.WaferNotch = NotchDirection.RIGHT;
                                         break;
                                     default:
-                                        wm.WaferNotch = NotchDirection.NotchDown;
+                                        wm.WaferNotch = NotchDirection.DOWN;
                                         break;
                                 }
                             }
                             else
                             {
-                                wm.WaferNotch = NotchDirection.NotchDown;
+                                wm.WaferNotch = NotchDirection.DOWN;
                             }
                             wm.WaferInfoDict.Add(global::StringTable.StringTable.Lookup(1290), d[global::StringTable.StringTable.Lookup(1290)].ToString());
                             wm.WaferInfoDict.Add(global::StringTable.StringTable.Lookup(1974), d[global::StringTable.StringTable.Lookup(1974)].ToString());
@@ -167,7 +166,7 @@ namespace Ixranix
                             // wafer order from the raw data.
                             if (!returnValue.ContainsKey(testItemName))
                             {
-                                returnValue[testItemName] = new List<WaferFailData>();
+                                returnValue[testItemName] = new List<WaferMapData>();
                             }
                             returnValue[testItemName].Add(wm);
                         }

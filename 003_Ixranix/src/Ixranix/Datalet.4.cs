@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Windows.Forms;
-using Word2Pdf;
 using MathNet.Numerics.Statistics;
 using System.Linq;
 namespace Ixranix

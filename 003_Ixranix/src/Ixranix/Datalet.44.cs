@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Windows.Forms;
-using WMDF;
 using System.Xml;
 using System.IO;
 

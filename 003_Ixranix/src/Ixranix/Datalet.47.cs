@@ -1,10 +1,6 @@
-using Ixranix.SubEqp;
 using NDF;
-using CALRERA_EngineeringTool.SubForms;
-using CALRERA_EngineeringTool.SubPrograms;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using nChart;
 using System;
 using System.Collections.Generic;
 using System.Data;

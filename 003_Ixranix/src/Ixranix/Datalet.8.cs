@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Data;
-using Ixranix.CALRERAMine;
 namespace Ixranix
 {
     public partial class Datalet : Control

@@ -11,7 +11,7 @@ using MathNet.Numerics;
 
 namespace Ixranix
 {
-    public partial class Datalet : Control
+    public partial class Datalet : System.Windows.Forms.Control
     {
         /// <summary>
         /// Returns one list per test-info row, in the same order as CurrentTestInfoTable. Each list
