@@ -348,7 +348,7 @@ namespace Ixranix
         private string Split_WaferMap_Cell(int x, int y, UInt16 hBin, UInt16 sBin, char ch_Vch)
         {
 
-            // "~" marks a soft bin above 9 that has no code in HBin_map.
+            // "~" marks a soft bin above 9 that has no code in LabelByNumber.
             string SB_EncodeStr = "~";
 
             // Soft bins 0 to 9 are written as their own digit; larger bins use the code given by
@@ -357,8 +357,8 @@ namespace Ixranix
             { SB_EncodeStr = sBin.ToString(); }
             else
             {
-                if (HBin_map.ContainsKey(sBin))
-                    SB_EncodeStr = HBin_map[sBin];
+                if (LabelByNumber.ContainsKey(sBin))
+                    SB_EncodeStr = LabelByNumber[sBin];
             }
 
             string retStr = "-" + SB_EncodeStr + "+";
@@ -457,7 +457,7 @@ namespace Ixranix
                 RetryLimit = 10;
                 // The map is cleared only in wafer mode, so lot mode reuses whatever codes the
                 // last wafer-mode call left behind, and a bin not in it prints as "~".
-                HBin_map.Clear();
+                LabelByNumber.Clear();
             }
 
             foreach (DataRow BinRow in BinRows)
@@ -467,13 +467,13 @@ namespace Ixranix
                     ushort bin = ushort.Parse(BinRow[StringTable.StringTable.Lookup(996)].ToString());
                     // A bin keeps the first code it was given, so a bin that appears more than
                     // once is not given a second code.
-                    if (bin > 9 && !HBin_map.ContainsKey(bin))
+                    if (bin > 9 && !LabelByNumber.ContainsKey(bin))
                     {
                         // 超過可用編碼範圍時以 ~ 表示
                         if (RetryLimit < 34)
-                            HBin_map[bin] = CodeNames[RetryLimit++];
+                            LabelByNumber[bin] = CodeNames[RetryLimit++];
                         else
-                            HBin_map[bin] = "~";
+                            LabelByNumber[bin] = "~";
                     }
                     string binLabel = StringTable.StringTable.Lookup(19494) + bin.ToString();
 
@@ -489,7 +489,7 @@ namespace Ixranix
                         {
                             string mapStr = "";
                             if (bin > 9)
-                                mapStr = StringTable.StringTable.Lookup(14798) + HBin_map[bin] + StringTable.StringTable.Lookup(14804);
+                                mapStr = StringTable.StringTable.Lookup(14798) + LabelByNumber[bin] + StringTable.StringTable.Lookup(14804);
                             strAll = strAll + StringTable.StringTable.Lookup(19852) + SymbolTable[bin % SymbolTable.Length] + StringTable.StringTable.Lookup(19956) + binLabel + mapStr + StringTable.StringTable.Lookup(19756) + BinRow[StringTable.StringTable.Lookup(1050)].ToString() + StringTable.StringTable.Lookup(19830);
                         }
                     }
@@ -514,8 +514,8 @@ namespace Ixranix
                     string SB_EncodeStr;
                     if (bin > 9)
                     {
-                        if (HBin_map.ContainsKey(bin))
-                            SB_EncodeStr = HBin_map[bin];
+                        if (LabelByNumber.ContainsKey(bin))
+                            SB_EncodeStr = LabelByNumber[bin];
                         else
                             SB_EncodeStr = "~";
                     }

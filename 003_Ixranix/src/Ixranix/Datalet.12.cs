@@ -35,7 +35,7 @@ namespace Ixranix
             if (SinfGen)
             {
                 RetryLimit = 10;
-                UtSUM40102.Clear();
+                LabelByNumber.Clear();
             }
 
             foreach (UInt16 i in SoftBins.Keys)
@@ -52,16 +52,16 @@ namespace Ixranix
                     // already in the map keeps its symbol, so repeats never use up a slot.
                     if (Bin > 9)
                     {
-                        if (!UtSUM40102.ContainsKey(Bin))
+                        if (!LabelByNumber.ContainsKey(Bin))
                         {
                             if (RetryLimit < 34)
                             {
-                                UtSUM40102[Bin] = CodeNames[RetryLimit++];
+                                LabelByNumber[Bin] = CodeNames[RetryLimit++];
                             }
                             else
-                                UtSUM40102[Bin] = SSt;
+                                LabelByNumber[Bin] = SSt;
                         }
-                        SSt = UtSUM40102[Bin];
+                        SSt = LabelByNumber[Bin];
                     }
                     else
                         SSt = CodeNames[Bin];
@@ -80,10 +80,10 @@ namespace Ixranix
                         else
                         {
                             string SSt1 = "";
-                            // Only bins above 9 have an entry in UtSUM40102, so only they get the
+                            // Only bins above 9 have an entry in LabelByNumber, so only they get the
                             // bracketed map symbol suffix.
                             if (Bin > 9)
-                                SSt1 = StringTable.StringTable.Lookup(14798) + UtSUM40102[Bin] + StringTable.StringTable.Lookup(14804);
+                                SSt1 = StringTable.StringTable.Lookup(14798) + LabelByNumber[Bin] + StringTable.StringTable.Lookup(14804);
 
                             Str1 = Str1 + StringTable.StringTable.Lookup(19852) + SymbolTable[i % SymbolTable.Length] + StringTable.StringTable.Lookup(19956) + SSt + SSt1 + StringTable.StringTable.Lookup(19756) + SoftBins[i] + StringTable.StringTable.Lookup(19830);
                         }
@@ -111,12 +111,12 @@ namespace Ixranix
 
                     ushort shortI = i;
 
-                    // In this mode, symbols for bins above 9 come only from UtSUM40102 as it was
+                    // In this mode, symbols for bins above 9 come only from LabelByNumber as it was
                     // filled while drawing the grid. A bin never assigned there shows the fallback
                     // string.
                     if (shortI > 9)
-                        if (UtSUM40102.ContainsKey(shortI))
-                            OutputStr = UtSUM40102[shortI];
+                        if (LabelByNumber.ContainsKey(shortI))
+                            OutputStr = LabelByNumber[shortI];
                         else
                             OutputStr = StringTable.StringTable.Lookup(14186);
                     else
@@ -209,7 +209,7 @@ namespace Ixranix
                     // Symbols for bins above 9 are assigned per file. Resetting here keeps one
                     // wafer's symbols from carrying over into the next.
                     RetryLimit = 10;
-                    UtSUM40102.Clear();
+                    LabelByNumber.Clear();
                     ErrorMsg = "";
                     hasError = false;
 
@@ -313,20 +313,20 @@ namespace Ixranix
                                         string BinStr = StringTable.StringTable.Lookup(14186);
 
                                         // Uses the same symbol rules as the summary, filling
-                                        // UtSUM40102 as new bins appear. The summary written after
+                                        // LabelByNumber as new bins appear. The summary written after
                                         // the grid relies on these entries.
                                         if (SoftBin > 9)
                                         {
-                                            if (!UtSUM40102.ContainsKey(SoftBin))
+                                            if (!LabelByNumber.ContainsKey(SoftBin))
                                             {
                                                 if (RetryLimit < 34)
                                                 {
-                                                    UtSUM40102[SoftBin] = CodeNames[RetryLimit++];
+                                                    LabelByNumber[SoftBin] = CodeNames[RetryLimit++];
                                                 }
                                                 else
-                                                    UtSUM40102[SoftBin] = BinStr;
+                                                    LabelByNumber[SoftBin] = BinStr;
                                             }
-                                            BinStr = UtSUM40102[SoftBin];
+                                            BinStr = LabelByNumber[SoftBin];
                                         }
                                         else
                                             BinStr = CodeNames[SoftBin];
@@ -399,7 +399,7 @@ namespace Ixranix
                     ErrorMsg = "";
                     hasError = false;
                     RetryLimit = 10;
-                    UtSUM40102.Clear();
+                    LabelByNumber.Clear();
 
                     string FilePath = ExportPath;
                     if (!FilePath.EndsWith(StringTable.StringTable.Lookup(3608)))
@@ -483,16 +483,16 @@ namespace Ixranix
 
                                         if (SoftBin > 9)
                                         {
-                                            if (!UtSUM40102.ContainsKey(SoftBin))
+                                            if (!LabelByNumber.ContainsKey(SoftBin))
                                             {
                                                 if (RetryLimit < 34)
                                                 {
-                                                    UtSUM40102[SoftBin] = CodeNames[RetryLimit++];
+                                                    LabelByNumber[SoftBin] = CodeNames[RetryLimit++];
                                                 }
                                                 else
-                                                    UtSUM40102[SoftBin] = BinStr;
+                                                    LabelByNumber[SoftBin] = BinStr;
                                             }
-                                            BinStr = UtSUM40102[SoftBin];
+                                            BinStr = LabelByNumber[SoftBin];
                                         }
                                         else
                                             BinStr = CodeNames[SoftBin];

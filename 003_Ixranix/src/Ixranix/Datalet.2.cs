@@ -31,7 +31,7 @@ namespace Ixranix
                 // reports replaces this state rather than being replaced by it.
                 this.SetExtractState(StatusCode.Initializing);
                 this.SetLastKeyFile(ip);
-                this.SetPort(port);
+                this.SetKeyCache(port);
                 this.Connect();
 
             }

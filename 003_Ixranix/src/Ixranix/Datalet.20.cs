@@ -162,9 +162,9 @@ namespace Ixranix
             Table1.Columns.Add("成绩有效期开始", typeof(System.String));
             Table1.Columns.Add("成绩是否已计入继续教育", typeof(System.String));
             Table1.Columns.Add("成绩有效期结束", typeof(System.String));
-            // dtOUfrnT5P plays the same role for this layout as the flags set by the other Create
+            // SiteInfoLoaded plays the same role for this layout as the flags set by the other Create
             // methods.
-            dtOUfrnT5P = true;
+            SiteInfoLoaded = true;
             return Table1;
         }
 

@@ -116,11 +116,11 @@ namespace Ixranix
         /// </summary>
         private void ClearSiteInfo()
         {
-            if (dtOUfrnT5P)
+            if (SiteInfoLoaded)
             {
                 SiteInfoTable.Rows.Clear();
                 SiteInfoTable.Dispose();
-                dtOUfrnT5P = false;
+                SiteInfoLoaded = false;
             }
         }
         /// <summary>
@@ -361,9 +361,9 @@ namespace Ixranix
         /// </summary>
         private void BuildLookupTables()
         {
-            // When not writing, PkoUSPitmX is forced to 3, so the logic name is used.
+            // When not writing, SequenceNumber is forced to 3, so the logic name is used.
             if (!IsWriting)
-                PkoUSPitmX = 3;
+                SequenceNumber = 3;
             foreach (DataRow row in ChipInfoTable.Rows)
             {
                 UInt16 chanIndex = (UInt16)row["Chan Index"];
@@ -373,9 +373,9 @@ namespace Ixranix
                 
                 if (!NameByCode.ContainsKey(chanIndex))
                 {
-                    if (PkoUSPitmX == 1)
+                    if (SequenceNumber == 1)
                         NameByCode.Add(chanIndex, Result_PinNO);
-                    else if (PkoUSPitmX == 2)
+                    else if (SequenceNumber == 2)
                         NameByCode.Add(chanIndex, Chan_name_PinNO);
                     else
                         NameByCode.Add(chanIndex, logic_name_PinNO);

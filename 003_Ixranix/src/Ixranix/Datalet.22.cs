@@ -102,7 +102,7 @@ namespace Ixranix {
 					lotIdText, setupTime, startTime, stationNumber, modeCode, retestCode
 					, protectionCode, burnTime, commandModeCode, partType, jobName, partLabelText, flowId, setupId, nodeName, testerType, testCode
 					, initBin, initYield, customerId, handlerType, extraInfo1, extraInfo2, extraInfo3, extraInfo4, extraInfo5, extraInfo6, extraInfo7, extraInfo8, extraInfo9, extraInfo10, extraInfo11, extraInfo12, extraInfo13, operatorName, engineeringLot, operation, probeCard, null, null, null, null
-					, WaferId, Path.GetFileName(DataFilePath), DataFilePath, reverseByteOrder, false, fileType);
+					, WaferId, Path.GetFileName(DataFilePath), DataFilePath, reverseByteOrder, false, SetupTime);
 			} catch (Exception) {
 				// OR-ing keeps any error bits already set and adds bit 8.
 				errorCodeValue = ErrorCode | 8u;
@@ -272,11 +272,11 @@ namespace Ixranix {
 
 			// The user name check runs first, so it overrides the wafer id pattern. The pattern
 			// matches ids like "A_B_3": two underscore-separated parts followed by an underscore
-			// and trailing digits. If neither matches, BINData_retest keeps its previous value.
+			// and trailing digits. If neither matches, SequenceNumber keeps its previous value.
 			if (UserName.Contains("F") || UserName.Contains("f"))
-				BINData_retest = 3;
+				SequenceNumber = 3;
 			else if (Regex.IsMatch(waferIdText, ".+_.+_[0-9]+$"))
-				BINData_retest = 2;
+				SequenceNumber = 2;
 			DataRow myrow = ChipInfoTable.NewRow();
 			myrow["X_coor"] = xCoord;
 			myrow["Y_coor"] = yCoord;

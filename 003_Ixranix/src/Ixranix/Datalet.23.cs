@@ -323,7 +323,7 @@ namespace Ixranix
 
                 if (GetExtractState() == StatusCode.Local)
                 {
-                    string[] pair = ParseKeyPair(localKeyText);
+                    string[] pair = ParseKeyPair(TargetFile);
                     if (pair.Length == 2)
                     {
                         machineKey = pair[0];
@@ -385,7 +385,7 @@ namespace Ixranix
                 int offset = 0;
                 string key = "";
                 int[] dates = new int[6];
-                AdvanceOffset(data, ref offset, 4);
+                SkipBytes(data, ref offset, 4);
                 for(int i = 0; i < 6; i++)
                 {
                     key += ReadChar(data, ref offset).ToString();
@@ -395,7 +395,7 @@ namespace Ixranix
                     int skip = ReadInt32(data, ref offset);
                     key += ReadChar(data, ref offset).ToString();
                     key += ReadChar(data, ref offset).ToString();
-                    AdvanceOffset(data, ref offset, skip);
+                    SkipBytes(data, ref offset, skip);
                     if (i != 5)
                         key += "-";
                 }
@@ -578,7 +578,7 @@ namespace Ixranix
 
             if (GetExtractState() == StatusCode.Local)
             {
-                CheckLocalLicense();
+                RecheckLicense();
             }
             else
                 CheckLicense();

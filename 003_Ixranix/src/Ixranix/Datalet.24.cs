@@ -96,7 +96,7 @@ namespace Ixranix
                 StringTable.StringTable.Lookup(14186),
             };
             this.RetryLimit = 10;
-            this.UtSUM40102 = new Dictionary<UInt16, String>();
+            this.LabelByNumber = new Dictionary<UInt16, String>();
 
             this.PMSprtr = StringTable.StringTable.Lookup(790);
             this.ReportSections = new String[7] {
@@ -150,7 +150,7 @@ namespace Ixranix
             this.FirstRecordPosition = 0;
             this.LastPosition = 0;
             this.LastRecordPosition = 0;
-            this.StepSize = 1;
+            this.SequenceNumber = 1;
             this.IsWriting = false;
             this.DataFilePath = "";
             this.WaferId = "";
@@ -161,7 +161,7 @@ namespace Ixranix
             this.BaseTestId = 0;
             this.ErrorMessages = new List<String>();
             this.ErrorCount = 0;
-            this.NodeName = "";
+            this.JobName = "";
             this.OperatorName = "";
             this.productName = "";
             this.PartLabel = "";
@@ -198,7 +198,7 @@ namespace Ixranix
             ReportFolder = StringTable.StringTable.Lookup(14436);
             LogFolder = StringTable.StringTable.Lookup(14458);
             SourceFile = "";
-            DestinationFile = "";
+            TargetFile = "";
             FileFilter = "";
             ExtensionName = "";
             SiteName = "";
@@ -224,7 +224,7 @@ namespace Ixranix
             AllRetestAll = true;
             LotsRetestBinDict = new Dictionary<Int32, String>();
             GroupField = StringTable.StringTable.Lookup(790);
-            StartIndex = 0;
+            CurrentSiteNumber = 0;
             Flag_PTR = true;
             Flag_MPR = true;
             Flag_FTR = true;

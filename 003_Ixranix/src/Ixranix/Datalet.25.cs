@@ -492,10 +492,10 @@ namespace Ixranix
 
         private void SetKeyCache(string value)
         {
-            // This cache value is likewise mirrored into CachedKey, so update it only through this
+            // This cache value is likewise mirrored into TargetFile, so update it only through this
             // method.
             LogFolder = value;
-            CachedKey = LogFolder;
+            TargetFile = LogFolder;
         }
 
         private string GetKeyCache()
@@ -824,7 +824,7 @@ namespace Ixranix
 
                         CurrentStream = new System.IO.FileStream(FileNow, FileMode.Open, System.IO.FileAccess.Read);
                         DataFilePath = FileNow;
-                        FileWriteTime = File.GetLastWriteTime(FileNow);
+                        SetupTime = File.GetLastWriteTime(FileNow);
                         // WaferId holds the file size in megabytes with two decimals. For example,
                         // 3,145,728 bytes gives "3.00 MB".
                         WaferId = (CurrentStream.Length / 1024.0 / 1024.0).ToString("F2") + " MB";

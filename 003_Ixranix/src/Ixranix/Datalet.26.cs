@@ -19,7 +19,7 @@ namespace Ixranix
             this.ShowProgress = true;
             if (this.GetExtractState() == StatusCode.Stdf)
             {
-                this.FgopI9diDt();
+                this.RecheckLicense();
             }
             else this.CheckLicense();
             // When the wafer-map check or the chip-prefix check fails, nothing is loaded and only
@@ -30,7 +30,7 @@ namespace Ixranix
                 // call loaded.
                 TestFailCountDict.Clear();
                 this.BinInfoTable = this.BuildResultSchema();
-                this.PartCountTable = this.j5T1LtAMIK();
+                this.PartCountTable = this.CreatePartSchema();
                 this.PartInfoTable = this.BuildLimitSchema();
                 this.TestCountTable = this.CreateDetailSchema();
                 this.SiteInfoTable = this.CreateStatsSchema();
@@ -74,7 +74,7 @@ namespace Ixranix
                     ChipInfoTable = BuildSummaryTable();
                     this.IsWriting = false;
                     
-                    this.PkoUSPitmX = 1;
+                    this.SequenceNumber = 1;
                     IsFilterEnabled = true;
                     // Both matrices gain their key for a lot together, so code that finds the lot
                     // in PgmBinTestMatrix can rely on PgmTestBinMatrix having it too.
@@ -90,7 +90,7 @@ namespace Ixranix
                     // current.
                     if (this.tableIndexByLot.ContainsKey(LotID))
                     {
-                        if (this.NLBWowrooF != LotID)
+                        if (this.JobName != LotID)
                         {
                             this.CurrentResultTable = this.ResultDataTables.Tables[(int)this.tableIndexByLot[LotID]];
                             this.CurrentTestInfoTable = this.TestInfoTables.Tables[(int)this.tableIndexByLot[LotID]];
@@ -123,7 +123,7 @@ namespace Ixranix
                     this.LineNumber = int.Parse(this.LotInfoTable.Rows[l]["SPEC_ID"].ToString());
                     this.lotId = this.LotInfoTable.Rows[l]["PROGRAM"].ToString();
                     this.StartTime = System.DateTime.Parse(this.LotInfoTable.Rows[l]["INS_DATE"].ToString());
-                    this.NLBWowrooF = LotID;
+                    this.JobName = LotID;
                     this.OperatorName = this.LotInfoTable.Rows[l]["WORK_PKGCODE"].ToString();
                     this.productName = this.LotInfoTable.Rows[l]["TESTER_TYPE"].ToString();
                     this.PartLabel = this.LotInfoTable.Rows[l]["PROBER_TYPE"].ToString();
@@ -161,9 +161,9 @@ namespace Ixranix
                         LotInfoTable.Rows[l]["PARSING_TIME"] = LastPosition;
                         // Only the first file of a lot records its HasExistingTests value; later
                         // files read it back when the lot is revisited.
-                        if (!BinNameMap.ContainsKey(NLBWowrooF))
+                        if (!BinNameMap.ContainsKey(JobName))
                         {
-                            BinNameMap.Add(NLBWowrooF, HasExistingTests);
+                            BinNameMap.Add(JobName, HasExistingTests);
                         }
                         // The repair prompt is offered for at most one file per load, since the
                         // flag is cleared after the first prompt.
@@ -183,7 +183,7 @@ namespace Ixranix
                         // Test-info rows marked "EMPTY" in BASE_UNITS take both their text and
                         // their name from the map; rows marked "EMPTY" in COND_UNITS take only
                         // their text. Numbers absent from the map are left as they are.
-                        var infos = TestInfoTables.Tables[NLBWowrooF].AsEnumerable().Cast<DataRow>().Where(r => (String)r["BASE_UNITS"] == "EMPTY");
+                        var infos = TestInfoTables.Tables[JobName].AsEnumerable().Cast<DataRow>().Where(r => (String)r["BASE_UNITS"] == "EMPTY");
                         if (infos.Count() > 0)
                         {
                             foreach (var info in infos)
@@ -196,7 +196,7 @@ namespace Ixranix
                                 }
                             }
                         }
-                        infos = TestInfoTables.Tables[NLBWowrooF].AsEnumerable().Cast<DataRow>().Where(r => (String)r["COND_UNITS"] == "EMPTY");
+                        infos = TestInfoTables.Tables[JobName].AsEnumerable().Cast<DataRow>().Where(r => (String)r["COND_UNITS"] == "EMPTY");
                         if (infos.Count() > 0)
                         {
                             foreach (var info in infos)
@@ -279,7 +279,7 @@ namespace Ixranix
             }
             if (this.TestInfoTables != null)
             {
-                this.UQm1lWiswG();
+                this.ClearTestInfo();
                 this.TestInfoTables = null;
             }
             if (this.TestCountTable != null)
@@ -289,7 +289,7 @@ namespace Ixranix
             }
             if (this.ResultDataTables != null)
             {
-                this.kxI1EscrMq();
+                this.ClearResultData();
                 this.ResultDataTables = null;
             }
             if (this.NameByCode != null)
@@ -335,7 +335,7 @@ namespace Ixranix
             {
                 this.PartInfoTable.Rows.Clear();
             }
-            if (this.dtOUfrnT5P)
+            if (this.SiteInfoLoaded)
             {
                 this.SiteInfoTable.Rows.Clear();
             }

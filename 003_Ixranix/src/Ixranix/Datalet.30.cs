@@ -87,7 +87,7 @@ namespace Ixranix
 									DataTable Result = Row1.CopyToDataTable<DataRow>();
 									//Take (0,0) as the zero point,init a new table
 
-									DataTable EMTable = CreateEmTable(
+									DataTable EMTable = CreateAndInitailaizeTable(
 										WaferRow["DeviceName"].ToString(),
 										MinX, MaxX, MinY, MaxY);
 
@@ -220,7 +220,7 @@ namespace Ixranix
 							DataTable Result = DataList;
 							//Take (0,0) as the zero point,init a new table
 
-							DataTable EMTable = CreateEmTable(
+							DataTable EMTable = CreateAndInitailaizeTable(
 								row["DeviceName"].ToString(),
 								MinX, MaxX, MinY, MaxY);
 

@@ -10,7 +10,7 @@ namespace Ixranix
         public void Syrovio_ExtractFiles()
         {
             tableIndexByLot = new Hashtable();
-            PartCountTable = j5T1LtAMIK();
+            PartCountTable = CreatePartSchema();
             PartInfoTable = BuildLimitSchema();
             TestCountTable = CreateDetailSchema();
             SiteInfoTable = CreateStatsSchema();
@@ -29,9 +29,9 @@ namespace Ixranix
             {
                 LineNumber = int.Parse(DR[StringTable.StringTable.Lookup(806)].ToString());
                 DataFilePath = DR[StringTable.StringTable.Lookup(908)].ToString();
-                NLBWowrooF = DR[StringTable.StringTable.Lookup(940)].ToString();
+                JobName = DR[StringTable.StringTable.Lookup(940)].ToString();
                 BaseTestId = 1;
-                TNwioV7GE2 = (ushort)DR[StringTable.StringTable.Lookup(1388)];
+                CurrentSiteNumber = (ushort)DR[StringTable.StringTable.Lookup(1388)];
                 lotId = DR[StringTable.StringTable.Lookup(790)].ToString();
                 productName = DR[StringTable.StringTable.Lookup(1448)].ToString();
                 System.Data.DataRow dr = SiteInfoTable.NewRow();
@@ -44,28 +44,28 @@ namespace Ixranix
                 // A lot key seen before reuses its result and test-info tables, so rows from
                 // several files with the same key gather in one table and the lookups are rebuilt
                 // from the existing test rows.
-                if (tableIndexByLot.ContainsKey(NLBWowrooF))
+                if (tableIndexByLot.ContainsKey(JobName))
                 {
-                    CurrentResultTable = (DataTable)ResultDataTables.Tables[(int)tableIndexByLot[NLBWowrooF]];
-                    CurrentTestInfoTable = (DataTable)TestInfoTables.Tables[(int)tableIndexByLot[NLBWowrooF]];
+                    CurrentResultTable = (DataTable)ResultDataTables.Tables[(int)tableIndexByLot[JobName]];
+                    CurrentTestInfoTable = (DataTable)TestInfoTables.Tables[(int)tableIndexByLot[JobName]];
                     ChannelMap = BuildLookupTable(CurrentTestInfoTable, StringTable.StringTable.Lookup(506), StringTable.StringTable.Lookup(526));
                     TestIndexByName = BuildLookupTable(CurrentTestInfoTable, StringTable.StringTable.Lookup(526), StringTable.StringTable.Lookup(506));
-                    HasExistingTests = (bool)BinNameMap[NLBWowrooF];
+                    HasExistingTests = (bool)BinNameMap[JobName];
                 }
                 else
                 {
                     // 建立測試項目清單資料結構
-                    CurrentTestInfoTable = CreateTestInfo(NLBWowrooF);
+                    CurrentTestInfoTable = CreateTestInfo(JobName);
                     TestInfoTables.Tables.Add(CurrentTestInfoTable);
                     ChannelMap = new System.Collections.Hashtable();
                     TestIndexByName = new System.Collections.Hashtable();
                     HasExistingTests = false;
-                    CurrentResultTable = BuildNamedTable(NLBWowrooF);// 建立 Result Tables 資料結構
+                    CurrentResultTable = BuildNamedTable(JobName);// 建立 Result Tables 資料結構
                     ResultDataTables.Tables.Add(CurrentResultTable);
                     // The stored index equals the position of the tables just added to both
                     // DataSets, which keeps the two collections in step; it is only valid while
                     // tables are added together and never removed.
-                    tableIndexByLot.Add(NLBWowrooF, tableIndexByLot.Count);
+                    tableIndexByLot.Add(JobName, tableIndexByLot.Count);
                     // BaseTestId was already set to 1 above, so every file restarts row numbering
                     // at 1 whether its tables are new or reused.
                     BaseTestId = 1;
@@ -343,11 +343,11 @@ namespace Ixranix
                         CurrentResultTable.Rows.Add(drData);
                         BaseTestId++;
                         // BaseTestId starts at 1 and is incremented after each row, so this
-                        // reports one part ahead; with TNwioV7GE2 = 200 and 50 rows added,
-                        // BaseTestId is 51 and progress is 25. A zero TNwioV7GE2 throws
+                        // reports one part ahead; with CurrentSiteNumber = 200 and 50 rows added,
+                        // BaseTestId is 51 and progress is 25. A zero CurrentSiteNumber throws
                         // DivideByZeroException here, and the product is computed in int before
                         // the divide.
-                        ProgressPercentage = (int)(BaseTestId * 100 / TNwioV7GE2);
+                        ProgressPercentage = (int)(BaseTestId * 100 / CurrentSiteNumber);
                         CurrentFileBaseName = Path.GetFileNameWithoutExtension(DataFileName);// 取得檔名
                         Form1.ReportProgress(ProgressPercentage);// 將數值回傳給主程式
                     }
@@ -365,7 +365,7 @@ namespace Ixranix
             dr1[StringTable.StringTable.Lookup(806)] = LineNumber;
             dr1[StringTable.StringTable.Lookup(638)] = 255;
             dr1[StringTable.StringTable.Lookup(658)] = 255;
-            dr1[StringTable.StringTable.Lookup(1068)] = TNwioV7GE2;
+            dr1[StringTable.StringTable.Lookup(1068)] = CurrentSiteNumber;
             dr1[StringTable.StringTable.Lookup(1088)] = PartNum;
             PartCountTable.Rows.Add(dr1);
             System.Data.DataRow dr_Total = PartCountTable.NewRow();//绑定 PartCount Table
@@ -398,16 +398,16 @@ namespace Ixranix
                                 ParsePartCountRecord(CurrentStream);
                                 break;
                             case 40:
-                                Rrrcye88Gc(CurrentStream);
+                                ParseHardBinRecord(CurrentStream);
                                 break;
                             case 50:
                                 ParseSoftBinRecord(CurrentStream);
                                 break;
                             case 60:
-                                pjOc1LHotM(CurrentStream);
+                                ParseDieRecord(CurrentStream);
                                 break;
                             case 80:
-                                ipNcUCANAP(CurrentStream);
+                                ParseSiteDescriptionRecord(CurrentStream);
                                 break;
                             default:
                                 // Unhandled record kinds still have their payload read, so the
@@ -536,16 +536,16 @@ namespace Ixranix
                                 ParsePartCountRecord(CurrentStream);
                                 break;
                             case 40:
-                                Rrrcye88Gc(CurrentStream);
+                                ParseHardBinRecord(CurrentStream);
                                 break;
                             case 50:
                                 ParseSoftBinRecord(CurrentStream);
                                 break;
                             case 60:
-                                pjOc1LHotM(CurrentStream);
+                                ParseDieRecord(CurrentStream);
                                 break;
                             case 80:
-                                ipNcUCANAP(CurrentStream);
+                                ParseSiteDescriptionRecord(CurrentStream);
                                 break;
                             default:
                                 ReadRecordPayload(CurrentStream);

@@ -571,7 +571,7 @@ namespace Ixranix
 					this.CurrentScale = this.ReadSByte(fileIn, ref this.BytesConsumed);
 					this.DefaultLotValue = this.ReadSByte(fileIn, ref this.BytesConsumed);
 					this.DefaultWaferValue = this.ReadSByte(fileIn, ref this.BytesConsumed);
-					this.BSoinGvwv5 = this.ReadFloat(fileIn, ref this.BytesConsumed);
+					this.DefaultSiteValue = this.ReadFloat(fileIn, ref this.BytesConsumed);
 					this.DefaultPartValue = this.ReadFloat(fileIn, ref this.BytesConsumed);
 					// Same limit rules as in the multi-result reader: bit value 64 means no high
 					// limit, bit value 128 means no low limit, and infinite or NaN values become
@@ -579,12 +579,12 @@ namespace Ixranix
 					if ((testFlag2 & 64) == 64)
 					{
 						this.DefaultLotValue = DBNull.Value;
-						this.BSoinGvwv5 = DBNull.Value;
+						this.DefaultSiteValue = DBNull.Value;
 					}
-					bool dv = this.BSoinGvwv5 != DBNull.Value && (float.IsInfinity((float)this.BSoinGvwv5) || float.IsNaN((float)this.BSoinGvwv5));
+					bool dv = this.DefaultSiteValue != DBNull.Value && (float.IsInfinity((float)this.DefaultSiteValue) || float.IsNaN((float)this.DefaultSiteValue));
 					if (dv)
 					{
-						this.BSoinGvwv5 = DBNull.Value;
+						this.DefaultSiteValue = DBNull.Value;
 					}
 					if ((testFlag2 & 128) == 128)
 					{
@@ -608,9 +608,9 @@ namespace Ixranix
 					if (this.CurrentScale != 0)
 					{
 						this.Unit = this.ApplyUnitPrefix(this.Unit, this.CurrentScale);
-						if (this.BSoinGvwv5 != DBNull.Value)
+						if (this.DefaultSiteValue != DBNull.Value)
 						{
-							this.BSoinGvwv5 = Convert.ToDouble(this.BSoinGvwv5) * Math.Pow(10.0, (double)this.CurrentScale);
+							this.DefaultSiteValue = Convert.ToDouble(this.DefaultSiteValue) * Math.Pow(10.0, (double)this.CurrentScale);
 						}
 						if (this.DefaultPartValue != DBNull.Value)
 						{
@@ -630,7 +630,7 @@ namespace Ixranix
 							this.CurrentScale,
 							this.DefaultLotValue,
 							this.DefaultWaferValue,
-							this.BSoinGvwv5,
+							this.DefaultSiteValue,
 							this.DefaultPartValue,
 							this.Unit,
 							null,

@@ -20,7 +20,7 @@ namespace Ixranix
         {
             System.UInt32 entryId = @BaseTestId;
             @BytesConsumed = 0;
-            System.UInt32 testNumber = IJ518bLOCC(stream, ref @BytesConsumed);
+            System.UInt32 testNumber = ReadUInt32(stream, ref @BytesConsumed);
             System.Byte headNumber = ReadOctet(stream, ref @BytesConsumed);
             System.Byte siteNumber = ReadOctet(stream, ref @BytesConsumed);
             System.Byte testFlags = ReadByte(stream, ref @BytesConsumed);
@@ -79,16 +79,16 @@ namespace Ixranix
                     @CurrentScale = ReadSByte(stream, ref @BytesConsumed);
                     @DefaultLotValue = ReadSByte(stream, ref @BytesConsumed);
                     @DefaultWaferValue = ReadSByte(stream, ref @BytesConsumed);
-                    @BSoinGvwv5 = ReadFloat(stream, ref @BytesConsumed);
+                    @DefaultSiteValue = ReadFloat(stream, ref @BytesConsumed);
                     @DefaultPartValue = ReadFloat(stream, ref @BytesConsumed);
                     // Bit 64 of the optional flags invalidates the pair set to DBNull here. Bit
                     // 128 does the same for the second pair.
                     if ((optFlags & 64) == 64)
                     {
                         @DefaultLotValue = System.DBNull.Value;
-                        @BSoinGvwv5 = System.DBNull.Value;
+                        @DefaultSiteValue = System.DBNull.Value;
                     }
-                    if (((@BSoinGvwv5 != System.DBNull.Value) && ((Single.IsInfinity(((System.Single)(@BSoinGvwv5))) || Single.IsNaN(((System.Single)(@BSoinGvwv5))))))) @BSoinGvwv5 = System.DBNull.Value;
+                    if (((@DefaultSiteValue != System.DBNull.Value) && ((Single.IsInfinity(((System.Single)(@DefaultSiteValue))) || Single.IsNaN(((System.Single)(@DefaultSiteValue))))))) @DefaultSiteValue = System.DBNull.Value;
                     if ((optFlags & 128) == 128)
                     {
                         @DefaultWaferValue = System.DBNull.Value;
@@ -112,7 +112,7 @@ namespace Ixranix
                     if ((@CurrentScale != 0))
                     {
                         @Unit = ApplyUnitPrefix(@Unit, @CurrentScale);
-                        if (!(@BSoinGvwv5 == System.DBNull.Value)) @BSoinGvwv5 = System.Convert.ToDouble(@BSoinGvwv5) * System.Math.Pow(10, (System.Double)@CurrentScale);
+                        if (!(@DefaultSiteValue == System.DBNull.Value)) @DefaultSiteValue = System.Convert.ToDouble(@DefaultSiteValue) * System.Math.Pow(10, (System.Double)@CurrentScale);
                         if (!(@DefaultPartValue == System.DBNull.Value)) @DefaultPartValue = System.Convert.ToDouble(@DefaultPartValue) * System.Math.Pow(10, (System.Double)@CurrentScale);
                     }
                     // A new test index adds a description row, a result column "R<index>" and a
@@ -120,7 +120,7 @@ namespace Ixranix
                     // that the index addresses the same test everywhere.
                     if (!(testIndex < @CurrentTestInfoTable.Rows.Count))
                     {
-                        @CurrentTestInfoTable.Rows.Add(new System.Object[] { testIndex, testNumber, testName, "", 'P', @CurrentScale, @DefaultLotValue, @DefaultWaferValue, @BSoinGvwv5, @DefaultPartValue, @Unit, null, null });
+                        @CurrentTestInfoTable.Rows.Add(new System.Object[] { testIndex, testNumber, testName, "", 'P', @CurrentScale, @DefaultLotValue, @DefaultWaferValue, @DefaultSiteValue, @DefaultPartValue, @Unit, null, null });
                         @CurrentResultTable.Columns.Add("R" + testIndex.ToString(), typeof(System.Single));
                         foreach (System.Byte key in @RecordsByEntry.Keys)
                         {
@@ -162,7 +162,7 @@ namespace Ixranix
         {
             System.UInt32 entryId = @BaseTestId;
             @BytesConsumed = 0;
-            System.UInt32 testNumber = IJ518bLOCC(stream, ref @BytesConsumed);
+            System.UInt32 testNumber = ReadUInt32(stream, ref @BytesConsumed);
             System.Byte headNumber = ReadOctet(stream, ref @BytesConsumed);
             System.Byte siteNumber = ReadOctet(stream, ref @BytesConsumed);
             System.Byte testFlags = ReadByte(stream, ref @BytesConsumed);
@@ -184,10 +184,10 @@ namespace Ixranix
                 if (@BytesConsumed < @RecordLength)
                 {
                     System.Byte optFlags = ReadByte(stream, ref @BytesConsumed);
-                    System.UInt32 cycleCount = IJ518bLOCC(stream, ref @BytesConsumed);
-                    System.UInt32 relativeAddress = IJ518bLOCC(stream, ref @BytesConsumed);
-                    System.UInt32 repeatCount = IJ518bLOCC(stream, ref @BytesConsumed);
-                    System.UInt32 failCount = IJ518bLOCC(stream, ref @BytesConsumed);
+                    System.UInt32 cycleCount = ReadUInt32(stream, ref @BytesConsumed);
+                    System.UInt32 relativeAddress = ReadUInt32(stream, ref @BytesConsumed);
+                    System.UInt32 repeatCount = ReadUInt32(stream, ref @BytesConsumed);
+                    System.UInt32 failCount = ReadUInt32(stream, ref @BytesConsumed);
                     System.Int32 xFailAddress = ReadInt32(stream, ref @BytesConsumed);
                     System.Int32 yFailAddress = ReadInt32(stream, ref @BytesConsumed);
                     System.Int16 vectorOffset = ReadInt16(stream, ref @BytesConsumed);
@@ -288,7 +288,7 @@ namespace Ixranix
         {
             System.UInt32 entryId = @BaseTestId;
             @BytesConsumed = 0;
-            System.UInt32 testNumber = IJ518bLOCC(stream, ref @BytesConsumed);
+            System.UInt32 testNumber = ReadUInt32(stream, ref @BytesConsumed);
             var isReserved = false;
             // Test numbers in the top five values of the UInt32 range are marked reserved. Their
             // columns are still created, but no values are written for them.
@@ -522,7 +522,7 @@ namespace Ixranix
         private void ReadTestCountBlock(System.IO.FileStream stream)
         {
             @BytesConsumed = 0;
-            System.UInt32 testNumber = IJ518bLOCC(stream, ref @BytesConsumed);
+            System.UInt32 testNumber = ReadUInt32(stream, ref @BytesConsumed);
             System.Byte siteNumber = ReadOctet(stream, ref @BytesConsumed);
             System.Byte binNumber = ReadOctet(stream, ref @BytesConsumed);
             System.Byte testFlags = ReadByte(stream, ref @BytesConsumed);

@@ -22,7 +22,7 @@ namespace Ixranix
             DataSet ds = new DataSet();
             DataTable PinLocationTable = BuildResultSchema();
             PinLocationTable.TableName = StringTable.StringTable.Lookup(17056);
-            DataTable GlobalErrorRecodeTable = GlobalErrorCountInit();
+            DataTable GlobalErrorRecodeTable = CreatePartSchema();
             GlobalErrorRecodeTable.TableName = StringTable.StringTable.Lookup(36916);
             // Row 0 is the running total for every counted row. Its 0xff entries keep it apart
             // from the per-bin rows added below.
@@ -408,7 +408,7 @@ namespace Ixranix
             // The same sums, restricted further to rows whose type column holds 'S'.
             int sum_rec_cnt = (from p in BinSummaryTable.AsEnumerable() where (byte)p[StringTable.StringTable.Lookup(638)] != 255 && (char)p[StringTable.StringTable.Lookup(754)] == 'S' select p).Sum(p => (int)p[StringTable.StringTable.Lookup(1068)]);
             int sum_rec_fcnt = (from p in BinSummaryTable.AsEnumerable() where (byte)p[StringTable.StringTable.Lookup(638)] != 255 && (char)p[StringTable.StringTable.Lookup(754)] == 'S' select p).Sum(p => (int)p[StringTable.StringTable.Lookup(2288)]);
-            int sum_enabled_cnt = (from p in BinSummaryTable.AsEnumerable() where IsEnabledFlagSet(p) select p).Sum(p => ReadEnabledCount(p));
+            int sum_enabled_cnt = (from p in BinSummaryTable.AsEnumerable() where DelegateCache.Instance.IsEnabledFlagSet(p) select p).Sum(p => DelegateCache.Instance.ReadRecordNumber(p));
             // Seconds since the reference date parsed from the string table. The UInt32 cast drops
             // the fraction; for example, 90.7 seconds is written as 90.
             UInt32 elp_sec = (UInt32)(((DateTime)LotInfoTable.Rows[LineNumber][StringTable.StringTable.Lookup(2110)]) - DateTime.Parse(StringTable.StringTable.Lookup(25184))).TotalSeconds;

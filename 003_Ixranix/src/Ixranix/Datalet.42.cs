@@ -127,7 +127,7 @@ namespace Ixranix
                 }
                 else if (tableName == StringTable.StringTable.Lookup(36916))
                 {
-                    WritePartCountRecords(fsw, dt);
+                    WritePRRDetail(fsw, dt);
                     finalmsg += StringTable.StringTable.Lookup(37294);
                     fsw.Flush();
                 }
@@ -716,7 +716,7 @@ namespace Ixranix
         private DataTable BuildPartSummaryTable()
         {
 
-            DataTable dtRepair = CreateEmptyPartTable();
+            DataTable dtRepair = CreatePartSchema();
             dtRepair.TableName = StringTable.StringTable.Lookup(36916);
             Hashtable myHt = new Hashtable();
             foreach (DataRow drPart in this.PartCountTable.Rows)

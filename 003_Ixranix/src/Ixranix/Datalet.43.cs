@@ -121,7 +121,7 @@ namespace Ixranix
                     DataSet wfds = ExameResultTableForRepair("WaferID = '" + wfrow["WAFER_ID"].ToString());
                     // The per-wafer result data is written after the copied bytes, into the same
                     // output stream, so it must come before the stream is closed.
-                    this.ExportStdfFromDataSet(slfc, wfds, ReportMode.FromGraph, "");
+                    this.finalwriteStdfFile(slfc, wfds, ReportMode.FromGraph, "");
                     slfc.Close();
                     slfc.Dispose();
                 }

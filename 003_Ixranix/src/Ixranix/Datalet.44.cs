@@ -631,15 +631,15 @@ namespace Ixranix
             {
                 IsWriting = true;
             }
-            // A user name match overrides the pattern test, so SitePos becomes 3 even if the
-            // pattern also matches. With neither match, SitePos keeps its earlier value.
+            // A user name match overrides the pattern test, so SequenceNumber becomes 3 even if the
+            // pattern also matches. With neither match, SequenceNumber keeps its earlier value.
             if (UserName.Contains("ZSX") || UserName.Contains("BNR"))
             {
-                SitePos = 3;
+                SequenceNumber = 3;
             }
             else if (System.Text.RegularExpressions.Regex.IsMatch(PBIN_SBIN, @" = \d \d-A(14|16|32)-"))
             {
-                SitePos = 2;
+                SequenceNumber = 2;
             }
             DataRow nRow = ChipInfoTable.NewRow();
 

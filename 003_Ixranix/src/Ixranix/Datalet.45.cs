@@ -282,7 +282,7 @@ namespace Ixranix
 						CurrentScale = ReadSByte(data, offset++);
 						DefaultLotValue = ReadSByte(data, offset++);
 						DefaultWaferValue = ReadSByte(data, offset++);
-						DefaultLimitValue = ReadSingle(data, offset);
+						DefaultSiteValue = ReadSingle(data, offset);
 						offset += 4;
 						DefaultPartValue = ReadSingle(data, offset);
 						offset += 4;
@@ -291,10 +291,10 @@ namespace Ixranix
 						if ((optFlags & 64) == 64)
 						{
 							DefaultLotValue = System.DBNull.Value;
-							DefaultLimitValue = System.DBNull.Value;
+							DefaultSiteValue = System.DBNull.Value;
 						}
-						if (DefaultLimitValue != System.DBNull.Value && (float.IsInfinity((float)DefaultLimitValue) || Single.IsNaN((float)DefaultLimitValue)))
-							DefaultLimitValue = System.DBNull.Value;
+						if (DefaultSiteValue != System.DBNull.Value && (float.IsInfinity((float)DefaultSiteValue) || Single.IsNaN((float)DefaultSiteValue)))
+							DefaultSiteValue = System.DBNull.Value;
 						if ((optFlags & 128) == 128)
 						{
 							DefaultWaferValue = System.DBNull.Value;
@@ -319,15 +319,15 @@ namespace Ixranix
 						if (CurrentScale != 0)
 						{
 							Unit = ApplyUnitPrefix(Unit, CurrentScale);
-							if (!(DefaultLimitValue == System.DBNull.Value))
-								DefaultLimitValue = System.Convert.ToDouble(DefaultLimitValue) * System.Math.Pow(10, CurrentScale);
+							if (!(DefaultSiteValue == System.DBNull.Value))
+								DefaultSiteValue = System.Convert.ToDouble(DefaultSiteValue) * System.Math.Pow(10, CurrentScale);
 							if (!(DefaultPartValue == System.DBNull.Value))
 								DefaultPartValue = System.Convert.ToDouble(DefaultPartValue) * System.Math.Pow(10, CurrentScale);
 						}
 						if (!ChannelMap.Contains(testKey))
 						{
 							columnIndex = CurrentTestInfoTable.Rows.Count;
-							CurrentTestInfoTable.Rows.Add(columnIndex, testNumber, testName, "", 'P', CurrentScale, DefaultLotValue, DefaultWaferValue, DefaultLimitValue, DefaultPartValue, Unit, null, null);
+							CurrentTestInfoTable.Rows.Add(columnIndex, testNumber, testName, "", 'P', CurrentScale, DefaultLotValue, DefaultWaferValue, DefaultSiteValue, DefaultPartValue, Unit, null, null);
 							CurrentResultTable.Columns.Add("Value" + columnIndex.ToString(), typeof(float));
 							// Each new column adds a DBNull slot to every buffered part row so its
 							// length stays equal to the result table's column count.
@@ -547,7 +547,7 @@ namespace Ixranix
 				// an odd returnCount the second half of the last byte is dropped.
 				for (int stateIndex = 0; stateIndex < returnCount && offset < data.Length; stateIndex++)
 				{
-					byte[] nibbles = ReadNibblePair(data, offset++);
+					byte[] nibbles = SplitNibbles(data, offset++);
 					returnStates[stateIndex] = nibbles[0];
 					stateIndex++;
 					if (stateIndex < returnCount)

@@ -225,7 +225,7 @@ namespace Ixranix
         {
             if (GetExtractState() == StatusCode.Ready)
             {
-                PrepareExtraction();
+                RecheckLicense();
             }
             else CheckLicense();
 
@@ -273,7 +273,7 @@ namespace Ixranix
                             if (DataFilePath != "")
                             {
                                 CurrentStream = new FileStream(DataFilePath, FileMode.Open, FileAccess.Read);
-                                YtdUBLOW4g = File.GetLastWriteTime(Sum_FileName);
+                                SetupTime = File.GetLastWriteTime(Sum_FileName);
                                 // File size in megabytes, for example 5,242,880 bytes / 1024 /
                                 // 1024 = 5.0.
                                 WaferId = ((double)CurrentStream.Length / 1024.0 / 1024.0).ToString(StringTable.StringTable.Lookup(10322)) + StringTable.StringTable.Lookup(33900);
@@ -407,7 +407,7 @@ namespace Ixranix
                                     if (checkLotBica.Length > 1)
                                     {
                                         str3 = checkLotBica[checkLotBica.Length - 1];
-                                        NLBWowrooF = str2;
+                                        JobName = str2;
                                     }
                                 }
                             }
@@ -492,7 +492,7 @@ namespace Ixranix
                                 dr_Sum[StringTable.StringTable.Lookup(1526)] = str1;
                                 dr_Sum[StringTable.StringTable.Lookup(2054)] = WaferId;
                                 dr_Sum[StringTable.StringTable.Lookup(908)] = DataFilePath;
-                                dr_Sum[StringTable.StringTable.Lookup(1974)] = YtdUBLOW4g;
+                                dr_Sum[StringTable.StringTable.Lookup(1974)] = SetupTime;
                                 dr_Sum[StringTable.StringTable.Lookup(928)] = Path.GetFileName(DataFilePath);
                                 dr_Sum[StringTable.StringTable.Lookup(2086)] = false;
                                 dr_Sum[StringTable.StringTable.Lookup(1388)] = num;
