@@ -49,11 +49,15 @@ namespace Ixranix
         /// 모든 Lot의 모든 wafer에 분석에 사용된 Separator
         /// </summary>
         public string GroupColumn = "●";
+        /// <summary>The name Form1 sets GroupColumn by: the capability report's separator.</summary>
+        public string CmpSprtr { get => GroupColumn; set => GroupColumn = value; }
 
         /// <summary>
         /// 모든 Lot의 모든 wafer에 분석에 사용된 Comment
         /// </summary>
         public string SubGroupColumn = "";
+        /// <summary>The name Form1 sets SubGroupColumn by: the capability report's comparator.</summary>
+        public string CmpCmptr { get => SubGroupColumn; set => SubGroupColumn = value; }
 
         /// <summary>
         /// PTR를 읽는지에 대한 여부
@@ -92,11 +96,15 @@ namespace Ixranix
         /// 모든 Lot에 대한 Test No에 대한 Test에 대한 상세정보 Separator(예전 사양이나 아직 호환성을 위해 있음)
         /// </summary>
         public string TestGroupColumn = "●";
+        /// <summary>The name Form1 sets TestGroupColumn by: the test Pareto's separator.</summary>
+        public string TpSprtr { get => TestGroupColumn; set => TestGroupColumn = value; }
 
         /// <summary>
         /// 모든 Lot에 대한 Test No에 대한 Bin에 대한 상세정보 Separator
         /// </summary>
         public string BinGroupColumn = "●";
+        /// <summary>The name Form1 sets BinGroupColumn by: the bin Pareto's separator.</summary>
+        public string BpSprtr { get => BinGroupColumn; set => BinGroupColumn = value; }
 
         /// <summary>
         /// 모든 Lot에 대한 TestHead에 대한 Separator

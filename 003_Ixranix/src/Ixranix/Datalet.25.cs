@@ -503,6 +503,36 @@ namespace Ixranix
             return LogFolder;
         }
 
+        /// <summary>
+        /// Floating licence: opens a TCP connection to the licence server at the host and port the
+        /// ip/port constructor stored (GetLastKeyFile, GetKeyCache) and reads the server's one-line
+        /// answer. The server's protocol is not in the sources, so no answer grants a licence: a
+        /// failed connection, a refusal or any answer leaves the licence refused, with the reason in
+        /// ErrorMsg.
+        /// </summary>
+        private void Connect()
+        {
+            string reason;
+            try
+            {
+                using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+                {
+                    if (!client.ConnectAsync(GetLastKeyFile(), int.Parse(GetKeyCache())).Wait(5000))
+                        throw new TimeoutException("no answer within 5 s");
+                    client.ReceiveTimeout = 5000;
+                    reason = new StreamReader(client.GetStream()).ReadLine() ?? "closed by the server";
+                }
+            }
+            catch (Exception ex)
+            {
+                reason = ex.GetBaseException().Message;
+            }
+            IsWaferMapValid = false;
+            hasError = true;
+            errorCodeValue |= 1;
+            errorMessage = "ERROR: Licence server " + GetLastKeyFile() + ":" + GetKeyCache() + " refused the licence: " + reason;
+        }
+
         #endregion
         #region Function
         private string[] ParseKeyPair(string data)

@@ -114,6 +114,23 @@ namespace Ixranix
             internal bool IsOutsideLimits(float d) => d < (float)Histogram.LLM || d > (float)Histogram.HLM;
         }
 
+        private sealed class ChartContext
+        {
+            public string ColumnName;
+
+            public Histo Histogram;
+
+            internal bool HasNumericValue(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
+
+            internal float ReadNumber(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
+
+            internal bool IsBelowLowerLimit(float d) => d < (float)Histogram.LLM;
+
+            internal bool IsAboveUpperLimit(float d) => d > (float)Histogram.HLM;
+
+            internal bool IsOutsideLimits(float d) => d < (float)Histogram.LLM || d > (float)Histogram.HLM;
+        }
+
         private sealed class ParametricFilter
         {
             public string ColumnName;

@@ -47,6 +47,8 @@ namespace Ixranix
         private Hashtable BinNameMap;
         private WindowsImpersonationContext ImpersonationContext;
         public string GroupField;
+        /// <summary>The name ChartSetup reads GroupField by: the probability chart's separator.</summary>
+        public string PSprtr { get => GroupField; set => GroupField = value; }
         private ushort CurrentSiteNumber;
         private sbyte CurrentScale;
         public DataTable TestCountTable_ForRepair;

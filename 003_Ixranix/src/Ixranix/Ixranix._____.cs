@@ -263,6 +263,12 @@ namespace Ixranix
         }
         #endregion
 
+        /// <summary>
+        /// The value of one raw row for Form1's chart statistics, which pick the rows whose DMTID
+        /// cell names the test ("DMTID" + its number): the row's value is in the column of that name.
+        /// </summary>
+        public float MTR2VirtualValue(DataRow r) => r.Field<float>(r[PropertyDictionary.SDF_Title_Name_DMTID].ToString());
+
         #region "GetGroupValues"
         /// <summary>
         /// Returns each distinct group value keyed by its string form; LOTINFO~ and SITEINFO~ keys

@@ -59,4 +59,19 @@ namespace Ixranix
             }
         }
     }
+
+    /// <summary>
+    /// The stacked wafer map joins the lot and wafer ids of its wafers with this separator and
+    /// trims the last one (Datalet.GetStackedMaps).
+    /// </summary>
+    public static class Config
+    {
+        public static class DefinitionMgr
+        {
+            public static class WaferMapMgr
+            {
+                public const string SplitChar_AVE = ",";
+            }
+        }
+    }
 }
