@@ -11,6 +11,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
+using Datalet = Ixranix.Datalet;
 
 
 
@@ -157,7 +158,7 @@ namespace Dalderen
         /// are silently ignored. The handler stays on the static worker, so it also receives
         /// progress from runs started by other instances.
         /// </summary>
-        public ProgressChangedEventHandler ProgressChangedEvent
+        public System.ComponentModel.ProgressChangedEventHandler ProgressChangedEvent
         {
             set
             {
@@ -282,7 +283,7 @@ namespace Dalderen
         /// Passes straight through to the Datalet and needs a live _Datalet, so call it only before
         /// Dispose and only when construction succeeded.
         /// </summary>
-        public Dictionary<string, List<WFDF>> GetWaferMaps()
+        public Dictionary<string, List<WaferMapData>> GetWaferMaps()
         {
             return _Datalet.GetWaferMaps();
         }
@@ -881,9 +882,9 @@ namespace Dalderen
                 _ErrorFlag = false;
                 _ErrorMsg = "";
                 if (_SingleFileFlag == true)
-                    _Datalet.ParseStdf(_StdfFileToBgwThr);
+                    { if (!_Datalet.OpenFiles(new string[] { _StdfFileToBgwThr }, false, true, false)) _Datalet.ExtractAll(); }
                 else
-                    _Datalet.ParseStdfs(_StdfFileArrayToBgwThr);
+                    { if (!_Datalet.OpenFiles(_StdfFileArrayToBgwThr, false, true, false)) _Datalet.ExtractAll(); }
 
                 if (_Datalet.ErrorFlag == false)
                 {
@@ -920,7 +921,7 @@ namespace Dalderen
                 _StdWaferInfo = new Hashtable();
                 _ErrorFlag = false;
                 _ErrorMsg = "";
-                _Datalet.ParseStdf(StdfFile);
+                if (!_Datalet.OpenFiles(new string[] { StdfFile }, false, true, false)) _Datalet.ExtractAll();
                 if (_Datalet.ErrorFlag == false)
                 {
                     if (_Datalet.LotInfoTable.Rows.Count > 0)
@@ -954,7 +955,7 @@ namespace Dalderen
                 _StdWaferInfo = new Hashtable();
                 _ErrorFlag = false;
                 _ErrorMsg = "";
-                _Datalet.ParseStdfs(StdfFileArray);
+                if (!_Datalet.OpenFiles(StdfFileArray, false, true, false)) _Datalet.ExtractAll();
                 if (_Datalet.ErrorFlag == false)
                 {
                     if (_Datalet.LotInfoTable.Rows.Count > 0)
