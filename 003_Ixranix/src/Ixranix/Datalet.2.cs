@@ -18,6 +18,7 @@ namespace Ixranix
         /// </summary>
         public Datalet(string ip, string port)
         {
+            cache = new SystemInfoCollector();
             // Reset the error state first so a failed setup below is the only thing that can leave
             // hasError true.
             errorMessage = "";
