@@ -18,6 +18,7 @@ namespace Ixranix
         /// </summary>
         public Datalet(string ip, string port)
         {
+            cache = new SystemInfoCollector();
             // Reset the error state first so a failed setup below is the only thing that can leave
             // hasError true.
             errorMessage = "";
@@ -31,7 +32,7 @@ namespace Ixranix
                 // reports replaces this state rather than being replaced by it.
                 this.SetExtractState(StatusCode.Initializing);
                 this.SetLastKeyFile(ip);
-                this.SetPort(port);
+                this.SetKeyCache(port);
                 this.Connect();
 
             }
@@ -44,17 +45,20 @@ namespace Ixranix
 
         }
 
-        private DataCache cache = new DataCache();
 
         /// <summary>
         /// 모든 Lot의 모든 wafer에 분석에 사용된 Separator
         /// </summary>
         public string GroupColumn = "●";
+        /// <summary>The name Form1 sets GroupColumn by: the capability report's separator.</summary>
+        public string CmpSprtr { get => GroupColumn; set => GroupColumn = value; }
 
         /// <summary>
         /// 모든 Lot의 모든 wafer에 분석에 사용된 Comment
         /// </summary>
         public string SubGroupColumn = "";
+        /// <summary>The name Form1 sets SubGroupColumn by: the capability report's comparator.</summary>
+        public string CmpCmptr { get => SubGroupColumn; set => SubGroupColumn = value; }
 
         /// <summary>
         /// PTR를 읽는지에 대한 여부
@@ -93,11 +97,15 @@ namespace Ixranix
         /// 모든 Lot에 대한 Test No에 대한 Test에 대한 상세정보 Separator(예전 사양이나 아직 호환성을 위해 있음)
         /// </summary>
         public string TestGroupColumn = "●";
+        /// <summary>The name Form1 sets TestGroupColumn by: the test Pareto's separator.</summary>
+        public string TpSprtr { get => TestGroupColumn; set => TestGroupColumn = value; }
 
         /// <summary>
         /// 모든 Lot에 대한 Test No에 대한 Bin에 대한 상세정보 Separator
         /// </summary>
         public string BinGroupColumn = "●";
+        /// <summary>The name Form1 sets BinGroupColumn by: the bin Pareto's separator.</summary>
+        public string BpSprtr { get => BinGroupColumn; set => BinGroupColumn = value; }
 
         /// <summary>
         /// 모든 Lot에 대한 TestHead에 대한 Separator
@@ -224,7 +232,6 @@ namespace Ixranix
         private bool HasWaferMap = false;
         private bool HasExistingTests = false;
         private int waferIndex = 0;
-        private int HeadIndex = 0;
         private string ChipLabel = "";
         private long TotalTestTime = 0L;
         private long MaxTestTime = 0L;
@@ -279,7 +286,6 @@ namespace Ixranix
         public bool AllRetestAll = true;
         public Dictionary<int, string> LotsRetestBinDict = new Dictionary<int, string>();
 
-        private string GroupField = "●";
         private int RetestIndex = 0;
 
         public bool Flag_PTR = true;
@@ -296,7 +302,6 @@ namespace Ixranix
         private int CurrentIndex = -1;
         private List<byte> AddedKeys = new List<byte>();
         private Dictionary<byte, int> EntryCounts = new Dictionary<byte, int>();
-        private int CurrentScale = 0;
         private object DefaultLotValue = System.DBNull.Value;
         private object DefaultWaferValue = System.DBNull.Value;
         private object DefaultSiteValue = System.DBNull.Value;
@@ -308,7 +313,6 @@ namespace Ixranix
         private Hashtable RowIndexByKey = new Hashtable();
         private Hashtable BinLimitMap = new Hashtable();
 
-        DataTable TestCountTable_ForRepair = new DataTable();
 
         private ReportMode ReportModeValue = default(ReportMode);
 

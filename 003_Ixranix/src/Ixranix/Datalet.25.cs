@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Drawing;
 using System.ComponentModel;
-using SumGen;
 using System.Text.RegularExpressions;
 using MathNet.Numerics.Statistics;
 using System.Drawing.Drawing2D;
@@ -493,15 +492,45 @@ namespace Ixranix
 
         private void SetKeyCache(string value)
         {
-            // This cache value is likewise mirrored into CachedKey, so update it only through this
+            // This cache value is likewise mirrored into TargetFile, so update it only through this
             // method.
             LogFolder = value;
-            CachedKey = LogFolder;
+            TargetFile = LogFolder;
         }
 
         private string GetKeyCache()
         {
             return LogFolder;
+        }
+
+        /// <summary>
+        /// Floating licence: opens a TCP connection to the licence server at the host and port the
+        /// ip/port constructor stored (GetLastKeyFile, GetKeyCache) and reads the server's one-line
+        /// answer. The server's protocol is not in the sources, so no answer grants a licence: a
+        /// failed connection, a refusal or any answer leaves the licence refused, with the reason in
+        /// ErrorMsg.
+        /// </summary>
+        private void Connect()
+        {
+            string reason;
+            try
+            {
+                using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+                {
+                    if (!client.ConnectAsync(GetLastKeyFile(), int.Parse(GetKeyCache())).Wait(5000))
+                        throw new TimeoutException("no answer within 5 s");
+                    client.ReceiveTimeout = 5000;
+                    reason = new StreamReader(client.GetStream()).ReadLine() ?? "closed by the server";
+                }
+            }
+            catch (Exception ex)
+            {
+                reason = ex.GetBaseException().Message;
+            }
+            IsWaferMapValid = false;
+            hasError = true;
+            errorCodeValue |= 1;
+            errorMessage = "ERROR: Licence server " + GetLastKeyFile() + ":" + GetKeyCache() + " refused the licence: " + reason;
         }
 
         #endregion
@@ -825,7 +854,7 @@ namespace Ixranix
 
                         CurrentStream = new System.IO.FileStream(FileNow, FileMode.Open, System.IO.FileAccess.Read);
                         DataFilePath = FileNow;
-                        FileWriteTime = File.GetLastWriteTime(FileNow);
+                        SetupTime = File.GetLastWriteTime(FileNow);
                         // WaferId holds the file size in megabytes with two decimals. For example,
                         // 3,145,728 bytes gives "3.00 MB".
                         WaferId = (CurrentStream.Length / 1024.0 / 1024.0).ToString("F2") + " MB";

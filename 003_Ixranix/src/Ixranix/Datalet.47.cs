@@ -1,10 +1,6 @@
-using Ixranix.SubEqp;
 using NDF;
-using CALRERA_EngineeringTool.SubForms;
-using CALRERA_EngineeringTool.SubPrograms;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using nChart;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -115,6 +111,23 @@ namespace Ixranix
             /// <summary>
             /// Strict comparisons, as in RangeFilter: values equal to a limit count as inside.
             /// </summary>
+            internal bool IsOutsideLimits(float d) => d < (float)Histogram.LLM || d > (float)Histogram.HLM;
+        }
+
+        private sealed class ChartContext
+        {
+            public string ColumnName;
+
+            public Histo Histogram;
+
+            internal bool HasNumericValue(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
+
+            internal float ReadNumber(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
+
+            internal bool IsBelowLowerLimit(float d) => d < (float)Histogram.LLM;
+
+            internal bool IsAboveUpperLimit(float d) => d > (float)Histogram.HLM;
+
             internal bool IsOutsideLimits(float d) => d < (float)Histogram.LLM || d > (float)Histogram.HLM;
         }
 
