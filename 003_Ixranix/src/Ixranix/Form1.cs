@@ -32,25 +32,13 @@ namespace Ixranix
         string[] StartupFiles;
         int LanguageIndex;
 
-        static string CurrentVersion;
-        static string[] ProductNames;
-        static string[] ProductEditions;
-        static string[] NullMarkers;
 
         #region 静态变量
-        /// <summary>
-        /// The public static fields in this region belong to the type, not to a window. Other
-        /// classes can read and replace them, and a second Form1 would overwrite the first one's
-        /// values.
-        /// </summary>
-        public static LocalConfig AppConfig;
 
-        public static int PartInfoColumnCnt;
 
         int SocketTimeoutMs;
         bool ShowTips;
 
-        public static Datalet DataStore;
         #endregion
 
         #region 内部变量
@@ -72,8 +60,6 @@ namespace Ixranix
         bool SuppressErrorDialog;
         bool IsCancelled;
 
-        public static bool SplitExcelMap;
-        public static int OriginLocation;
 
         public bool SoftwareAutoUpdate;
 
@@ -84,15 +70,8 @@ namespace Ixranix
 
         static public DataTable SelectedTestsForChart;
 
-        DateTime RunStartTime;
 
         #region 下载任务执行进度
-        /// <summary>
-        /// Static flags are shared by all instances and by any worker thread that touches them.
-        /// They have no volatile or lock here, so a write from one thread is not guaranteed to be
-        /// seen promptly by another.
-        /// </summary>
-        public static bool CancelNextFile, ExtractStatus;
         bool IsDataLoaded;
         bool ShowChipIdColumn;
         #endregion
@@ -103,7 +82,6 @@ namespace Ixranix
         /// sees whatever was assigned last. Callers must expect null before any data is loaded.
         /// </summary>
         public static DataTable CurrentRawdataTable, CurrentTestInfoTable;
-        public static int CurrentRawTableIndex;
         #endregion
 
         DataSet SourceDataSet;
@@ -115,26 +93,20 @@ namespace Ixranix
         /// element type only fails at that cast.
         /// </summary>
         public static ArrayList GroupColumns, GroupColumnsFull;
-        public static bool SetupWindowStatus;
 
         string[] filterColumns;
 
-        public static string CurrentReport;
 
         bool HasUnsavedChanges;
         string LastSelectedFile;
 
-        public static string CurrentGroupValue;
 
-        public static string CurrentSeperateValue;
 
         /// <summary>
         /// Static and shared with the selection windows; both stay null until assigned.
         /// </summary>
         public static DataTable AllTestsTable, SelectedTestsTable;
 
-        public static bool TestSelectWindowStatus;
-        public static bool FilterWinFirstRun;
 
         ReportBuilder reportBuilder;
 
@@ -150,19 +122,14 @@ namespace Ixranix
 
         protected bool AddFileFlag;
 
-        public static string NewDistributionGroupName;
 
         string LastFilterText;
 
         #region 报告导出
-        public static string BinReportType, BinReportFormat;
         #endregion
 
-        public static bool BinReportWinStatus;
 
-        public static bool TextSumWinStatus;
 
-        public static string TextSumMirCfg;
 
         #endregion
 
@@ -170,16 +137,6 @@ namespace Ixranix
 
         int ChartScaleIndex;
 
-        /// <summary>
-        /// The first member has value 0, so an unassigned ChartDisplayRangeMode field starts as
-        /// FullData.
-        /// </summary>
-        internal enum ChartDisplayRangeMode
-        {
-            FullData,
-            Selection,
-            Plimit
-        }
 
         /// <summary>
         /// Never explicitly set here, so it starts as FullData until code assigns it.
@@ -250,8 +207,6 @@ namespace Ixranix
         private ToolStripMenuItem MenuSettings;
         private ToolStripMenuItem helpMenuItem;
         private StatusStrip statusBar;
-        private ToolStripStatusLabel statusLabel;
-        private ToolStripProgressBar progressBar;
         private ToolStripMenuItem viewMenuItem;
         private ToolStripMenuItem filterMenuItem;
         private ToolStripMenuItem groupMenuItem;
@@ -307,7 +262,6 @@ namespace Ixranix
         private DataGridView GridDetail;
         private ToolStripMenuItem exportToolMenuItem;
         private SplitContainer bottomSplitter;
-        private DataGridView LotGrid;
         private DataGridView statsGrid;
         private ToolStripMenuItem windowMenuItem;
         private ToolStripMenuItem helpContentsMenuItem;
@@ -562,9 +516,6 @@ namespace Ixranix
         private ToolStripMenuItem chartHelpMenuItem;
         private Button chartApplyButton;
         private ToolStripComboBox chartIndexComboBox;
-        private BackgroundWorker DllUpdateWorker;
-        private ToolStripSeparator MenuSeparator;
-        private OpenFileDialog InputFileDialog;
         private Button loadButton;
         private ToolStripMenuItem recentFilesMenuItem;
         private Button resetButton;
@@ -637,13 +588,5 @@ namespace Ixranix
         int ProcessedCount;
         bool PluginsLoaded;
         int PluginCount;
-        /// <summary>
-        /// These collections are declared without initializers and stay null until assigned. Check
-        /// them for null before use.
-        /// </summary>
-        List<Type> KnownTypes;
-        List<MethodInfo> MethodList;
-        List<object> ObjectCache;
-        List<string> PluginFilters;
     }
 }
