@@ -1,6 +1,4 @@
 using Ixranix.ExportUtil;
-using SumGen;
-using SumGen.SummaryClass;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,8 +9,6 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using wmv;
-using wmv.Drawer;
 using Ixranix.Properties;
 using NDF;
 

@@ -189,11 +189,11 @@ namespace Ixranix
                         // picking in one would move the others. Binding only while DataSource is
                         // null keeps the user's choice on later visits to the tab.
                         if (groupComboBox.DataSource == null)
-                            groupComboBox.DataSource = this.GroupColumnsFull.ToArray();
+                            groupComboBox.DataSource = GroupColumnsFull.ToArray();
                         if (filterColumnComboBox.DataSource == null)
-                            filterColumnComboBox.DataSource = this.GroupColumnsFull.ToArray();
+                            filterColumnComboBox.DataSource = GroupColumnsFull.ToArray();
                         if (sortColumnComboBox.DataSource == null)
-                            sortColumnComboBox.DataSource = this.GroupColumnsFull.ToArray();
+                            sortColumnComboBox.DataSource = GroupColumnsFull.ToArray();
                         statusLabel.Text = "Lot Info Table";
                     }
                     else
@@ -243,7 +243,7 @@ namespace Ixranix
                         chartIndexComboBox.Text = chartTypeBox.Text;
                         chartIndexComboBox.Visible = true;
                         reportIndexCombo.Visible = true;
-                        statusLabel.Text = "測試項資料表：" + this.CurrentTestInfoTable.Rows.Count.ToString() + " 項";
+                        statusLabel.Text = "測試項資料表：" + CurrentTestInfoTable.Rows.Count.ToString() + " 項";
                     }
                     else
                     {
@@ -256,7 +256,7 @@ namespace Ixranix
                         if (limitColumnComboBox.DataSource == null)
                         {
                             ArrayList gridc = new ArrayList();
-                            foreach (object x in this.GroupColumnsFull)
+                            foreach (object x in GroupColumnsFull)
                             {
                                 // Blank entries are left out here, unlike the other lists bound
                                 // from GroupColumnsFull.
@@ -268,7 +268,7 @@ namespace Ixranix
                             limitColumnComboBox.DataSource = gridc.ToArray();
                         }
                         reportIndexCombo.Visible = true;
-                        statusLabel.Text = "測試項資料表：" + this.CurrentTestInfoTable.Rows.Count.ToString() + " 項，僅顯示兩個以上WAFER被切選出來者";
+                        statusLabel.Text = "測試項資料表：" + CurrentTestInfoTable.Rows.Count.ToString() + " 項，僅顯示兩個以上WAFER被切選出來者";
                     }
                     else
                     {
@@ -279,7 +279,7 @@ namespace Ixranix
                     if (ExtractStatus)
                     {
                         if (scatterSeparatorBox.DataSource == null)
-                            scatterSeparatorBox.DataSource = this.GroupColumnsFull.ToArray();
+                            scatterSeparatorBox.DataSource = GroupColumnsFull.ToArray();
 
                         chartIndexComboBox.Items.Clear();
                         foreach (var x in ScatterAxisComboBox.Items)
@@ -290,7 +290,7 @@ namespace Ixranix
                         chartIndexComboBox.Visible = true;
 
                         reportIndexCombo.Visible = true;
-                        statusLabel.Text = "測試項資料表：" + this.CurrentTestInfoTable.Rows.Count.ToString() + " 項，僅顯示兩個以上WAFER被切選出來者";
+                        statusLabel.Text = "測試項資料表：" + CurrentTestInfoTable.Rows.Count.ToString() + " 項，僅顯示兩個以上WAFER被切選出來者";
                     }
                     else
                     {
@@ -301,7 +301,7 @@ namespace Ixranix
                     if (ExtractStatus)
                     {
                         if (firstSeparatorBox.DataSource == null)
-                            firstSeparatorBox.DataSource = this.GroupColumnsFull.ToArray();
+                            firstSeparatorBox.DataSource = GroupColumnsFull.ToArray();
                         chartIndexComboBox.Items.Clear();
                         foreach (var x in rowComboBox.Items)
                         {
@@ -311,7 +311,7 @@ namespace Ixranix
                         chartIndexComboBox.Visible = true;
 
                         reportIndexCombo.Visible = true;
-                        statusLabel.Text = "測試項資料表：" + this.CurrentTestInfoTable.Rows.Count.ToString() + " 項，僅顯示兩個以上WAFER被切選出來者";
+                        statusLabel.Text = "測試項資料表：" + CurrentTestInfoTable.Rows.Count.ToString() + " 項，僅顯示兩個以上WAFER被切選出來者";
                     }
                     else
                     {
@@ -323,7 +323,7 @@ namespace Ixranix
                     {
                         reportIndexCombo.Visible = true;
                         if (exportFormatComboBox.DataSource == null)
-                            exportFormatComboBox.DataSource = this.GroupColumnsFull.ToArray();
+                            exportFormatComboBox.DataSource = GroupColumnsFull.ToArray();
                         chartIndexComboBox.Items.Clear();
                         foreach (var x in ComboChart.Items)
                         {

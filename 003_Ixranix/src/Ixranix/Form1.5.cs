@@ -117,7 +117,7 @@ namespace Ixranix
         /// per-group statistics for every selected test, then opens a modeless WPF chart window
         /// with them.
         /// </summary>
-        private void OpenChartWindow(ChartTypes charttype)
+        private void OpenChartWindow(Garmevio.Models.ChartTypes charttype)
         {
             statusLabel.Text = PropertyDictionary.NSTR_WaitForChartSelection;
             dfwin.FilterOrSelect = false;
@@ -189,13 +189,13 @@ namespace Ixranix
         {
             // Tab indices are hard-coded and must follow the tab order of MainTabs.
             MainTabs.SelectedIndex = 6;
-            OpenChartWindow(ChartTypes.HistogramUnit);
+            OpenChartWindow(Garmevio.Models.ChartTypes.Histo);
         }
 
         private void OnTrendChartClick(object sender, EventArgs e)
         {
             MainTabs.SelectedIndex = 7;
-            OpenChartWindow(ChartTypes.ScatterUnit);
+            OpenChartWindow(Garmevio.Models.ChartTypes.Scatter);
         }
 
         private void OnSummaryTabClick(object sender, EventArgs e)
@@ -206,13 +206,13 @@ namespace Ixranix
         private void OnHistogramChartClick(object sender, EventArgs e)
         {
             MainTabs.SelectedIndex = 9;
-            OpenChartWindow(ChartTypes.BoxPlotLot);
+            OpenChartWindow(Garmevio.Models.ChartTypes.Boxp);
         }
 
         private void OnBoxChartClick(object sender, EventArgs e)
         {
             MainTabs.SelectedIndex = 10;
-            OpenChartWindow(ChartTypes.HistogramLot);
+            OpenChartWindow(Garmevio.Models.ChartTypes.Cumulative);
         }
 
         private void OnCreateRunSequenceClick(object sender, EventArgs e)

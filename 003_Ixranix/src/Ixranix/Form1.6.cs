@@ -10,7 +10,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Xml.Serialization;
 using Charting;
-using Word2Pdf;
 
 using NPOI.HSSF.UserModel;
 using NPOI.POIFS.FileSystem;
@@ -222,12 +221,12 @@ namespace Ixranix
             if (!pb.IsAccessible)
             {
                 pb.IsAccessible = true;
-                pb.BorderStyle = BorderStyle.FixedSingle;
+                pb.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             }
             else
             {
                 pb.IsAccessible = false;
-                pb.BorderStyle = BorderStyle.None;
+                pb.BorderStyle = System.Windows.Forms.BorderStyle.None;
             }
         }
         /// <summary>

@@ -301,11 +301,11 @@ namespace Ixranix
                 if(chartData.NewMedian[n].HasValue)
                 {
                     boxPlots[n] = new BoxPlotAttribute();
-                    boxPlots[n].Median = (Double)(chartData.NewMedian[n]);
-                    boxPlots[n].Q1 = (Double)(chartData.NewQ1[n]);
-                    boxPlots[n].Q3 = (Double)(chartData.NewQ3[n]);
-                    boxPlots[n].LTail = (Double)(chartData.NewLTail[n]);
-                    boxPlots[n].UTail = (Double)(chartData.NewUTail[n]);
+                    boxPlots[n].Median = (float)(chartData.NewMedian[n]);
+                    boxPlots[n].Q1 = (float)(chartData.NewQ1[n]);
+                    boxPlots[n].Q3 = (float)(chartData.NewQ3[n]);
+                    boxPlots[n].LTail = (float)(chartData.NewLTail[n]);
+                    boxPlots[n].UTail = (float)(chartData.NewUTail[n]);
                 }
                 else
                 {
@@ -594,11 +594,11 @@ namespace Ixranix
                             if(chartData.NewMedian[n].HasValue)
                             {
                                 boxPlots[n] = new BoxPlotAttribute();
-                                boxPlots[n].Median = (Double)(chartData.NewMedian[n]);
-                                boxPlots[n].Q1 = (Double)(chartData.NewQ1[n]);
-                                boxPlots[n].Q3 = (Double)(chartData.NewQ3[n]);
-                                boxPlots[n].LTail = (Double)(chartData.NewLTail[n]);
-                                boxPlots[n].UTail = (Double)(chartData.NewUTail[n]);
+                                boxPlots[n].Median = (float)(chartData.NewMedian[n]);
+                                boxPlots[n].Q1 = (float)(chartData.NewQ1[n]);
+                                boxPlots[n].Q3 = (float)(chartData.NewQ3[n]);
+                                boxPlots[n].LTail = (float)(chartData.NewLTail[n]);
+                                boxPlots[n].UTail = (float)(chartData.NewUTail[n]);
                             }
                             else
                             {
