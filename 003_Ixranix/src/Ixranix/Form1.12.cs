@@ -499,7 +499,7 @@ namespace Ixranix
             }
         }
 
-        private void Grid_RowPostPaint(object sender, System.Windows.Forms.DataGridViewRowPostPaintEventArgs e)
+        private void OnGridRowPostPaint(object sender, System.Windows.Forms.DataGridViewRowPostPaintEventArgs e)
         {
             // 显示行数，行头定制
             DataGridView grid = (DataGridView)sender;

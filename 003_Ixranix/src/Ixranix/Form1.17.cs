@@ -43,7 +43,7 @@ namespace Ixranix
         /// The separator must be set before the summaries are built so that the DataStore builders
         /// pick it up; tab is used when the result is meant for copying.
         /// </summary>
-        private void SimpleSummary(bool copy = true)
+        private void ConvertControlWindowButton(bool copy = true)
         {
             if (copy)
                 DataStore.BinSeparator = "\t";

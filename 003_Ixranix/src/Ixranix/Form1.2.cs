@@ -110,7 +110,7 @@ namespace Ixranix
         /// changing the scroll position repaints the grid, and without clearing it the reset would
         /// repeat on every paint.
         /// </summary>
-        private void Dgw_RrawData_Paint(object sender, PaintEventArgs e)
+        private void ScrollGridToMiddleOnPaint(object sender, PaintEventArgs e)
         {
             if (IsFilterActive)
             {
@@ -463,7 +463,7 @@ namespace Ixranix
         /// Percentages above 100 are clamped for the bar, while the label still shows the raw
         /// value, for example "120%".
         /// </summary>
-        private void ReportDataProgress(object sender, ProgressChangedEventArgs e)
+        private void OnExtractionProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             //更新「讀檔」進度條
             if (e.ProgressPercentage > 100)
@@ -473,7 +473,7 @@ namespace Ixranix
             timeStatusLabel.Text = e.ProgressPercentage.ToString() + "%";
             StatusProgress.Text = DataStore.CurrentFile;
         }
-        private void RunAnalyzeTaskProcess_CLICK(object sender, ProgressChangedEventArgs e)
+        private void OnProgressPercentChanged(object sender, ProgressChangedEventArgs e)
         {
             if (e.ProgressPercentage > 100)
                 progressBar.Value = 100;
@@ -482,7 +482,7 @@ namespace Ixranix
             timeStatusLabel.Text = e.ProgressPercentage.ToString() + "%";
         }
         //解析STDF完成，如果是取消操作也算OK(不會發生error)
-        private void DataProcessingCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void OnExtractionCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // An error takes precedence over both cancel and success. ExtractStatus has stayed
             // false since the run started in both the error and cancel paths, so they reach the

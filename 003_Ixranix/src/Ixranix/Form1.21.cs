@@ -12,6 +12,12 @@ namespace Ixranix
     {
         private sealed partial class ChartTestLabelContext
         {
+            public string ImageUrl;
+            public ChartTestContext Context;
+            private ChartTestContext EDBYRder9O => Context;
+
+            internal void AddChartImage() => AddPictureThumbnailToLimitPanel();
+
             internal void AddPictureThumbnailToLimitPanel()
             {
                 PictureBox picture = new PictureBox();
@@ -24,6 +30,45 @@ namespace Ixranix
                 picture.Tag = new int[] { Form1.SelectedTestsForChart.Rows.IndexOf(EDBYRder9O.j8KYsiTolf), EDBYRder9O.Owner.ChartOffset };
                 picture.ContextMenuStrip = EDBYRder9O.Owner.pictureMenu;
                 EDBYRder9O.Owner.limitFlowPanel.Controls.Add(picture);
+            }
+        }
+
+        private sealed class ChartTestContext
+        {
+            public Form1 Owner;
+            public DataRow Row;
+            public DataRow j8KYsiTolf => Row;
+        }
+
+        private sealed class ChartTestImageContext
+        {
+            public string ImagePath;
+            public ChartTestContext Context;
+
+            internal void AddChartImage() => new ChartTestLabelContext { ImageUrl = ImagePath, Context = Context }.AddChartImage();
+        }
+
+        private sealed class ChartRowContext
+        {
+            public Form1 Owner;
+            public DataRow TestRow;
+        }
+
+        private sealed class ChartDispatch
+        {
+            public string ImagePath;
+            public ChartRowContext Context;
+
+            internal void AddChartImage()
+            {
+                PictureBox picture = new PictureBox();
+                picture.ImageLocation = ImagePath;
+                picture.Width = Context.Owner.chartWidth;
+                picture.Height = Context.Owner.chartHeight;
+                picture.Click += new EventHandler(Context.Owner.TogglePictureBorder);
+                picture.Tag = new int[] { Form1.SelectedTestsForChart.Rows.IndexOf(Context.TestRow), (int)Context.Owner.ChartRangeMode };
+                picture.ContextMenuStrip = Context.Owner.pictureMenu;
+                Context.Owner.chartFlowPanel.Controls.Add(picture);
             }
         }
 

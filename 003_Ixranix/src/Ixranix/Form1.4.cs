@@ -356,7 +356,7 @@ namespace Ixranix {
         /// the cell is DBNull. Returns null when v is past the last row, so callers must check for
         /// null.
         /// </summary>
-        private TestStatisticalClass CreateTestStatistics(int v) {
+        private TestStatisticalClass BuildTestStatistics(int v) {
             if (v < CurrentTestInfoTable.Rows.Count) {
                 DataRow _row = CurrentTestInfoTable.Rows[v];
                 TestStatisticalClass _test = new TestStatisticalClass() {
@@ -384,7 +384,7 @@ namespace Ixranix {
         /// _tempGroupRDVal and StatisticalGroups, and _floatValue must hold at least one value, or
         /// the indexing below throws. The caller's list is sorted and then emptied.
         /// </summary>
-        private void ComputeGroupStatistics(string v, List<float> _floatValue, TestStatisticalClass _ts_test, Dictionary<string, List<float?>> _tempGroupRDVal) {
+        private void GetStatisticalData(string v, List<float> _floatValue, TestStatisticalClass _ts_test, Dictionary<string, List<float?>> _tempGroupRDVal) {
             string _groupKey = v;
             // Values are appended before sorting, so the running list keeps them in their original
             // order.

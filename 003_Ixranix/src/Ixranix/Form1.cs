@@ -54,6 +54,8 @@ namespace Ixranix
         string TreeViewAListSelectedPath;
         string TreeViewBListSelectedPath;
         string ConfigDirectory;
+        string LEshhPpmYH, SBvhTtituy, gosPath, WSummPath, ChartSavePath, chartImageFolder, openFolderPath;
+        bool IRGIX2Q1d5;
 
         bool IsReady;
         bool IsExtracting;
@@ -588,5 +590,116 @@ namespace Ixranix
         int ProcessedCount;
         bool PluginsLoaded;
         int PluginCount;
+
+        /// <summary>
+        /// Column names of the raw, wafer and part count tables, as PopulateWaferInfo writes them.
+        /// </summary>
+        public const string X_Coordinate = "XCoord", Y_Coordinate = "YCoord", Index_Col = "wafID", Lot_No_Index = "lotIndex",
+            Wafer_No = "rid", TestProgram_No = "lotIndex1", Month_Lot_Total_UPH_File = "goodCount", Month_Lot_UPH_File = "rtestCount",
+            Day_Lot_Total_UPH_File = "tstdCount", Day_Lot_UPH_File = "tstdYield", Day_Lot_Effective_UPH_File = "rTestYield";
+
+        public Form1()
+        {
+            InitializeComponent();
+            InitializeAppConfig();
+            if (AppConfig.LicenseSetting.LicenseType == LicenseTypes.Floating)
+                DataStore = new Datalet(AppConfig.LicenseSetting.Host, AppConfig.LicenseSetting.Port);
+            else
+                DataStore = new Datalet();
+            SplitExcelMap = AppConfig.WaferMapSetting.SplitToSheets;
+            DataStore.Flag_FTR = AppConfig.ExtractionSetting.ParseFTR;
+            DataStore.Flag_MPR = AppConfig.ExtractionSetting.ParseMPR;
+            DataStore.Flag_PTR = AppConfig.ExtractionSetting.ParsePTR;
+            DataStore.Flag_TrimTName = AppConfig.ExtractionSetting.TrimTestName;
+            DataStore.ChipID_DTR_Filter = AppConfig.ExtractionSetting.ChipID_DTR_Filter;
+            TestKeyMode = AppConfig.ExtractionSetting.TestKey;
+            DataStore.TK_Type = TestKeyMode;
+            DataStore.ChipIdType = AppConfig.ExtractionSetting.ChipIdType == ChipIdTypes.DTR ? "DTR" : "UID";
+
+            dfwin = new DataFilterWin(AppConfig);
+            tswin = new TestSelectWindow();
+
+            reportWorker.WorkerReportsProgress = true;
+            reportWorker.WorkerSupportsCancellation = true;
+            reportWorker.DoWork += ExtractWorkerDoWork;
+            reportWorker.RunWorkerCompleted += OnExtractionCompleted;
+            reportWorker.ProgressChanged += OnExtractionProgressChanged;
+            ProgressWorker = new BackgroundWorker();
+            ProgressWorker.WorkerReportsProgress = true;
+            WireLoaderEvents();
+
+            CurrentVersion = Application.ProductVersion;
+            ConfigDirectory = openFolderPath = Application.StartupPath + @"\";
+            LEshhPpmYH = Application.StartupPath + @"\Temp";
+            SBvhTtituy = ChartSavePath = chartImageFolder = gosPath = LEshhPpmYH + @"\";
+            WSummPath = Application.StartupPath + @"\SUMMARYALL";
+            System.IO.Directory.CreateDirectory(LEshhPpmYH);
+            System.IO.Directory.CreateDirectory(WSummPath);
+            SocketTimeoutMs = 1000;
+            RowLimit = 100;
+            ChartLineWidth = 1;
+            GridColor = SystemColors.ControlDark;
+            SelectedRowHeaderFont = new Font(Font, FontStyle.Bold);
+            GroupColumns = GetSummaryColumnNames();
+            GroupColumnsFull = GetDetailColumnNames();
+            ComboFilterA.DataSource = GroupColumns.ToArray();
+            ComboFilterB.DataSource = GroupColumns.ToArray();
+
+            KnownTypes = new List<Type>();
+            MethodList = new List<MethodInfo>();
+            ObjectCache = new List<object>();
+            PluginFilters = new List<string>();
+            TabPages = new TabPage[10];
+            SetExtraTabsAttached(false);
+            LoadPluginMenu();
+            statusLabel.Text = DataStore.ErrorMsg;
+        }
+
+        public Form1(string[] args) : this()
+        {
+            StartupFiles = args;
+            LoadInputFiles(StartupFiles);
+        }
+
+        /// <summary>
+        /// After a filter or a test choice: the chart selection is taken again from the test info
+        /// table and the selection saved for it, as after an extraction.
+        /// </summary>
+        private void ApplyTestSelection()
+        {
+            SelectedTestsForChart = CurrentTestInfoTable.Copy();
+            RestoreDefaultTestsForAnalysis();
+        }
+
+        private void ApplyFilterToTables() => ApplyTestSelection();
+        private void RefreshFilteredData() => ApplyTestSelection();
+        private void setSelectedTestsForChart() => ApplyTestSelection();
+        private void CreateSelectedTestForChart() => ApplyTestSelection();
+        private void vECLMppotS() => ApplyTestSelection();
+        private void DataGridViewColumnInitialize() => ApplyTestSelection();
+
+        private void J1QLs0nyan(bool enabled) => SetLotControlsEnabled(enabled);
+        private void OKDialog(bool enabled) => SetLotControlsEnabled(enabled);
+
+        private void UpdateBinCombine(bool combine) => AggregateAllLots();
+
+        /// <summary>
+        /// Clears the chart panels before another result table or extraction fills them.
+        /// </summary>
+        private void ResetViewers()
+        {
+            foreach (FlowLayoutPanel panel in new FlowLayoutPanel[] { chartFlowPanel, limitFlowPanel, scatterPanel, historyFlowPanel, binOccurrencePanel, variabilityPanel, groupFlowPanel, filterFlowPanel, sortFlowPanel, exportFlowPanel })
+                panel.Controls.Clear();
+        }
+
+        /// <summary>
+        /// A table of more than 500 columns is shown RowLimit * 2 columns at a time, starting at
+        /// the first; CurrentTable_Use_Visible pages on from there.
+        /// </summary>
+        private void HandleWideTable()
+        {
+            SelectedRowIndex = 0;
+            PageIndex = RowLimit * 2 - 1;
+        }
     }
 }
