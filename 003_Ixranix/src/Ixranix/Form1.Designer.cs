@@ -70,6 +70,7 @@ namespace Ixranix
             this.sortMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.printMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.replaceMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.filterClearMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.reportsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.pasteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.summaryMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -86,8 +87,8 @@ namespace Ixranix
             this.toolsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.mergeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.splitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.exportSplitExcelMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.exportSplitPdfMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.findMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.chartSplitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.chartSplitOptionMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.chartHelpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -130,7 +131,6 @@ namespace Ixranix
             this.selectAllToolButton = new System.Windows.Forms.ToolStripButton();
             this.gridSplitButton = new System.Windows.Forms.ToolStripSplitButton();
             this.stopToolButton = new System.Windows.Forms.ToolStripButton();
-            this.showLegendToolButton = new System.Windows.Forms.ToolStripButton();
             this.reportIndexCombo = new System.Windows.Forms.ToolStripComboBox();
             this.compareOptionCombo = new System.Windows.Forms.ToolStripComboBox();
             this.sizeToolComboBox = new System.Windows.Forms.ToolStripComboBox();
@@ -485,6 +485,7 @@ namespace Ixranix
             // 
             // MenuReport
             // 
+            this.MenuReport.Enabled = false;
             this.MenuReport.Name = "MenuReport";
             this.MenuReport.Size = new System.Drawing.Size(210, 22);
             this.MenuReport.Text = "&Run";
@@ -513,6 +514,7 @@ namespace Ixranix
             // 
             // filterResetMenuItem
             // 
+            this.filterResetMenuItem.Enabled = false;
             this.filterResetMenuItem.Name = "filterResetMenuItem";
             this.filterResetMenuItem.Size = new System.Drawing.Size(210, 22);
             this.filterResetMenuItem.Text = "R&eset";
@@ -520,6 +522,7 @@ namespace Ixranix
             // 
             // filterDeleteMenuItem
             // 
+            this.filterDeleteMenuItem.Enabled = false;
             this.filterDeleteMenuItem.Name = "filterDeleteMenuItem";
             this.filterDeleteMenuItem.Size = new System.Drawing.Size(210, 22);
             this.filterDeleteMenuItem.Text = "Remove d&uplicate dies";
@@ -527,6 +530,7 @@ namespace Ixranix
             // 
             // filterEditMenuItem
             // 
+            this.filterEditMenuItem.Enabled = false;
             this.filterEditMenuItem.Name = "filterEditMenuItem";
             this.filterEditMenuItem.Size = new System.Drawing.Size(210, 22);
             this.filterEditMenuItem.Text = "Data &manager...";
@@ -534,6 +538,7 @@ namespace Ixranix
             // 
             // selectContextNoneMenuItem
             // 
+            this.selectContextNoneMenuItem.Enabled = false;
             this.selectContextNoneMenuItem.Name = "selectContextNoneMenuItem";
             this.selectContextNoneMenuItem.Size = new System.Drawing.Size(210, 22);
             this.selectContextNoneMenuItem.Text = "Unify duplicate &tests";
@@ -541,6 +546,7 @@ namespace Ixranix
             // 
             // compareMenuItem
             // 
+            this.compareMenuItem.Enabled = false;
             this.compareMenuItem.Name = "compareMenuItem";
             this.compareMenuItem.Size = new System.Drawing.Size(210, 22);
             this.compareMenuItem.Text = "Re&load bin data";
@@ -548,6 +554,7 @@ namespace Ixranix
             // 
             // restoreMenuItem
             // 
+            this.restoreMenuItem.Enabled = false;
             this.restoreMenuItem.Name = "restoreMenuItem";
             this.restoreMenuItem.Size = new System.Drawing.Size(210, 22);
             this.restoreMenuItem.Text = "&Setup...";
@@ -555,6 +562,7 @@ namespace Ixranix
             // 
             // importMenuItem
             // 
+            this.importMenuItem.Enabled = false;
             this.importMenuItem.Name = "importMenuItem";
             this.importMenuItem.Size = new System.Drawing.Size(210, 22);
             this.importMenuItem.Text = "Test fail c&ount";
@@ -562,6 +570,7 @@ namespace Ixranix
             // 
             // showLegendMenuItem
             // 
+            this.showLegendMenuItem.Enabled = false;
             this.showLegendMenuItem.Name = "showLegendMenuItem";
             this.showLegendMenuItem.Size = new System.Drawing.Size(210, 22);
             this.showLegendMenuItem.Text = "Detail col&umns";
@@ -579,6 +588,7 @@ namespace Ixranix
             // 
             // clearMenuItem
             // 
+            this.clearMenuItem.Enabled = false;
             this.clearMenuItem.Name = "clearMenuItem";
             this.clearMenuItem.Size = new System.Drawing.Size(210, 22);
             this.clearMenuItem.Text = "&Delete";
@@ -586,6 +596,7 @@ namespace Ixranix
             // 
             // selectAllMenuItem
             // 
+            this.selectAllMenuItem.Enabled = false;
             this.selectAllMenuItem.Name = "selectAllMenuItem";
             this.selectAllMenuItem.Size = new System.Drawing.Size(210, 22);
             this.selectAllMenuItem.Text = "&Edit";
@@ -593,6 +604,7 @@ namespace Ixranix
             // 
             // helpAboutMenuItem
             // 
+            this.helpAboutMenuItem.Enabled = false;
             this.helpAboutMenuItem.Name = "helpAboutMenuItem";
             this.helpAboutMenuItem.Size = new System.Drawing.Size(210, 22);
             this.helpAboutMenuItem.Text = "&Properties...";
@@ -621,6 +633,7 @@ namespace Ixranix
             // 
             // windowMenuItem
             // 
+            this.windowMenuItem.Enabled = false;
             this.windowMenuItem.Name = "windowMenuItem";
             this.windowMenuItem.Size = new System.Drawing.Size(210, 22);
             this.windowMenuItem.Text = "&Pareto";
@@ -628,6 +641,7 @@ namespace Ixranix
             // 
             // zoomMenuItem
             // 
+            this.zoomMenuItem.Enabled = false;
             this.zoomMenuItem.Name = "zoomMenuItem";
             this.zoomMenuItem.Size = new System.Drawing.Size(210, 22);
             this.zoomMenuItem.Text = "&Scatter";
@@ -635,6 +649,7 @@ namespace Ixranix
             // 
             // propertiesMenuItem
             // 
+            this.propertiesMenuItem.Enabled = false;
             this.propertiesMenuItem.Name = "propertiesMenuItem";
             this.propertiesMenuItem.Size = new System.Drawing.Size(210, 22);
             this.propertiesMenuItem.Text = "&Variability";
@@ -642,6 +657,7 @@ namespace Ixranix
             // 
             // undoMenuItem
             // 
+            this.undoMenuItem.Enabled = false;
             this.undoMenuItem.Name = "undoMenuItem";
             this.undoMenuItem.Size = new System.Drawing.Size(210, 22);
             this.undoMenuItem.Text = "P&robability";
@@ -660,6 +676,7 @@ namespace Ixranix
             // 
             // redoMenuItem
             // 
+            this.redoMenuItem.Enabled = false;
             this.redoMenuItem.Name = "redoMenuItem";
             this.redoMenuItem.Size = new System.Drawing.Size(210, 22);
             this.redoMenuItem.Text = "&Histogram window...";
@@ -667,6 +684,7 @@ namespace Ixranix
             // 
             // selectAllMenuItemAlt
             // 
+            this.selectAllMenuItemAlt.Enabled = false;
             this.selectAllMenuItemAlt.Name = "selectAllMenuItemAlt";
             this.selectAllMenuItemAlt.Size = new System.Drawing.Size(210, 22);
             this.selectAllMenuItemAlt.Text = "&Trend window...";
@@ -674,6 +692,7 @@ namespace Ixranix
             // 
             // selectFilterMenuItem
             // 
+            this.selectFilterMenuItem.Enabled = false;
             this.selectFilterMenuItem.Name = "selectFilterMenuItem";
             this.selectFilterMenuItem.Size = new System.Drawing.Size(210, 22);
             this.selectFilterMenuItem.Text = "&Box plot window...";
@@ -681,6 +700,7 @@ namespace Ixranix
             // 
             // selectClearMenuItem
             // 
+            this.selectClearMenuItem.Enabled = false;
             this.selectClearMenuItem.Name = "selectClearMenuItem";
             this.selectClearMenuItem.Size = new System.Drawing.Size(210, 22);
             this.selectClearMenuItem.Text = "&Cumulative window...";
@@ -703,13 +723,15 @@ namespace Ixranix
             this.exportToolMenuItem,
             this.sortMenuItem,
             this.printMenuItem,
-            this.replaceMenuItem});
+            this.replaceMenuItem,
+            this.filterClearMenuItem});
             this.groupMenuItem.Name = "groupMenuItem";
             this.groupMenuItem.Size = new System.Drawing.Size(210, 22);
             this.groupMenuItem.Text = "&Maps";
             // 
             // selectRangeMenuItem
             // 
+            this.selectRangeMenuItem.Enabled = false;
             this.selectRangeMenuItem.Name = "selectRangeMenuItem";
             this.selectRangeMenuItem.Size = new System.Drawing.Size(210, 22);
             this.selectRangeMenuItem.Text = "Wafer map &viewer...";
@@ -717,6 +739,7 @@ namespace Ixranix
             // 
             // selectInvertMenuItem
             // 
+            this.selectInvertMenuItem.Enabled = false;
             this.selectInvertMenuItem.Name = "selectInvertMenuItem";
             this.selectInvertMenuItem.Size = new System.Drawing.Size(210, 22);
             this.selectInvertMenuItem.Text = "&Stacked map viewer...";
@@ -724,6 +747,7 @@ namespace Ixranix
             // 
             // selectNoneMenuItem
             // 
+            this.selectNoneMenuItem.Enabled = false;
             this.selectNoneMenuItem.Name = "selectNoneMenuItem";
             this.selectNoneMenuItem.Size = new System.Drawing.Size(210, 22);
             this.selectNoneMenuItem.Text = "&Parametric map viewer...";
@@ -731,6 +755,7 @@ namespace Ixranix
             // 
             // filterHelpMenuItem
             // 
+            this.filterHelpMenuItem.Enabled = false;
             this.filterHelpMenuItem.Name = "filterHelpMenuItem";
             this.filterHelpMenuItem.Size = new System.Drawing.Size(210, 22);
             this.filterHelpMenuItem.Text = "&Excel lot maps";
@@ -738,6 +763,7 @@ namespace Ixranix
             // 
             // helpContentsMenuItem
             // 
+            this.helpContentsMenuItem.Enabled = false;
             this.helpContentsMenuItem.Name = "helpContentsMenuItem";
             this.helpContentsMenuItem.Size = new System.Drawing.Size(210, 22);
             this.helpContentsMenuItem.Text = "Wafer map file (&template)";
@@ -745,6 +771,7 @@ namespace Ixranix
             // 
             // chartZoomMenuItem
             // 
+            this.chartZoomMenuItem.Enabled = false;
             this.chartZoomMenuItem.Name = "chartZoomMenuItem";
             this.chartZoomMenuItem.Size = new System.Drawing.Size(210, 22);
             this.chartZoomMenuItem.Text = "Wafer map file (&default)";
@@ -752,6 +779,7 @@ namespace Ixranix
             // 
             // printPreviewMenuItem
             // 
+            this.printPreviewMenuItem.Enabled = false;
             this.printPreviewMenuItem.Name = "printPreviewMenuItem";
             this.printPreviewMenuItem.Size = new System.Drawing.Size(210, 22);
             this.printPreviewMenuItem.Text = "Stac&ked map file";
@@ -759,6 +787,7 @@ namespace Ixranix
             // 
             // pageSetupMenuItem
             // 
+            this.pageSetupMenuItem.Enabled = false;
             this.pageSetupMenuItem.Name = "pageSetupMenuItem";
             this.pageSetupMenuItem.Size = new System.Drawing.Size(210, 22);
             this.pageSetupMenuItem.Text = "Stacked map &workbook";
@@ -766,6 +795,7 @@ namespace Ixranix
             // 
             // languageMenuItem
             // 
+            this.languageMenuItem.Enabled = false;
             this.languageMenuItem.Name = "languageMenuItem";
             this.languageMenuItem.Size = new System.Drawing.Size(210, 22);
             this.languageMenuItem.Text = "Parametric st&acked map...";
@@ -773,6 +803,7 @@ namespace Ixranix
             // 
             // themeMenuItem
             // 
+            this.themeMenuItem.Enabled = false;
             this.themeMenuItem.Name = "themeMenuItem";
             this.themeMenuItem.Size = new System.Drawing.Size(210, 22);
             this.themeMenuItem.Text = "Para&metric map...";
@@ -780,6 +811,7 @@ namespace Ixranix
             // 
             // checkUpdateMenuItem
             // 
+            this.checkUpdateMenuItem.Enabled = false;
             this.checkUpdateMenuItem.Name = "checkUpdateMenuItem";
             this.checkUpdateMenuItem.Size = new System.Drawing.Size(210, 22);
             this.checkUpdateMenuItem.Text = "Pass/&fail map...";
@@ -787,6 +819,7 @@ namespace Ixranix
             // 
             // exportToolMenuItem
             // 
+            this.exportToolMenuItem.Enabled = false;
             this.exportToolMenuItem.Name = "exportToolMenuItem";
             this.exportToolMenuItem.Size = new System.Drawing.Size(210, 22);
             this.exportToolMenuItem.Text = "T&hreshold map...";
@@ -813,6 +846,14 @@ namespace Ixranix
             this.replaceMenuItem.Text = "&Run sequence";
             this.replaceMenuItem.Click += new System.EventHandler(this.OnCreateRunSequenceClick);
             // 
+            // filterClearMenuItem
+            // 
+            this.filterClearMenuItem.Enabled = false;
+            this.filterClearMenuItem.Name = "filterClearMenuItem";
+            this.filterClearMenuItem.Size = new System.Drawing.Size(210, 22);
+            this.filterClearMenuItem.Text = "Manual &inker...";
+            this.filterClearMenuItem.Click += new System.EventHandler(this.ShowManualInker);
+            // 
             // reportsMenuItem
             // 
             this.reportsMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
@@ -823,12 +864,14 @@ namespace Ixranix
             this.reportSetupMenuItem,
             this.exportExcelMenuItem,
             this.chartExportMenuItem});
+            this.reportsMenuItem.Enabled = false;
             this.reportsMenuItem.Name = "reportsMenuItem";
             this.reportsMenuItem.Size = new System.Drawing.Size(210, 22);
             this.reportsMenuItem.Text = "&Reports";
             // 
             // pasteMenuItem
             // 
+            this.pasteMenuItem.Enabled = false;
             this.pasteMenuItem.Name = "pasteMenuItem";
             this.pasteMenuItem.Size = new System.Drawing.Size(210, 22);
             this.pasteMenuItem.Text = "&Wafer report";
@@ -836,6 +879,7 @@ namespace Ixranix
             // 
             // summaryMenuItem
             // 
+            this.summaryMenuItem.Enabled = false;
             this.summaryMenuItem.Name = "summaryMenuItem";
             this.summaryMenuItem.Size = new System.Drawing.Size(210, 22);
             this.summaryMenuItem.Text = "&Text summary...";
@@ -843,6 +887,7 @@ namespace Ixranix
             // 
             // backupMenuItem
             // 
+            this.backupMenuItem.Enabled = false;
             this.backupMenuItem.Name = "backupMenuItem";
             this.backupMenuItem.Size = new System.Drawing.Size(210, 22);
             this.backupMenuItem.Text = "&QA probability report";
@@ -921,8 +966,8 @@ namespace Ixranix
             this.toolsMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.mergeMenuItem,
             this.splitMenuItem,
-            this.exportSplitExcelMenuItem,
-            this.exportSplitPdfMenuItem,
+            this.exportMenuItem,
+            this.findMenuItem,
             this.chartSplitMenuItem,
             this.chartSplitOptionMenuItem,
             this.chartHelpMenuItem,
@@ -934,6 +979,7 @@ namespace Ixranix
             // 
             // mergeMenuItem
             // 
+            this.mergeMenuItem.Enabled = false;
             this.mergeMenuItem.Name = "mergeMenuItem";
             this.mergeMenuItem.Size = new System.Drawing.Size(210, 22);
             this.mergeMenuItem.Text = "&Merge STDF files";
@@ -941,24 +987,25 @@ namespace Ixranix
             // 
             // splitMenuItem
             // 
+            this.splitMenuItem.Enabled = false;
             this.splitMenuItem.Name = "splitMenuItem";
             this.splitMenuItem.Size = new System.Drawing.Size(210, 22);
             this.splitMenuItem.Text = "&Split STDF by wafer";
             this.splitMenuItem.Click += new System.EventHandler(this.SplitByWafersClick);
             // 
-            // exportSplitExcelMenuItem
+            // exportMenuItem
             // 
-            this.exportSplitExcelMenuItem.Name = "exportSplitExcelMenuItem";
-            this.exportSplitExcelMenuItem.Size = new System.Drawing.Size(210, 22);
-            this.exportSplitExcelMenuItem.Text = "CS&R to lot info...";
-            this.exportSplitExcelMenuItem.Click += new System.EventHandler(this.OnBrowseFileTypeBClick);
+            this.exportMenuItem.Name = "exportMenuItem";
+            this.exportMenuItem.Size = new System.Drawing.Size(210, 22);
+            this.exportMenuItem.Text = "CS&R to lot info...";
+            this.exportMenuItem.Click += new System.EventHandler(this.OnBrowseFileTypeBClick);
             // 
-            // exportSplitPdfMenuItem
+            // findMenuItem
             // 
-            this.exportSplitPdfMenuItem.Name = "exportSplitPdfMenuItem";
-            this.exportSplitPdfMenuItem.Size = new System.Drawing.Size(210, 22);
-            this.exportSplitPdfMenuItem.Text = "CS&V to lot info...";
-            this.exportSplitPdfMenuItem.Click += new System.EventHandler(this.OnBrowseFileTypeCClick);
+            this.findMenuItem.Name = "findMenuItem";
+            this.findMenuItem.Size = new System.Drawing.Size(210, 22);
+            this.findMenuItem.Text = "CS&V to lot info...";
+            this.findMenuItem.Click += new System.EventHandler(this.OnBrowseFileTypeCClick);
             // 
             // chartSplitMenuItem
             // 
@@ -1104,7 +1151,6 @@ namespace Ixranix
             this.selectAllToolButton,
             this.gridSplitButton,
             this.stopToolButton,
-            this.showLegendToolButton,
             this.reportIndexCombo,
             this.compareOptionCombo,
             this.sizeToolComboBox,
@@ -1143,6 +1189,7 @@ namespace Ixranix
             // ToolbarRefresh
             // 
             this.ToolbarRefresh.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.ToolbarRefresh.Enabled = false;
             this.ToolbarRefresh.Name = "ToolbarRefresh";
             this.ToolbarRefresh.Text = "Run";
             this.ToolbarRefresh.Click += new System.EventHandler(this.RefreshSYL_CLICK);
@@ -1157,6 +1204,7 @@ namespace Ixranix
             // helpToolButton
             // 
             this.helpToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.helpToolButton.Enabled = false;
             this.helpToolButton.Name = "helpToolButton";
             this.helpToolButton.Text = "Delete lots";
             this.helpToolButton.Click += new System.EventHandler(this.DeleteLotRowsClick);
@@ -1164,6 +1212,7 @@ namespace Ixranix
             // redoToolButton
             // 
             this.redoToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.redoToolButton.Enabled = false;
             this.redoToolButton.Name = "redoToolButton";
             this.redoToolButton.Text = "Edit lot";
             this.redoToolButton.Click += new System.EventHandler(this.EditLotCellClick);
@@ -1171,6 +1220,7 @@ namespace Ixranix
             // gridToolButton
             // 
             this.gridToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.gridToolButton.Enabled = false;
             this.gridToolButton.Name = "gridToolButton";
             this.gridToolButton.Text = "Lot properties";
             this.gridToolButton.Click += new System.EventHandler(this.ToggleSelectedRowFlags);
@@ -1178,6 +1228,7 @@ namespace Ixranix
             // aboutToolButton
             // 
             this.aboutToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.aboutToolButton.Enabled = false;
             this.aboutToolButton.Name = "aboutToolButton";
             this.aboutToolButton.Text = "Edit MIR";
             this.aboutToolButton.Click += new System.EventHandler(this.EditCurrentRowMir);
@@ -1185,6 +1236,7 @@ namespace Ixranix
             // copyToolButton
             // 
             this.copyToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.copyToolButton.Enabled = false;
             this.copyToolButton.Name = "copyToolButton";
             this.copyToolButton.Text = "Show details";
             this.copyToolButton.Click += new System.EventHandler(this.OnRefreshClick);
@@ -1192,6 +1244,7 @@ namespace Ixranix
             // detailToolButton
             // 
             this.detailToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.detailToolButton.Enabled = false;
             this.detailToolButton.Name = "detailToolButton";
             this.detailToolButton.Text = "Hide details";
             this.detailToolButton.Visible = false;
@@ -1200,6 +1253,7 @@ namespace Ixranix
             // treeToolButton
             // 
             this.treeToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.treeToolButton.Enabled = false;
             this.treeToolButton.Name = "treeToolButton";
             this.treeToolButton.Text = "Fail count";
             this.treeToolButton.Click += new System.EventHandler(this.OnTestFailCountClick);
@@ -1207,6 +1261,7 @@ namespace Ixranix
             // findToolButton
             // 
             this.findToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.findToolButton.Enabled = false;
             this.findToolButton.Name = "findToolButton";
             this.findToolButton.Text = "Filter";
             this.findToolButton.Click += new System.EventHandler(this.OnFilterClick);
@@ -1214,6 +1269,7 @@ namespace Ixranix
             // undoToolButton
             // 
             this.undoToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.undoToolButton.Enabled = false;
             this.undoToolButton.Name = "undoToolButton";
             this.undoToolButton.Text = "Reset";
             this.undoToolButton.Click += new System.EventHandler(this.OnResetSelectionClick);
@@ -1221,6 +1277,7 @@ namespace Ixranix
             // pasteToolButton
             // 
             this.pasteToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.pasteToolButton.Enabled = false;
             this.pasteToolButton.Name = "pasteToolButton";
             this.pasteToolButton.Text = "Copy";
             this.pasteToolButton.Click += new System.EventHandler(this.CopyClick);
@@ -1228,6 +1285,7 @@ namespace Ixranix
             // runToolButton
             // 
             this.runToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.runToolButton.Enabled = false;
             this.runToolButton.Name = "runToolButton";
             this.runToolButton.Text = "Setup";
             this.runToolButton.Click += new System.EventHandler(this.OnSetupClick);
@@ -1235,6 +1293,7 @@ namespace Ixranix
             // reportToolButton
             // 
             this.reportToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.reportToolButton.Enabled = false;
             this.reportToolButton.Name = "reportToolButton";
             this.reportToolButton.Text = "Report";
             this.reportToolButton.Click += new System.EventHandler(this.GenerateReport);
@@ -1242,6 +1301,7 @@ namespace Ixranix
             // exportSplitButton
             // 
             this.exportSplitButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.exportSplitButton.Enabled = false;
             this.exportSplitButton.Name = "exportSplitButton";
             this.exportSplitButton.Text = "Export";
             this.exportSplitButton.ButtonClick += new System.EventHandler(this.OnExportActionClick);
@@ -1249,6 +1309,7 @@ namespace Ixranix
             // zoomInToolButton
             // 
             this.zoomInToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.zoomInToolButton.Enabled = false;
             this.zoomInToolButton.Name = "zoomInToolButton";
             this.zoomInToolButton.Text = "Wafer map";
             this.zoomInToolButton.Click += new System.EventHandler(this.ShowWaferMapsClick);
@@ -1256,6 +1317,7 @@ namespace Ixranix
             // zoomOutToolButton
             // 
             this.zoomOutToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.zoomOutToolButton.Enabled = false;
             this.zoomOutToolButton.Name = "zoomOutToolButton";
             this.zoomOutToolButton.Text = "Stacked map";
             this.zoomOutToolButton.Click += new System.EventHandler(this.ShowStackedMapsClick);
@@ -1263,6 +1325,7 @@ namespace Ixranix
             // refreshToolButton
             // 
             this.refreshToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.refreshToolButton.Enabled = false;
             this.refreshToolButton.Name = "refreshToolButton";
             this.refreshToolButton.Text = "Data manager";
             this.refreshToolButton.Click += new System.EventHandler(this.OpenDataManager);
@@ -1270,6 +1333,7 @@ namespace Ixranix
             // fitToolButton
             // 
             this.fitToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.fitToolButton.Enabled = false;
             this.fitToolButton.Name = "fitToolButton";
             this.fitToolButton.Text = "Pareto";
             this.fitToolButton.Click += new System.EventHandler(this.ShowLastTabClick);
@@ -1277,6 +1341,7 @@ namespace Ixranix
             // previewToolButton
             // 
             this.previewToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.previewToolButton.Enabled = false;
             this.previewToolButton.Name = "previewToolButton";
             this.previewToolButton.Text = "Scatter";
             this.previewToolButton.Click += new System.EventHandler(this.OnDetailTabClick);
@@ -1284,6 +1349,7 @@ namespace Ixranix
             // chartSplitButton
             // 
             this.chartSplitButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.chartSplitButton.Enabled = false;
             this.chartSplitButton.Name = "chartSplitButton";
             this.chartSplitButton.Text = "Variability";
             this.chartSplitButton.ButtonClick += new System.EventHandler(this.OnChartsTabClick);
@@ -1291,6 +1357,7 @@ namespace Ixranix
             // selectAllToolButton
             // 
             this.selectAllToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.selectAllToolButton.Enabled = false;
             this.selectAllToolButton.Name = "selectAllToolButton";
             this.selectAllToolButton.Text = "Probability";
             this.selectAllToolButton.Click += new System.EventHandler(this.OnReportsTabClick);
@@ -1298,6 +1365,7 @@ namespace Ixranix
             // gridSplitButton
             // 
             this.gridSplitButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.gridSplitButton.Enabled = false;
             this.gridSplitButton.Name = "gridSplitButton";
             this.gridSplitButton.Text = "Histogram window";
             this.gridSplitButton.ButtonClick += new System.EventHandler(this.OnDistributionChartClick);
@@ -1305,16 +1373,10 @@ namespace Ixranix
             // stopToolButton
             // 
             this.stopToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.stopToolButton.Enabled = false;
             this.stopToolButton.Name = "stopToolButton";
             this.stopToolButton.Text = "Run sequence";
             this.stopToolButton.Click += new System.EventHandler(this.OnRunSequenceMenuClick);
-            // 
-            // showLegendToolButton
-            // 
-            this.showLegendToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.showLegendToolButton.Name = "showLegendToolButton";
-            this.showLegendToolButton.Text = "Manual inker";
-            this.showLegendToolButton.Click += new System.EventHandler(this.ShowManualInker);
             // 
             // reportIndexCombo
             // 
