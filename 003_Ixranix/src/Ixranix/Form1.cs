@@ -32,25 +32,13 @@ namespace Ixranix
         string[] StartupFiles;
         int LanguageIndex;
 
-        static string CurrentVersion;
-        static string[] ProductNames;
-        static string[] ProductEditions;
-        static string[] NullMarkers;
 
         #region 静态变量
-        /// <summary>
-        /// The public static fields in this region belong to the type, not to a window. Other
-        /// classes can read and replace them, and a second Form1 would overwrite the first one's
-        /// values.
-        /// </summary>
-        public static LocalConfig AppConfig;
 
-        public static int PartInfoColumnCnt;
 
         int SocketTimeoutMs;
         bool ShowTips;
 
-        public static Datalet DataStore;
         #endregion
 
         #region 内部变量
@@ -66,14 +54,14 @@ namespace Ixranix
         string TreeViewAListSelectedPath;
         string TreeViewBListSelectedPath;
         string ConfigDirectory;
+        string LEshhPpmYH, SBvhTtituy, gosPath, WSummPath, ChartSavePath, chartImageFolder, openFolderPath;
+        bool IRGIX2Q1d5;
 
         bool IsReady;
         bool IsExtracting;
         bool SuppressErrorDialog;
         bool IsCancelled;
 
-        public static bool SplitExcelMap;
-        public static int OriginLocation;
 
         public bool SoftwareAutoUpdate;
 
@@ -84,15 +72,8 @@ namespace Ixranix
 
         static public DataTable SelectedTestsForChart;
 
-        DateTime RunStartTime;
 
         #region 下载任务执行进度
-        /// <summary>
-        /// Static flags are shared by all instances and by any worker thread that touches them.
-        /// They have no volatile or lock here, so a write from one thread is not guaranteed to be
-        /// seen promptly by another.
-        /// </summary>
-        public static bool CancelNextFile, ExtractStatus;
         bool IsDataLoaded;
         bool ShowChipIdColumn;
         #endregion
@@ -103,7 +84,6 @@ namespace Ixranix
         /// sees whatever was assigned last. Callers must expect null before any data is loaded.
         /// </summary>
         public static DataTable CurrentRawdataTable, CurrentTestInfoTable;
-        public static int CurrentRawTableIndex;
         #endregion
 
         DataSet SourceDataSet;
@@ -115,26 +95,20 @@ namespace Ixranix
         /// element type only fails at that cast.
         /// </summary>
         public static ArrayList GroupColumns, GroupColumnsFull;
-        public static bool SetupWindowStatus;
 
         string[] filterColumns;
 
-        public static string CurrentReport;
 
         bool HasUnsavedChanges;
         string LastSelectedFile;
 
-        public static string CurrentGroupValue;
 
-        public static string CurrentSeperateValue;
 
         /// <summary>
         /// Static and shared with the selection windows; both stay null until assigned.
         /// </summary>
         public static DataTable AllTestsTable, SelectedTestsTable;
 
-        public static bool TestSelectWindowStatus;
-        public static bool FilterWinFirstRun;
 
         ReportBuilder reportBuilder;
 
@@ -150,19 +124,14 @@ namespace Ixranix
 
         protected bool AddFileFlag;
 
-        public static string NewDistributionGroupName;
 
         string LastFilterText;
 
         #region 报告导出
-        public static string BinReportType, BinReportFormat;
         #endregion
 
-        public static bool BinReportWinStatus;
 
-        public static bool TextSumWinStatus;
 
-        public static string TextSumMirCfg;
 
         #endregion
 
@@ -170,16 +139,6 @@ namespace Ixranix
 
         int ChartScaleIndex;
 
-        /// <summary>
-        /// The first member has value 0, so an unassigned ChartDisplayRangeMode field starts as
-        /// FullData.
-        /// </summary>
-        internal enum ChartDisplayRangeMode
-        {
-            FullData,
-            Selection,
-            Plimit
-        }
 
         /// <summary>
         /// Never explicitly set here, so it starts as FullData until code assigns it.
@@ -250,8 +209,6 @@ namespace Ixranix
         private ToolStripMenuItem MenuSettings;
         private ToolStripMenuItem helpMenuItem;
         private StatusStrip statusBar;
-        private ToolStripStatusLabel statusLabel;
-        private ToolStripProgressBar progressBar;
         private ToolStripMenuItem viewMenuItem;
         private ToolStripMenuItem filterMenuItem;
         private ToolStripMenuItem groupMenuItem;
@@ -307,7 +264,6 @@ namespace Ixranix
         private DataGridView GridDetail;
         private ToolStripMenuItem exportToolMenuItem;
         private SplitContainer bottomSplitter;
-        private DataGridView LotGrid;
         private DataGridView statsGrid;
         private ToolStripMenuItem windowMenuItem;
         private ToolStripMenuItem helpContentsMenuItem;
@@ -562,9 +518,6 @@ namespace Ixranix
         private ToolStripMenuItem chartHelpMenuItem;
         private Button chartApplyButton;
         private ToolStripComboBox chartIndexComboBox;
-        private BackgroundWorker DllUpdateWorker;
-        private ToolStripSeparator MenuSeparator;
-        private OpenFileDialog InputFileDialog;
         private Button loadButton;
         private ToolStripMenuItem recentFilesMenuItem;
         private Button resetButton;
@@ -637,13 +590,116 @@ namespace Ixranix
         int ProcessedCount;
         bool PluginsLoaded;
         int PluginCount;
+
         /// <summary>
-        /// These collections are declared without initializers and stay null until assigned. Check
-        /// them for null before use.
+        /// Column names of the raw, wafer and part count tables, as PopulateWaferInfo writes them.
         /// </summary>
-        List<Type> KnownTypes;
-        List<MethodInfo> MethodList;
-        List<object> ObjectCache;
-        List<string> PluginFilters;
+        public const string X_Coordinate = "XCoord", Y_Coordinate = "YCoord", Index_Col = "wafID", Lot_No_Index = "lotIndex",
+            Wafer_No = "rid", TestProgram_No = "lotIndex1", Month_Lot_Total_UPH_File = "goodCount", Month_Lot_UPH_File = "rtestCount",
+            Day_Lot_Total_UPH_File = "tstdCount", Day_Lot_UPH_File = "tstdYield", Day_Lot_Effective_UPH_File = "rTestYield";
+
+        public Form1()
+        {
+            InitializeComponent();
+            InitializeAppConfig();
+            if (AppConfig.LicenseSetting.LicenseType == LicenseTypes.Floating)
+                DataStore = new Datalet(AppConfig.LicenseSetting.Host, AppConfig.LicenseSetting.Port);
+            else
+                DataStore = new Datalet();
+            SplitExcelMap = AppConfig.WaferMapSetting.SplitToSheets;
+            DataStore.Flag_FTR = AppConfig.ExtractionSetting.ParseFTR;
+            DataStore.Flag_MPR = AppConfig.ExtractionSetting.ParseMPR;
+            DataStore.Flag_PTR = AppConfig.ExtractionSetting.ParsePTR;
+            DataStore.Flag_TrimTName = AppConfig.ExtractionSetting.TrimTestName;
+            DataStore.ChipID_DTR_Filter = AppConfig.ExtractionSetting.ChipID_DTR_Filter;
+            TestKeyMode = AppConfig.ExtractionSetting.TestKey;
+            DataStore.TK_Type = TestKeyMode;
+            DataStore.ChipIdType = AppConfig.ExtractionSetting.ChipIdType == ChipIdTypes.DTR ? "DTR" : "UID";
+
+            dfwin = new DataFilterWin(AppConfig);
+            tswin = new TestSelectWindow();
+
+            reportWorker.WorkerReportsProgress = true;
+            reportWorker.WorkerSupportsCancellation = true;
+            reportWorker.DoWork += ExtractWorkerDoWork;
+            reportWorker.RunWorkerCompleted += OnExtractionCompleted;
+            reportWorker.ProgressChanged += OnExtractionProgressChanged;
+            ProgressWorker = new BackgroundWorker();
+            ProgressWorker.WorkerReportsProgress = true;
+            WireLoaderEvents();
+
+            CurrentVersion = Application.ProductVersion;
+            ConfigDirectory = openFolderPath = Application.StartupPath + @"\";
+            LEshhPpmYH = Application.StartupPath + @"\Temp";
+            SBvhTtituy = ChartSavePath = chartImageFolder = gosPath = LEshhPpmYH + @"\";
+            WSummPath = Application.StartupPath + @"\SUMMARYALL";
+            System.IO.Directory.CreateDirectory(LEshhPpmYH);
+            System.IO.Directory.CreateDirectory(WSummPath);
+            SocketTimeoutMs = 1000;
+            RowLimit = 100;
+            ChartLineWidth = 1;
+            GridColor = SystemColors.ControlDark;
+            SelectedRowHeaderFont = new Font(Font, FontStyle.Bold);
+            GroupColumns = GetSummaryColumnNames();
+            GroupColumnsFull = GetDetailColumnNames();
+            ComboFilterA.DataSource = GroupColumns.ToArray();
+            ComboFilterB.DataSource = GroupColumns.ToArray();
+
+            KnownTypes = new List<Type>();
+            MethodList = new List<MethodInfo>();
+            ObjectCache = new List<object>();
+            PluginFilters = new List<string>();
+            TabPages = new TabPage[10];
+            SetExtraTabsAttached(false);
+            LoadPluginMenu();
+            statusLabel.Text = DataStore.ErrorMsg;
+        }
+
+        public Form1(string[] args) : this()
+        {
+            StartupFiles = args;
+            LoadInputFiles(StartupFiles);
+        }
+
+        /// <summary>
+        /// After a filter or a test choice: the chart selection is taken again from the test info
+        /// table and the selection saved for it, as after an extraction.
+        /// </summary>
+        private void ApplyTestSelection()
+        {
+            SelectedTestsForChart = CurrentTestInfoTable.Copy();
+            RestoreDefaultTestsForAnalysis();
+        }
+
+        private void ApplyFilterToTables() => ApplyTestSelection();
+        private void RefreshFilteredData() => ApplyTestSelection();
+        private void setSelectedTestsForChart() => ApplyTestSelection();
+        private void CreateSelectedTestForChart() => ApplyTestSelection();
+        private void vECLMppotS() => ApplyTestSelection();
+        private void DataGridViewColumnInitialize() => ApplyTestSelection();
+
+        private void J1QLs0nyan(bool enabled) => SetLotControlsEnabled(enabled);
+        private void OKDialog(bool enabled) => SetLotControlsEnabled(enabled);
+
+        private void UpdateBinCombine(bool combine) => AggregateAllLots();
+
+        /// <summary>
+        /// Clears the chart panels before another result table or extraction fills them.
+        /// </summary>
+        private void ResetViewers()
+        {
+            foreach (FlowLayoutPanel panel in new FlowLayoutPanel[] { chartFlowPanel, limitFlowPanel, scatterPanel, historyFlowPanel, binOccurrencePanel, variabilityPanel, groupFlowPanel, filterFlowPanel, sortFlowPanel, exportFlowPanel })
+                panel.Controls.Clear();
+        }
+
+        /// <summary>
+        /// A table of more than 500 columns is shown RowLimit * 2 columns at a time, starting at
+        /// the first; CurrentTable_Use_Visible pages on from there.
+        /// </summary>
+        private void HandleWideTable()
+        {
+            SelectedRowIndex = 0;
+            PageIndex = RowLimit * 2 - 1;
+        }
     }
 }
