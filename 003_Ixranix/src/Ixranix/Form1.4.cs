@@ -76,7 +76,7 @@ namespace Ixranix {
             if (AppConfig.WaferMapSetting.MapBinType == BinTypes.HBin) {
                 _sort = Strings.Lookup(714);
             }
-            Dictionary<string, List<Dalderen.WaferFailData>> d = DataStore.GetWaferMaps(_sort);
+            Dictionary<string, List<Dalderen.WaferMapData>> d = DataStore.GetWaferMaps(_sort);
             if (d.Count > 0) {
                 MapViewer.MainWindow w = new MapViewer.MainWindow(d, (int)AppConfig.WaferMapSetting.CoordOrigin, AppConfig.WaferMapSetting.SplitToSheets);
                 // Without keyboard interop, a modeless WPF window opened from WinForms does not
@@ -176,7 +176,7 @@ namespace Ixranix {
         }
 
         private void ShowStackedMapsClick(object sender, EventArgs e) {
-            Dictionary<string, List<Dalderen.WaferFailData>> d = DataStore.GetStackedMaps();
+            Dictionary<string, List<Dalderen.WaferMapData>> d = DataStore.GetStackedMaps();
             if (d.Count > 0) {
                 MapViewer.MainWindow w = new MapViewer.MainWindow(d, (int)AppConfig.WaferMapSetting.CoordOrigin, true);
                 System.Windows.Forms.Integration.ElementHost.EnableModelessKeyboardInterop(w);

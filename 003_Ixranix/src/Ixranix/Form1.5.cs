@@ -117,7 +117,7 @@ namespace Ixranix
         /// per-group statistics for every selected test, then opens a modeless WPF chart window
         /// with them.
         /// </summary>
-        private void OpenChartWindow(Garmevio.Models.ChartTypes charttype)
+        private void OpenChartWindow(ChartTypes charttype)
         {
             statusLabel.Text = PropertyDictionary.NSTR_WaitForChartSelection;
             dfwin.FilterOrSelect = false;
@@ -191,13 +191,13 @@ namespace Ixranix
         {
             // Tab indices are hard-coded and must follow the tab order of MainTabs.
             MainTabs.SelectedIndex = 6;
-            OpenChartWindow(Garmevio.Models.ChartTypes.Histo);
+            OpenChartWindow(ChartTypes.HistogramUnit);
         }
 
         private void OnTrendChartClick(object sender, EventArgs e)
         {
             MainTabs.SelectedIndex = 7;
-            OpenChartWindow(Garmevio.Models.ChartTypes.Scatter);
+            OpenChartWindow(ChartTypes.ScatterUnit);
         }
 
         private void OnSummaryTabClick(object sender, EventArgs e)
@@ -208,13 +208,13 @@ namespace Ixranix
         private void OnHistogramChartClick(object sender, EventArgs e)
         {
             MainTabs.SelectedIndex = 9;
-            OpenChartWindow(Garmevio.Models.ChartTypes.Boxp);
+            OpenChartWindow(ChartTypes.BoxPlotLot);
         }
 
         private void OnBoxChartClick(object sender, EventArgs e)
         {
             MainTabs.SelectedIndex = 10;
-            OpenChartWindow(Garmevio.Models.ChartTypes.Cumulative);
+            OpenChartWindow(ChartTypes.HistogramLot);
         }
 
         private void OnCreateRunSequenceClick(object sender, EventArgs e)

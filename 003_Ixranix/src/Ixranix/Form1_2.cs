@@ -252,8 +252,8 @@ namespace Ixranix
                     }).Select(r => new UnitDie
                     {
                         WAFER_ID = r["WAFER_ID"].ToString(),
-                        XCOORD = int.Parse(r["XCOORD"].ToString()),
-                        YCOORD = int.Parse(r["YCOORD"].ToString()),
+                        XCOORD = short.Parse(r["XCOORD"].ToString()),
+                        YCOORD = short.Parse(r["YCOORD"].ToString()),
                         rowid = DataStore.ResultDataTables.Tables[CurrentRawTableIndex].Rows.IndexOf(r)
                     });
 
