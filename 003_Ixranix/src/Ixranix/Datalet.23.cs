@@ -891,7 +891,9 @@ namespace Ixranix
             }
             if (text != "")
             {
-                text = DecryptText(text);
+                // The key of these messages is not in the sources (GetCipherKeyBytes holds
+                // placeholders), so a message that can't be decrypted is shown by its index.
+                try { text = DecryptText(text); } catch (FormatException) { text = "M" + index; }
             }
 
             return text;
