@@ -232,7 +232,7 @@ namespace Ixranix
                 if (File.Exists(ImportFileDialog.FileName) && !AddFileFlag)
                 {
                     LoadInputFiles(ImportFileDialog.FileNames);
-                    if (DataStore.LotInfoTable.Rows.Count > 0) MenuReport.Enabled = true;
+                    if (DataStore.LotInfoTable?.Rows.Count > 0) MenuReport.Enabled = true;
 
                     SetDialogInitialDirectory(ImportFileDialog.FileNames[0]);
                 }
