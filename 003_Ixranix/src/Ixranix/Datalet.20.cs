@@ -23,20 +23,20 @@ namespace Ixranix
             Table1.Columns.Add("证件类型", typeof(System.Int32));
             Table1.Columns.Add("单位", typeof(System.Double));
             Table1.Columns.Add("参加考试时间", typeof(System.Double));
-            Table1.Columns.Add("姓名", typeof(System.DateTime));
-            Table1.Columns.Add("可视", typeof(System.Decimal));
-            Table1.Columns.Add("工号", typeof(System.DateTime));
-            Table1.Columns.Add("证书号码", typeof(System.DateTime));
-            Table1.Columns.Add("证书有效期从", typeof(System.DateTime));
+            Table1.Columns.Add("姓名", typeof(System.UInt32));
+            Table1.Columns.Add("可视", typeof(System.Char));
+            Table1.Columns.Add("工号", typeof(System.UInt32));
+            Table1.Columns.Add("证书号码", typeof(System.UInt32));
+            Table1.Columns.Add("证书有效期从", typeof(System.UInt32));
             Table1.Columns.Add("t", typeof(System.String));
             Table1.Columns.Add("证书有效期到", typeof(System.String));
             Table1.Columns.Add("次数", typeof(System.String));
             Table1.Columns.Add("庁级机关考试合格", typeof(System.Double));
-            Table1.Columns.Add("庁级机关考试合格证有效期从", typeof(System.Boolean));
-            Table1.Columns.Add("庁级机关考试合格证有效期到", typeof(System.Boolean));
-            Table1.Columns.Add("开发经验证明", typeof(System.Boolean));
-            Table1.Columns.Add("开发经验有效期从", typeof(System.Boolean));
-            Table1.Columns.Add("开发经验有效期到", typeof(System.Boolean));
+            Table1.Columns.Add("庁级机关考试合格证有效期从", typeof(System.Single));
+            Table1.Columns.Add("庁级机关考试合格证有效期到", typeof(System.Single));
+            Table1.Columns.Add("开发经验证明", typeof(System.Single));
+            Table1.Columns.Add("开发经验有效期从", typeof(System.Single));
+            Table1.Columns.Add("开发经验有效期到", typeof(System.Single));
             // Making 开发人员编号 the primary key also sets its AllowDBNull to false, so rows loaded
             // later must carry a non-null, unique 开发人员编号. A second row with the same value makes
             // Rows.Add throw ConstraintException.
@@ -59,15 +59,15 @@ namespace Ixranix
             // layout can sit in one DataSet under different names.
             DataTable Table1 = new DataTable(TableName);
             Table1.Columns.Add("开发人员编号", typeof(System.Int32));
-            Table1.Columns.Add("姓名", typeof(System.DateTime));
+            Table1.Columns.Add("姓名", typeof(System.UInt32));
             Table1.Columns.Add("t", typeof(System.String));
             Table1.Columns.Add("可用", typeof(System.String));
-            Table1.Columns.Add("可视", typeof(System.Decimal));
+            Table1.Columns.Add("可视", typeof(System.Char));
             Table1.Columns.Add("文本", typeof(System.Single));
             Table1.Columns.Add("位置", typeof(System.Single));
             Table1.Columns.Add("size", typeof(System.Single));
-            Table1.Columns.Add("backColor", typeof(System.Boolean));
-            Table1.Columns.Add("foreColor", typeof(System.Boolean));
+            Table1.Columns.Add("backColor", typeof(System.Single));
+            Table1.Columns.Add("foreColor", typeof(System.Single));
             Table1.Columns.Add("fontSize", typeof(System.String));
             Table1.Columns.Add("fontFamily", typeof(System.Boolean));
             Table1.Columns.Add("anChor", typeof(System.Boolean));
@@ -89,16 +89,14 @@ namespace Ixranix
             Table1.Columns.Add("发证机关", typeof(System.String));
             Table1.Columns.Add("单位", typeof(System.Double));
             Table1.Columns.Add("考试等级分数", typeof(System.Double));
-            // Assigned values are converted to the column type, so a value outside 0 to 255 or one
-            // that cannot be converted makes the row assignment throw.
-            Table1.Columns.Add("发证时间", typeof(System.Byte));
+            Table1.Columns.Add("发证时间", typeof(System.DateTime));
             Table1.Columns.Add("证件类型", typeof(System.String));
-            Table1.Columns.Add("有效期开始日期", typeof(System.Byte));
-            Table1.Columns.Add("报名类型", typeof(System.DateTime));
-            Table1.Columns.Add("性别", typeof(System.DateTime));
-            Table1.Columns.Add("姓名_", typeof(System.DateTime));
-            Table1.Columns.Add("地市", typeof(System.DateTime));
-            Table1.Columns.Add("部门", typeof(System.DateTime));
+            Table1.Columns.Add("有效期开始日期", typeof(System.DateTime));
+            Table1.Columns.Add("报名类型", typeof(System.UInt32));
+            Table1.Columns.Add("性别", typeof(System.UInt32));
+            Table1.Columns.Add("姓名_", typeof(System.UInt32));
+            Table1.Columns.Add("地市", typeof(System.UInt32));
+            Table1.Columns.Add("部门", typeof(System.UInt32));
             Table1.Columns.Add("有效期结束日期", typeof(System.String));
             Table1.Columns.Add("处理状态", typeof(System.String));
             Table1.Columns.Add("扣分原因", typeof(System.String));
@@ -124,11 +122,11 @@ namespace Ixranix
             Table1.Columns.Add("证件类型", typeof(System.Int32));
             Table1.Columns.Add("单位", typeof(System.Double));
             Table1.Columns.Add("参加考试时间", typeof(System.Double));
-            Table1.Columns.Add("报名类型", typeof(System.DateTime));
-            Table1.Columns.Add("性别", typeof(System.DateTime));
-            Table1.Columns.Add("姓名_", typeof(System.DateTime));
-            Table1.Columns.Add("地市", typeof(System.DateTime));
-            Table1.Columns.Add("部门", typeof(System.DateTime));
+            Table1.Columns.Add("报名类型", typeof(System.UInt32));
+            Table1.Columns.Add("性别", typeof(System.UInt32));
+            Table1.Columns.Add("姓名_", typeof(System.UInt32));
+            Table1.Columns.Add("地市", typeof(System.UInt32));
+            Table1.Columns.Add("部门", typeof(System.UInt32));
             Table1.PrimaryKey = new DataColumn[] { Table1.Columns["开发人员编号"] };
             PartCountLoaded = true;
             return Table1;

@@ -15,11 +15,11 @@ namespace Ixranix
         private DataTable BuildNamedTable(string tableName){
 			DataTable table=new DataTable(tableName);
 			table.Columns.Add("ID", System.Type.GetType("System.UInt32"));
-			table.Columns.Add("TestingProcedures", System.Type.GetType("System.Boolean"));			
-			table.Columns.Add("PinNO", System.Type.GetType("System.Boolean"));
+			table.Columns.Add("LOT_SITE_ID", System.Type.GetType("System.Int32"));			
+			table.Columns.Add("WAFER_ID", System.Type.GetType("System.Int32"));
 			table.Columns.Add("High Spec", System.Type.GetType("System.String"));
 			table.Columns.Add("Low Spec", System.Type.GetType("System.String"));
-			table.Columns.Add("Mean", System.Type.GetType("System.Double"));
+			table.Columns.Add("Mean", System.Type.GetType("System.String"));
 			table.Columns.Add("Channel Index", System.Type.GetType("System.Byte"));
 			table.Columns.Add("Sub Site", System.Type.GetType("System.Byte"));
 			table.Columns.Add("Total", System.Type.GetType("System.Int16"));

@@ -643,13 +643,13 @@ namespace Ixranix
             }
             DataRow nRow = ChipInfoTable.NewRow();
 
-            nRow["GRP_CNT"] = PlrGrpCnt;
-            nRow["GRP_LNGTH"] = PlrGrpLng;
-            nRow["PBIN_SBIN"] = PBIN_SBIN;
-            nRow["HBIN_BNGKInd"] = HBIN_BNGKind;
-            nRow["HBIN_BNG"] = HBIN_BNG;
-            nRow["FRST_SITE"] = FIRST_SITE;
-            nRow["SITE_NUM"] = SITE_NUM;
+            nRow["Chan Index"] = PlrGrpCnt;
+            nRow["Chan Type"] = PlrGrpLng;
+            nRow["Pin Enable"] = PBIN_SBIN;
+            nRow["Chan Name"] = HBIN_BNGKind;
+            nRow["Logic Name"] = HBIN_BNG;
+            nRow["Channel Index"] = FIRST_SITE;
+            nRow["Sub Site"] = SITE_NUM;
             ChipInfoTable.Rows.Add(nRow);
         }
         /// <summary>
@@ -815,6 +815,8 @@ namespace Ixranix
             // Otherwise all counts stay 0.
             if (FStreamPos + 4 <= bBuffer.Length)
             {
+                FinishTime = ReadUInt32(bBuffer, FStreamPos);
+                FStreamPos += 4;
                 PartCnt = ReadUInt32(bBuffer, FStreamPos);
                 FStreamPos += 4;
                 RtstCnt = ReadUInt32(bBuffer, FStreamPos);

@@ -1,0 +1,229 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+namespace Ixranix.Tests
+{
+    /// <summary>
+    /// Reaches the engine behind its licence check: the tables and per-file state that
+    /// Datalet.ExtractAll (Datalet.26.cs) sets up once IsWaferMapValid && VerifyCode(...) hold are
+    /// set up here through the engine's own schema builders, and then the engine's own record
+    /// parser (ParseRecords) reads the file.
+    /// </summary>
+    static class Engine
+    {
+        public const string Lot = "LOT42", Job = "PROG1";
+        public static readonly DateTime Start = new DateTime(2021, 3, 4, 5, 6, 7);
+
+        public static object Get(object o, string name) => Member(o, name) is FieldInfo f ? f.GetValue(o) : ((PropertyInfo)Member(o, name)).GetValue(o);
+
+        public static void Set(object o, string name, object value)
+        {
+            if (Member(o, name) is FieldInfo f) f.SetValue(o, value); else ((PropertyInfo)Member(o, name)).SetValue(o, value);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            try { return o.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(o, args); }
+            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+        }
+
+        private static MemberInfo Member(object o, string name)
+        {
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+            for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
+            {
+                MemberInfo m = (MemberInfo)t.GetField(name, all) ?? t.GetProperty(name, all);
+                if (m != null) return m;
+            }
+            throw new MissingMemberException(name);
+        }
+
+        public static uint Stamp(DateTime t) => (uint)(t - new DateTime(1970, 1, 1, 8, 0, 0)).TotalSeconds;
+
+        /// <summary>
+        /// One lot; per wafer four parts on sites 1 and 2 with two tests each (100 VDD in V, 200
+        /// IDD in mA); the fourth part fails IDD and goes to hard bin 2 / soft bin 20.
+        /// </summary>
+        public static string WriteLot(params string[] wafers)
+        {
+            uint start = Stamp(Start);
+            var b = new StdfBuilder().Far().Mir(Lot, "PARTX", Job, start);
+            float[] vdd = { 1.0f, 1.1f, 0.9f, 1.2f }, idd = { 10f, 12f, 11f, 25f };
+            foreach (string wafer in wafers.Length == 0 ? new[] { "W01" } : wafers)
+            {
+                b.Wir(wafer, start);
+                for (int p = 0; p < 4; p++)
+                {
+                    int site = p % 2 + 1;
+                    bool pass = idd[p] <= 20f;
+                    b.Pir(site).Ptr(100, site, vdd[p], "VDD", 0.5f, 1.5f, "V").Ptr(200, site, idd[p], "IDD", 5f, 20f, "mA")
+                        .Prr(site, pass, 2, pass ? 1 : 2, pass ? 1 : 20, p, p % 2, (p + 1).ToString());
+                }
+                b.Wrr(wafer, start + 60, 4, 3);
+            }
+            b.Hbr(255, 1, 3, 'P', "PASS").Hbr(255, 2, 1, 'F', "FAIL_IDD").Sbr(255, 1, 3, 'P', "GOOD").Sbr(255, 20, 1, 'F', "IDD_HI")
+                .Pcr(255, 4, 3).Mrr(start + 120);
+            string path = Path.Combine(Path.GetTempPath(), "ixr-" + Guid.NewGuid().ToString("N") + ".stdf");
+            b.Save(path);
+            return path;
+        }
+
+        /// <summary>A new engine with the tables ExtractAll builds before its per-file loop.</summary>
+        public static Datalet Prepare(params string[] files)
+        {
+            var d = new Datalet();
+            // Form1's constructor lets the extraction worker report progress; the parser reports
+            // through it.
+            ((BackgroundWorker)Get(typeof(Form1), "reportWorker")).WorkerReportsProgress = true;
+            d.LotInfoTable = (DataTable)Call(d, "BuildTestInfoSchema");
+            d.BinInfoTable = (DataTable)Call(d, "BuildResultSchema");
+            d.PartCountTable = (DataTable)Call(d, "CreatePartSchema");
+            d.PartInfoTable = (DataTable)Call(d, "BuildLimitSchema");
+            d.TestCountTable = (DataTable)Call(d, "CreateDetailSchema");
+            d.SiteInfoTable = (DataTable)Call(d, "CreateStatsSchema");
+            d.WaferInfoTable = (DataTable)Call(d, "CreateExtendedSchema");
+            d.WaferConfigTable = (DataTable)Call(d, "BuildWaferConfigTable");
+            d.ResultDataTables = new DataSet();
+            d.TestInfoTables = new DataSet();
+            d.TestTables = new DataSet();
+            d.HistoTestsTables = new DataSet();
+            foreach (string h in new[] { "ExponentByIndex", "ChannelMap", "TestIndexByName", "tableIndexByLot", "BinNameMap", "ParamMap" })
+                Set(d, h, new Hashtable());
+            foreach (string m in new[] { "PartBinMap", "BinPartMap", "TestSetMap", "PgmBinTestMatrix", "PgmTestBinMatrix", "ItemNames", "ItemCodes" })
+                Set(d, m, Activator.CreateInstance(Get(d, m).GetType()));
+            // The lot rows OpenFiles' MIR parse (ParseLotRecord, Datalet.22.cs) adds, in its
+            // column order; the columns' names come from the hidden string table.
+            for (int l = 0; l < files.Length; l++)
+            {
+                var row = d.LotInfoTable.NewRow();
+                row[0] = l; row[1] = Lot; row[2] = row[3] = Start; row[13] = Job; row[45] = files[l]; row[46] = false; row[47] = false; row[48] = File.GetLastWriteTime(files[l]);
+                d.LotInfoTable.Rows.Add(row);
+            }
+            return d;
+        }
+
+        /// <summary>
+        /// ExtractAll's per-file loop body for lot row l, up to and including ParseRecords. The
+        /// parser reads every record; only the last, the MRR, stops: its handler
+        /// (UpdateLotStartTime, Datalet.44.cs:415) looks up lot columns by readable names, while
+        /// the lot table's names come from the hidden string table (BuildTestInfoSchema).
+        /// </summary>
+        public static void Parse(Datalet d, int l)
+        {
+            string key = Job;
+            Set(d, "EntryKeys", new Hashtable());
+            Set(d, "CurrentFileKey", key);
+            Set(d, "NameByCode", new Hashtable());
+            Set(d, "PatternMap", new Hashtable());
+            Set(d, "ChipInfoTable", Call(d, "BuildSummaryTable"));
+            Set(d, "IsWriting", false);
+            Set(d, "SequenceNumber", 1);
+            Set(d, "IsFilterEnabled", true);
+            d.PgmBinTestMatrix[key] = new Dictionary<ushort, Dictionary<ushort, List<uint>>>();
+            d.PgmTestBinMatrix[key] = new Dictionary<uint, KeyValuePair<ushort, ushort>>();
+            var index = (Hashtable)Get(d, "tableIndexByLot");
+            if (!index.ContainsKey(key))
+            {
+                Set(d, "CurrentTestInfoTable", d.CreateTestInfo(key));
+                d.TestInfoTables.Tables.Add((DataTable)Get(d, "CurrentTestInfoTable"));
+                Set(d, "CurrentResultTable", Call(d, "BuildNamedTable", key));
+                d.ResultDataTables.Tables.Add((DataTable)Get(d, "CurrentResultTable"));
+                index.Add(key, index.Count);
+                Set(d, "BaseTestId", 0u);
+            }
+            DataRow lot = d.LotInfoTable.Rows[l];
+            Set(d, "DataFilePath", lot[45].ToString());
+            Set(d, "LineNumber", (int)lot[0]);
+            Set(d, "lotId", lot[1].ToString());
+            Set(d, "StartTime", (DateTime)lot[3]);
+            Set(d, "JobName", key);
+            Set(d, "reverseByteOrder", (bool)lot[46]);
+            foreach (string p in new[] { "FirstRecordPosition", "LastPosition", "LastRecordPosition" })
+                Set(d, p, 0L);
+            using (var stream = new FileStream(lot[45].ToString(), FileMode.Open, FileAccess.Read))
+            {
+                Set(d, "CurrentStream", stream);
+                var mrr = Assert.Throws<ArgumentException>(() => Call(d, "ParseRecords"));
+                Assert.Contains("'LotID'", mrr.Message);
+                Assert.Equal(stream.Length, stream.Position);
+            }
+        }
+    }
+
+    public class EngineTests : IDisposable
+    {
+        private readonly List<string> files = new List<string>();
+
+        public void Dispose() => files.ForEach(File.Delete);
+
+        private static object[] Cells(DataRow row, int from, int count) => row.ItemArray.Skip(from).Take(count).ToArray();
+
+        [Fact]
+        public void ParserReadsAWrittenStdfFileIntoTheEngineTables()
+        {
+            files.Add(Engine.WriteLot());
+            Datalet d = Engine.Prepare(files[0]);
+            Engine.Parse(d, 0);
+
+            // Results: one row per part, then one value column per test in the order first seen.
+            DataTable results = d.ResultDataTables.Tables[Engine.Job];
+            Assert.Equal(4, results.Rows.Count);
+            Assert.Equal(new object[] { 4u, 0, 0, Engine.Lot, "W01", "4", (byte)1, (byte)2, (short)3, (short)1, (ushort)2, (ushort)20, 'F', 10.0, "", DBNull.Value, 200.0, 1.2f, 25f },
+                results.Rows[3].ItemArray);
+            Assert.Equal(new object[] { (byte)1, (byte)2, (byte)1, (byte)2 }, results.AsEnumerable().Select(r => r[7]));
+            Assert.Equal(new object[] { 'P', 'P', 'P', 'F' }, results.AsEnumerable().Select(r => r[12]));
+            Assert.Equal(new object[] { 1.0f, 1.1f, 0.9f, 1.2f }, results.AsEnumerable().Select(r => r["Value0"]));
+            Assert.Equal(new object[] { 10f, 12f, 11f, 25f }, results.AsEnumerable().Select(r => r["Value1"]));
+
+            // Test info: index, number, name, text, kind, three scales, limits, units.
+            DataTable tests = d.TestInfoTables.Tables[Engine.Job];
+            Assert.Equal(new object[] { 0, 100u, "VDD", "", 'P', 0f, 0f, 0f, 0.5f, 1.5f, "V" }, Cells(tests.Rows[0], 0, 11));
+            Assert.Equal(new object[] { 1, 200u, "IDD", "", 'P', 0f, 0f, 0f, 5f, 20f, "mA" }, Cells(tests.Rows[1], 0, 11));
+
+            // Bins (all-site summaries, head 255), hard then soft: number, kind, count, P/F, name.
+            Assert.Equal(new[] { "1 H 3 P PASS", "2 H 1 F FAIL_IDD", "1 S 3 P GOOD", "20 S 1 F IDD_HI" },
+                d.BinInfoTable.AsEnumerable().Select(r => string.Join(" ", Cells(r, 5, 5))));
+            // Part counts: head, site, parts, retests, aborts, good, functional.
+            Assert.Equal(new object[] { 255.0, 255.0, 4u, 0u, 0u, 3u, 0u }, Cells(d.PartCountTable.Rows[0], 3, 7));
+            // Wafer: index, lot row, lot, head, site, start, id, finish, the five counts.
+            Assert.Equal(new object[] { 0, 0, Engine.Lot, 1.0, 255.0, Engine.Start, "W01", Engine.Start.AddMinutes(1), 4u, 0u, 0u, 3u, 0u },
+                Cells(d.WaferInfoTable.Rows[0], 0, 13));
+            // A failing part links its hard and soft bin to its first failing test.
+            Assert.Equal(new uint[] { 200 }, d.PgmBinTestMatrix[Engine.Job][2][20]);
+            Assert.Equal(new KeyValuePair<ushort, ushort>(2, 20), d.PgmTestBinMatrix[Engine.Job][200]);
+        }
+
+        [Fact]
+        public void PinMapsPartIdsAndResultsWithoutDefinitionOrValidity()
+        {
+            uint t = Engine.Stamp(Engine.Start);
+            string file = Path.Combine(Path.GetTempPath(), "ixr-" + Guid.NewGuid().ToString("N") + ".stdf");
+            files.Add(file);
+            new StdfBuilder().Far().Mir(Engine.Lot, "PARTX", Engine.Job, t).Pmr(1, "CH1", "PHY1", "LOG1").Wir("W01", t)
+                .Pir(1).Ptr(100, 1, 1.0f, "VDD", 0.5f, 1.5f, "V").Prr(1, true, 1, 1, 1, 0, 0, "A7")
+                .Pir(1).Ptr(100, 1, 1.1f, 0).Prr(1, true, 1, 1, 1, 1, 0, "")
+                .Pir(1).Ptr(100, 1, 9.9f, 0x02).Prr(1, true, 1, 1, 1, 2, 0, "3")
+                .Wrr("W01", t, 3, 3).Mrr(t).Save(file);
+            Datalet d = Engine.Prepare(file);
+            Engine.Parse(d, 0);
+
+            // The pin map fills the channel table; the first part header turns it into the
+            // channel-name and logical-name lookups.
+            Assert.Equal("CH1", ((Hashtable)Engine.Get(d, "NameByCode"))[(ushort)1]);
+            Assert.Equal("LOG1", ((Hashtable)Engine.Get(d, "PatternMap"))[(ushort)1]);
+            DataTable results = d.ResultDataTables.Tables[Engine.Job];
+            // A part id with letters is kept; others are numbered by row.
+            Assert.Equal(new object[] { "A7", "2", "3" }, results.AsEnumerable().Select(r => r[5]));
+            // A known test number needs no name or limits; a result flagged invalid stays empty.
+            Assert.Single(d.TestInfoTables.Tables[Engine.Job].Rows);
+            Assert.Equal(new object[] { 1.0f, 1.1f, DBNull.Value }, results.AsEnumerable().Select(r => r["Value0"]));
+        }
+    }
+}
