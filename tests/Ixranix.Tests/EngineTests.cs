@@ -110,14 +110,17 @@ namespace Ixranix.Tests
         }
 
         /// <summary>
-        /// ExtractAll's per-file loop body for lot row l, up to and including ParseRecords. The
-        /// parser reads every record; only the last, the MRR, stops: its handler
-        /// (UpdateLotStartTime, Datalet.44.cs:415) looks up lot columns by readable names, while
-        /// the lot table's names come from the hidden string table (BuildTestInfoSchema).
+        /// ExtractAll's per-file loop body for lot row l, up to and including ParseRecords.
+        /// ExtractAll reads the lot row by readable names (LOT_ID, FILE_PATH, SPEC_ID, PROGRAM,
+        /// INS_DATE, TRIM_BAD_SORT), which the lot table, named from the hidden string table, does
+        /// not have (Datalet.26.cs:70); here they are taken by position as ParseLotRecord wrote
+        /// them. The parser then reads every record; only the last, the MRR, stops: its handler
+        /// (UpdateLotStartTime, Datalet.44.cs:415) also looks up lot columns by readable names.
         /// </summary>
         public static void Parse(Datalet d, int l)
         {
-            string key = Job;
+            DataRow lot = d.LotInfoTable.Rows[l];
+            string key = lot[13].ToString();
             Set(d, "EntryKeys", new Hashtable());
             Set(d, "CurrentFileKey", key);
             Set(d, "NameByCode", new Hashtable());
@@ -126,8 +129,11 @@ namespace Ixranix.Tests
             Set(d, "IsWriting", false);
             Set(d, "SequenceNumber", 1);
             Set(d, "IsFilterEnabled", true);
-            d.PgmBinTestMatrix[key] = new Dictionary<ushort, Dictionary<ushort, List<uint>>>();
-            d.PgmTestBinMatrix[key] = new Dictionary<uint, KeyValuePair<ushort, ushort>>();
+            if (!d.PgmBinTestMatrix.ContainsKey(key))
+            {
+                d.PgmBinTestMatrix[key] = new Dictionary<ushort, Dictionary<ushort, List<uint>>>();
+                d.PgmTestBinMatrix[key] = new Dictionary<uint, KeyValuePair<ushort, ushort>>();
+            }
             var index = (Hashtable)Get(d, "tableIndexByLot");
             if (!index.ContainsKey(key))
             {
@@ -138,7 +144,6 @@ namespace Ixranix.Tests
                 index.Add(key, index.Count);
                 Set(d, "BaseTestId", 0u);
             }
-            DataRow lot = d.LotInfoTable.Rows[l];
             Set(d, "DataFilePath", lot[45].ToString());
             Set(d, "LineNumber", (int)lot[0]);
             Set(d, "lotId", lot[1].ToString());
