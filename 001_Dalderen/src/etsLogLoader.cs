@@ -45,7 +45,7 @@ namespace Dalderen
 
             this.Title = "测试日志文件(*.log)";
             this.Desc = "Axon_NGR总电极阻抗测试结果";
-            this.FileExtFilter = @"*.log";
+            this.FileExtFilter = @"测试日志文件(*.log)|*.log";
         }
 
         public void Load()

@@ -7,11 +7,6 @@ using System.Linq;
 namespace Dalderen
 {
 
-    //聲明代理
-    public delegate void ProgressChangedEventHandler(string Info, int curIndex, int allCount);
-    public delegate void ExtractionCompleteEventHandler(DataSet ItemDs, DataSet TestInfoDs, DataSet TestPointDs);
-    public delegate void ErrorHappendEventHandler(string Info);
-
     /// <summary>
     /// SMIC WAT log文件解析類
     /// </summary>

@@ -167,8 +167,6 @@ namespace Dalderen
 
                                     lineString = tempSplitArray[0].Trim();
 
-                                    tempSplitArray = Regex.Split(lineString, "\\s+");
-
                                     foreach (string strSegment in tempSplitArray)
                                     {
                                         if (strSegment.Contains("Lot ID:"))

@@ -106,8 +106,8 @@ namespace Ixranix
         }
 
         /// <summary>
-        /// Runs on the background worker. The plug-in's Run method is invoked with no arguments, so
-        /// any Run that takes parameters fails here. The index must already be set by
+        /// Runs on the background worker. The plug-in's Load method is invoked with no arguments, so
+        /// any Load that takes parameters fails here. The index must already be set by
         /// OnPluginMenuClick.
         /// </summary>
         private void RunSelectedPlugin(object c, DoWorkEventArgs d)
@@ -154,7 +154,7 @@ namespace Ixranix
         }
 
         /// <summary>
-        /// Bound by name to each plug-in's ProcessComplete event. Only tables whose name matches
+        /// Bound by name to each plug-in's ExtractionComplete event. Only tables whose name matches
         /// one of the six cases are kept; others are ignored. A null set leaves the matching
         /// DataStore entries as they were.
         /// </summary>
@@ -227,9 +227,9 @@ namespace Ixranix
 
         /// <summary>
         /// Loads one assembly and expects a public type named
-        /// "&lt;AssemblyName&gt;.&lt;AssemblyName&gt;" with a parameterless constructor, the events
-        /// ProcessProgress, ProcessComplete and ErrorMsg, and the properties Menuitem, ToolTip and
-        /// Filter. If any of these is absent, a reflection call throws instead of returning null.
+        /// "Dalderen.&lt;AssemblyName&gt;" with a parameterless constructor, the events
+        /// ProgressChanged, ExtractionComplete and ReportError, and the properties Title, Desc and
+        /// FileExtFilter. If any of these is absent, a reflection call throws instead of returning null.
         /// </summary>
         private ToolStripMenuItem CreatePluginMenuItem(string c)
         {
@@ -237,22 +237,22 @@ namespace Ixranix
             if (File.Exists(c))
             {
                 System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFile(c);
-                string text = assembly.GetName().Name + "." + assembly.GetName().Name;
+                string text = "Dalderen." + assembly.GetName().Name;
                 System.Type type = assembly.GetType(text);
                 object obj = Activator.CreateInstance(type);
                 if (obj != null)
                 {
-                    this.WireEventHandler(type, obj, "ProcessProgress", "ReportProgress_Function");
-                    this.WireEventHandler(type, obj, "ProcessComplete", "ExtractComplete_Function");
-                    this.WireEventHandler(type, obj, "ErrorMsg", "ReportError_Function");
-                    string text2 = type.GetProperty("Menuitem").GetValue(obj, null).ToString();
-                    string text3 = type.GetProperty("ToolTip").GetValue(obj, null).ToString();
-                    string text4 = type.GetProperty("Filter").GetValue(obj, null).ToString();
-                    // The filter is added before Run is checked, so a plug-in without Run still
+                    this.WireEventHandler(type, obj, "ProgressChanged", "ReportProgress_Function");
+                    this.WireEventHandler(type, obj, "ExtractionComplete", "ExtractComplete_Function");
+                    this.WireEventHandler(type, obj, "ReportError", "ReportError_Function");
+                    string text2 = type.GetProperty("Title").GetValue(obj, null).ToString();
+                    string text3 = type.GetProperty("Desc").GetValue(obj, null).ToString();
+                    string text4 = type.GetProperty("FileExtFilter").GetValue(obj, null).ToString();
+                    // The filter is added before Load is checked, so a plug-in without Load still
                     // gets a filter entry. PluginFilters can then drift from MethodList indexes,
                     // while the menu Tag indexes both.
                     this.PluginFilters.Add(text4);
-                    System.Reflection.MethodInfo method = type.GetMethod("Run");
+                    System.Reflection.MethodInfo method = type.GetMethod("Load");
                     if (method != null)
                     {
                         toolStripMenuItem = new ToolStripMenuItem();
@@ -301,8 +301,8 @@ namespace Ixranix
         }
 
         /// <summary>
-        /// The chosen files are handed to the plug-in through its Files property as a
-        /// List&lt;string&gt;, then Run starts on the worker. Cancelling the dialog or choosing no
+        /// The chosen files are handed to the plug-in through its FileNameList property as a
+        /// List&lt;string&gt;, then Load starts on the worker. Cancelling the dialog or choosing no
         /// files starts nothing.
         /// </summary>
         private void OnPluginMenuClick(object c, EventArgs d)
@@ -320,7 +320,7 @@ namespace Ixranix
                 Application.DoEvents();
                 if (list.Count > 0)
                 {
-                    PropertyInfo property = this.KnownTypes[this.selectedPluginIndex].GetProperty("Files");
+                    PropertyInfo property = this.KnownTypes[this.selectedPluginIndex].GetProperty("FileNameList");
                     property.SetValue(this.ObjectCache[this.selectedPluginIndex], list, null);
                     this.progressBar.Value = 0;
                     this.progressBar.Visible = true;
