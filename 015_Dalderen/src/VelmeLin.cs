@@ -370,9 +370,9 @@ namespace Dalderen
                             if (!HasTestDefinition)
                             {
                                 string[] unitStr = Regex.Split(str.Replace("Spec", "").Trim(), "[\\s]+");
-                                // The low-limit line starts at token 2, not 1, so its first value
-                                // is not read and position i is paired with token i.
-                                for (int i = 2; i < unitStr.Length; i++)
+                                // As for the high limits, token 0 is the label and token i lines
+                                // up with header position i.
+                                for (int i = 1; i < unitStr.Length; i++)
                                 {
                                     try
                                     {

@@ -61,6 +61,7 @@ namespace Ixranix.Tests
             "WAF    VT    ID",
             "ID     V     A",
             "Spec High    1.0    2.0",
+            "Spec Low     0.5    1.5",
             "--------------------------",
             "W01    0.5    1.5",
             "W02    0.625    1.75",
@@ -187,7 +188,7 @@ namespace Ixranix.Tests
             Assert.Empty(r.Errors);
             DataRow lot = r.Info.Tables["LOTINFO"].Rows[0];
             Assert.Equal(new object[] { "LV1", "TP1", "CP1", "F12", "PR1", "SPEC1", new DateTime(2024, 1, 2) }, new[] { lot["LOT_ID"], lot["FAMLY_ID"], lot["PART_TYP"], lot["FACIL_ID"], lot["PROC_ID"], lot["JOB_NAM"], lot["START_T"] });
-            Assert.Equal(new[] { "0 VT V 1", "1 ID A 2" }, r.Spec.Tables["SPEC1"].AsEnumerable().Select(t => $"{t["TEST_NUM"]} {t["TEST_NAM"]} {t["UNITS"]} {t["HI_LIMIT"]}"));
+            Assert.Equal(new[] { "0 VT V 0.5 1", "1 ID A 1.5 2" }, r.Spec.Tables["SPEC1"].AsEnumerable().Select(t => $"{t["TEST_NUM"]} {t["TEST_NAM"]} {t["UNITS"]} {t["LO_LIMIT"]} {t["HI_LIMIT"]}"));
             Assert.Equal(new[] { "01 0 0.5 1.5", "02 1 0.625 1.75" }, r.Raw.Tables["SPEC1"].AsEnumerable().Select(p => $"{p["WAFER_ID"]} {p["WID"]} {p["T0"]} {p["T1"]}"));
             Assert.Equal(new[] { "01", "02" }, r.Info.Tables["WAFERINFO"].AsEnumerable().Select(w => (string)w["WAFER_ID"]));
         }
@@ -229,17 +230,21 @@ namespace Ixranix.Tests
                 // What OnPluginMenuClick does once its file dialog returns the file.
                 typeof(Form1).GetField("selectedPluginIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, index);
                 Priv.Get<List<Type>>(form, "KnownTypes")[index].GetProperty("FileNameList").SetValue(Priv.Get<List<object>>(form, "ObjectCache")[index], new List<string> { file });
-                Priv.Get<BackgroundWorker>(form, "DllUpdateWorker").RunWorkerAsync();
-                var status = Priv.Get<ToolStripStatusLabel>(form, "statusLabel");
-                for (DateTime end = DateTime.Now.AddSeconds(20); status.Text != "Extract Lot complete!" && DateTime.Now < end;)
+                var worker = Priv.Get<BackgroundWorker>(form, "DllUpdateWorker");
+                bool done = false;
+                worker.RunWorkerCompleted += (s, e) => done = true;
+                worker.RunWorkerAsync();
+                for (DateTime end = DateTime.Now.AddSeconds(20); !done && DateTime.Now < end;)
                     Application.DoEvents();
 
-                Assert.Equal("Extract Lot complete!", status.Text);
+                Assert.True(done);
                 Assert.Equal(new[] { "VT", "ID" }, Form1.DataStore.TestInfoTables.Tables["SPEC1"].AsEnumerable().Select(t => (string)t["TEST_NAM"]));
                 Assert.Equal(new object[] { 0.5f, 1.75f }, new[] { Form1.DataStore.ResultDataTables.Tables["SPEC1"].Rows[0]["T0"], Form1.DataStore.ResultDataTables.Tables["SPEC1"].Rows[1]["T1"] });
-                // The loader's info tables (LOTINFO, WAFERINFO, ...) match none of the names
-                // ExtractComplete_Function routes, so the lot table and its grid stay empty.
-                Assert.Null(Form1.DataStore.LotInfoTable);
+                // The lot table reaches the lot grid; the extraction-completed step then shows the
+                // engine's licence refusal.
+                Assert.Same(Form1.DataStore.LotInfoTable, Priv.Get<DataGridView>(form, "LotGrid").DataSource);
+                Assert.Equal("LV1", Form1.DataStore.LotInfoTable.Rows[0]["LOT_ID"]);
+                Assert.Equal(Form1.DataStore.ErrorMsg, Priv.Get<ToolStripStatusLabel>(form, "statusLabel").Text);
             }
         }
     }

@@ -166,22 +166,22 @@ namespace Ixranix
                 {
                     switch (Table.TableName)
                     {
-                        case "LotInfoTable":
+                        case "LotInfoTable": case "LOTINFO":
                             DataStore.LotInfoTable = Table;
                             break;
-                        case "WaferInfoTable":
+                        case "WaferInfoTable": case "WAFERINFO":
                             DataStore.WaferInfoTable = Table;
                             break;
-                        case "SiteInfoTable":
+                        case "SiteInfoTable": case "SITEINFO":
                             DataStore.SiteInfoTable = Table;
                             break;
-                        case "PartCountTable":
+                        case "PartCountTable": case "PARTCOUNT":
                             DataStore.PartCountTable = Table;
                             break;
-                        case "BinInfoTable":
+                        case "BinInfoTable": case "BININFO":
                             DataStore.BinInfoTable = Table;
                             break;
-                        case "TestCountTable":
+                        case "TestCountTable": case "TESTCOUNT":
                             DataStore.TestCountTable = Table;
                             break;
                     }
