@@ -236,7 +236,7 @@ namespace Ixranix
                         // the current tab's own choices each time, and its text is copied from
                         // that tab's control.
                         chartIndexComboBox.Items.Clear();
-                        foreach (object x in System.Enum.GetValues(typeof(TestColumns)))
+                        foreach (object x in System.Enum.GetValues(typeof(ChartDisplayRangeMode)))
                         {
                             chartIndexComboBox.Items.Add(x.ToString());
                         }
