@@ -138,6 +138,8 @@ namespace Ixranix.Tests
             if (!index.ContainsKey(key))
             {
                 Set(d, "CurrentTestInfoTable", d.CreateTestInfo(key));
+                Set(d, "ChannelMap", new Hashtable());
+                Set(d, "TestIndexByName", new Hashtable());
                 d.TestInfoTables.Tables.Add((DataTable)Get(d, "CurrentTestInfoTable"));
                 Set(d, "CurrentResultTable", Call(d, "BuildNamedTable", key));
                 d.ResultDataTables.Tables.Add((DataTable)Get(d, "CurrentResultTable"));

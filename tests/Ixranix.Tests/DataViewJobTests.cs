@@ -1,0 +1,163 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Ixranix.Tests
+{
+    /// <summary>
+    /// The main window's jobs on extracted data (jobs.md §3 C, D), behind the licence check: each
+    /// runs its handler on the window LoadedWindow sets up and checks what it does, or where a
+    /// hidden or unknown column name stops it.
+    /// </summary>
+    public class DataViewJobTests
+    {
+        [Fact]
+        public void ExtractionResultShowsTheLotsAndTheFirstResultTable()
+        {
+            using (var w = new LoadedWindow())
+            {
+                // Up to its stop the completion binds the lot list and lists the result tables.
+                Assert.True(Form1.ExtractStatus);
+                Assert.Same(w.D.LotInfoTable, w.Get<DataGridView>("LotGrid").DataSource);
+                Assert.Equal(new[] { Engine.Job }, w.Get<ToolStripComboBox>("reportIndexCombo").Items.Cast<object>().Select(i => i.ToString()));
+                Assert.Equal(8, Form1.CurrentRawdataTable.Rows.Count);
+                Assert.NotSame(w.D.ResultDataTables.Tables[0], Form1.CurrentRawdataTable);
+                // The grid builder names the value columns by stripping the hidden prefix.
+                Assert.Throws<FormatException>(() => w.Call("BuildGridColumns", w.Get<DataGridView>("rawDataGrid"), Form1.CurrentRawdataTable));
+                // The Pareto tab binds its group choices to the detail column names.
+                w.Tab(5);
+                Assert.Equal(Form1.GroupColumnsFull.ToArray(), (object[])w.Get<ComboBox>("groupComboBox").DataSource);
+            }
+        }
+
+        [Fact]
+        public void LotListWork()
+        {
+            using (var w = new LoadedWindow(Engine.Job, Engine.Job))
+            {
+                var lots = w.Get<DataGridView>("LotGrid");
+                Assert.Equal(2, lots.Rows.Count);
+                // A click lists the lot's wafers by the lot column "lot_id" (hidden names).
+                Assert.Contains("'lot_id'", Assert.Throws<ArgumentException>(() => w.Call("LotGridCellClick", lots, new DataGridViewCellEventArgs(1, 0))).Message);
+                // Editing puts the first selected row's column 1 into edit mode.
+                lots.ClearSelection();
+                lots.Rows[1].Cells[3].Selected = true;
+                w.Click("EditLotCellClick");
+                Assert.Equal(new[] { 1, 1 }, new[] { lots.CurrentCell.RowIndex, lots.CurrentCell.ColumnIndex });
+                lots.EndEdit();
+                // Deleting removes the selected lot and numbers the rest from 0.
+                lots.ClearSelection();
+                lots.Rows[0].Selected = true;
+                w.Click("DeleteLotRowsClick");
+                Assert.Equal(new object[] { 0 }, w.D.LotInfoTable.AsEnumerable().Select(r => r[0]));
+                Assert.Equal(w.Files[1], w.D.LotInfoTable.Rows[0][45]);
+                // Properties: the sample flags are set, then the lot properties window opens.
+                lots.Rows[0].Selected = true;
+                w.Click("ToggleSelectedRowFlags");
+                Assert.Contains(w.Windows, t => t.StartsWith("LotPropertiesWin"));
+            }
+        }
+
+        [Fact]
+        public void SwitchingTheResultTableCopiesItsTables()
+        {
+            using (var w = new LoadedWindow(Engine.Job, "PROG2"))
+            {
+                var combo = w.Get<ToolStripComboBox>("reportIndexCombo");
+                Assert.Equal(2, combo.Items.Count);
+                // The new tables are copied in, then the grid builder stops as after extraction.
+                Assert.Throws<FormatException>(() => combo.SelectedIndex = 1);
+                Assert.Equal(1, Form1.CurrentRawTableIndex);
+                Assert.Equal("PROG2", Form1.CurrentRawdataTable.TableName);
+                Assert.NotSame(w.D.ResultDataTables.Tables[1], Form1.CurrentRawdataTable);
+            }
+        }
+
+        [Fact]
+        public void RawDataGridTools()
+        {
+            using (var w = new LoadedWindow())
+            {
+                w.Tab(2);
+                var grid = w.Get<DataGridView>("rawDataGrid");
+                // Detail columns: the chip-id and part columns 3, 5-12 show and hide together.
+                w.Click("OnRefreshClick");
+                bool shown = grid.Columns[5].Visible;
+                w.Click("OnRefreshClick");
+                Assert.All(new[] { 3, 5, 6, 7, 8, 9, 10, 11, 12 }, c => Assert.Equal(!shown, grid.Columns[c].Visible));
+                // Delete removes the selected rows from the grid.
+                grid.ClearSelection();
+                grid.Rows[0].Selected = grid.Rows[1].Selected = true;
+                w.Click("DeleteSelectedRows");
+                Assert.Equal(6, grid.Rows.Count);
+                // Fail counts are looked up by the hidden test-number column.
+                Assert.Contains("'S498'", w.Stop<ArgumentException>("OnTestFailCountClick").Message);
+            }
+        }
+
+        [Fact]
+        public void TestInfoEditsCopyAndDuplicateDies()
+        {
+            using (var w = new LoadedWindow())
+            {
+                // Test info: copying a row's description to the chart selection and unifying
+                // repeated tests both find the test by "TEST_NUM", which the table does not have.
+                Assert.Contains("TEST_NUM", Assert.Throws<EvaluateException>(() => w.Call("CopyRowInfoToChart", w.Form, new DataGridViewCellEventArgs(1, 0))).Message);
+                Assert.Contains("'TEST_NUM'", w.Stop<ArgumentException>("MergeDuplicateTestInfo").Message);
+                // Copy takes the raw-data grid's selection to the clipboard.
+                w.Tab(2);
+                w.Get<DataGridView>("rawDataGrid").SelectAll();
+                w.Click("CopyClick");
+                Assert.Contains(Engine.Lot + "\tW01", Clipboard.GetText());
+                // Duplicate dies are found by "XCOORD"/"YCOORD".
+                Assert.Contains("'XCOORD'", w.Stop<ArgumentException>("RemoveDuplicateDies").Message);
+            }
+        }
+
+        [Fact]
+        public void DataManagerAndBinReload()
+        {
+            using (var w = new LoadedWindow())
+            {
+                // The data manager opens on the extracted data.
+                w.Click("OpenDataManager");
+                Assert.Contains(w.Windows, t => t.StartsWith("DataManagerWin"));
+                // Reloading the bin data asks first, then rebuilds the bin tables by "ProdId".
+                w.Answer = "Yes";
+                Assert.Contains("'ProdId'", w.Stop<ArgumentException>("OnExportSingleTableClick").Message);
+            }
+        }
+
+        [Fact]
+        public void FilterResetAndTestSelection()
+        {
+            using (var w = new LoadedWindow())
+            {
+                // The filter window reads the lots, wafers and sites of the rows by "LotID".
+                Assert.Contains("'LotID'", w.Stop<ArgumentException>("OnFilterClick").Message);
+                // Reset copies the engine's tables afresh, then rebuilds the grid, which stops as
+                // after extraction.
+                Form1.CurrentRawdataTable.Rows.RemoveAt(0);
+                w.Stop<FormatException>("OnResetSelectionClick");
+                Assert.Equal(8, Form1.CurrentRawdataTable.Rows.Count);
+                // The post-step of a test choice takes the chart selection from the test info.
+                Form1.SelectedTestsForChart.Rows.Clear();
+                w.Call("ApplyTestSelection");
+                Assert.Equal(2, Form1.SelectedTestsForChart.Rows.Count);
+                // The default choice ranks soft bins by "softNewBin"; tests added from the grids
+                // by "TEST_NUM".
+                Assert.Contains("softNewBin", Assert.Throws<IndexOutOfRangeException>(() => w.Call("SelectDefaultTestsForAnalysis")).Message);
+                Assert.Contains("'TEST_NUM'", w.Stop<ArgumentException>("CopySelectedTests").Message);
+                // Variability grouping: the second list is the first without its choice.
+                w.Tab(9);
+                var first = w.Get<ComboBox>("firstSeparatorBox");
+                first.SelectedIndex = 1;
+                w.Click("OnFilterChanged");
+                var second = (System.Collections.IEnumerable)w.Get<ComboBox>("secondSeparatorBox").DataSource;
+                Assert.Equal(new object[] { "S60134" }.Concat(first.Items.Cast<object>().Where(i => !i.Equals(first.SelectedItem))), second.Cast<object>());
+            }
+        }
+    }
+}
