@@ -107,13 +107,15 @@ namespace Ixranix.Tests
                 // Message boxes keep their text in fields of their own.
                 IEnumerable<object> texts = window.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(window));
                 Windows.Add(window.GetType().Name + ": " + string.Join(" | ", new object[] { window.Text }.Concat(texts)));
-                Button button = window.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == Answer);
+                Button button = Buttons(window).FirstOrDefault(b => b.Text.Replace("&", "") == Answer);
                 if (button != null)
                     button.PerformClick();
                 else
                     window.Close();
             }
         }
+
+        private static IEnumerable<Button> Buttons(Control parent) => parent.Controls.OfType<Button>().Concat(parent.Controls.Cast<Control>().SelectMany(Buttons));
 
         private void RecordUiError(object sender, System.Threading.ThreadExceptionEventArgs e) => UiErrors.Add(e.Exception);
 
