@@ -121,9 +121,11 @@ namespace Ixranix.Tests
         {
             using (var w = new LoadedWindow())
             {
-                // The data manager opens on the extracted data.
+                // The data manager opens on the extracted data; its test list reads the tests by
+                // "RTS_TestNumber".
                 w.Click("OpenDataManager");
                 Assert.Contains(w.Windows, t => t.StartsWith("DataManagerWin"));
+                Assert.Contains("'RTS_TestNumber'", w.UiErrors.Single().Message);
                 // Reloading the bin data asks first, then rebuilds the bin tables by "ProdId".
                 w.Answer = "Yes";
                 Assert.Contains("'ProdId'", w.Stop<ArgumentException>("OnExportSingleTableClick").Message);

@@ -443,9 +443,7 @@ namespace Ixranix {
             // title and LOT list. Each save therefore begins a new, empty report.
             statusLabel.Text = "Now ready for another report.";
             Application.DoEvents();
-            // This line runs even when the branch above found reportBuilder null, so Dispose is
-            // called on null in that case.
-            reportBuilder.Dispose();
+            reportBuilder?.Dispose();
             string newPath = Application.StartupPath + @"\" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".doc";
             reportBuilder = new ExportUtil.ReportBuilder(newPath);
             reportBuilder.AddHeaderFooter(CurrentVersion);
@@ -461,7 +459,7 @@ namespace Ixranix {
         private void OnResetReportClick(object sender, EventArgs e) {
             statusLabel.Text = "Now ready for another report.";
             Application.DoEvents();
-            reportBuilder.Dispose();
+            reportBuilder?.Dispose();
             string newPath = Application.StartupPath + @"\" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".doc";
             reportBuilder = new ExportUtil.ReportBuilder(newPath);
             reportBuilder.AddHeaderFooter(CurrentVersion);
