@@ -80,8 +80,8 @@ namespace Ixranix.Tests
         {
             var d = new Datalet();
             // Form1's constructor lets the extraction worker report progress; the parser reports
-            // through it.
-            ((BackgroundWorker)Get(typeof(Form1), "reportWorker")).WorkerReportsProgress = true;
+            // through it. A worker that has run a job once can no longer report, so a fresh one.
+            Set(typeof(Form1), "reportWorker", new BackgroundWorker { WorkerReportsProgress = true });
             d.LotInfoTable = (DataTable)Call(d, "BuildTestInfoSchema");
             d.BinInfoTable = (DataTable)Call(d, "BuildResultSchema");
             d.PartCountTable = (DataTable)Call(d, "CreatePartSchema");

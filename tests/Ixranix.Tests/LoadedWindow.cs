@@ -34,10 +34,6 @@ namespace Ixranix.Tests
 
         public LoadedWindow(params string[] jobs)
         {
-            // A worker that has run once can no longer report progress to the next parse.
-            var worker = new BackgroundWorker();
-            worker.RunWorkerCompleted += (s, e) => WorkerError = e.Error;
-            typeof(Form1).GetField("reportWorker", All).SetValue(null, worker);
             jobs = jobs.Length == 0 ? new[] { Engine.Job } : jobs;
             foreach (string job in jobs)
                 Files.Add(Engine.WriteLot("W01", "W02"));
@@ -47,14 +43,13 @@ namespace Ixranix.Tests
                 D.LotInfoTable.Rows[l][13] = jobs[l];
                 Engine.Parse(D, l);
             }
+            ((BackgroundWorker)typeof(Form1).GetField("reportWorker", All).GetValue(null)).RunWorkerCompleted += (s, e) => WorkerError = e.Error;
             // The state the licence check leaves when the licence passes.
             Engine.Set(D, "hasError", false);
-            Application.ThreadException += RecordUiError;
-            closer.Tick += CloseDialogs;
-            closer.Start();
             Form = new Form1();
             Form.Show();
             Form1.DataStore = D;
+            Form1.CurrentRawTableIndex = 0;
             var stop = Assert.Throws<IndexOutOfRangeException>(() => Call("OnExtractionCompleted", Form, new RunWorkerCompletedEventArgs(null, null, false)));
             Assert.Contains("BinCode", stop.Message);
             Form1.SelectedTestsForChart = Form1.CurrentTestInfoTable.Copy();
@@ -63,6 +58,9 @@ namespace Ixranix.Tests
             Get<DataGridView>("testInfoGrid").DataSource = Form1.CurrentTestInfoTable;
             Call("SetViewMode", true);
             Application.DoEvents();
+            Application.ThreadException += RecordUiError;
+            closer.Tick += CloseDialogs;
+            closer.Start();
         }
 
         public T Get<T>(string name) => (T)typeof(Form1).GetField(name, All).GetValue(Form);
