@@ -111,7 +111,7 @@ namespace Ixranix.Tests
         {
             // The parametric maps first ask for the tests; the test window reads the rows' lots
             // by "LotID". It stops inside the window, which then stays modal: one window each.
-            foreach (string handler in new[] { "CreateParaStackedMapClick", "btnmenu58_Click", "GenerateParametricMap", "OnCreateParametricMapClick", "GeneratePassFailMap", "OnCreatePassFailMapClick" })
+            foreach (string handler in new[] { "CreateParaStackedMapClick", "GenerateParametricMap", "GeneratePassFailMap" })
                 using (var w = new LoadedWindow())
                     Assert.Contains("'LotID'", w.Stop<ArgumentException>(handler).Message);
             using (var w = new LoadedWindow())

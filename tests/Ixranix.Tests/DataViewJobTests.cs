@@ -106,6 +106,12 @@ namespace Ixranix.Tests
                 // repeated tests both find the test by "TEST_NUM", which the table does not have.
                 Assert.Contains("TEST_NUM", Assert.Throws<EvaluateException>(() => w.Call("CopyRowInfoToChart", w.Form, new DataGridViewCellEventArgs(1, 0))).Message);
                 Assert.Contains("'TEST_NUM'", w.Stop<ArgumentException>("MergeDuplicateTestInfo").Message);
+                // Paste: a clipboard row goes into the test info from the current cell on.
+                var info = w.Get<DataGridView>("testInfoGrid");
+                info.CurrentCell = info.Rows[0].Cells[2];
+                Clipboard.SetText("VCC\t7");
+                w.Call("OnPasteKeyDown", info, new KeyEventArgs(Keys.Control | Keys.V));
+                Assert.Equal(new object[] { 0, 100u, "VCC", "7", 'P' }, Form1.CurrentTestInfoTable.Rows[0].ItemArray.Take(5));
                 // Copy takes the raw-data grid's selection to the clipboard.
                 w.Tab(2);
                 w.Get<DataGridView>("rawDataGrid").SelectAll();
