@@ -252,6 +252,7 @@ namespace Ixranix
             ToolbarRefresh.Enabled = enabled;
             MenuReport.Enabled = enabled;
             findToolButton.Enabled = enabled;
+            filterApplyMenuItem.Enabled = enabled;
             propertiesMenuItem.Enabled = enabled;
             previewToolButton.Enabled = enabled;
             zoomMenuItem.Enabled = enabled;

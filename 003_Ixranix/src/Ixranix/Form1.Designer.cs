@@ -507,6 +507,7 @@ namespace Ixranix
             // 
             // filterApplyMenuItem
             // 
+            this.filterApplyMenuItem.Enabled = false;
             this.filterApplyMenuItem.Name = "filterApplyMenuItem";
             this.filterApplyMenuItem.Size = new System.Drawing.Size(210, 22);
             this.filterApplyMenuItem.Text = "&Filter...";

@@ -261,7 +261,7 @@ namespace Ixranix
 
             // RowIdxIconNameDict is keyed by row index. Removing a key and invalidating the row is
             // how a role icon is cleared.
-            if (DataConfig.RowIdxIconNameDict.ContainsKey(e.RowIndex))
+            if (DataConfig.RowIdxIconNameDict.ContainsKey(e.RowIndex) && DataConfig.RowIdxIconNameDict[e.RowIndex] != null)
             {
                 e.Graphics.DrawImage(DataConfig.RowIdxIconNameDict[e.RowIndex],
                     new Rectangle(e.RowBounds.Location.X + 3, e.RowBounds.Location.Y - 2, 25, 25));
@@ -313,7 +313,7 @@ namespace Ixranix
 
                     // A role icon is drawn at the header's right edge. ColIdxIconNameDict is keyed
                     // by column index, so icons follow positions, not names.
-                    if (DataConfig.ColIdxIconNameDict.ContainsKey(e.ColumnIndex))
+                    if (DataConfig.ColIdxIconNameDict.ContainsKey(e.ColumnIndex) && DataConfig.ColIdxIconNameDict[e.ColumnIndex] != null)
                     {
                         e.Graphics.DrawImage(DataConfig.ColIdxIconNameDict[e.ColumnIndex],
                             new Rectangle(e.CellBounds.X + e.CellBounds.Width - 28, e.CellBounds.Y - 2, 25, 27));
