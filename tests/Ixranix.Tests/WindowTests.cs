@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -76,7 +78,6 @@ namespace Ixranix.Tests
 
         private void AnswerNext(object sender, EventArgs e)
         {
-            File.AppendAllText("/tmp/wh/ticks.log", ticks + " " + steps.Count + " " + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Visible + ":" + f.Modal + (f.GetType().Name == "MessageBoxForm" ? Field<string>(f, "msgbox_text") : ""))) + " " + string.Join("|", uiErrors.Select(x => x.Message)) + "\n");
             if (steps.Count == 0) { timer.Stop(); return; }
             if (++ticks > 400)
             {
@@ -96,7 +97,7 @@ namespace Ixranix.Tests
             // step may open the next dialog.
             form.BeginInvoke((Action)(() =>
             {
-                try { act(form); }
+                try { Application.DoEvents(); act(form); }
                 catch (Exception x) { uiErrors.Add(x); form.Close(); }
             }));
         }
@@ -106,6 +107,13 @@ namespace Ixranix.Tests
         {
             Assert.Empty(uiErrors);
             Assert.Empty(steps);
+        }
+
+        /// <summary>Lets the UI run until the condition holds (at most ten seconds).</summary>
+        private static void WaitFor(Func<bool> done)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(10))
+                Application.DoEvents();
         }
 
         private static void Click(object owner, string control)
@@ -181,6 +189,314 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void TestSelectionOpensForManyTestsAndStopsAtItsPlaceholderSeparator()
+        {
+            // TestSelectWindow names a test "<S498><S6><S506><S6><S526>" from hidden column names
+            // and a hidden separator (TestSelectWindow.cs:85); its Select parses the text before
+            // the first '-' as the test id (:218).
+            DataTable tests = Table("PROG1", "S498 :S506 :S526 C3 C4 C5 C6 C7 C8 C9 C10 C11 C12", typeof(int),
+                new object[] { 0, "100", "VDD" }, new object[] { 1, "200", "IDD" });
+            DataTable raw = Table("PROG1", "PartId SiteNum", typeof(int), new object[] { 1, 1 });
+            using (var form = new Form1())
+            {
+                Extracted(form, raw, tests);
+                Engine.Set(form, "SocketTimeoutMs", 1);
+                string[] chosen = null, offered = null;
+                On<TestSelectWindow>(w =>
+                {
+                    // In filter mode the chart selection starts on the chosen side.
+                    ListBox selected = Field<ListBox>(w, "_listFilter");
+                    chosen = selected.Items.Cast<string>().ToArray();
+                    selected.SetSelected(0, true);
+                    Click(w, "_btnDel");
+                    offered = Field<ListBox>(w, "_listSelect").Items.Cast<string>().ToArray();
+                    Click(w, "_btnFiltered");   // wired to Btn_Click_Select
+                });
+
+                Click(form, "filterApplyMenuItem");
+
+                Assert.Equal(new[] { "0S6100S6VDD", "1S6200S6IDD" }, chosen);
+                Assert.Equal(new[] { "0S6100S6VDD" }, offered);
+                Assert.IsType<FormatException>(Assert.Single(uiErrors));
+                // Nothing was applied: the tests stay, the raw grid is bound again.
+                Assert.False(form.tswin.TestSelectWindowApplyStatus);
+                Assert.Equal(2, Form1.CurrentTestInfoTable.Rows.Count);
+                Assert.Same(raw, Field<DataGridView>(form, "rawDataGrid").DataSource);
+            }
+        }
+
+        [Fact]
+        public void DataManagerSavesAnOperationAndRunsItOnTheResultTable()
+        {
+            // DataManagerWin lists the tests by these names (DataManagerWin.cs:708) and reads a
+            // test's values from "TEST_" + its data id.
+            DataTable tests = Table("PROG1", "RTS_TestNumber :RTS_TestName RDS_DataID", typeof(int), new object[] { 100, "VDD", 7 }, new object[] { 200, "IDD", 8 });
+            DataTable raw = Table("PROG1", "PartId :TEST_7 :TEST_8 :STDF_LotId", typeof(int), new object[] { 1, "1.5", "10", "" }, new object[] { 2, "1.25", "12", "" });
+            string file = Path.Combine(dir, "config.json");
+            using (var form = new Form1())
+            {
+                Form1.AppConfig = new LocalConfig(file);
+                Extracted(form, raw, tests);
+                On<DataManagerWin>(w =>
+                {
+                    Field<ComboBox>(w, "cb_TargetFieldName").SelectedItem = "STDF_LotId";
+                    Assert.Equal(new[] { "100<>VDD<>7", "200<>IDD<>8" }, Field<ListBox>(w, "lb_parameters").Items.Cast<string>());
+                    Field<ListBox>(w, "lb_parameters").SelectedIndex = 0;
+                    Click(w, "btn_addF");
+                    Assert.Equal("1.5", Field<TextBox>(w, "tb_Vhalue").Text);
+                    Click(w, "btn_addInput");
+                    Click(w, "btn_submitdataManager");
+                    DataGridView operations = Field<DataGridView>(w, "dataGridView1");
+                    Assert.Equal("PROG1<>STDF_LotId", operations.Rows[0].Cells[1].Value);
+                    operations.Rows[0].Cells[0].Value = true;
+                    Click(w, "button4");
+                });
+
+                Click(form, "filterEditMenuItem");
+
+                AssertAnswered();
+                // Saved to config.json under program and key name, then run on the result table.
+                LocalConfig read = JsonConvert.DeserializeObject<LocalConfig>(File.ReadAllText(file));
+                Assert.Equal("TEST_7", read.DataProcessManager["PROG1<>STDF_LotId"].InputItems.Single().SourceField);
+                Assert.Equal(new[] { "1.5", "1.25" }, Form1.CurrentRawdataTable.AsEnumerable().Select(r => r["STDF_LotId"]));
+                Assert.Same(Form1.CurrentRawdataTable, Field<DataGridView>(form, "rawDataGrid").DataSource);
+                Assert.Equal(2, Field<TabControl>(form, "MainTabs").SelectedIndex);
+            }
+        }
+
+        [Fact]
+        public void MirEditorOpensOnTheLotRowAndRefusesAWrongTesterId()
+        {
+            // The MIR editor reads the lot row by these names (MirEditor.cs:47-94, the handler
+            // "PathFileName" at Form1.6.cs:68); the engine's lot table is named from the hidden
+            // string table (Datalet.19.cs:99), so the handler stops there on it.
+            string stdf = Engine.WriteLot();
+            DataTable lots = Table("lots", ":PathFileName :PATH :LOT_ID :USER_TXT :PRE_FAC ST_TIME :PRI_IN :SUB_IN :WAF_POST :OPE_DESC :TST_TMP_DAT1 :TST_TEMP :LOT_TYP1 "
+                + ":OPERATOR_NM :FINISH_DY :TESTTYPE :FLAT_TYPE :PART_TYP :NODE_NAME :AUX_FILE :HAND_MODEL :OPE_FREQ :JOB_REV :PACKAGE_TYPE :FAMILY_ID :STAT_NUM :PART_NUM "
+                + ":CARD_ID :JOB_NAM :ENG_REMARK :REM_TYP4 :PROBE_COUNT :EXT_FIELD1 :EXT_FIELD2 :EXT_FIELD3 :EXT_FIELD4 :EXT_FIELD5 :EXT_FIELD6 :EXT_FIELD7 :EXT_FIELD8 "
+                + ":EXT_FIELD9 FINISH_DT :NOTE", typeof(DateTime));
+            lots.Columns.Add("SITE_NUM", typeof(int));
+            DataRow lot = lots.Rows.Add(stdf, stdf, Engine.Lot, "PARTX");
+            lot["ST_TIME"] = Engine.Start;
+            lot["FINISH_DT"] = Engine.Start.AddMinutes(2);
+            lot["TESTTYPE"] = Engine.Job;
+            lot["SITE_NUM"] = 0;
+            lot["TST_TMP_DAT1"] = "7";
+            try
+            {
+                using (var form = new Form1())
+                {
+                    Form1.DataStore.LotInfoTable = lots;
+                    Form1.DataStore.ResultDataTables = new DataSet();
+                    Form1.ExtractStatus = true;
+                    Field<DataGridView>(form, "LotGrid").DataSource = lots;
+                    Engine.Call(form, "SetLotControlsEnabled", true);
+                    string device = null;
+                    Color wrong = Color.Empty;
+                    On<MirEditor>(w =>
+                    {
+                        device = Field<TextBox>(w, "DevicenametextBox").Text;
+                        // The tester id goes into an STDF U*2: 70000 does not fit, nothing is saved.
+                        Field<TextBox>(w, "TesterIDtextBox").Text = "70000";
+                        Click(w, "saveButton");
+                        wrong = Field<TextBox>(w, "TesterIDtextBox").BackColor;
+                        Assert.Equal("7", lot["TST_TMP_DAT1"]);
+                        // Corrected, the row takes it and the save dialog asks for the new file.
+                        Field<TextBox>(w, "TesterIDtextBox").Text = "65535";
+                        OnFileDialog(Field<SaveFileDialog>(w, "SToreMIRTOSTDF"), null).On<MirEditor>(e => Click(e, "closeButton"));
+                        Click(w, "saveButton");
+                    });
+
+                    Click(form, "aboutToolButton");
+
+                    AssertAnswered();
+                    Assert.Equal("PARTX", device);
+                    Assert.Equal(Color.Red, wrong);
+                    Assert.Equal("65535", lot["TST_TMP_DAT1"]);
+                }
+            }
+            finally
+            {
+                File.Delete(stdf);
+            }
+        }
+
+        /// <summary>The engine's tables from the engine test's STDF file, the first result table extracted.</summary>
+        private static void ExtractedFromStdf(Form1 form)
+        {
+            string stdf = Engine.WriteLot("W01", "W02");
+            Datalet d = Engine.Prepare(stdf);
+            Engine.Parse(d, 0);
+            File.Delete(stdf);
+            Form1.DataStore = d;
+            Extracted(form, d.ResultDataTables.Tables[0].Copy(), d.TestInfoTables.Tables[0].Copy());
+        }
+
+        [Fact]
+        public void SetupChoosesTheCapabilityGroupsAndStartsTheSeparation()
+        {
+            var worker = Field<BackgroundWorker>(typeof(Form1), "reportWorker");
+            using (var form = new Form1())
+            {
+                ExtractedFromStdf(form);
+                object[] offered = null;
+                On<SetupWindow>(w =>
+                {
+                    offered = Field<ComboBox>(w, "comboSeperate").Items.Cast<object>().ToArray();
+                    Field<ComboBox>(w, "comboSeperate").Text = "";
+                    Field<ComboBox>(w, "comboGroup").Text = " S790 ";
+                    Click(w, "buttonOK");
+                });
+                Exception stop = null;
+                RunWorkerCompletedEventHandler done = (o, a) => stop = a.Error;
+                worker.RunWorkerCompleted += done;
+
+                Click(form, "restoreMenuItem");
+                WaitFor(() => stop != null);
+
+                worker.RunWorkerCompleted -= done;
+                AssertAnswered();
+                // The lists offer the summary columns, named from the hidden string table.
+                Assert.Equal(new object[] { "", "S790", "S658", "S1448", "S638", "S940", "S1488", "S10316" }, offered);
+                Assert.True(Form1.SetupWindowStatus);
+                Assert.Equal(new[] { "", "S790" }, new[] { Form1.DataStore.GroupColumn, Form1.DataStore.SubGroupColumn });
+                // The separation (job E1) reads the test kind as "TEST_TYPE" (Datalet.3.cs:569),
+                // a column the engine's test table names otherwise. Its completion handler then
+                // stops on the missing result (Form1.3.cs:112) before it swaps the shared worker
+                // back to extraction, and the worker's run is over: the parser, which reports
+                // through it, needs a fresh one, as at the start.
+                Assert.Contains("'TEST_TYPE'", stop.Message);
+                Engine.Set(typeof(Form1), "reportWorker", new BackgroundWorker());
+            }
+        }
+
+        [Fact]
+        public void TextSummaryAndBinReportDialogsSetWhatTheirHandlersRead()
+        {
+            using (var form = new Form1())
+            {
+                ExtractedFromStdf(form);
+                object[] configs = null;
+                On<TextSumWin>(w => { configs = Field<ComboBox>(w, "cbParams").Items.Cast<object>().ToArray(); Click(w, "button1"); });
+
+                // The handler goes on to the lots and reads each by "lot_index" (Form1.6.cs:156),
+                // which the engine's lot table, named from the hidden string table, lacks.
+                var e = Assert.Throws<ArgumentException>(() => Click(form, "summaryMenuItem"));
+
+                AssertAnswered();
+                Assert.Contains("'lot_index'", e.Message);
+                // The configuration list comes from a file whose name is hidden (TextSumWin.cs:53):
+                // only the blank choice.
+                Assert.Equal(new object[] { "" }, configs);
+                Assert.True(Form1.TextSumWinStatus);
+                Assert.Equal("", Form1.TextSumMirCfg);
+
+                object[] types = null;
+                On<BinReportWin>(w =>
+                {
+                    types = Field<ComboBox>(w, "comboType").Items.Cast<object>().ToArray();
+                    Field<ComboBox>(w, "comboFormat").Text = "Daily";
+                    Field<ComboBox>(w, "comboType").SelectedIndex = 1;
+                    Click(w, "buttonOK");
+                });
+
+                Click(form, "reportSetupMenuItem");
+
+                AssertAnswered();
+                Assert.Equal(new object[] { "SWBIN", "HWBIN" }, types);
+                Assert.Equal(new object[] { true, "Daily", "HWBIN" }, new object[] { Form1.BinReportWinStatus, Form1.BinReportFormat, Form1.BinReportType });
+            }
+        }
+
+        [Fact]
+        public void LotPropertiesAndManualInkerWriteBackIntoTheTables()
+        {
+            // The handler flags the lot's "FileSample" column (Form1.12.cs:42); the inker finds
+            // dies by wafer, X and Y and sets both bins by these names (ManualInker.cs:47).
+            DataTable lots = Table("lots", ":LOT_ID :FileSample", typeof(string), new object[] { Engine.Lot, "N" });
+            DataTable raw = Table("PROG1", "WAFER_ID X_COORD Y_COORD HARD_BIN SOFT_BIN", typeof(int),
+                new object[] { 1, 3, 4, 1, 1 }, new object[] { 1, 3, 5, 1, 1 }, new object[] { 2, 3, 4, 1, 1 });
+            using (var form = new Form1())
+            {
+                Extracted(form, raw, TestInfo());
+                Form1.DataStore.LotInfoTable = lots;
+                Field<DataGridView>(form, "LotGrid").DataSource = lots;
+                Engine.Call(form, "SetLotControlsEnabled", true);
+                string[] properties = null;
+                On<LotPropertiesWin>(w =>
+                {
+                    DataGridView grid = Field<DataGridView>(w, "propertyGrid");
+                    properties = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value).ToArray();
+                    grid.Rows[0].Cells[1].Value = "LOT43";
+                    Click(w, "buttonOK");
+                });
+
+                Click(form, "helpAboutMenuItem");
+
+                AssertAnswered();
+                Assert.Equal(new[] { "LOT_ID=" + Engine.Lot, "FileSample=Y" }, properties);
+                Assert.Equal(new object[] { "LOT43", "Y" }, lots.Rows[0].ItemArray);
+
+                string inked = null;
+                On<ManualInker>(w =>
+                {
+                    Assert.Equal(new object[] { 1, 2 }, Field<ComboBox>(w, "comboWafer").Items.Cast<object>());
+                    Field<NumericUpDown>(w, "numericBin").Value = 7;
+                    Field<TextBox>(w, "textDies").Text = "3,4\r\n3,6";
+                    Click(w, "buttonOK");
+                }).OnMessage(m => inked = m);
+
+                Click(form, "filterClearMenuItem");
+
+                AssertAnswered();
+                Assert.Equal("1 dies inked.", inked);
+                Assert.Equal(new object[] { 7, 1, 1 }, raw.AsEnumerable().Select(r => r["HARD_BIN"]));
+                Assert.Equal(new object[] { 7, 1, 1 }, raw.AsEnumerable().Select(r => r["SOFT_BIN"]));
+            }
+        }
+
+        [Fact]
+        public void XyCoordinateManagerSetsCoordinatesFromTheChosenColumns()
+        {
+            // Nothing in the program opens this window (jobs.md §6); shown as a caller would, on
+            // tables in the shape it reads: tests by PatternNo/UtilityName/TestNo, their values
+            // in "Col" + TestNo, coordinates and wafer rows by Form1's XY column names.
+            DataTable tests = Table("PROG1", ":PatternNo :UtilityName :TestNo", typeof(string), new object[] { "1", "XADR", "5" }, new object[] { "2", "YADR", "6" });
+            DataTable raw = Table("PROG1", ":Col5 :Col6 XCoord YCoord :wafID lotIndex", typeof(int));
+            raw.Columns["XCoord"].DataType = raw.Columns["YCoord"].DataType = typeof(short);
+            raw.Rows.Add("12.7", "-3.9", 0, 0, null, 0);
+            using (var form = new Form1())
+            {
+                Extracted(form, raw, tests);
+                Form1.DataStore.WaferInfoTable = Table("wafers", "rid lotIndex lotIndex1 :wafID goodCount rtestCount tstdCount tstdYield rTestYield", typeof(long));
+                Form1.DataStore.LotInfoTable = Table("lots", "lotIndex1", typeof(long), new object[] { 0 });
+                Form1.DataStore.PartCountTable = Table("parts", "lotIndex goodCount rtestCount tstdCount tstdYield rTestYield", typeof(long), new object[] { 0, 3, 1, 4, 75, 25 });
+                using (var window = new XY_CoordinateManange())
+                {
+                    window.Show();
+                    Application.DoEvents();
+                    ListBox list = Field<ListBox>(window, "CM_DataShow");
+                    Assert.Equal(new[] { "1-XADR-5", "2-YADR-6" }, list.Items.Cast<string>());
+                    list.SelectedIndex = 0;
+                    Click(window, "button1");
+                    list.SelectedIndex = 0;
+                    Click(window, "button2");
+                    Assert.Equal(new[] { "1-XADR-5", "2-YADR-6" }, new[] { Field<TextBox>(window, "textBox1").Text, Field<TextBox>(window, "textBox2").Text });
+
+                    Click(window, "SetButton");
+
+                    Assert.Empty(uiErrors);
+                    Assert.False(window.Visible);
+                }
+                // Truncated toward zero into the raw and the engine's result rows; one wafer row
+                // for the lot, with its part counts.
+                Assert.Equal(new object[] { (short)12, (short)-3 }, new[] { Form1.CurrentRawdataTable.Rows[0]["XCoord"], Form1.CurrentRawdataTable.Rows[0]["YCoord"] });
+                Assert.Equal((short)12, Form1.DataStore.ResultDataTables.Tables[0].Rows[0]["XCoord"]);
+                Assert.Equal(new object[] { 0L, 0L, 0L, DBNull.Value, 3L, 1L, 4L, 75L, 25L }, Form1.DataStore.WaferInfoTable.Rows.Cast<DataRow>().Single().ItemArray);
+            }
+        }
+
+        [Fact]
         public void PreferencesOkWritesConfigJsonThatTheStartReadsBack()
         {
             string file = Path.Combine(dir, "config.json");
@@ -236,7 +552,7 @@ namespace Ixranix.Tests
                 });
 
                 Click(form, "exportCsvMenuItem");
-                var worker = Field<System.ComponentModel.BackgroundWorker>(form, "ProgressWorker");
+                var worker = Field<BackgroundWorker>(form, "ProgressWorker");
                 while (worker.IsBusy) Application.DoEvents();
                 Application.DoEvents();
 

@@ -862,10 +862,10 @@ namespace Ixranix
 
                     lb_parameters.DataSource = FilterList;
 
-                    string[] split_str = _paramString.Split(new Char[] { '-' });
-                    // The data column is "TEST_" followed by the trimmed text after the last '-'
-                    // in the list entry. For example, "A - B - 7" maps to "TEST_7". An entry with
-                    // no '-' is used whole.
+                    string[] split_str = _paramString.Split(new string[] { "<>" }, StringSplitOptions.None);
+                    // The data column is "TEST_" followed by the trimmed text after the last "<>"
+                    // in the list entry (InitTestList). For example, "100<>VDD<>7" maps to
+                    // "TEST_7".
                     IvsCurrentInputFieldName = "TEST_" + split_str[split_str.Length - 1].Trim();
 
 
