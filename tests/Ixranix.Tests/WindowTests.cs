@@ -540,6 +540,9 @@ namespace Ixranix.Tests
                 {
                     Application.DoEvents();
                     rows = Field<ComboBox>(w, "headerRowComboBox").Items.Cast<object>().Select(i => i.ToString()).ToArray();
+                    DataGridViewCell lot = Field<DataGridView>(w, "dataGridView").Rows[2].Cells[0];
+                    Assert.Equal("L1", lot.FormattedValue);
+                    Assert.Equal(SystemColors.ControlText, lot.InheritedStyle.ForeColor);
                     // Mark the test number and name rows and the columns before the test column; the
                     // grid draws their headers anew.
                     Field<ComboBox>(w, "testNumberRowComboBox").SelectedItem = "0";

@@ -59,7 +59,9 @@ namespace Ixranix
             headerFont = new Font("Arial", 10, FontStyle.Regular);
             selectedHeaderFont = new Font("Tahoma", 10, FontStyle.Regular);
 
-            defaultCellStyle = new DataGridViewCellStyle();
+            // The colours .NET fills in for a style that leaves them empty; Mono draws empty ones
+            // invisible.
+            defaultCellStyle = new DataGridViewCellStyle { ForeColor = SystemColors.ControlText, SelectionBackColor = SystemColors.Highlight, SelectionForeColor = SystemColors.HighlightText };
 
             // Both context indices start at 0. A menu click before any right-click acts on row 0
             // or column 0.

@@ -884,6 +884,10 @@ namespace Ixranix
             // LoadBoardIDtextBox
             // 
             resources.ApplyResources(this.LoadBoardIDtextBox, "LoadBoardIDtextBox");
+            // MirEditor.resx cannot hold this box's place: the resource compiler takes names
+            // without case and keeps LoadboardIDTextBox's entries for both names.
+            this.LoadBoardIDtextBox.Location = new System.Drawing.Point(610, 262);
+            this.LoadBoardIDtextBox.Size = new System.Drawing.Size(140, 20);
             this.LoadBoardIDtextBox.Name = "LoadBoardIDtextBox";
             // 
             // PNtextBox
