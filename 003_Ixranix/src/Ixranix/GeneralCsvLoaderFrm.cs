@@ -59,7 +59,9 @@ namespace Ixranix
             headerFont = new Font("Arial", 10, FontStyle.Regular);
             selectedHeaderFont = new Font("Tahoma", 10, FontStyle.Regular);
 
-            defaultCellStyle = new DataGridViewCellStyle();
+            // The colours .NET fills in for a style that leaves them empty; Mono draws empty ones
+            // invisible.
+            defaultCellStyle = new DataGridViewCellStyle { ForeColor = SystemColors.ControlText, SelectionBackColor = SystemColors.Highlight, SelectionForeColor = SystemColors.HighlightText };
 
             // Both context indices start at 0. A menu click before any right-click acts on row 0
             // or column 0.
@@ -261,7 +263,7 @@ namespace Ixranix
 
             // RowIdxIconNameDict is keyed by row index. Removing a key and invalidating the row is
             // how a role icon is cleared.
-            if (DataConfig.RowIdxIconNameDict.ContainsKey(e.RowIndex))
+            if (DataConfig.RowIdxIconNameDict.ContainsKey(e.RowIndex) && DataConfig.RowIdxIconNameDict[e.RowIndex] != null)
             {
                 e.Graphics.DrawImage(DataConfig.RowIdxIconNameDict[e.RowIndex],
                     new Rectangle(e.RowBounds.Location.X + 3, e.RowBounds.Location.Y - 2, 25, 25));
@@ -313,7 +315,7 @@ namespace Ixranix
 
                     // A role icon is drawn at the header's right edge. ColIdxIconNameDict is keyed
                     // by column index, so icons follow positions, not names.
-                    if (DataConfig.ColIdxIconNameDict.ContainsKey(e.ColumnIndex))
+                    if (DataConfig.ColIdxIconNameDict.ContainsKey(e.ColumnIndex) && DataConfig.ColIdxIconNameDict[e.ColumnIndex] != null)
                     {
                         e.Graphics.DrawImage(DataConfig.ColIdxIconNameDict[e.ColumnIndex],
                             new Rectangle(e.CellBounds.X + e.CellBounds.Width - 28, e.CellBounds.Y - 2, 25, 27));
