@@ -102,10 +102,18 @@ namespace Ixranix.Tests
         {
             using (var w = new LoadedWindow())
             {
-                // Test info: copying a row's description to the chart selection and unifying
-                // repeated tests both find the test by "TEST_NUM", which the table does not have.
-                Assert.Contains("TEST_NUM", Assert.Throws<EvaluateException>(() => w.Call("CopyRowInfoToChart", w.Form, new DataGridViewCellEventArgs(1, 0))).Message);
-                Assert.Contains("'TEST_NUM'", w.Stop<ArgumentException>("MergeDuplicateTestInfo").Message);
+                // Test info: a double click copies the row's columns 8 and 9 to the chart test
+                // whose TEST_NUM is the grid row's first cell, the row index 0, which no test has.
+                DataTable info0 = Form1.CurrentTestInfoTable;
+                info0.Rows[0]["LO_LIMIT"] = 0.4f;
+                w.Call("CopyRowInfoToChart", w.Form, new DataGridViewCellEventArgs(1, 0));
+                Assert.Equal(new object[] { 0.5f, 5f }, Form1.SelectedTestsForChart.AsEnumerable().Select(r => r["LO_LIMIT"]));
+                // Unifying repeated tests gives a later row of a test number the first row's
+                // units and limits.
+                info0.Rows.Add(2, 100u, "VDD2", "", 'P', null, null, null, 0.1f, 0.2f, "mV");
+                w.Click("MergeDuplicateTestInfo");
+                Assert.Equal(new object[] { 0.4f, 1.5f, "V" }, new[] { "LO_LIMIT", "HI_LIMIT", "UNITS" }.Select(c => info0.Rows[2][c]));
+                info0.Rows.RemoveAt(2);
                 // Paste: a clipboard row goes into the test info from the current cell on.
                 var info = w.Get<DataGridView>("testInfoGrid");
                 info.CurrentCell = info.Rows[0].Cells[2];
@@ -154,10 +162,18 @@ namespace Ixranix.Tests
                 Form1.SelectedTestsForChart.Rows.Clear();
                 w.Call("ApplyTestSelection");
                 Assert.Equal(2, Form1.SelectedTestsForChart.Rows.Count);
-                // The default choice ranks soft bins by "softNewBin"; tests added from the grids
-                // by "TEST_NUM".
+                // The default choice ranks soft bins by "softNewBin"; a test chosen in the detail
+                // grid (first cell: test number) joins the chart selection unless already there.
                 Assert.Contains("softNewBin", Assert.Throws<IndexOutOfRangeException>(() => w.Call("SelectDefaultTestsForAnalysis")).Message);
-                Assert.Contains("'TEST_NUM'", w.Stop<ArgumentException>("CopySelectedTests").Message);
+                Form1.SelectedTestsForChart.Rows.RemoveAt(1);
+                var detail = w.Get<DataGridView>("GridDetail");
+                detail.Columns.Add("TEST_NUM", "TEST_NUM");
+                detail.Rows.Add(200u);
+                detail.Rows.Add(100u);
+                detail.Rows[0].Selected = detail.Rows[1].Selected = true;
+                w.Click("CopySelectedTests");
+                Assert.Equal(new object[] { 100u, 200u }, Form1.SelectedTestsForChart.AsEnumerable().Select(r => r["TEST_NUM"]));
+                Assert.Equal("2 Item(s) has been added!", w.Status);
                 // Variability grouping: the second list is the first without its choice.
                 w.Tab(9);
                 var first = w.Get<ComboBox>("firstSeparatorBox");

@@ -17,21 +17,21 @@ namespace Ixranix
 			table.Columns.Add("ID", System.Type.GetType("System.UInt32"));
 			table.Columns.Add("LOT_SITE_ID", System.Type.GetType("System.Int32"));			
 			table.Columns.Add("WAFER_ID", System.Type.GetType("System.Int32"));
-			table.Columns.Add("High Spec", System.Type.GetType("System.String"));
+			table.Columns.Add("LOT_ID", System.Type.GetType("System.String"));
 			table.Columns.Add("Low Spec", System.Type.GetType("System.String"));
 			table.Columns.Add("Mean", System.Type.GetType("System.String"));
 			table.Columns.Add("Channel Index", System.Type.GetType("System.Byte"));
-			table.Columns.Add("Sub Site", System.Type.GetType("System.Byte"));
-			table.Columns.Add("Total", System.Type.GetType("System.Int16"));
-			table.Columns.Add("Fail", System.Type.GetType("System.Int16"));
-			table.Columns.Add("TestIndex", System.Type.GetType("System.UInt16"));
-			table.Columns.Add("Test Amount", System.Type.GetType("System.UInt16"));
-			table.Columns.Add("Compare Mode", System.Type.GetType("System.Char"));
+			table.Columns.Add("SITE_NUM", System.Type.GetType("System.Byte"));
+			table.Columns.Add("X_COORD", System.Type.GetType("System.Int16"));
+			table.Columns.Add("Y_COORD", System.Type.GetType("System.Int16"));
+			table.Columns.Add("HARD_BIN", System.Type.GetType("System.UInt16"));
+			table.Columns.Add("SOFT_BIN", System.Type.GetType("System.UInt16"));
+			table.Columns.Add("PART_FLG", System.Type.GetType("System.Char"));
 			table.Columns.Add("S_Dev", System.Type.GetType("System.Double"));
 			table.Columns.Add("Test Name", System.Type.GetType("System.String"));
 			table.Columns.Add("Unit", System.Type.GetType("System.String"));
 			table.Columns.Add("Median", System.Type.GetType("System.Double"));
-            // Column 3 is "High Spec".
+            // Column 3 is "LOT_ID".
             table.Columns[3].AllowDBNull = true;
             table.PrimaryKey=new DataColumn[] {table.Columns["ID"]};
             // Setting this flag makes ClearResultData dispose the tables later.
