@@ -325,6 +325,9 @@ namespace Ixranix.Tests
 
             public Dialogs()
             {
+                // A window an earlier test left open (the filter window stays modal when it stops)
+                // is not this test's.
+                accepted.UnionWith(Application.OpenForms.Cast<Form>().Where(w => w.Visible));
                 timer.Tick += Answer;
                 timer.Start();
             }

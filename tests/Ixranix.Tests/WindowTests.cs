@@ -335,10 +335,10 @@ namespace Ixranix.Tests
         [Fact]
         public void SetupChoosesTheCapabilityGroupsAndStartsTheSeparation()
         {
-            var worker = Field<BackgroundWorker>(typeof(Form1), "reportWorker");
             using (var form = new Form1())
             {
                 ExtractedFromStdf(form);
+                var worker = Field<BackgroundWorker>(typeof(Form1), "reportWorker");
                 object[] offered = null;
                 On<SetupWindow>(w =>
                 {
