@@ -131,9 +131,10 @@ namespace Ixranix.Tests
             File.WriteAllText(folder + "/IVpt_exe/IVpt.vpt", "installed");
             try
             {
-                dialogs.Choose(Item<OpenFileDialog>("OpenDataFileDialog"), NewFile("not-a-key.lic", "not a key"));
+                // The licence file dialog's OK (OnOpenDataFileClick only shows the dialog).
+                Item<OpenFileDialog>("OpenDataFileDialog").FileName = NewFile("not-a-key.lic", "not a key");
 
-                Click("exportSplitCsvMenuItem");
+                Priv.Call(form, "OpenDataFileDialogFileOk", form, new System.ComponentModel.CancelEventArgs());
 
                 // The file is copied into place; the expiry stamp written next is encrypted with a
                 // key that is not in the sources, so the import ends in its catch-all message.
