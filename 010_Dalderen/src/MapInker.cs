@@ -11,8 +11,9 @@ namespace Dalderen
     {
         private WaferMapData CurMap = null;
 
-        // Separates x and y in the "<x>x<y>" coordinate keys of the searched dies.
-        private const char CoordinationDivider = 'x';
+        // Separates x and y in the coordinate keys of the searched dies, as Range.DieCoordList
+        // writes them ("<x>__<y>"), so that searched dies are found there.
+        private const string CoordinationDivider = "__";
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string _ConfigFilePath = null;

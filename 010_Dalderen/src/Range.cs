@@ -557,7 +557,7 @@ namespace Dalderen
             if (DieList.Count > 0)
             {
 			    //List of die info of current range
-				List<String> CoordList = GetDieInfoList(0, 0);
+				List<String> CoordList = DieCoordList;
 
 				// Table dimensions. MaxXIndex - 1 and MaxYIndex - 1 are the last valid column and
 				// row indexes, which guard the right and lower neighbours.

@@ -13,5 +13,8 @@ namespace MapViewer
             Key = key;
             Value = value;
         }
+
+        // "[key, value]" as KeyValuePair writes it: RotateMapButton_Click finds the notch row by this text.
+        public override string ToString() => "[" + Key + ", " + Value + "]";
     }
 }

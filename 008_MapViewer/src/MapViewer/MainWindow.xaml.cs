@@ -817,7 +817,7 @@ namespace MapViewer
                             ushort DieBin = (ushort)dieValObj;
                             DieBlock.Fill = binBrushDict[DieBin];
                             DieBlock.ToolTip = "X:" + (Xindex + wfdfObj.MinXCoord).ToString() + ",Y:" + (Yindex + wfdfObj.MinYCoord).ToString();
-                            DieBlock.ToolTip += "\nBin: " + dieValObj.ToString();
+                            DieBlock.ToolTip += ",Bin:" + dieValObj.ToString();
                             // "X,Y" in real coordinates is the key shared by selectedDieList,
                             // inkedDieList and undoInkDict, so selection and ink survive a redraw.
                             string XYKeyString = (Xindex + wfdfObj.MinXCoord).ToString() + "," + (Yindex + wfdfObj.MinYCoord).ToString();
@@ -2800,7 +2800,7 @@ namespace MapViewer
                                     // Undo set
                                     undoInkDict.Add(blockXCoord.ToString() + "," + blockYCoord.ToString(), blockBinVal);
                                     block.Tag = DieNewBin;
-                                    block.ToolTip = "X:" + blockXCoordStr + ",Y:" + blockYCoordStr + "\nBin: " + DieNewBin.ToString();
+                                    block.ToolTip = "X:" + blockXCoordStr + ",Y:" + blockYCoordStr + ",Bin:" + DieNewBin.ToString();
                                 }
                             }
                         }
