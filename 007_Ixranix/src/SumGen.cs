@@ -212,8 +212,8 @@ namespace Ixranix
                     Pass = (PassCount * 100d / TestCount).ToString("0.000") + "%";
                 }
                 sw.WriteLine("  TEST COUNT : " + TestCount.ToString());
-                sw.WriteLine(Print(" PASS COUNT : " + FailCount.ToString(), 30, TextAlignment.Back) + Print(Fail, 9, TextAlignment.Front));
-                sw.WriteLine(Print(" FAIL COUNT : " + PassCount.ToString(), 30, TextAlignment.Back) + Print(Pass, 9, TextAlignment.Front));
+                sw.WriteLine(Print(" PASS COUNT : " + PassCount.ToString(), 30, TextAlignment.Back) + Print(Pass, 9, TextAlignment.Front));
+                sw.WriteLine(Print(" FAIL COUNT : " + FailCount.ToString(), 30, TextAlignment.Back) + Print(Fail, 9, TextAlignment.Front));
                 WriteFewBlankline(sw, 2);
 
 
@@ -1014,7 +1014,6 @@ namespace Ixranix
                 string DefHardBin = "SumTestNumber is null and HardBin > 0";
                 object OJ = SumBinTable.Compute("sum(HardBinCount)", DefHardBin);       // test count
                 object OF = SumBinTable.Compute("sum(HardBinCount)", DefHardBin + " and HardBin <> 1");   // fail count
-                object OP = SumBinTable.Compute("sum(HardBinCount)", DefHardBin + " and HardBin = 1");      // pass count
 
 
                 try
@@ -1037,17 +1036,6 @@ namespace Ixranix
                     else
                     {
                         FailCount = 0;
-                    }
-                    if (OP != null && OP.ToString() != "")
-                    {
-                        int pcount = int.Parse(OP.ToString());
-                        // FailCount becomes the larger of the non-bin-1 sum and the bin-1 sum, and
-                        // PassCount is the remainder. For example, a test sum of 100, a non-bin-1
-                        // sum of 10 and a bin-1 sum of 90 give FailCount 90 and PassCount 10.
-                        if (pcount > FailCount)
-                        {
-                            FailCount = pcount;
-                        }
                     }
                     PassCount = TestCount - FailCount;
                 }

@@ -18,15 +18,17 @@ namespace Ixranix.Tests
         {
             using (var w = new LoadedWindow())
             {
-                // Setup: cancelled, nothing runs; confirmed, the worker splits the results into
-                // capability tables and reads each test's kind by "TEST_TYPE".
+                // Setup: cancelled, nothing runs; confirmed with the subgroup the window offers
+                // (as last chosen), the worker lists that column's values to split the capability
+                // tables, and the column is named from the hidden string table (Datalet.3.cs:585).
                 w.Click("OnSetupClick");
                 Assert.Contains(w.Windows, t => t.StartsWith("SetupWindow"));
                 Assert.Equal("Setup Cancel", w.Status);
+                Form1.CurrentGroupValue = "S790";
                 w.Answer = "OK";
                 w.Click("OnSetupClick");
                 w.WaitForWorker();
-                Assert.Contains("'TEST_TYPE'", w.WorkerError.Message);
+                Assert.Contains("S790", w.WorkerError.Message);
                 // The compare run lists the group values of a hidden lot column.
                 w.Answer = null;
                 w.Tab(4);

@@ -125,8 +125,24 @@ namespace Ixranix.Tests
                 w.Get<DataGridView>("rawDataGrid").SelectAll();
                 w.Click("CopyClick");
                 Assert.Contains(Engine.Lot + "\tW01", Clipboard.GetText());
-                // Duplicate dies are found by "XCOORD"/"YCOORD".
-                Assert.Contains("'XCOORD'", w.Stop<ArgumentException>("RemoveDuplicateDies").Message);
+                // Remove duplicate dies: with none, nothing goes and the code says so.
+                DataTable result = Form1.DataStore.ResultDataTables.Tables[0];
+                int rows = result.Rows.Count;
+                w.Click("RemoveDuplicateDies");
+                Application.DoEvents();
+                Assert.Equal(rows, result.Rows.Count);
+                Assert.Contains(w.Windows, t => t.Contains("無重複資料!"));
+                // A later row on the same wafer, X and Y replaces the earlier one; the refresh after
+                // the removal stops on the hidden value-column prefix (Form1.16.cs:507), before the
+                // count message.
+                DataRow first = result.Rows[1], copy = result.NewRow();
+                copy.ItemArray = first.ItemArray;
+                copy["ID"] = 999u;
+                result.Rows.Add(copy);
+                Assert.Contains("BuildGridColumns", w.Stop<FormatException>("RemoveDuplicateDies").StackTrace);
+                Assert.Equal(rows, result.Rows.Count);
+                Assert.Equal(DataRowState.Detached, first.RowState);
+                Assert.Same(copy, result.Rows[rows - 1]);
             }
         }
 

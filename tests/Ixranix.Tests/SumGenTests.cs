@@ -54,6 +54,9 @@ namespace Ixranix.Tests
             Assert.Matches(@"FAIL COUNT : 10 +10\.000%", text);
             Assert.Matches(@"BIN :   1  -  PASS +COUNT : 90 +90\.000", text);
             Assert.Contains("Bin File : " + Path.GetFileNameWithoutExtension(file) + ".bin", text);
+            // The evaluation layout's whole-file fail count for the same bins.
+            Assert.True(Generator("L123", 90, 10).GenerateSummary(file));
+            Assert.Contains("FAIL WHOLE FILE: F10", File.ReadAllText(file));
         }
 
         [Fact]
@@ -66,6 +69,11 @@ namespace Ixranix.Tests
             Assert.DoesNotContain("ERROR4", text);
             Assert.Contains("Device               : DEV7", text);
             Assert.Contains("END OF BIN SUMMARY  TEST COUNT: T100 FAIL WHOLE FILE: F70", text);
+            // The missing-header layout's pass and fail counts for the same bins.
+            Assert.True(Generator("NA", 30, 70).GenerateSummary(file));
+            text = File.ReadAllText(file);
+            Assert.Matches(@"PASS COUNT : 30 +30\.000%", text);
+            Assert.Matches(@"FAIL COUNT : 70 +70\.000%", text);
         }
 
         [Fact]

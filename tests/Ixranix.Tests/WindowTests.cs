@@ -344,29 +344,34 @@ namespace Ixranix.Tests
                 {
                     offered = Field<ComboBox>(w, "comboSeperate").Items.Cast<object>().ToArray();
                     Field<ComboBox>(w, "comboSeperate").Text = "";
-                    Field<ComboBox>(w, "comboGroup").Text = " S790 ";
+                    Field<ComboBox>(w, "comboGroup").Text = "";
                     Click(w, "buttonOK");
                 });
-                Exception stop = null;
-                RunWorkerCompletedEventHandler done = (o, a) => stop = a.Error;
-                worker.RunWorkerCompleted += done;
+                bool done = false;
+                RunWorkerCompletedEventHandler finished = (o, a) => done = true;
+                worker.RunWorkerCompleted += finished;
 
                 Click(form, "restoreMenuItem");
-                WaitFor(() => stop != null);
+                WaitFor(() => done);
+                Application.DoEvents();
 
-                worker.RunWorkerCompleted -= done;
+                worker.RunWorkerCompleted -= finished;
                 AssertAnswered();
                 // The lists offer the summary columns, named from the hidden string table.
                 Assert.Equal(new object[] { "", "S790", "S658", "S1448", "S638", "S940", "S1488", "S10316" }, offered);
                 Assert.True(Form1.SetupWindowStatus);
-                Assert.Equal(new[] { "", "S790" }, new[] { Form1.DataStore.GroupColumn, Form1.DataStore.SubGroupColumn });
-                // The separation (job E1) reads the test kind as "TEST_TYPE" (Datalet.3.cs:569),
-                // a column the engine's test table names otherwise. Its completion handler then
-                // stops on the missing result (Form1.3.cs:112) before it swaps the shared worker
-                // back to extraction, and the worker's run is over: the parser, which reports
-                // through it, needs a fresh one, as at the start.
-                Assert.Contains("'TEST_TYPE'", stop.Message);
-                Engine.Set(typeof(Form1), "reportWorker", new BackgroundWorker());
+                Assert.Equal(new[] { "", "" }, new[] { Form1.DataStore.GroupColumn, Form1.DataStore.SubGroupColumn });
+                // With no group the separation (job E1) takes the tests of the included kinds by
+                // "TEST_TYP" and builds one capability table for the whole result table, which the
+                // completion handler shows. Each test's row is then read in another layout
+                // ("ItemID1", "ITEMID", "LL", "UL"; Datalet_Calculator_MultiSite_Window1.cs:27),
+                // so every row fails with the engine's own warning and the table stays empty.
+                var table = (DataTable)Field<DataGridView>(form, "GridResults").DataSource;
+                Assert.Equal("File_Name", table.Columns[0].ColumnName);
+                Assert.Empty(table.Rows);
+                Assert.Equal(table.TableName, Field<ToolStripStatusLabel>(form, "statusLabel").Text);
+                Assert.Equal("Processing data failed!", Form1.DataStore.ErrorMsg);
+                Assert.Empty(uiErrors);
             }
         }
 

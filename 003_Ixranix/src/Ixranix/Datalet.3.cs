@@ -564,9 +564,9 @@ namespace Ixranix
             if (IncludeMpr) TestTypes.Add('M');
             if (IncludeFtr) TestTypes.Add('F');
 
-            // Only test parameters whose TEST_TYPE is one of the included types ('P', 'M' or 'F')
-            // are kept; rows where TEST_TYPE is null are dropped.
-            EnumerableRowCollection<DataRow> filteredRaw = CurrentTestInfoTable.AsEnumerable().Cast<DataRow>().Where(r => (r.Field<char?>("TEST_TYPE") != null && TestTypes.Contains((char)r.Field<char?>("TEST_TYPE"))));
+            // Only test parameters whose TEST_TYP is one of the included types ('P', 'M' or 'F')
+            // are kept; rows where TEST_TYP is null are dropped.
+            EnumerableRowCollection<DataRow> filteredRaw = CurrentTestInfoTable.AsEnumerable().Cast<DataRow>().Where(r => (r.Field<char?>("TEST_TYP") != null && TestTypes.Contains((char)r.Field<char?>("TEST_TYP"))));
             // When no test type is included, the table comes back empty.
             if (filteredRaw.Count() > 0)
             {

@@ -232,15 +232,15 @@ namespace Ixranix
                 {
                     var dictCoor = new Dictionary<string, Dictionary<string, int>>();
                     var delIndList = new List<int>();
-                    // Rows whose XCOORD or YCOORD does not parse as an int are filtered out first,
+                    // Rows whose X_COORD or Y_COORD does not parse as an int are filtered out first,
                     // so they are never treated as duplicates and never removed.
                     var duplicatedRows = DataStore.ResultDataTables.Tables[CurrentRawTableIndex].AsEnumerable().Cast<DataRow>().Where(r =>
                     {
                         int X;
-                        if (int.TryParse(r["XCOORD"].ToString(), out X))
+                        if (int.TryParse(r["X_COORD"].ToString(), out X))
                         {
                             int Y;
-                            if (int.TryParse(r["YCOORD"].ToString(), out Y))
+                            if (int.TryParse(r["Y_COORD"].ToString(), out Y))
                             {
                                 return true;
                             }
@@ -252,8 +252,8 @@ namespace Ixranix
                     }).Select(r => new UnitDie
                     {
                         WAFER_ID = r["WAFER_ID"].ToString(),
-                        XCOORD = short.Parse(r["XCOORD"].ToString()),
-                        YCOORD = short.Parse(r["YCOORD"].ToString()),
+                        XCOORD = short.Parse(r["X_COORD"].ToString()),
+                        YCOORD = short.Parse(r["Y_COORD"].ToString()),
                         rowid = DataStore.ResultDataTables.Tables[CurrentRawTableIndex].Rows.IndexOf(r)
                     });
 
