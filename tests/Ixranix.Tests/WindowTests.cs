@@ -347,15 +347,9 @@ namespace Ixranix.Tests
                     Field<ComboBox>(w, "comboGroup").Text = "";
                     Click(w, "buttonOK");
                 });
-                bool done = false;
-                RunWorkerCompletedEventHandler finished = (o, a) => done = true;
-                worker.RunWorkerCompleted += finished;
-
                 Click(form, "restoreMenuItem");
-                WaitFor(() => done);
-                Application.DoEvents();
+                WaitFor(() => !worker.IsBusy);
 
-                worker.RunWorkerCompleted -= finished;
                 AssertAnswered();
                 // The lists offer the summary columns, named from the hidden string table.
                 Assert.Equal(new object[] { "", "S790", "S658", "S1448", "S638", "S940", "S1488", "S10316" }, offered);
