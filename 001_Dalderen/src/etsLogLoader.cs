@@ -429,9 +429,8 @@ namespace Dalderen
                                     {
                                         if (!mapTestToDataTable.ContainsKey(tmpProgName))
                                         {
-                                            // The detail-table key is changed only when a program
-                                            // is seen for the first time; a repeated program
-                                            // leaves curKeyDetailTime as it was.
+                                            // The detail-table key follows the program named by
+                                            // the first PAIR event of each file.
                                             curKeyDetailTime = tmpProgName;
                                             dtEachTestInfo = CreateTestInfo(tmpProgName);
                                             dsTestInfo.Tables.Add(dtEachTestInfo);
@@ -445,6 +444,7 @@ namespace Dalderen
                                         else
                                         {
                                             dtEachTestInfo = dsTestInfo.Tables[tmpProgName];
+                                            curKeyDetailTime = tmpProgName;
                                             retestFlag = true;
                                         }
                                     }
@@ -619,8 +619,8 @@ namespace Dalderen
                         break;
                     case 4:
                         tmpValue = dataLine[i].Trim().Replace("\"", "");
-                        // An empty stop field makes the index throw.
-                        dr["stop"] = tmpValue[0];
+                        // An empty stop field leaves stop unset.
+                        if (tmpValue.Length > 0) dr["stop"] = tmpValue[0];
                         break;
                     case 5:
                         tmpValue = dataLine[i].Trim().Replace("\"", "");
@@ -847,8 +847,8 @@ namespace Dalderen
                 if (isUnsigned(tmpChanVal)) drCur["channel"] = uint.Parse(tmpChanVal);
                 if (isUnsigned(tmpRssiVal)) drCur["dev_rssi"] = uint.Parse(tmpRssiVal);
                 // The lookup uses curKeyDetailTime, so a DELTA line before any PAIR start event in
-                // the run finds no map for the key "" and throws.
-                if (mapDetailedTime[curKeyDetailTime].ContainsKey(tmpAddrValue.Value))
+                // the run finds no map for the key "" and leaves pat_name unset.
+                if (mapDetailedTime.ContainsKey(curKeyDetailTime) && mapDetailedTime[curKeyDetailTime].ContainsKey(tmpAddrValue.Value))
                 {
                     drCur["pat_name"] = mapDetailedTime[curKeyDetailTime][tmpAddrValue.Value].Key;
                 }
