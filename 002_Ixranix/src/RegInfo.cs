@@ -246,7 +246,7 @@ RegistryRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags
             string SoftwareIdentify = "Dessat STDF Tool";
             RegInfo regInfo = new RegInfo();
 
-            RegistryKey RegistryApp = regInfo.RegCreateKey("HKEY_CLASSES_ROOT\\Applications\\" + SoftwareIdentify) as RegistryKey;
+            RegistryKey RegistryApp = regInfo.RegCreateKey("HKCR\\Applications\\" + SoftwareIdentify) as RegistryKey;
             if (RegistryApp != null) {
                 RegistryApp.SetValue("", "Dessat STDF Tool");
 
@@ -258,14 +258,15 @@ RegistryRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags
 
             // These keys name the file types. Their default value is set to the tool's identifier,
             // which is also the name under Applications.
-            regInfo.RegCreateKey("HKEY_CLASSES_ROOT\\logfile").SetValue("", SoftwareIdentify);
-            regInfo.RegCreateKey("HKEY_CLASSES_ROOT\\stdffile").SetValue("", SoftwareIdentify);
-            regInfo.RegCreateKey("HKEY_CLASSES_ROOT\\semifile").SetValue("", SoftwareIdentify);
+            regInfo.RegCreateKey("HKCR\\logfile").SetValue("", SoftwareIdentify);
+            regInfo.RegCreateKey("HKCR\\stdffile").SetValue("", SoftwareIdentify);
+            regInfo.RegCreateKey("HKCR\\semifile").SetValue("", SoftwareIdentify);
+            regInfo.RegCreateSubKeys(regInfo.RegCreateKey("HKCR\\" + SoftwareIdentify), @"shell\open\command").SetValue("", Cmd);
 
             //XX格式的可视化文件与相应的分析程序绑定啊
-            regInfo.RegCreateKey(@"HKEY_CLASSES_ROOT\.log").SetValue("", SoftwareIdentify, RegistryValueKind.String);
-            regInfo.RegCreateKey(@"HKEY_CLASSES_ROOT\.stdf").SetValue("", SoftwareIdentify, RegistryValueKind.String);
-            regInfo.RegCreateKey(@"HKEY_CLASSES_ROOT\.semi").SetValue("", SoftwareIdentify, RegistryValueKind.String);
+            regInfo.RegCreateKey(@"HKCR\.log").SetValue("", SoftwareIdentify, RegistryValueKind.String);
+            regInfo.RegCreateKey(@"HKCR\.stdf").SetValue("", SoftwareIdentify, RegistryValueKind.String);
+            regInfo.RegCreateKey(@"HKCR\.semi").SetValue("", SoftwareIdentify, RegistryValueKind.String);
 
 
         }
