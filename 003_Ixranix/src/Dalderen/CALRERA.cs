@@ -138,6 +138,7 @@ namespace Dalderen
         /// </summary>
         public void Dispose()
         {
+            _MxBwBackgroundWorker.DoWork -= new DoWorkEventHandler(_DoWork);
             if (_Datalet != null)
             {
                 _Datalet.TearDown();
@@ -310,9 +311,9 @@ namespace Dalderen
             if (RawTable.Columns.Count - _RawDataOffSet > _MaxCsvColumnCount)
             {
                 Int32 _newCounter = 0;
-                // The file name is rebuilt with a backslash separator, so the suffixed files land
+                // The file name is rebuilt with Path.Combine, so the suffixed files land
                 // in the same folder as ExportFileName.
-                string _FileNameSuffix = Path.GetDirectoryName(ExportFileName) + @"\" + Path.GetFileNameWithoutExtension(ExportFileName);
+                string _FileNameSuffix = Path.Combine(Path.GetDirectoryName(ExportFileName), Path.GetFileNameWithoutExtension(ExportFileName));
                 // One file per block of _MaxCsvColumnCount test columns, named name_0, name_1, and
                 // so on. For example, with 40000 columns and a limit of 16360, 40000 - 16 = 39984
                 // gives three files. They start at columns 13, 16373 and 32733, and the last one
@@ -399,6 +400,7 @@ namespace Dalderen
                     }
                     else
                     {
+                        _TestUnitSB.Append(",");
                         _TestTitleSB.Append(",");
                         _TestDescriptSB.Append(",");
                         _TestNumberSB.Append(",");
@@ -554,6 +556,7 @@ namespace Dalderen
                         _TestDescriptSB.Append(",");
                         _TestNumberSB.Append(",");
                         _TestLowLimitSB.Append(",");
+                        _TestUnitSB.Append(",");
                         _MergedTestSB.Append(",");
                     }
                 }
@@ -583,12 +586,11 @@ namespace Dalderen
                 _TestAll.Clear();
                 object[] _row = _dr.ItemArray;
                 int _i = 0;
-                // Each data row leaves out its first column (index 0), while the leading header
-                // only leaves out orig_idx. The two line up only when orig_idx is the first
-                // column.
+                // Each data row leaves out an orig_idx column, like the leading header, so the
+                // two line up.
                 foreach (object _r in _row)
                 {
-                    if(_i!=0)
+                    if (RawTable.Columns[_i].ColumnName != "orig_idx")
                         _TestAll.Append(_r.ToString() + ",");
                     _i++;
                 }
@@ -837,7 +839,7 @@ namespace Dalderen
             // that check.
             _StdfFileToBgwThr = StdfFile;
             _SingleFileFlag = true;
-            _MxBwBackgroundWorker.RunWorkerAsync();
+            _MxBwBackgroundWorker.RunWorkerAsync(this);
           
         }
 
@@ -850,7 +852,7 @@ namespace Dalderen
         {
             _StdfFileArrayToBgwThr = StdfFileArray;
             _SingleFileFlag = false;
-            _MxBwBackgroundWorker.RunWorkerAsync();
+            _MxBwBackgroundWorker.RunWorkerAsync(this);
         }
 
         /// <summary>
@@ -871,7 +873,7 @@ namespace Dalderen
         /// </summary>
         private void _DoWork(object sender, DoWorkEventArgs e)
         {
-            if (_Datalet != null)
+            if (_Datalet != null && e.Argument == this)
             {
                 // Everything is rebuilt fresh on every parse, so results from earlier parses never
                 // mix with new ones, and the hashtable Add calls do not hit duplicate keys.
