@@ -204,11 +204,10 @@ namespace Dalderen
                 }
 
                 // Write values to report table, only if read completed now or previously
-                if (configRead)
+                if (configRead && fDSRX4iZCl.ContainsKey(groupKey))
                 {
-                    // Runs when configuration was read in this record. It also relies on
-                    // fDSRX4iZCl already holding groupKey, because the lookup below would fail
-                    // without it.
+                    // Runs when configuration was read in this record and fDSRX4iZCl holds
+                    // groupKey, which the lookup below needs.
                     for (int i = 0; i < valueCount; i++)
                     {
                         // Build parameter key
