@@ -272,9 +272,9 @@ namespace Dalderen
             {
                 separators = new char[] { ':' };
                 string[] result = new string[3];
-                if (text.IndexOf(" FILE") > 0)
+                if (text.IndexOf(" FILE") > 0 && text.IndexOf(':') >= 0)
                 {
-                    // Text must contain ':' here, or parts[1] is out of range. The parts are
+                    // Text contains ':' here, so parts[1] is in range. The parts are
                     // swapped: the part after the first colon goes first and the part before it
                     // goes last.
                     parts = text.Split(separators);
@@ -284,7 +284,7 @@ namespace Dalderen
                 }
                 else
                 {
-                    // Without " FILE" only the first element is set; the other two stay null.
+                    // Without " FILE" and a colon only the first element is set; the other two stay null.
                     result[0] = text;
                 }
                 parts = result;
