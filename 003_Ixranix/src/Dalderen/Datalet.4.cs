@@ -264,13 +264,14 @@ namespace Dalderen
           {
             if (part.Contains(EcgRVuwQUZGhGU1Q6h.K4B4nNNAVuEq61xYa5.TyPcZpUiug(4834)))
             {
-              // The first site number after a reset restarts the count without clearing
-              // siteNumbers. The count therefore marks the latest entry, which is what
+              // The first site number after a reset restarts the count and clears siteNumbers.
+              // The count therefore marks the latest entry, which is what
               // ReadPartInformationRecordFromSiteList reads.
               if (this.resetSiteNumbers)
               {
                 this.resetSiteNumbers = false;
                 this.siteNumberCount = 0;
+                this.siteNumbers.Clear();
               }
               string[] fields = part.Split(new char[]
               {
