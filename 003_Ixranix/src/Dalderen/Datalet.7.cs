@@ -662,7 +662,8 @@ namespace Dalderen
         {
             if (filter.Trim() != "")
             {
-                DataTable filtered = LotInfoTable.Select(filter, EcgRVuwQUZGhGU1Q6h.K4B4nNNAVuEq61xYa5.TyPcZpUiug(2060)).CopyToDataTable();
+                DataRow[] rows = LotInfoTable.Select(filter, EcgRVuwQUZGhGU1Q6h.K4B4nNNAVuEq61xYa5.TyPcZpUiug(2060));
+                DataTable filtered = rows.Length > 0 ? rows.CopyToDataTable() : LotInfoTable.Clone();
                 LotInfoTable.Rows.Clear();
                 LotInfoTable = filtered;
             }
@@ -730,12 +731,12 @@ namespace Dalderen
                 }
                 else
                 {
-                    // An index past the info tables adds an empty placeholder table and sets error
+                    // An index past the info tables returns an empty placeholder table and sets error
                     // bit 16.
-                    TestTables.Tables.Add(new System.Data.DataTable(EcgRVuwQUZGhGU1Q6h.K4B4nNNAVuEq61xYa5.TyPcZpUiug(12798)));
                     gYhRcgqAfw = true;
                     gdERRlAsMI= EcgRVuwQUZGhGU1Q6h.K4B4nNNAVuEq61xYa5.TyPcZpUiug(12810);
                     GXbR7jMnvW = ErrorCode | 16u;
+                    return new System.Data.DataTable(EcgRVuwQUZGhGU1Q6h.K4B4nNNAVuEq61xYa5.TyPcZpUiug(12798));
                 }
                 return TestTables.Tables[index];
             }
