@@ -236,11 +236,11 @@ namespace Dalderen
                     {
                         int x = k + o.MinXCoord;
                         int y = xk + o.MinYCoord;
-						// Map o's column k back to its absolute X, then into d's column index; if
-						// o's origin lies left of or above d's, nx or ny goes negative and the row
-						// or column lookup throws.
+						// Map o's column k back to its absolute X, then into d's column index; a
+						// cell that lands outside d's rows or columns is skipped.
 						int nx = x - d.MinXCoord;
 						int ny = y - d.MinYCoord;
+                        if (nx < 0 || ny < 0 || ny >= d.MapTable.Rows.Count || nx >= d.MapTable.Columns.Count) { continue; }
                         d.MapTable.Rows[ny][nx] = o.MapTable.Rows[xk][k];
                     }
                 }
@@ -253,11 +253,7 @@ namespace Dalderen
             // map reports o's retest count and lot and wafer info.
             d.RetestCount = o.RetestCount;
 
-            // The bounds only widen to cover o; they never shrink.
-            if (o.MinXCoord < d.MinXCoord) { d.MinXCoord = o.MinXCoord; }
-            if (o.MinYCoord < d.MinYCoord) { d.MinYCoord = o.MinYCoord; }
-            if (o.MaxXCoord > d.MaxXCoord) { d.MaxXCoord = o.MaxXCoord; }
-            if (o.MaxYCoord > d.MaxYCoord) { d.MaxYCoord = o.MaxYCoord; }
+            // d's table is not resized, so d keeps its bounds; o's cells outside them were skipped.
 
             d.LotInfoDict = o.LotInfoDict;
             d.WaferInfoDict = o.WaferInfoDict;
