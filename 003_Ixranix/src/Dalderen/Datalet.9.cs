@@ -206,7 +206,7 @@ public partial class Datalet {
 
         if (!skipValues) 
 {
-            if (resultCount > 0) 
+            if (resultCount > 0 && (testFlags & 0x4) == 0) 
 {
                 // Values use the stored scale of the test, not the scale in this record.
                 sbyte resScale = 0;
@@ -801,7 +801,7 @@ public partial class Datalet {
                     // The pin key is number_name_label. With no labels it ends in "_", and all
                     // results share one row.
                     string pinKey = testNumber.ToString() + "_" + testName + "_";
-                    if (fDSRX4iZCl[testKey].Count > 0) 
+                    if (fDSRX4iZCl[testKey].Count > i) 
                 {
                     pinKey += fDSRX4iZCl[testKey][i];
                     }
@@ -836,7 +836,7 @@ public partial class Datalet {
                         }
 
                         string rowName = testName;
-                        if (fDSRX4iZCl[testKey].Count > 0) 
+                        if (fDSRX4iZCl[testKey].Count > i) 
 {
                             rowName += "_" + 
                             fDSRX4iZCl[testKey][i];
@@ -867,7 +867,7 @@ public partial class Datalet {
                         for (int i = 0; i < resultCount; i++) {
                             resScale = 0;
                             string pinKey = testNumber.ToString() + "_" + testName + "_";
-                            if (fDSRX4iZCl[testKey].Count > 0) 
+                            if (fDSRX4iZCl[testKey].Count > i) 
                             {
                                 pinKey += fDSRX4iZCl[testKey][i];
                             }
