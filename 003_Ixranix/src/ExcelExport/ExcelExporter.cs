@@ -116,7 +116,7 @@ namespace ExcelExport
                             string s = dt.Rows[r][column].ToString();
                             // An empty string is written as 0 so the cell stays numeric.
                             if (!string.IsNullOrEmpty(s))
-                                cell.SetCellValue(int.Parse(s));
+                                cell.SetCellValue(double.Parse(s));
                             else
                                 cell.SetCellValue(0);
                         }
@@ -379,7 +379,7 @@ namespace ExcelExport
                         {
                             string s = dt.Rows[r][i].ToString();
                             if (!string.IsNullOrEmpty(s))
-                                cells.SetCellValue(int.Parse(s));
+                                cells.SetCellValue(double.Parse(s));
                             else
                                 cells.SetCellValue(0);
                         }
