@@ -223,7 +223,7 @@ namespace ExcelExport2
                     // second-group columns as DBNull, so it gets no difference or ratio.
                     for (int rowIndex = 0; rowIndex < splitIndex; rowIndex++)
                     {
-                        String keystr = table.Rows[rowIndex][1].ToString() + "@" + table.Rows[rowIndex][2].ToString();
+                        String keystr = table.Rows[rowIndex][1].ToString().Trim() + "@" + table.Rows[rowIndex][2].ToString().Trim();
                         DataRow newRow = compareTable.NewRow();
                         newRow["群昵称"] = table.Rows[rowIndex]["群昵称"];
                         newRow["日期"] = table.Rows[rowIndex]["日期"];
@@ -253,14 +253,14 @@ namespace ExcelExport2
                                     newRow["盈亏比"] = (float)((diff * 100d) / span);
 
                             }
-                            else if (newRow["微信号"] == System.DBNull.Value && !String.IsNullOrEmpty(newRow["微信号"].ToString()))
+                            else if (newRow["微信号"] == System.DBNull.Value && !String.IsNullOrEmpty(newRow["微信群名"].ToString()))
                             {
 
                                 float span = (float)newRow["微信群名"] - (float)newRow["微信号" + firstName];
                                 if (span > 0)
                                     newRow["盈亏比"] = (float)((diff * 50d) / span);
                             }
-                            else if (newRow["微信群名"] == System.DBNull.Value && !String.IsNullOrEmpty(newRow["微信群名"].ToString()))
+                            else if (newRow["微信群名"] == System.DBNull.Value && !String.IsNullOrEmpty(newRow["微信号"].ToString()))
                             {
                                 float span = (float)newRow["微信号" + firstName] - (float)newRow["微信号"];
                                 if (span > 0)
@@ -342,14 +342,14 @@ namespace ExcelExport2
                                     newRow["盈亏比"] = (float)((diff * 100d) / span);
 
                             }
-                            else if (newRow["微信号"] == System.DBNull.Value && !String.IsNullOrEmpty(newRow["微信号"].ToString()))
+                            else if (newRow["微信号"] == System.DBNull.Value && !String.IsNullOrEmpty(newRow["微信群名"].ToString()))
                             {
 
                                 float span = (float)newRow["微信群名"] - (float)newRow["微信号" + firstName];
                                 if (span > 0)
                                     newRow["盈亏比"] = (float)((diff * 50d) / span);
                             }
-                            else if (newRow["微信群名"] == System.DBNull.Value && !String.IsNullOrEmpty(newRow["微信群名"].ToString()))
+                            else if (newRow["微信群名"] == System.DBNull.Value && !String.IsNullOrEmpty(newRow["微信号"].ToString()))
                             {
                                 float span = (float)newRow["微信号" + firstName] - (float)newRow["微信号"];
                                 if (span > 0)
