@@ -117,7 +117,7 @@ namespace Ixranix
                             string[] strDatas = str.Split(',');
 
                             DataRow dr = dataTable.NewRow();
-                            for (int i = 0; i < colCnt; i++)
+                            for (int i = 0; i < colCnt && i < strDatas.Length; i++)
                             {
                                 dr["Node" + i] = strDatas[i];
                             }
