@@ -131,7 +131,8 @@ namespace Ixranix
             int len = aroz.Keys.Count;
             foreach (object key in aroz.Keys )
             {
-                inArrayList.Add(key);
+                if (key != System.DBNull.Value)
+                    inArrayList.Add(key);
             }
             inArrayList.Sort();
 
@@ -501,7 +502,7 @@ namespace Ixranix
             {
                 if (existingstring.Trim() == "")
                 {
-                    existingstring = variablestring;
+                    existingstring = "(" + variablestring + ")";
                 }
                 else {
                     existingstring = existingstring + " AND (" + variablestring + ")";
@@ -568,9 +569,8 @@ namespace Ixranix
                     string as5 = BuildListFilterString(FilterListBoxObjectG, "TEST_NUM", true);
 
 
-                    // Each non-empty clause after the first is wrapped in parentheses and joined
-                    // with AND. Sites 1 and 2 with lot A give "SiteNum = 1 OR SiteNum = 2 AND
-                    // (LotID = 'A')".
+                    // Each non-empty clause is wrapped in parentheses and joined with AND. Sites
+                    // 1 and 2 with lot A give "(SiteNum = 1 OR SiteNum = 2) AND (LotID = 'A')".
                     asds = FilterAndCascadeAndValidator(asds, dasd);
                     asds = FilterAndCascadeAndValidator(asds, as0);
                     asds = FilterAndCascadeAndValidator(asds, as1);
@@ -1062,6 +1062,7 @@ namespace Ixranix
                 }
                 else
                 {
+                    extractedTestDataTable.CurrentCell = null;
                     HiddenTestTableFilteredRowIndexList.Add(i);
                     extractedTestDataTable.Rows[i].Visible = false;
 
@@ -1090,6 +1091,7 @@ namespace Ixranix
                 }
                 else
                 {
+                    extractedTestDataTable.CurrentCell = null;
                     HiddenTestTableFilteredRowIndexList.Add(i);
                     extractedTestDataTable.Rows[i].Visible = false;
                 }
@@ -1207,7 +1209,7 @@ namespace Ixranix
 
         private void DistGroupComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (DistGroupComboBox != null)
+            if (DistGroupComboBox.SelectedValue != null)
             {
                 // Entries are trimmed, so the blank " " entry stores an empty group name.
                 Form1.NewDistributionGroupName = DistGroupComboBox.SelectedValue.ToString().Trim();
