@@ -160,7 +160,7 @@ namespace Ixranix
                                         // _x keeps its value, and because x keeps rising past it,
                                         // the remaining columns of the line fall to the empty
                                         // cell.
-                                        if (_d < tmpRow.Length - 1)
+                                        while (_x == x && _d < tmpRow.Length - 1)
                                         {
                                             _d++;
                                             _x = (short)tmpRow[_d]["x"];
@@ -299,7 +299,7 @@ namespace Ixranix
                                         }
 
                                         sw.Write(Split_WaferMap_Cell(_x, y, tmpHB, tmpSB, ch_Vch));
-                                        if (_d < tmpRow.Length - 1)
+                                        while (_x == x && _d < tmpRow.Length - 1)
                                         {
                                             _d++;
                                             _x = (short)tmpRow[_d]["x"];
