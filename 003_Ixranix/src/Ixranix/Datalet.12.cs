@@ -289,8 +289,8 @@ namespace Ixranix
                                         // last record with that X and uses its bins. Sorting keeps
                                         // such duplicates next to each other. If Opn is 0, the
                                         // first record is used and later duplicates with the same
-                                        // X are skipped, because BackupX then moves on to an X
-                                        // that j has already passed or is now equal to.
+                                        // X are skipped, because the advance below moves past
+                                        // every record whose X is not beyond j.
                                         if (Opn > 0)
                                         {
                                             int HX = BackupX;
@@ -336,7 +336,7 @@ namespace Ixranix
                                         // At the last record, YIndex stays put and BackupX keeps
                                         // the last X. Since j only grows, the remaining columns
                                         // print blanks.
-                                        if (YIndex < YRecords.Length - 1)
+                                        while (YIndex < YRecords.Length - 1 && BackupX <= j)
                                         {
                                             YIndex++;
                                             BackupX = (short)YRecords[YIndex][StringTable.StringTable.Lookup(678)];
@@ -499,7 +499,7 @@ namespace Ixranix
 
                                         LtStream.Write(BinStr);
 
-                                        if (YIndex < YRecords.Length - 1)
+                                        while (YIndex < YRecords.Length - 1 && BackupX <= j)
                                         {
                                             YIndex++;
                                             BackupX = (short)YRecords[YIndex][StringTable.StringTable.Lookup(678)];
