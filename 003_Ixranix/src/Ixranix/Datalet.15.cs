@@ -394,9 +394,15 @@ namespace Ixranix
             else
             {
                 // Maps the pass count onto the same six colour bands as the legend. For example,
-                // with WaferCount 10 and bn 5, ceiling(30/10) is 3, so it uses ReportHeaders[3],
-                // the band "5". bn 0 always maps to index 0.
-                Color_N = (int)Math.Ceiling((double)(bn * 6) / (double)WaferCount);
+                // with WaferCount 10 and bn 5, the first band end at or above 5 is band 3, so it
+                // uses ReportHeaders[3], the band "5". bn 0 always maps to index 0.
+                if (bn > 0)
+                {
+                    double avg = (double)WaferCount / (double)6;
+                    Color_N = 1;
+                    while (Color_N < 6 && (int)Math.Ceiling(avg * (double)Color_N) < bn)
+                        Color_N++;
+                }
             }
             string temp_xy = "No";
             // A position where no layer passed shows "No" in place of 0.
