@@ -262,7 +262,7 @@ namespace Ixranix {
                 BinSum.Columns.Add(StringTable.StringTable.Lookup(15942), typeof(String));
                 // Bin columns are added in ascending bin number, so the column order stays the
                 // same no matter what order the raw rows arrive in.
-                List<UInt16> AllBins = new List<UInt16>(BinInfoTable.AsEnumerable().Cast<DataRow>().Where(r => r.Field<String>(StringTable.StringTable.Lookup(900)).Equals(CBtmlBinType)).Select((DataRow rw) => rw.Field<UInt16>(StringTable.StringTable.Lookup(900))).Distinct());
+                List<UInt16> AllBins = new List<UInt16>(BinInfoTable.AsEnumerable().Cast<DataRow>().Where(r => r.Field<String>(StringTable.StringTable.Lookup(900)).Equals(CBtmlBinType)).Select((DataRow rw) => rw.Field<UInt16>(StringTable.StringTable.Lookup(996))).Distinct());
                 AllBins.Sort();
                 foreach (UInt16 rn in AllBins) {
                     string colName = CBtmlBinType + StringTable.StringTable.Lookup(19494) + rn.ToString();
