@@ -334,13 +334,15 @@ namespace Ixranix {
         public void CreateRunSequence( string RunSequenceFormatPath, string ExportPath ) {
             hasError = false;
             errorMessage = "";
+            bool RunHasError = false;
+            string RunErrorMessage = "";
             foreach( DataRow Item in LotInfoTable.Rows ) {
                 string ToFileName = Item["FILE_NAME"].ToString();
                 string ToTableKey = Item["PLTP"].ToString();
                 string ToLot = Item["BIN_TYPE"].ToString();
                 DataTable HBINTable = ResultDataTables.Tables[ToTableKey];
-                // The filter string has no closing quote after the file name.
-                DataRow[] SingleHBINResult = HBINTable.Select( "FILE_NAME='" + ToFileName, "" );
+                // The file name is quoted in the filter string.
+                DataRow[] SingleHBINResult = HBINTable.Select( "FILE_NAME='" + ToFileName + "'", "" );
                 if( SingleHBINResult.Length > 0 ) {
                     object R = SingleHBINResult.CopyToDataTable().Compute( "MAX(HBIN_NUM)", "" );
                     object R2 = SingleHBINResult.CopyToDataTable().Compute( "MIN(HBIN_NUM)", "" );
@@ -377,11 +379,12 @@ namespace Ixranix {
                             if( StartHBIN_NUMBer <= LastHBin_NUM ) {
                                 if( LastHBin_NUM < EndHBIN_NUM && !isFirst ) {
                                     LastHBin_NUM++;
-                                    // LastHBin_NUM is a byte, so if EndHBIN_NUM were 255 this loop
-                                    // would wrap and never end.
+                                    // LastHBin_NUM is a byte, so the loop stops at 255 rather
+                                    // than wrapping.
                                     while( LastHBin_NUM <= EndHBIN_NUM ) {
                                         BinBlock += @"						<execsgl FLOW_ID=""Main_Flow""/>
 ";
+                                        if( LastHBin_NUM == byte.MaxValue ) break;
                                         LastHBin_NUM++;
                                     }
                                     BinBlock += @"					</asg>
@@ -440,9 +443,15 @@ namespace Ixranix {
                         string FormatFile = RunSequenceFormatPath + @"\RS_Format.TestRunSequence";
                         string SeqFile = ExportPath + @"\SEQ\" + ToLot + @"_" + ToFileName + "_SEQ.TestRunSequence";
                         WriteSequenceFile( FormatFile, SeqFile, ToFileName, ToLot, SeqData );
+                        if( hasError ) {
+                            RunHasError = true;
+                            RunErrorMessage = errorMessage;
+                        }
                     }
                 }
             }
+            hasError = RunHasError;
+            errorMessage = RunErrorMessage;
         }
         /// <summary>
         /// Replaces DATA_FILENAME and PROGRAM_NAME in the first template section, then writes
