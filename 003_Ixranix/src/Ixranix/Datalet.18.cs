@@ -118,7 +118,8 @@ namespace Ixranix
                     // Bins with zero count are dropped and the rest are sorted by count, highest
                     // first. This runs only when a table named "LOT" plus the lot ID exists.
                     // Otherwise ParetoTable stays an empty clone and no table is emitted.
-                    ParetoTable = ParetoTable.AsEnumerable().Cast<DataRow>().Where(row => (uint)row["Gross"] > 0).OrderByDescending(row => (uint)row["Gross"]).CopyToDataTable();
+                    List<DataRow> keptRows = ParetoTable.AsEnumerable().Cast<DataRow>().Where(row => (uint)row["Gross"] > 0).OrderByDescending(row => (uint)row["Gross"]).ToList();
+                    ParetoTable = keptRows.Count > 0 ? keptRows.CopyToDataTable() : ParetoTable.Clone();
                 }
             }
             if (ParetoTable != null && ParetoTable.Rows.Count > 0)
@@ -271,6 +272,8 @@ namespace Ixranix
             // A lot with no matching rows yields null, which the caller skips.
             if (rows.Length == 0) return null;
             DataTable ParetoTable = MergeDuplicateBins(rows.CopyToDataTable());
+            ParetoTable.DefaultView.Sort = "Gross desc";
+            ParetoTable = ParetoTable.DefaultView.ToTable();
             DataTable newDataTable = null;
             int i = 0;
             if (rows.Length > 0)
