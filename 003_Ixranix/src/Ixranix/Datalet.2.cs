@@ -468,9 +468,10 @@ namespace Ixranix
                 }
                 else
                 {
-                    // GrpValue goes in without quotes, so the column is compared as a number and
-                    // GrpValue must be numeric text (for example "Wafno = 3").
-                    filterStr += Grp + " = " + GrpValue + "";
+                    // GrpValue goes in as a quoted literal that is converted to the column type
+                    // (for example "Wafno = '3'"); an empty value selects rows with no wafer number.
+                    if (safeValue == "") filterStr += Grp + " IS NULL";
+                    else filterStr += Grp + " = '" + safeValue + "'";
                 }
             }
             else if (Grp.Trim() != "")
@@ -527,7 +528,8 @@ namespace Ixranix
                 }
                 else
                 {
-                    filterStr += Grp + " = " + GrpValue + "";
+                    if (safeValue == "") filterStr += Grp + " IS NULL";
+                    else filterStr += Grp + " = '" + safeValue + "'";
                 }
             }
             else if (Grp.Trim() != "")
