@@ -767,7 +767,7 @@ namespace Ixranix
                                 if (i != 0)
                                     r2.Write(k, 0, i);
 
-                                if (i != j)
+                                if (i == 0)
                                 {
                                     break;
                                 }
