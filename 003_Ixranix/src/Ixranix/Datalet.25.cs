@@ -377,12 +377,12 @@ namespace Ixranix
                 }
                 else
                 {
-                    TestTables.Tables.Add(new DataTable("Not Available"));
                     hasError = true;
                     ErrorMsg = "GetTestsTable Error: No RTDF data";
                     // Bit 16 marks a failure while building test or histogram tables. It is ORed
                     // in, so bits set by earlier failures are kept.
                     errorCodeValue |= 16;
+                    return new DataTable("Not Available");
                 }
                 return TestTables.Tables[TableIndex];
             }
@@ -1046,6 +1046,8 @@ namespace Ixranix
                         }
                         catch (Exception)
                         {
+                            hasError = true;
+                            ErrorMsg = StringTable.StringTable.Lookup(33986);
                         }
                         // A malformed content filter leaves LotInfoTable unfiltered and puts the
                         // exception text in ErrorMsg.
