@@ -144,6 +144,8 @@ namespace Ixranix
                     // to the next row.
                     if (!flag || this.ImpersonateUser(this.STDFDirUser, this.STDFDirDomain, this.STDFDirPass))
                     {
+                        try
+                        {
                         this.CurrentStream = new System.IO.FileStream(this.DataFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                         this.CurrentFile = "Processing:" + (l + 1).ToString() + " of " + this.LotInfoTable.Rows.Count.ToString() + " " + Path.GetFileName(this.CurrentStream.Name);
                         // ByteOffset holds the full file length before parsing starts.
@@ -209,11 +211,15 @@ namespace Ixranix
                             }
                         }
 
-                        // The impersonation is undone only on this path, after the tables are
-                        // filled; an exception while parsing leaves it active and the stream open.
+                        }
+                        finally
+                        {
+                        // The impersonation is undone after the tables are filled or when parsing
+                        // throws; an exception while parsing still leaves the stream open.
                         if (flag)
                         {
                             RevertImpersonation();
+                        }
                         }
                     }
                     else
