@@ -103,7 +103,7 @@ namespace Ixranix
 
                         //資料already是sorting by PART_FLG=1
                         List<WaferDie> waferSet = (from row in Form1.DataStore.ResultDataTables.Tables[i].AsEnumerable()
-                                                   where row.Field<int?>("WAFER_ID") == waferNo
+                                                   where row.Field<int?>("WAFER_ID") == waferNo && row.Field<int>("LOT_SITE_ID") == LOT_SITE_ID
                                                    select new WaferDie { SOFT_BIN = row.Field<UInt16>(MapBinType), X_COORD = row.Field<short>("X_COORD"), Y_COORD = row.Field<short>("Y_COORD"), SITE_NUM = row.Field<byte>("SITE_NUM"), PART_FLG = (char)row.Field<byte>("PART_FLG") }).ToList();//改為用新的
 
                         // A wafer with no dies in this result table produces no map.
@@ -201,11 +201,11 @@ namespace Ixranix
                                 wf.WaferInfoDict.Add("PROBE_CARD_ID", waferConfigRow["PROBE_CARD_ID"].ToString());
                                 wf.WaferInfoDict.Add("CONTACTOR_TYPE", waferConfigRow["CONTACTOR_TYPE"].ToString());
                                 wf.WaferInfoDict.Add("HAS_IMAGE_FILE", waferConfigRow["HAS_IMAGE_FILE"].ToString());
-                                // These two keys take their values from the crosswise variables.
-                                // WAFER_Z_SITE gets SITE_START_LOC and SITE_START_LOC gets
-                                // WAFER_Z_SITE.
-                                wf.WaferInfoDict.Add("WAFER_Z_SITE", SITE_FILE);
-                                wf.WaferInfoDict.Add("SITE_START_LOC", WAFER_Z_SITE);
+                                // These two keys take their values from the matching variables.
+                                // WAFER_Z_SITE gets WAFER_Z_SITE and SITE_START_LOC gets
+                                // SITE_START_LOC.
+                                wf.WaferInfoDict.Add("WAFER_Z_SITE", WAFER_Z_SITE);
+                                wf.WaferInfoDict.Add("SITE_START_LOC", SITE_FILE);
                             }
 
                             #region RandomXY
@@ -242,12 +242,12 @@ namespace Ixranix
                                 }
                                 if (index > -1)
                                 {
-                                    // Every wafer that reaches this point has already passed the
-                                    // WAFER_START_TIME add in the try above, so both keys must
-                                    // exist. DateTime.Parse reads back the "yyyy/MM/dd HH:mm:ss"
+                                    // The WAFER_START_TIME key may be missing when the try above
+                                    // skipped it; a missing time counts as the earliest.
+                                    // DateTime.Parse reads back the "yyyy/MM/dd HH:mm:ss"
                                     // text written there.
-                                    var time1 = DateTime.Parse(wf.WaferInfoDict["WAFER_START_TIME"]);
-                                    var time2 = DateTime.Parse(lis[lot_id][index].WaferInfoDict["WAFER_START_TIME"]);
+                                    var time1 = wf.WaferInfoDict.ContainsKey("WAFER_START_TIME") ? DateTime.Parse(wf.WaferInfoDict["WAFER_START_TIME"]) : DateTime.MinValue;
+                                    var time2 = lis[lot_id][index].WaferInfoDict.ContainsKey("WAFER_START_TIME") ? DateTime.Parse(lis[lot_id][index].WaferInfoDict["WAFER_START_TIME"]) : DateTime.MinValue;
                                     // The copy with the later start time goes in as the second
                                     // argument to MergeWaferMaps, the earlier one as the first.
                                     if (time1 > time2)
