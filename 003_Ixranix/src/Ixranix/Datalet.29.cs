@@ -265,7 +265,7 @@ namespace Ixranix
                                 // 65535 marks a cell with no die, the same value used for padding
                                 // elsewhere in the grid.
                                 ushort Ordinal = 65535;
-                                if (Ordinal_object != null)
+                                if (Ordinal_object != null && Ordinal_object != DBNull.Value)
                                     Ordinal = (ushort)t[j][global::StringTable.StringTable.Lookup(734)];
                                 char Sorting = (char)t[j][global::StringTable.StringTable.Lookup(754)];
                                 // When several records share one X, the scan moves j to the last
@@ -285,7 +285,7 @@ namespace Ixranix
                                             Sorting = (char)t[k][global::StringTable.StringTable.Lookup(754)];
                                             binNo = (ushort)t[k][global::StringTable.StringTable.Lookup(714)];
                                             Ordinal = 65535;
-                                            if (Ordinal_object != null)
+                                            if (t[k][global::StringTable.StringTable.Lookup(734)] != DBNull.Value)
                                                 Ordinal = (ushort)t[k][global::StringTable.StringTable.Lookup(734)];
                                             j = k;
                                         }
@@ -294,7 +294,7 @@ namespace Ixranix
                                 new_dr[jx - minY] = Ordinal;
                                 // At the last die the cursor stops advancing, so smallest_X keeps
                                 // its value and no further column can match it.
-                                if (j < t.Length - 1)
+                                while (j < t.Length - 1 && smallest_X <= jx)
                                 {
                                     j++;
                                     smallest_X = (short)t[j][global::StringTable.StringTable.Lookup(678)];
