@@ -24,10 +24,10 @@ namespace Ixranix
             string grps = "";
             if (Con1.Trim() != "")
             {
-                // The condition string is concatenated from Con1, Con2 and Val2 as given, so they
-                // must already form valid DataTable.Select syntax once joined; rows come back
+                // The condition string matches Con1 to Val1 and Con2 to Val2, with the values
+                // quoted as given; rows come back
                 // sorted by Order.
-                DataRow[] drs = LotInfoTable.Select(Con1 + " is not null and " + Con1 + " @@ " + Con2 + " is not null and " + Val2 + "'", Order);
+                DataRow[] drs = LotInfoTable.Select(Con1 + " is not null and " + Con1 + " = '" + Val1 + "' and " + Con2 + " is not null and " + Con2 + " = '" + Val2 + "'", Order);
                 ArrayList al = new ArrayList();
                 for (int i = 0; i < drs.Length; i++)
                 {
@@ -235,9 +235,9 @@ namespace Ixranix
 
             ArrayList exports = new ArrayList();
 
-            // A TableIndex of -1 always passes this check, whereas an index that is too large is
-            // reported as "Missing Data".
-            if (TableIndex < TestInfoTables.Tables.Count)
+            // A TableIndex of -1 passes this check when any table exists, whereas an index that is
+            // too large, or an empty data set, is reported as "Missing Data".
+            if (TableIndex < TestInfoTables.Tables.Count && TestInfoTables.Tables.Count > 0)
             {
                 // When the index is -1 and there are several tables, one report is produced for
                 // each table.
