@@ -17,8 +17,8 @@ namespace Ixranix
 
 			DataSet EmapSet = new DataSet();
 			bool EachWafer = true;
-			// The array length is taken from WaferInfoTable before the null check that follows.
-			string[] Values = new string[WaferInfoTable.Rows.Count];
+			// The array length is taken from WaferInfoTable when it is loaded.
+			string[] Values = new string[WaferInfoTable?.Rows.Count ?? 0];
 
 			if (WaferInfoTable == null || WaferInfoTable.Rows.Count <= 0)
 			{
@@ -72,7 +72,7 @@ namespace Ixranix
 					{
 
 						string WaferFilter = "[LotNumber]= " + row["Number"].ToString();
-						DataRow[] WaferRows = WaferInfoTable.Select(WaferFilter, "WaferNumber");
+						DataRow[] WaferRows = WaferInfoTable == null ? new DataRow[0] : WaferInfoTable.Select(WaferFilter, "WaferNumber");
 						//If it has 1 wafer
 						if (WaferRows.Length > 0)
 						{
@@ -416,9 +416,12 @@ namespace Ixranix
 		/// </summary>
 		private List<System.Collections.Generic.Dictionary<string, string>> LoadBinCounts(DataRow LotRow, List<Dictionary<ushort, uint>> waferInfo, List<ushort> passBins)
 		{
-			waferInfo = new List<Dictionary<ushort, uint>>();
+			waferInfo = waferInfo ?? new List<Dictionary<ushort, uint>>();
+			waferInfo.Clear();
 			Dictionary<ushort, uint> dicWaferInfo = new Dictionary<ushort, uint>();
-			passBins = new List<ushort>();
+			waferInfo.Add(dicWaferInfo);
+			passBins = passBins ?? new List<ushort>();
+			passBins.Clear();
 			string BinFilter = "[LotNumber]= " + LotRow["Number"].ToString();
 			DataRow[] BinRows = BinInfoTable.Select(BinFilter, "Index");
 			foreach (var item in BinRows)
