@@ -261,7 +261,7 @@ namespace Ixranix
 			GoodQty = 0;
 			TotalQty = 0;
             var bins = from r in BinInfoTable.AsEnumerable() where
-                           r.Field<int>("BINT") == lid &&
+                           r.Field<ushort>("BINT") == lid &&
                            r.Field<char>("BKIN") == 'S'
                        orderby
                            r.Field<ushort>("BINT")
