@@ -307,7 +307,7 @@ namespace Ixranix
                 // row starts whenever the test number and name key changes.
                 string xRet_Filter = GetFiltersFirstPass("format_use = 'Ret_tst'", xGrp[xGrpI]);
 
-                DataRow[] xTestCountTable = this.TestCountTable.Select(xRet_Filter, "LotID");
+                DataRow[] xTestCountTable = this.TestCountTable.Select(xRet_Filter, "XCoord, YCoord, LotID");
 
                 String xTestNumberSum = "";
                 DataRow xDataRow = xTable.NewRow();
