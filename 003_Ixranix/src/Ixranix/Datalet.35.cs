@@ -698,12 +698,12 @@ namespace Ixranix
                         float dataMax = xVals[xi];
                         float num = 0;
                         // This single pass works only because RawDataList is sorted ascending.
-                        // Values below XMin are skipped by the outer test and never counted.
+                        // Values below XMin or above XMax are skipped by the outer test and never counted.
                         for (int i = 0; i < chartData.RawDataList.Count; i++)
                         {
-                            if (chartData.RawDataList[i] >= dataMin)
+                            if (chartData.RawDataList[i] >= dataMin && !(chartData.RawDataList[i] > cdg.XMax))
                             {
-                                if (chartData.RawDataList[i] < dataMax)
+                                if (chartData.RawDataList[i] < dataMax || xi >= xVals.Length)
                                 {
                                     num++;
                                 }
@@ -712,27 +712,22 @@ namespace Ixranix
 
 
                                     // A value at or above the current upper edge closes the bar.
-                                    // That value itself is not counted in the next bar, and if it
-                                    // skips past several bars only one bar edge moves forward, so
-                                    // the remaining values of a wide gap land in the following
-                                    // bar's range check.
-                                    xi++;
+                                    // The edges then move forward until the bar holding that value
+                                    // is reached, bars skipped over get a count of 0, and the value
+                                    // itself is counted in its bar.
                                     if (!chartData.DiscreteDataDict.ContainsKey(dataMin.ToString())) chartData.DiscreteDataDict.Add(dataMin.ToString(), num);
                                     num = 0;
 
-                                    // Values past the second-to-last edge are not counted: once xi
-                                    // reaches the end the loop stops, so the top bar only receives
-                                    // values below xVals[last]... here the loop breaks before any
-                                    // value can reach a bar starting at the last edge.
-                                    if (xi >= xVals.Length)
+                                    // The top bar runs from the last edge up to XMax, so values
+                                    // from the last edge up to XMax are counted in it.
+                                    while (xi < xVals.Length && chartData.RawDataList[i] >= dataMax)
                                     {
-                                        break;
-                                    }
-                                    else
-                                    {
+                                        xi++;
                                         dataMin = dataMax;
-                                        dataMax = xVals[xi];
+                                        if (xi < xVals.Length) dataMax = xVals[xi];
+                                        if (xi < xVals.Length && chartData.RawDataList[i] >= dataMax && !chartData.DiscreteDataDict.ContainsKey(dataMin.ToString())) chartData.DiscreteDataDict.Add(dataMin.ToString(), 0);
                                     }
+                                    num++;
                                 }
                             }
 
