@@ -127,10 +127,9 @@ namespace Ixranix {
                 int grpCount = 1;
                 string[] grps = new string[] { "" };
                 if (!string.IsNullOrEmpty(Sprtr)) {
-                    // The count comes from Sprtr but the group names come from RunChartSeparator,
-                    // so the two must name the same field for the filters to match.
+                    // Both the count and the group names come from Sprtr, so the filters match.
                     grpCount = GetGrpValues(Sprtr).Length;
-                    grps = GetGrpValues(RunChartSeparator);
+                    grps = GetGrpValues(Sprtr);
                 }
                 // DeviceYield values become per-LID yield columns only when there is more than one
                 // of them.
@@ -225,7 +224,7 @@ namespace Ixranix {
                 string[] grps = new string[] { "" };
                 if (!string.IsNullOrEmpty(Sprtr)) {
                     grpCount = GetGrpValues(Sprtr).Length;
-                    grps = GetGrpValues(RunChartSeparator);
+                    grps = GetGrpValues(Sprtr);
                 }
                 string[] dpGrps = GetGrpValues("DeviceYield");
                 if (grpCount > 0 && grps.Length > 0) {
@@ -313,9 +312,8 @@ namespace Ixranix {
                         float mn = d2.Min();
                         float mx = d2.Max();
                         float md = d2.Average();
-                        // d2 is not sorted here, so this is the middle element in row order, not a
-                        // true median.
-                        float md2 = d2[d2.Count / 2];
+                        // Taken from a sorted copy, so this is the upper middle value.
+                        float md2 = d2.OrderBy(v => v).ElementAt(d2.Count / 2);
 
                         float sdev = GetStdevOfList(d2, md);
                         string tCpKLSL = "";
@@ -375,9 +373,9 @@ namespace Ixranix {
                         hiArr[testIndex].GroupData = grpDS;
                         for (int grpIndex = 0; grpIndex < grpValues.Count; grpIndex++) {
                             string grpFilter = GetFilters(GroupField, grpValues[grpIndex]);
-                            // The same column is repeated three times and joined to the filter
-                            // with AND, so it acts as a row condition, not an ordering.
-                            string sortExp = testName + " DESC, " + testName + " DESC, " + testName + " DESC";
+                            // Rows without a value for the test are left out; the ordering comes
+                            // from the sort argument of the select below.
+                            string sortExp = "[" + testName + "] IS NOT NULL";
                             if (!string.IsNullOrEmpty(grpFilter))
                                 grpFilter += " AND " + sortExp;
                             else
