@@ -276,9 +276,9 @@ namespace Ixranix
                                                     PartNum++;//PartNum 的統計要在此項
                                                 }
                                                 // The raw mark string is stored in a Char column; an
-                                                // empty mark or one longer than a single character
-                                                // will not convert.
-                                                drData[StringTable.StringTable.Lookup(836) + CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString()] = tmp1;
+                                                // empty mark is stored as null, and one longer than a
+                                                // single character will not convert.
+                                                drData[StringTable.StringTable.Lookup(836) + CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString()] = tmp1 != "" ? (object)tmp1 : DBNull.Value;
                                             }
                                         }
                                         drData[StringTable.StringTable.Lookup(620)] = BaseTestId;
@@ -336,7 +336,7 @@ namespace Ixranix
                                     drData[StringTable.StringTable.Lookup(754)] = 'P';//P:Pass
                                     PartNum++;//PartNum 的統計要在此項
                                 }
-                                drData[StringTable.StringTable.Lookup(836) + CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString()] = tmp1;
+                                drData[StringTable.StringTable.Lookup(836) + CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString()] = tmp1 != "" ? (object)tmp1 : DBNull.Value;
                             }
                         }
                         drData[StringTable.StringTable.Lookup(620)] = BaseTestId;
