@@ -742,7 +742,7 @@ namespace Ixranix
 							{
 								psrPort[i] = this.ReadUInt16(fileIn, ref this.BytesConsumed);
 							}
-							ushort byteLength = psrNum;
+							ushort byteLength = (ushort)(((int)psrNum + 1) / 2);
 							byte[] psrBin = new byte[(int)byteLength];
 							for (int i = 0; i < (int)byteLength; i++)
 							{
@@ -756,7 +756,7 @@ namespace Ixranix
 							{
 								psrIndx[i] = this.ReadUInt16(fileIn, ref this.BytesConsumed);
 							}
-							ushort byteLength = numRes;
+							ushort byteLength = (ushort)(((int)numRes + 1) / 2);
 							byte[] pinMode = new byte[(int)byteLength];
 							for (int i = 0; i < (int)byteLength; i++)
 							{
