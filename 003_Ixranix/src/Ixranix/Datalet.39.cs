@@ -480,7 +480,7 @@ namespace Ixranix
                         System.String itemName = testName;
                         // With item names present, each column is named as the test name, "_", and
                         // the item name at the same position as the result.
-                        if (@ItemNames[testIndex.ToString()].Count > 0)
+                        if (i < @ItemNames[testIndex.ToString()].Count)
                             itemName = itemName + StringTable.StringTable.Lookup(0) /* "_" */ + @ItemNames[testIndex.ToString()][i];
                         if (!(columnIndex < @CurrentTestInfoTable.Rows.Count))
                         {
