@@ -87,7 +87,8 @@ namespace Ixranix
                     // Scaling by 10^unit: with unit -3, a mean of 250 becomes 0.25.
                     output[c].Mean = (float)((float)output[c].Mean * Math.Pow(10, unit));
                     output[c].Min = (float)((float)output[c].Min * Math.Pow(10, unit));
-                    output[c].Stdev = (float)((float)output[c].Stdev * Math.Pow(10, unit));
+                    if (output[c].Stdev != null)
+                        output[c].Stdev = (float)((float)output[c].Stdev * Math.Pow(10, unit));
                     output[c].Max = (float)((float)output[c].Max * Math.Pow(10, unit));
                     float llmCPK = 0;
                     float hlmCPK = 0;
@@ -95,7 +96,7 @@ namespace Ixranix
                     string strhlmCPK = "N/A";
                     // CPK is computed only for a positive deviation. With zero or no deviation,
                     // CPK keeps its default and nothing is divided by zero.
-                    if ((float)(output[c].Stdev) > 0) {
+                    if (output[c].Stdev != null && (float)(output[c].Stdev) > 0) {
                         if (HLM != null) {
                             // For example, HLM 10, mean 7 and Stdev 1 give (10-7)/3 = 1.0. LLM 2
                             // gives (7-2)/3 ≈ 1.67.
