@@ -171,6 +171,7 @@ namespace Ixranix
                     GlobalErrorRecodeTable.Rows[0][StringTable.StringTable.Lookup(1068)] = (UInt32)GlobalErrorRecodeTable.Rows[0][StringTable.StringTable.Lookup(1068)] + 1;
                     if (dr[StringTable.StringTable.Lookup(754)].ToString() == StringTable.StringTable.Lookup(14132))
                     {
+                        GlobalErrorRecodeTable.Rows[0][StringTable.StringTable.Lookup(1088)] = (UInt32)GlobalErrorRecodeTable.Rows[0][StringTable.StringTable.Lookup(1088)] + 1;
                         GlobalErrorRecodeTable.Rows.Add(new object[] { GlobalErrorRecodeTable.Rows.Count, GlobalLID, waferIndex, 1, dr[StringTable.StringTable.Lookup(658)], (UInt32)1, (UInt32)0, (UInt32)0, (UInt32)1, (UInt32)0 });
                     }
                     else
