@@ -557,8 +557,7 @@ namespace Ixranix
 
         /// <summary>
         /// The earliest Begin time picks WaferRow. LastSaveTime becomes the latest save time of all
-        /// the rows. The retest flag is checked only from row 1 on, so row 0 never marks the files
-        /// as mixed.
+        /// the rows. The retest flag of every row, row 0 included, is checked for mixed files.
         /// </summary>
         private bool ValidateLotInfo(ref bool ConfirmToFinalWrite, ref int WaferRow)
         {
@@ -572,6 +571,8 @@ namespace Ixranix
                 this.LastSaveTime = (DateTime)this.LotInfoTable.Rows[0][StringTable.StringTable.Lookup(1974)];
                 WaferRow = 0;
                 DateTime beginT = (DateTime)this.LotInfoTable.Rows[0][StringTable.StringTable.Lookup(1290)];
+                isFlag = (bool)this.LotInfoTable.Rows[0][StringTable.StringTable.Lookup(2086)];
+                isSample = !isFlag;
 
                 for (int i = 1; i < this.LotInfoTable.Rows.Count; i++)
                 {
