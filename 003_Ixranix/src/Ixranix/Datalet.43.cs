@@ -90,7 +90,8 @@ namespace Ixranix
                 // A trailing backslash is added only when it is missing, so the startup path never
                 // ends up with a doubled separator.
                 if (!folderPath.EndsWith(@"\")) folderPath = folderPath + @"\";
-                folderPath = folderPath + @"Wafers";
+                folderPath = folderPath + @"Wafers\";
+                Directory.CreateDirectory(folderPath);
                 FileStream sfos = new FileStream(LotInfoTable.Rows[0]["FilePath"].ToString(), FileMode.Open, FileAccess.Read);
                 string fileHead = Path.GetFileNameWithoutExtension(LotInfoTable.Rows[0]["FileName"].ToString());
                 long startTagSeek = 0;
@@ -118,7 +119,7 @@ namespace Ixranix
                     // length rather than by parsing records.
                     sfos.Seek(endTagSeek, SeekOrigin.Begin);
                     this.CopyStreamRange(slfc, sfos, readCount);
-                    DataSet wfds = ExameResultTableForRepair("WaferID = '" + wfrow["WAFER_ID"].ToString());
+                    DataSet wfds = ExameResultTableForRepair("WaferID = '" + wfrow["WAFER_ID"].ToString() + "'");
                     // The per-wafer result data is written after the copied bytes, into the same
                     // output stream, so it must come before the stream is closed.
                     this.finalwriteStdfFile(slfc, wfds, ReportMode.FromGraph, "");
