@@ -315,21 +315,21 @@ namespace Ixranix
 
 			internal bool IsBlankText(DataRow row)
 			{
-				// Trim is called without a null check, so a DBNull cell throws here instead of
-				// counting as blank. IsNullOrEmpty only catches empty or whitespace-only text.
-				return string.IsNullOrEmpty(row.Field<string>(StringTable.StringTable.Lookup(526)).ToString().Trim());
+				// A DBNull cell reads as null and is treated as empty text, so it counts as
+				// blank. IsNullOrEmpty only catches empty or whitespace-only text.
+				return string.IsNullOrEmpty((row.Field<string>(StringTable.StringTable.Lookup(526)) ?? string.Empty).Trim());
 			}
 
 			internal bool IsNotBlankText(DataRow row)
 			{
-				return !string.IsNullOrEmpty(row.Field<string>(StringTable.StringTable.Lookup(526)).ToString().Trim());
+				return !string.IsNullOrEmpty((row.Field<string>(StringTable.StringTable.Lookup(526)) ?? string.Empty).Trim());
 			}
 
 			internal bool HasNonNullCell(DataRow dr)
 			{
 				// The indexer returns DBNull.Value rather than null for an empty cell, so this
-				// test does not detect missing data. ReadIntValue on such a row throws.
-				return dr[StringTable.StringTable.Lookup(842)] != null;
+				// test compares against DBNull.Value to detect missing data before ReadIntValue.
+				return dr[StringTable.StringTable.Lookup(842)] != DBNull.Value;
 			}
 
 			internal int ReadIntValue(DataRow dr)
