@@ -63,7 +63,7 @@ namespace Ixranix
                     {
                         DataTable CurDT = System.Data.DataTableExtensions.CopyToDataTable(resultrow);
 
-                        string med = CurDT.Compute("MEDIAN(" + _testNo + ")", "").ToString();
+                        string med = GetMedianText(CurDT, _testNo, "");
                         string q3s = CurDT.Compute("MAX(" + _testNo + ")", "").ToString();
                         string q1s = CurDT.Compute("MIN(" + _testNo + ")", "").ToString();
 
@@ -100,7 +100,7 @@ namespace Ixranix
 
                         #region 計算這個物件的所有需要使用的數值
 
-                        med = CurDT.Compute("MEDIAN(" + _testNo + ")", "").ToString();
+                        med = GetMedianText(CurDT, _testNo, "");
                         string sds = CurDT.Compute("STDEV(" + _testNo + ")", "").ToString();
                         q1s = CurDT.Compute("MIN(" + _testNo + ")", "").ToString();
                         q3s = CurDT.Compute("MAX(" + _testNo + ")", "").ToString();
@@ -123,8 +123,8 @@ namespace Ixranix
                         #endregion
 
                         #region 依照Histo 資料表呈現方式(UDT_TestSpecCategory刪除異常Exclude值)
-                        // CutOff 0 keeps every row. CutOff 1 drops rows whose value equals LLM or
-                        // HLM. Any other value drops rows equal to lob2 or upb2.
+                        // CutOff 0 keeps every row. CutOff 1 drops rows whose value is below LLM or
+                        // above HLM. Any other value drops rows below lob2 or above upb2.
                         string filt = ""; 
                         switch (CutOff)
                         {
@@ -135,22 +135,22 @@ namespace Ixranix
                                 //去除超過spec值   UDT_TestSpecCategory 刪除 
                                 if (llm != null && !string.IsNullOrEmpty(llm.ToString()))
                                 {
-                                    filt = _testNo + "<>" + llm.ToString();
+                                    filt = _testNo + ">=" + llm.ToString();
                                 }
                                 if (hlm != null && !string.IsNullOrEmpty(hlm.ToString()))
                                 {
                                     if (string.IsNullOrEmpty(filt))
                                     {
-                                        filt = _testNo + "<>" + hlm.ToString();
+                                        filt = _testNo + "<=" + hlm.ToString();
                                     }
                                     else
                                     {
-                                      filt += " and " + _testNo + "<>" + hlm.ToString();
+                                      filt += " and " + _testNo + "<=" + hlm.ToString();
                                     }
                                 }
                                 break;
                             default:
-                                filt = _testNo + "<>" + lob2.ToString() + " and " + _testNo + " <>" + upb2.ToString();
+                                filt = _testNo + ">=" + lob2.ToString() + " and " + _testNo + " <=" + upb2.ToString();
                                 break;
                         }
 
@@ -164,7 +164,7 @@ namespace Ixranix
                                 CurDT = System.Data.DataTableExtensions.CopyToDataTable(filterData); 
                             } 
                         }
-                        med = CurDT.Compute("MEDIAN(" + _testNo + ")", "").ToString();
+                        med = GetMedianText(CurDT, _testNo, "");
                         // STDEV over one row gives DBNull, which turns into an empty string that
                         // float.Parse would reject, so stdev is forced to 0 instead.
                         if (CurDT.Rows.Count == 1) stdev = 0;
@@ -365,7 +365,7 @@ namespace Ixranix
                 if (T1.Rows.Count > 0)
                 {
                     
-                    string mea = T1.Compute("MEDIAN(" + _testNo + ")", filterz).ToString();
+                    string mea = GetMedianText(T1, _testNo, filterz);
                     string sde = T1.Compute("STDEV(" + _testNo + ")", filterz).ToString();
                     string mi = T1.Compute("MIN(" + _testNo + ")", filterz).ToString();
                     string ma = T1.Compute("MAX(" + _testNo + ")", filterz).ToString();
@@ -459,9 +459,9 @@ namespace Ixranix
                 tble.Columns.Add("Value", typeof(float));
 
 
-                // Every row of T1 is copied, and the group filter applies only to the statistics
-                // above. Values get the same 10^rature shift as Mean and Max.
-                foreach (DataRow d in T1.Rows)
+                // The rows of T1 in the current group are copied. Values get the same 10^rature
+                // shift as Mean and Max.
+                foreach (DataRow d in T1.Select(filterz))
                 {
                     tble.Rows.Add(
                         d["ID_FK"],
@@ -486,6 +486,14 @@ namespace Ixranix
             }
 
             return Histos;
+        }
+
+        private static string GetMedianText(DataTable table, string column, string filter)
+        {
+            string f = column + " is not null";
+            if (!string.IsNullOrEmpty(filter)) f = "(" + filter + ") and " + f;
+            DataRow[] rows = table.Select(f, column);
+            return rows.Length > 0 ? rows[rows.Length / 2][column].ToString() : "";
         }
     }
 }
