@@ -327,25 +327,29 @@ namespace Ixranix
                                     {
                                         TMP = DataTableTemp.Compute("AVG(" + TMPA + ")", CFilter).ToString();
                                         string TMP1 = "0";
+                                        DataRow[] GrpRows = DataTableTemp.Select(CFilter);
                                         // A standard deviation needs at least two values, so a
                                         // single row keeps "0" instead of dividing by zero.
-                                        if (DataTableTemp.Rows.Count > 1)//標準差至少兩個才可計算,否則DID0
-                                            TMP1 = GetStdevOfList(DataTableTemp.AsEnumerable().Select(r => r.Field<float>(TMPA)).ToList(), float.Parse(TMP)).ToString();
+                                        if (GrpRows.Length > 1)//標準差至少兩個才可計算,否則DID0
+                                            TMP1 = GetStdevOfList(GrpRows.Select(r => r.Field<float>(TMPA)).ToList(), float.Parse(TMP)).ToString();
                                         TMP2 = DataTableTemp.Compute("MAX(" + TMPA + ")", CFilter).ToString();
                                         TMP3 = DataTableTemp.Compute("MIN(" + TMPA + ")", CFilter).ToString();
-                                        // ComputeCpk receives the unparsed limit objects and
-                                        // strings, so absent limits are passed on as null.
-                                        object ox = ComputeCpk(HLMobj, LLMobj, TMP, TMP1);
+                                        if (TMP != "")
+                                        {
+                                            // ComputeCpk receives the unparsed limit objects and
+                                            // strings, so absent limits are passed on as null.
+                                            object ox = ComputeCpk(HLMobj, LLMobj, TMP, TMP1);
 
-                                        Min = float.Parse(TMP3);
-                                        Max = float.Parse(TMP2);
-                                        Mean = float.Parse(TMP);
-                                        SD = float.Parse(TMP1);
-                                        His[K].Mean = Mean;
-                                        His[K].Stdev = SD;
-                                        His[K].Min = Min;
-                                        His[K].Max = Max;
-                                        His[K].CPK = ox;
+                                            Min = float.Parse(TMP3);
+                                            Max = float.Parse(TMP2);
+                                            Mean = float.Parse(TMP);
+                                            SD = float.Parse(TMP1);
+                                            His[K].Mean = Mean;
+                                            His[K].Stdev = SD;
+                                            His[K].Min = Min;
+                                            His[K].Max = Max;
+                                            His[K].CPK = ox;
+                                        }
                                         if (TMP != "")
                                         {
                                             // Below a CutOff of 6, limits widen the range. The
