@@ -177,7 +177,9 @@ namespace Ixranix {
                     // be checked. The removal changes the shared ResultDataTables table, so later
                     // tests and later calls see it without these rows.
                     for (int index2 = dataTable.Rows.Count - 1; index2 >= 0; --index2) {
-                        float Value = float.Parse(dataTable.Rows[index2][str1].ToString());
+                        float Value;
+                        if (!float.TryParse(dataTable.Rows[index2][str1].ToString(), out Value))
+                            continue;
                         if (float.IsInfinity(Value))
                             dataTable.Rows.Remove(dataTable.Rows[index2]);
                     }
@@ -300,7 +302,8 @@ namespace Ixranix {
                         // The Number column is read from the result table, so that table must
                         // carry it. Result is scaled by PowX to match the statistics.
                         foreach (System.Data.DataRow row in dataTable.Rows)
-                            dataTable1.Rows.Add(row["Number"], (object)((float)row[str1] * Math.Pow(10.0, (double)num2)));
+                            if (row[str1] != DBNull.Value)
+                                dataTable1.Rows.Add(row["Number"], (object)((float)row[str1] * Math.Pow(10.0, (double)num2)));
 
                         dataTable1.TableName = HistoArray[index1].Title;
                         HistoArray[index1].HistoData = dataTable1;
