@@ -46,7 +46,7 @@ namespace Ixranix
             int resultcount = 0;
             for (int i = 0; i < combcount; i++)
             {
-                Histo[] subres = BuildScatterSeries(CurrentRawDataTable, CurrentTestInfoTable, combinations[i, 4], combinations[i, 5], combinations[i, 0], combinations[i, 1], combinations[i, 2], combinations[i, 3], grpcount);
+                Histo[] subres = BuildScatterSeries(CurrentRawDataTable, CurrentTestInfoTable, combinations[i, 0], combinations[i, 1], combinations[i, 4], combinations[i, 5], combinations[i, 2], combinations[i, 3], grpcount);
                 foreach(Histo h in subres)
                 {
                     histolist[resultcount] = h;
@@ -234,7 +234,7 @@ namespace Ixranix
             int resultcount = 0;
             for (int i = 0; i < combcount; i++)
             {
-                Histo subres = BuildCombinedSeries(CurrentRawDataTable, CurrentTestInfoTable, combinations[i, 4], combinations[i, 5], combinations[i, 0], combinations[i, 1], combinations[i, 2], combinations[i, 3]);
+                Histo subres = BuildCombinedSeries(CurrentRawDataTable, CurrentTestInfoTable, combinations[i, 0], combinations[i, 1], combinations[i, 4], combinations[i, 5], combinations[i, 2], combinations[i, 3]);
                 histolist[resultcount] = subres;
                 resultcount++;
             }
@@ -414,7 +414,7 @@ namespace Ixranix
                     string filter = GetFilters(GroupColumn2, grpvalues[j]);
                     if (!string.IsNullOrEmpty(filter))
                     {
-                        filter = filter + " and [" + paraname + "]<99999999";
+                        filter = filter + " and " + paraname + "]<99999999";
                     }
                     else
                     {
