@@ -97,8 +97,8 @@ namespace Ixranix
                 {
                     // min is changed before max is computed, so max is widened by the new min. For
                     // 10 and 10 with 5 steps, min becomes 8 and max becomes 10 + 8 / 5 = 11.6.
-                    min -= (min / numSteps);
-                    max += (min / numSteps);
+                    min -= Math.Abs(min / numSteps);
+                    max += Math.Abs(min / numSteps);
                 }
                 else
                 {
