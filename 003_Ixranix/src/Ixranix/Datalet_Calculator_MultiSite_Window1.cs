@@ -72,10 +72,10 @@ namespace Ixranix
                             uaq = (float)(q3 + 1.5 * iqr);
                             laq = (float)(q1 - 1.5 * iqr);
 
-                            // The bounds are strict, so a value equal to a fence is excluded; if
+                            // The bounds are inclusive, so a value equal to a fence is kept; if
                             // every value is excluded the following Max call throws and the catch
                             // marks a warning.
-                            fds = fds.Cast<float>().Where(v => v < uaq && v > laq).ToList();
+                            fds = fds.Cast<float>().Where(v => v <= uaq && v >= laq).ToList();
 
                             exclucnt = beforecnt - fds.Count;
                         }
@@ -114,7 +114,7 @@ namespace Ixranix
 
                         // fds1 starts as all values and is narrowed to the in-limit values only
                         // when a limit exists; it feeds the pass-only recalculation below.
-                        var fds1 = fds.Select(v => Math.Abs(v));
+                        var fds1 = fds.Select(v => v);
                         count = fds.Count;
                         if (ll == null)
                         {
@@ -355,14 +355,14 @@ namespace Ixranix
 
             e.Columns.Add("Avg", typeof(float));
             e.Columns.Add("Std", typeof(float));
-            e.Columns.Add("CPK", typeof(float));
-            e.Columns.Add("CPU", typeof(float));
             e.Columns.Add("CPL", typeof(float));
-            e.Columns.Add("CPKString", typeof(float));
+            e.Columns.Add("CPU", typeof(float));
+            e.Columns.Add("CPK", typeof(float));
             e.Columns.Add("Min", typeof(float));
             e.Columns.Add("Median", typeof(float));
-            e.Columns.Add("Max", typeof(int));
+            e.Columns.Add("Max", typeof(float));
             e.Columns.Add("Count", typeof(int));
+            e.Columns.Add("Fail_Count", typeof(int));
             e.Columns.Add("Yield", typeof(float));
 
             if (CmpExcludeOutlier)
