@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Data;
+using System.Globalization;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using MathNet.Numerics.Statistics;
@@ -80,11 +81,11 @@ namespace Ixranix
                             {
                                 if (tmpFilter != "")
                                 {
-                                    tmpFilter = tmpFilter + " and " + "BinType=" + TestType + "'";
+                                    tmpFilter = tmpFilter + " and " + "BinType='" + TestType + "'";
                                 }
                                 else
                                 {
-                                    tmpFilter = "BinType= " + TestType + "'";
+                                    tmpFilter = "BinType= '" + TestType + "'";
                                 }
                             }
                             //
@@ -219,11 +220,11 @@ namespace Ixranix
                         {
                             if (BinGrpFilterStr != "")
                             {
-                                BinGrpFilterStr = BinGrpFilterStr + " and " + "BinType=" + TestType + "'";
+                                BinGrpFilterStr = BinGrpFilterStr + " and " + "BinType='" + TestType + "'";
                             }
                             else
                             {
-                                BinGrpFilterStr = "BinType= " + TestType + "'";
+                                BinGrpFilterStr = "BinType= '" + TestType + "'";
                             }
                         }
 
@@ -372,10 +373,11 @@ namespace Ixranix
 
 
                     //Add to filter BinType
-                    if (tmpFilter != "")
-                        tmpFilter = tmpFilter + " and " + "BinType=  '" + BinType + "'";
+                    string GrpFilter = GetFilters(BinGroupColumn, GrpValues[i]);
+                    if (GrpFilter != "")
+                        tmpFilter = GrpFilter + " and " + "BinType=  '" + BinType + "'";
                     else
-                        tmpFilter = tmpFilter + " and " + "BinType=  '" + BinType + "'";
+                        tmpFilter = "BinType=  '" + BinType + "'";
 
                     if (BinCnt != "")
                     {
@@ -499,9 +501,9 @@ namespace Ixranix
 
                 //Add to filter BinType
                 if (tmpFilter != "")
-                    tmpFilter = tmpFilter + " and " + "BinType=  '" + BinType + "'";
+                    tmpFilter = "BinType=  '" + BinType + "'";
                 else
-                    tmpFilter = tmpFilter + " and " + "BinType=  '" + BinType + "'";
+                    tmpFilter = "BinType=  '" + BinType + "'";
 
                 if (BinCnt != "")
                 {
@@ -606,14 +608,14 @@ namespace Ixranix
             // used.
             if (!double.IsNaN(DivLeft))
             {
-                tmpFilter = tmpFilter + TestNumber + ">=" + DivLeft.ToString();
+                tmpFilter = tmpFilter + TestNumber + ">=" + DivLeft.ToString(CultureInfo.InvariantCulture);
             }
             if (!double.IsNaN(DivRight))
             {
                 if (tmpFilter != "")
-                    tmpFilter = tmpFilter + " and " + TestNumber + "<" + DivRight.ToString();
+                    tmpFilter = tmpFilter + " and " + TestNumber + "<" + DivRight.ToString(CultureInfo.InvariantCulture);
                 else
-                    tmpFilter = tmpFilter + TestNumber + "<" + DivRight.ToString();
+                    tmpFilter = tmpFilter + TestNumber + "<" + DivRight.ToString(CultureInfo.InvariantCulture);
             }
             // An empty OrigFilter adds nothing. An empty result makes Compute match every row.
             if (OrigFilter != "")
