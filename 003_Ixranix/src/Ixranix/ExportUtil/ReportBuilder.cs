@@ -26,8 +26,8 @@ namespace Ixranix.ExportUtil
             s.pgSz.w = (ulong)16838;
             s.pgSz.h = (ulong)11906;
             // Assigning body.sectPr replaces the whole section property set. AddCapabilityTables
-            // and AddHeaderFooter assign it again later, and whichever assignment runs last
-            // decides the page setup of the body's final section.
+            // assigns it again later, and whichever assignment runs last decides the page setup
+            // of the body's final section.
             document.Document.body.sectPr = s;
         }
 
@@ -488,7 +488,7 @@ namespace Ixranix.ExportUtil
                 // No break follows the last picture, so nothing trails the final image.
                 if (i < PicturePath.Length - 1)
                 {
-                    if (OnePicOnePage) run.AddBreak();
+                    if (OnePicOnePage) run.AddBreak(BreakType.PAGE);
                     else               run.AddCarriageReturn();
                 } 
                 fs.Close();
@@ -503,7 +503,8 @@ namespace Ixranix.ExportUtil
         public void AddHeaderFooter(string CalreraVersion)
         {
             // 设置页面区段
-            document.Document.body.sectPr = new NPOI.OpenXmlFormats.Wordprocessing.CT_SectPr();
+            if (document.Document.body.sectPr == null)
+                document.Document.body.sectPr = new NPOI.OpenXmlFormats.Wordprocessing.CT_SectPr();
             NPOI.OpenXmlFormats.Wordprocessing.CT_SectPr headerFooterPolicy = document.Document.body.sectPr;
 
             NPOI.OpenXmlFormats.Wordprocessing.CT_Ftr _footer = new NPOI.OpenXmlFormats.Wordprocessing.CT_Ftr();
