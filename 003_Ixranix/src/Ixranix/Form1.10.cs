@@ -267,8 +267,8 @@ namespace Ixranix
                                 }
 
                                 //Y axis range
-                                chartlet.MaxValueY = double.Parse(max);
-                                chartlet.MinValueY = double.Parse(min);
+                                chartlet.MaxValueY = max != "" ? double.Parse(max) : maxValue;
+                                chartlet.MinValueY = min != "" ? double.Parse(min) : minValue;
                                 double upper = chartlet.MaxValueY;
                                 double lower = chartlet.MinValueY;
                                 // When a limit is present it replaces the data extreme as the base
