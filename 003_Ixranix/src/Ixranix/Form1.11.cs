@@ -23,8 +23,8 @@ namespace Ixranix
         {
             // The two size boxes are read here as the thumbnail width and height; if either is not
             // numeric, nothing is drawn and no message is shown.
-            string widthText = exportNameTextBox.Text.Trim();
-            string heightText = exportPathTextBox.Text.Trim();
+            string widthText = (string)this.Invoke(new Func<string>(() => exportNameTextBox.Text.Trim()));
+            string heightText = (string)this.Invoke(new Func<string>(() => exportPathTextBox.Text.Trim()));
 
             // An empty selection only sets the status text, so no thumbnails are produced and the
             // progress bar keeps whatever it last showed.
@@ -100,14 +100,14 @@ namespace Ixranix
                         {
                             // This appends to the existing status text, because the invalid count
                             // is meant to extend the completion message.
-                            statusLabel.Text += ("，但有" + invalidCount.ToString() + "個檢驗項目無效");
+                            this.Invoke(new Action(() => statusLabel.Text += ("，但有" + invalidCount.ToString() + "個檢驗項目無效")));
                         }
                     }
                 }
             }
             else
             {
-                statusLabel.Text = "主畫面未選任何測試項目！";
+                this.Invoke(new Action(() => statusLabel.Text = "主畫面未選任何測試項目！"));
             }
         }
         #endregion
@@ -130,6 +130,10 @@ namespace Ixranix
             reportWorker.ProgressChanged += OnExtractionProgressChanged;
             reportWorker.ProgressChanged -= OnProgressPercentChanged;
             progressBar.Visible = false;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
         private void OpenPreferences(object sender, EventArgs e)
         {
@@ -164,6 +168,8 @@ namespace Ixranix
         }
         private void SelectTest(string testName)
         {
+            if (reportWorker.IsBusy)
+                return;
             // The whole test table is copied and every row except the clicked test is removed.
             // Removing from the end keeps the indexes that are left valid.
             SelectedTestsForChart = CurrentTestInfoTable.Copy();
