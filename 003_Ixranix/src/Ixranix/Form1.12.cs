@@ -90,6 +90,8 @@ namespace Ixranix
             // The row index is used for both CurrentTestInfoTable and HHwTO6Guba, so both must
             // list the same tests in the same order.
             int curID = e.RowIndex; //CurrentTestInfo
+            if (curID < 0)
+                return;
 
             object tmpDescripObj = CurrentTestInfoTable.Rows[curID][8]; //Description
             object tmpResScalObj = CurrentTestInfoTable.Rows[curID][9]; //ResScal
