@@ -447,8 +447,10 @@ namespace Ixranix {
 
                         if (MaxVal != "" && MinVal != "")
                         {
-                            float vDevtn = float.Parse(MinVal);
-                            float meanVal = float.Parse(MaxVal);
+                            string SdVal = RawDataTable.Compute("STDEV(" + ItemName + ")", "").ToString();
+                            float vDevtn = SdVal != "" ? (float)(float.Parse(SdVal) * Math.Pow(10, tw)) : 0f;
+                            string AvgVal = RawDataTable.Compute("AVG(" + ItemName + ")", "").ToString();
+                            float meanVal = (float)(float.Parse(AvgVal) * Math.Pow(10, tw));
                             // Cp values are only computed when this divisor is positive. Otherwise
                             // Cp stays 0 and is shown as "0.00".
                             if (vDevtn > 0)
@@ -490,7 +492,7 @@ namespace Ixranix {
                             string Yl = "100%";
                             // A total of zero reports "100%" instead of dividing by zero.
                             if (Sc != 0)
-                                Yl = (((Sc - Sp) * 100.0) / Sc).ToString("#0.00") + "%";
+                                Yl = ((Sp * 100.0) / Sc).ToString("#0.00") + "%";
 
                             string re4 = "-";
                             // The stability column is only filled when both limits exist and there
@@ -504,7 +506,7 @@ namespace Ixranix {
                                     {
                                         // Each group's maximum is scaled like the overall values.
                                         // Groups with no values give "" and are not counted.
-                                        string str11 = RawDataTable.Compute("Max(" + ItemName + ")", "$='" + Grp).ToString();
+                                        string str11 = RawDataTable.Compute("Max(" + ItemName + ")", "$='" + Grp + "'").ToString();
                                         if (str11 != "")
                                         {
                                             float groupMax = (float)(float.Parse(str11) * Math.Pow(10, tw));
