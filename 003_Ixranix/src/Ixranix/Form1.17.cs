@@ -183,8 +183,8 @@ namespace Ixranix
         }
 
         /// <summary>
-        /// Cells are read through Value.ToString(), so an empty cell, such as the new-row
-        /// placeholder of an editable grid, throws.
+        /// Cells are read through Convert.ToString, so an empty cell, such as the new-row
+        /// placeholder of an editable grid, is written as an empty value.
         /// </summary>
         private void ExportGridView(DataGridView dgv, string filename)
         {
@@ -203,7 +203,7 @@ namespace Ixranix
                 string datastr = "";
                 foreach (DataGridViewCell df in row.Cells)
                 {
-                    datastr = datastr + df.Value.ToString() + ",";
+                    datastr = datastr + Convert.ToString(df.Value) + ",";
                 }
                 sw.WriteLine(datastr.Substring(0, datastr.Length - 1));
             }
@@ -215,15 +215,15 @@ namespace Ixranix
         }
 
         /// <summary>
-        /// Column 0 holds the LotInfoTable row index used to look up lot and wafer names, column 1
-        /// the index read per row, and column 2 is replaced by those two names.
+        /// Column 1 holds the LotInfoTable row index used to look up lot and wafer names, read per
+        /// row, and column 2 is replaced by those two names.
         /// </summary>
         private void ExportTestReport(DataTable table, string filename, Dictionary<int, int> cntDic)
         {
             Dictionary<int, string> lotNdic = new Dictionary<int, string>();
             Dictionary<int, string> waferNdic = new Dictionary<int, string>();
-            // Column 0 must be a boxed int or the cast throws.
-            List<int> tmpls = table.AsEnumerable().Cast<DataRow>().Select(m => (int)m[0]).Distinct().ToList();
+            // Column 1 (LOT_SITE_ID) must be a boxed int or the cast throws.
+            List<int> tmpls = table.AsEnumerable().Cast<DataRow>().Select(m => (int)m[1]).Distinct().ToList();
             foreach (int i in tmpls)
             {
                 lotNdic[i] = DataStore.LotInfoTable.Rows[i]["LotNo"].ToString();
@@ -306,8 +306,7 @@ namespace Ixranix
             StringBuilder sb = new StringBuilder();
             foreach (DataRow row in table.Rows)
             {
-                // Lot and wafer names are keyed by column 1 here but were filled from column 0, so
-                // both columns must hold indices present in those dictionaries.
+                // Lot and wafer names are keyed by column 1 here, matching how they were filled.
                 int ls = (int)row[1];
                 sb.Clear();
                 object[] drarray = row.ItemArray;
@@ -508,8 +507,10 @@ namespace Ixranix
             {
                 string outfilename = Path.GetFileNameWithoutExtension(filepath);
                 string fileext = Path.GetExtension(filepath).ToUpper();
-                // The extension check applies to what GetExtension returns, which is only the last
-                // dotted part after upper-casing.
+                if (fileext == ".E" || fileext == ".D")
+                    fileext = Path.GetExtension(outfilename).ToUpper() + fileext;
+                // The extension check applies to the upper-cased extension, including the preceding
+                // dotted part when the last part is .E or .D.
                 if (fileext == ".ATDF" || fileext == ".ATD" || fileext == ".ATDF.E" || fileext == ".ATDF.D")
                 {
                     string arg;
