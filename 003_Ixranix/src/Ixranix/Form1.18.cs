@@ -199,9 +199,9 @@ namespace Ixranix
                 // With no JSON file, settings are read from the XML file, written into a new
                 // LocalConfig at the JSON path, and flushed. The next start then takes the JSON
                 // branch.
-                InitializeConfiguration();
-
                 AppConfig = new LocalConfig(f);
+
+                InitializeConfiguration();
                 
                 AppConfig.ShowWelcomeWin = IsReady;
                 AppConfig.AutoExtract = IsExtracting;
@@ -311,7 +311,7 @@ namespace Ixranix
                             string value = cnn.Attributes["checked"].Value.ToString().Trim();
                             bool coord_top_left = bool.Parse(value);
                             if (coord_top_left == true)
-                                AppConfig.WaferMapSetting.CoordOrigin = MapCoordOriginPos.BottomLeft;
+                                AppConfig.WaferMapSetting.CoordOrigin = MapCoordOriginPos.TopLeft;
                         }
                     }
                 }
@@ -447,10 +447,9 @@ namespace Ixranix
                     }
                     else
                     {
-                        // The column name uses the soft bin, but the columns were created from the
-                        // distinct hard bins. A soft bin with no matching hard-bin column makes
-                        // this assignment throw.
-                        isRow["BIN" + iSOFT_BIN] = iBIN_COUNT;
+                        // The column name uses the hard bin, matching the columns created from the
+                        // distinct hard bins.
+                        isRow["BIN" + iHARD_BIN] = iBIN_COUNT;
                     }
                 }
 
