@@ -27,12 +27,12 @@ namespace Ixranix
         private void AggregateBinInfo(int lotIndex, char dataType)
         {
             string strFilter = "lotIndex=" + lotIndex;
-            string strFilterOrgBin = strFilter + " and newBinCode1='" + dataType + "'";
+            string strFilterOrgBin = strFilter + " and subLotIndex=255 and newBinCode1='" + dataType + "'";
             string strFilterNewBin = strFilter + " and newBinCode1='" + dataType + "'";
             //检查表中是否已有相关的Bin记录
             object cc = DataStore.BinInfoTable.Compute("Count(rid)", strFilterOrgBin);
             object ob = DataStore.BinInfoTable.Compute("Count(rid)", strFilterNewBin);
-            if (string.IsNullOrEmpty(cc.ToString()) && (!string.IsNullOrEmpty(ob.ToString()) && uint.Parse(ob.ToString()) != 0))
+            if ((string.IsNullOrEmpty(cc.ToString()) || uint.Parse(cc.ToString()) == 0) && (!string.IsNullOrEmpty(ob.ToString()) && uint.Parse(ob.ToString()) != 0))
             {
                 Dictionary<UInt16, UInt32> sbDict = new Dictionary<ushort, uint>();
                 Dictionary<ushort, string> bNameDict = new Dictionary<ushort, string>();
