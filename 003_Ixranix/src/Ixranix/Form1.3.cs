@@ -738,10 +738,6 @@ namespace Ixranix
                 rawDataGrid.DataSource = CurrentRawdataTable;
             }
 
-            // This replaces the test info copy taken above, using the report combo index instead
-            // of CurrentRawTableIndex. The grid shows this second copy.
-            CurrentTestInfoTable = DataStore.TestInfoTables.Tables[reportIndexCombo.SelectedIndex].Copy();
-
             testInfoGrid.DataSource = CurrentTestInfoTable;
             ConfigureEditableColumns();
 
