@@ -90,6 +90,9 @@ namespace Ixranix {
 
         #region 產生Map
         private void CreateLotMapsClick(object sender, EventArgs e) {
+            if (reportWorker.IsBusy) {
+                return;
+            }
             if (DataStore.WaferInfoTable.Rows.Count == 0) {
                 PopulateWaferInfo();
             }
@@ -252,7 +255,7 @@ namespace Ixranix {
                 for (int i = idx.Count - 1; i >= 0; i--) {
                     DataStore.LotInfoTable.Rows.RemoveAt(idx[i]);
                 }
-            } else {
+            } else if (LotGrid.CurrentRow != null) {
                 // With no selected rows this relies on CurrentRow, which is null when the grid is
                 // empty.
                 int selectRowIndex = LotGrid.CurrentRow.Index;
