@@ -153,10 +153,9 @@ namespace Ixranix
                     {
                         WSummPath += "\\";
                     }
-                    SumGen sg = new SumGen();
                     foreach (DataRow selectedRow in DataStore.LotInfoTable.Rows)
                     {
-
+                        SumGen sg = new SumGen();
                         sg.SumHeaderRow = selectedRow;
                         // The site row is found by position using lot_index, so SiteInfoTable rows
                         // must be in lot_index order.
@@ -402,9 +401,13 @@ namespace Ixranix
                             int iwidth = int.Parse(tpWidth);
                             int iheight = int.Parse(tpHeight);
                             DataStore.BpSprtr = sprtr;
-                            // This variant passes CurrentReport as the report path. ErrorFlag is
-                            // not checked here.
+                            // This variant passes CurrentReport as the report path.
                             DataSet ds = DataStore.CreateBinsPareto(CurrentReport, int.Parse(tp));
+                            if (DataStore.ErrorFlag)
+                            {
+                                MessageBox.Show(DataStore.ErrorMsg, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                return;
+                            }
                             int i = 1;
                             foreach (DataTable dt in ds.Tables)
                             {
