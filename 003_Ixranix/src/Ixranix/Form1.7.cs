@@ -357,6 +357,11 @@ namespace Ixranix
             reportWorker.ProgressChanged -= OnProgressPercentChanged;
             progressBar.Visible = false;
 
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "Error Occured!", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+            }
+
             statusLabel.Text = SelectedTestsForChart.Rows.Count.ToString() + " Test(s) was/were selected";
         }
 
