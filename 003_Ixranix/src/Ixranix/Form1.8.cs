@@ -235,8 +235,9 @@ namespace Ixranix
 				string widthText = limitValueTextBox.Text.Trim();
 				string heightText = heightBox.Text.Trim();
 				string chartType = RunChartTypeComboBox.Text.ToString().Trim();
-				// This handler does not reset ChartOffset first, so an unmatched chart type keeps
-				// the previous value. StartRunChartWork resets it to 0.
+				// ChartOffset is reset to 0 first, as in StartRunChartWork, so an unmatched chart
+				// type does not keep the previous value.
+				ChartOffset = 0;
 				if (chartType == StringTable.StringTable.Lookup(55062)) {
 					ChartOffset = 1;
 				} else if (chartType == StringTable.StringTable.Lookup(54028)) {
