@@ -57,6 +57,9 @@ namespace Ixranix
 
                 if(SelectedTestsForChart.Rows.Count > 0)
                 {
+                    if(reportWorker.IsBusy)
+                        return;
+
                     String columnNum = optionsValueTextBox.Text.Trim();
                     String pageNum = heightTextBox.Text.Trim();
 
@@ -650,10 +653,12 @@ namespace Ixranix
                             ct.StatisticalCharts.ShowBoxPlots = true;
                         }
 
-                        // Throws FormatException when Max or Min is null, because their ToString
+                        // Left at the chart default when Max or Min is null, because their ToString
                         // is then empty.
-                        ct.MaxValueY = double.Parse(mx.ToString());
-                        ct.MinValueY = double.Parse(mn.ToString());
+                        if(mx != "")
+                            ct.MaxValueY = double.Parse(mx.ToString());
+                        if(mn != "")
+                            ct.MinValueY = double.Parse(mn.ToString());
 
                         // LSL, HSL
                         Double uS = ct.MaxValueY;
@@ -809,6 +814,12 @@ namespace Ixranix
             reportWorker.ProgressChanged -= new ProgressChangedEventHandler(OnProgressPercentChanged);
 
             progressBar.Visible = false;
+
+            if(e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, LocalizedStrings.StringLookup.Lookup(55518), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
 
             statusLabel.Text = SelectedTestsForChart.Rows.Count.ToString() + LocalizedStrings.StringLookup.Lookup(55616);
         }
