@@ -327,10 +327,9 @@ namespace Ixranix
 
                                 if (!string.IsNullOrEmpty(lotId))
                                 {
-                                    // The key is this lot info row's index looked up in the raw
-                                    // data table; a row not found there gives -1, so such rows
-                                    // share a single key.
-                                    currentLotInfoRows[DataStore.ResultDataTables.Tables[CurrentRawTableIndex].Rows.IndexOf(row)] = lotId;
+                                    // The key is this lot info row's index in the lot info
+                                    // table, so each row keeps its own value.
+                                    currentLotInfoRows[DataStore.LotInfoTable.Rows.IndexOf(row)] = lotId;
                                 }
                             }
                             if (currentLotInfoRows.Count > 0)
