@@ -47,7 +47,7 @@ namespace Ixranix
             // Accepts an optional sign, digits with at most one decimal point, and an optional
             // exponent, e.g. "-1.5", ".5", "3E+4". At least one digit must follow the point or
             // appear, so "." and "" fail.
-            numericRegex = new Regex(@"^([-+]?\d*[\.]{0,1}\d+[E|\^]{0,1}[+|-]{0,1}\d*$)");
+            numericRegex = new Regex(@"^([-+]?\d*[\.]{0,1}\d+([E][+-]{0,1}\d+){0,1}$)");
             // Whole numbers with an optional sign only, e.g. "-12". "1.0" and "" fail.
             integerRegex = new Regex(@"^[-+]?\d+$");
 
@@ -455,16 +455,18 @@ namespace Ixranix
 
                     if (i == 0)
                     {
-                        // The block is sized from the first line: total line count by that line's
-                        // field count. A later line with more fields than the first overruns the
-                        // array. Cells a shorter line never fills stay null.
-                        dataString = new string[split_s.Length, split_split_s.Length];
+                        // The block is sized as total line count by the largest field count of any
+                        // line. Cells a shorter line does not reach are filled with empty text.
+                        int maxFieldCount = split_split_s.Length;
+                        foreach (string line in split_s)
+                            maxFieldCount = Math.Max(maxFieldCount, Regex.Split(line, "\t").Length);
+                        dataString = new string[split_s.Length, maxFieldCount];
 
                     }
 
-                    for (int j = 0; j < split_split_s.Length; j++)
+                    for (int j = 0; j < dataString.GetLength(1); j++)
                     {
-                        dataString[i, j] = split_split_s[j].Trim();
+                        dataString[i, j] = j < split_split_s.Length ? split_split_s[j].Trim() : string.Empty;
                     }
                 }
 
@@ -475,8 +477,9 @@ namespace Ixranix
 
                 Type[] tps = new Type[1];
                 tps = new Type[cols_of_dataString];
+                int parsedInt;
                 // Infers a type for each pasted column. A column becomes int if every cell matches
-                // integerRegex, else double if every cell matches numericRegex, else string. For
+                // integerRegex and fits an int, else double if every cell matches numericRegex, else string. For
                 // example "1","2" gives int, "1","2.5" gives double, and "1","abc" gives string. A
                 // single empty cell fails both patterns and makes the column string.
                 for (int j = 0; j < cols_of_dataString; j++)
@@ -487,7 +490,7 @@ namespace Ixranix
                     {
                         if (isIntCol)
                         {
-                            if (!integerRegex.IsMatch(dataString[i, j]))
+                            if (!integerRegex.IsMatch(dataString[i, j]) || !int.TryParse(dataString[i, j], out parsedInt))
                             {
                                 isIntCol = false;
                             }
@@ -542,18 +545,28 @@ namespace Ixranix
                             for (int k = colCountDotNetTable; k < colCountNew; k++)
                             {
                                 string newColName = "Co" + (k + 1).ToString();
-                                dotNetTable.Columns.Add(newColName, tps[k - currCellColIndex]);//additional tps for new columns
+                                // Columns between the table's end and the anchor get no pasted data
+                                // and are typed string.
+                                Type newColType = k >= currCellColIndex ? tps[k - currCellColIndex] : typeof(string);
+                                dotNetTable.Columns.Add(newColName, newColType);//additional tps for new columns
 
                                 // When the grid has no column at this index yet, ten grid columns
                                 // are added at once, so the following k values find existing
                                 // columns.
                                 if (k >= grid.ColumnCount)
                                 {
+                                    // The total fill weight is kept: the existing columns are scaled
+                                    // down and the new ones share the freed weight.
+                                    int oldColumnCount = grid.ColumnCount;
+                                    float newFillWeight = grid.Columns.Cast<DataGridViewColumn>().Sum(c => c.FillWeight) / (oldColumnCount + 10);
+                                    foreach (DataGridViewColumn existingCol in grid.Columns)
+                                        existingCol.FillWeight = existingCol.FillWeight * oldColumnCount / (oldColumnCount + 10);
                                     for (int n = 0; n < 10; n++)
                                     {
                                         DataGridViewColumn newDGVCol = new DataGridViewColumn();
                                         DataGridViewTextBoxCell templateCell = new DataGridViewTextBoxCell();
                                         newDGVCol.CellTemplate = templateCell;
+                                        newDGVCol.FillWeight = newFillWeight;
                                         grid.Columns.Add(newDGVCol);
                                     }
                                 }
@@ -561,7 +574,7 @@ namespace Ixranix
                                 grid.Columns[k].HeaderText = newColName;
 
                                 grid.Columns[k].DataPropertyName = newColName;
-                                grid.Columns[k].ValueType = tps[k - currCellColIndex];
+                                grid.Columns[k].ValueType = newColType;
                                 // Repeats the alignment rule from BindTableToGrid for columns
                                 // added by a paste.
                                 if (grid.Columns[k].ValueType == typeof(string))
@@ -604,7 +617,7 @@ namespace Ixranix
                                 if (targetType == typeof(double))
                                     convertCellnoErr = numericRegex.IsMatch(dataString[i, j]);
                                 else if (targetType == typeof(int))
-                                    convertCellnoErr = integerRegex.IsMatch(dataString[i, j]);
+                                    convertCellnoErr = integerRegex.IsMatch(dataString[i, j]) && int.TryParse(dataString[i, j], out parsedInt);
                                 matched_targetType = matched_targetType && convertCellnoErr;
                                 // Empty cells and cells that do not fit the target type are stored
                                 // as DBNull rather than rejected. They then paint as "No Exist".
