@@ -76,12 +76,11 @@ namespace Ixranix
                     || ChartType == ChartTypes.BoxPlot)
                 {
                     // A null YMax compares false, so the negation adopts the first series' bound.
-                    // A series whose PrimaryDisplayMax is null also compares false, so it sets
-                    // YMax back to null.
-                    if (!(YMax > data.PrimaryDisplayMax)) YMax = data.PrimaryDisplayMax;
-                    // Same rule for the lower bound: a null YMin or a null series minimum makes
-                    // YMin take the series value.
-                    if (!(YMin < data.PrimaryDisplayMin)) YMin = data.PrimaryDisplayMin;
+                    // A series whose PrimaryDisplayMax is null is skipped.
+                    if (data.PrimaryDisplayMax != null && !(YMax > data.PrimaryDisplayMax)) YMax = data.PrimaryDisplayMax;
+                    // Same rule for the lower bound: a null YMin takes the series value, and a
+                    // null series minimum is skipped.
+                    if (data.PrimaryDisplayMin != null && !(YMin < data.PrimaryDisplayMin)) YMin = data.PrimaryDisplayMin;
 
                     // A single-valued range would give the ruler zero width, so it is widened by
                     // 10% on each side. For 5 that gives 4.5 to 5.5, and for -5 it gives -5.5 to
@@ -110,8 +109,8 @@ namespace Ixranix
                 {
                     // Horizontal-axis types collect X bounds with the same null rules as the Y
                     // branch above.
-                    if (!(XMax > data.PrimaryDisplayMax)) XMax = data.PrimaryDisplayMax;
-                    if (!(XMin < data.PrimaryDisplayMin)) XMin = data.PrimaryDisplayMin;
+                    if (data.PrimaryDisplayMax != null && !(XMax > data.PrimaryDisplayMax)) XMax = data.PrimaryDisplayMax;
+                    if (data.PrimaryDisplayMin != null && !(XMin < data.PrimaryDisplayMin)) XMin = data.PrimaryDisplayMin;
 
                     // Same 10% widening as the Y branch, applied to the X range.
                     if (XMin == XMax && XMin != null)
