@@ -247,6 +247,7 @@ namespace Ixranix
                     }
 
                     int iFileNames = 0;
+                    string missingMsg = null;
 
                     foreach (string _string in FileNames)
                     {
@@ -288,7 +289,14 @@ namespace Ixranix
                         {
                             hasError = true;
                             ErrorMsg = StringTable.StringTable.Lookup(36050) + Path.GetFileName(Sum_FileName) + StringTable.StringTable.Lookup(36066);
+                            missingMsg = ErrorMsg;
                         }
+                    }
+
+                    if (missingMsg != null && !hasError)
+                    {
+                        hasError = true;
+                        ErrorMsg = missingMsg;
                     }
                 }
                 return false;
