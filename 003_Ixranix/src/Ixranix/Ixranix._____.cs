@@ -76,9 +76,8 @@ namespace Ixranix
                 float IQR = 0;
                 float MaxNonOut = 0; float MinNonOut = 0;
  
-                // With no usable readings only one slot is consumed below, not SitesCnt, so a
-                // later test can shift into a neighbour's slots when there are several group
-                // values.
+                // With no usable readings every group slot of this test is still consumed below,
+                // so later tests keep their own slots.
                 if (RawDataRows.Length > 0)
                 {
                     DataTable CurrentTestValues = RawDataRows.CopyToDataTable();
@@ -228,14 +227,15 @@ namespace Ixranix
                                 // An empty bar is padded at each end so the chart does not start
                                 // or end on a populated bar.
                                 dt.Rows.Add((AllSiteMin - HalfIncrement - XIncrement).ToString("#.##E+00"), 0f);
-                                // Bins start at min minus one width; because both ends are
-                                // inclusive a value on a boundary is counted in two neighbouring
-                                // bins.
+                                // Bins start at min minus one width; each bin includes its lower
+                                // edge only, so a value on a boundary is counted in one bin; the last bin
+                                // also takes its upper edge.
                                 for (int bc = -1; bc < BarCnt - 1; bc++)
                                 {
                                     float XStart = AllSiteMin + bc * XIncrement;
 
-                                    dt.Rows.Add((XStart + HalfIncrement).ToString("#.##E+00"), SiteTestValues.Where(x => x >= XStart && x <= XStart + XIncrement).ToList().Count);
+                                    float XNext = AllSiteMin + (bc + 1) * XIncrement;
+                                    dt.Rows.Add((XStart + HalfIncrement).ToString("#.##E+00"), SiteTestValues.Where(x => x >= XStart && (x < XNext || bc == BarCnt - 2)).ToList().Count);
                                 }
                                 dt.Rows.Add((AllSiteMax + HalfIncrement + XIncrement).ToString("#.##E+00"), 0f);
 
@@ -255,8 +255,11 @@ namespace Ixranix
                 }
                 else
                 {
-                    Histos[k].HistoData = null;
-                    k += 1;
+                    for (int s = 0; s < Sites.Length; s++)
+                    {
+                        Histos[k].HistoData = null;
+                        k += 1;
+                    }
                 }
             }
             return Histos;
