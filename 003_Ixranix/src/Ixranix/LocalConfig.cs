@@ -52,23 +52,31 @@ namespace Ixranix
         {
             bool re = true;
 
-            // Delete the file if it exists.
-            if (File.Exists(FileName))
+            string json;
+            try
             {
-                File.Delete(FileName);
+                // Serializes the whole object, FileName included.
+                json = JsonConvert.SerializeObject(this);
+            }
+            catch (Exception)
+            {
+                return false;
             }
             string path = Path.GetDirectoryName(FileName);
             // If the folder is missing, nothing is written and Flush returns false. The folder is
             // not created here.
             if (Directory.Exists(path))
             {
+                // Delete the file if it exists.
+                if (File.Exists(FileName))
+                {
+                    File.Delete(FileName);
+                }
                 // CreateText is outside the try, so an exception from it propagates to the caller
                 // instead of returning false.
                 StreamWriter sw = File.CreateText(FileName);
                 try
                 {
-                    // Serializes the whole object, FileName included.
-                    string json = JsonConvert.SerializeObject(this);
                     sw.Write(json);
                     re = true;
                 }
