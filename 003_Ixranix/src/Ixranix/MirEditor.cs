@@ -31,8 +31,11 @@ namespace Ixranix
             // Setting the index fires AddDies_1_2ComboBoxItem. That fills comboBox2, whose
             // selection handler sets sMergeValue and runs calculator, so sMergeValue is already
             // set by the time calculator is called at the end of Load.
-            comboBox1.SelectedIndex = 0;
-            comboBox2.SelectedIndex = 0;
+            if (Form1.DataStore.LotInfoTable.Rows.Count > 0)
+            {
+                comboBox1.SelectedIndex = 0;
+                comboBox2.SelectedIndex = 0;
+            }
 
             this.groupBox2.Enabled = false;
             this.groupBox3.Enabled = false;
@@ -435,8 +438,8 @@ namespace Ixranix
 
             tec_max_date = Form1.DataStore.LotInfoTable.AsEnumerable()
                 .Where(dr => dr.Field<string>(sWfID) == sMergeValue)
-                .Select(dr => dr.Field<DateTime>("FINISH_DT"))
-                .ToList().Max();
+                .Select(dr => dr.Field<DateTime?>("FINISH_DT"))
+                .ToList().Max() ?? tec_max_date;
 
             //经过时间
             TimeSpan ts1 = tec_max_date - tec_min_date;
@@ -564,10 +567,10 @@ namespace Ixranix
                     // count check.
                     DataTable sDT = wafer.CopyToDataTable();
                     var DieTime = sDT.Compute("MAX(PART_TestTime)", "");
-                    var MinTime = sDT.Compute("MAX(PART_TestTime)", "");
-                    // This is elapsed seconds divided by the number of result rows, not the sum of
-                    // the die times.
-                    var AvgTime = (elapsedTime / wafer.Count).ToString("#0.0");
+                    var MinTime = sDT.Compute("MIN(PART_TestTime)", "");
+                    // This is elapsed time in milliseconds divided by the number of result rows,
+                    // not the sum of the die times.
+                    var AvgTime = (elapsedTime * 1000d / wafer.Count).ToString("#0.0");
 
                     if (DieTime != null && DieTime.ToString() != "")
                     {
