@@ -34,9 +34,9 @@ namespace Ixranix
 
         private void button2_Click(object sender, EventArgs e)
         {
-            // Cancel sets BinReportWinStatus, not TextSumWinStatus, so a true left there from an
-            // earlier confirm stays true.
-            Form1.BinReportWinStatus = false;
+            // Cancel clears TextSumWinStatus, so a true left there from an earlier confirm does
+            // not carry over.
+            Form1.TextSumWinStatus = false;
             base.Dispose();
         }
 
