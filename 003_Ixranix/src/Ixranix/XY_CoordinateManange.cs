@@ -232,13 +232,13 @@ namespace Ixranix
 
                         // The same splitter and index are applied to every row. For example,
                         // "12_7" split on "_" with index 1 gives "7".
-                        text = RegSplit(text, xSplitter)[xSplitIndex];
+                        text = SplitPiece(text, xSplitter, xSplitIndex);
                     }
 
                     if (substringX)
                     {
 
-                        text = text.Substring(xStart, xLength);
+                        text = CutPiece(text, xStart, xLength);
                     }
 
                     // An empty value leaves that row's existing coordinate untouched instead of
@@ -258,13 +258,13 @@ namespace Ixranix
                     if (splitY)
                     {
 
-                        text2 = RegSplit(text2, ySplitter)[ySplitIndex];
+                        text2 = SplitPiece(text2, ySplitter, ySplitIndex);
                     }
 
                     if (substringY)
                     {
 
-                        text2 = text2.Substring(yStart, yLength);
+                        text2 = CutPiece(text2, yStart, yLength);
                     }
 
                     if (text2 != "")
@@ -294,13 +294,13 @@ namespace Ixranix
                     if (splitX)
                     {
 
-                        text3 = RegSplit(text3, xSplitter)[xSplitIndex];
+                        text3 = SplitPiece(text3, xSplitter, xSplitIndex);
                     }
 
                     if (substringX)
                     {
 
-                        text3 = text3.Substring(xStart, xLength);
+                        text3 = CutPiece(text3, xStart, xLength);
                     }
 
                     if (text3 != "")
@@ -316,13 +316,13 @@ namespace Ixranix
                     if (splitY)
                     {
 
-                        text4 = RegSplit(text4, ySplitter)[ySplitIndex];
+                        text4 = SplitPiece(text4, ySplitter, ySplitIndex);
                     }
 
                     if (substringY)
                     {
 
-                        text4 = text4.Substring(yStart, yLength);
+                        text4 = CutPiece(text4, yStart, yLength);
                     }
 
                     if (text4 != "")
@@ -483,6 +483,19 @@ namespace Ixranix
             // Matching ignores case, so a letter splitter matches either case. Adjacent splitters
             // yield empty pieces, and those pieces still count toward the split index.
             return System.Text.RegularExpressions.Regex.Split(InputTxt, Splitter, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        }
+
+        // Returns the chosen split piece, or "" when the value has too few pieces.
+        private string SplitPiece(string txt, string splitter, int index)
+        {
+            string[] parts = RegSplit(txt, splitter);
+            return index >= 0 && index < parts.Length ? parts[index] : "";
+        }
+
+        // Returns the cut part, or "" when the value is too short for the cut.
+        private string CutPiece(string txt, int start, int length)
+        {
+            return start + length <= txt.Length ? txt.Substring(start, length) : "";
         }
 
         public bool CheckDigitText(string txt)
