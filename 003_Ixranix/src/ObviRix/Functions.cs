@@ -145,7 +145,7 @@ namespace ObviRix
 
 		public static DataTable GetUsersList ( string SiteCfgPath , string UserType )
 		{
-			return GetDataTable ( GetNodesByXpath ( SiteCfgPath , "//user_infos//user[@t='" + UserType ) );
+			return GetDataTable ( GetNodesByXpath ( SiteCfgPath , "//user_infos//user[@t='" + UserType + "']" ) );
 		}
 
 		public static bool GetUserVerifyStatus ( string SiteCfgPath )
