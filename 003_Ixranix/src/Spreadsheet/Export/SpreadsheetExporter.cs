@@ -402,7 +402,7 @@ namespace Spreadsheet.Export
             Dictionary<ushort, ICellStyle> _colors = new Dictionary<ushort, ICellStyle>();
             foreach (ushort index in _colorMap.Keys)
             {
-                ushort value = (byte)index;
+                ushort value = index;
                 if (_colors.Keys.Contains((ushort)value))
                     continue;
                 else
@@ -426,7 +426,7 @@ namespace Spreadsheet.Export
             {
                 foreach (ushort index in _colorMap.Keys)
                 {
-                    ushort value = (byte)index;
+                    ushort value = index;
                     if (_colors.Keys.Contains((ushort)value))
                     {
                         continue;
@@ -624,7 +624,7 @@ namespace Spreadsheet.Export
             #region fixed empty cell generator
             // Makes a fixed block of empty cells, 12 per row. GetRow and GetCell below depend on
             // it.
-            int row_count = (_colors.Keys.Count / num_row)+3;
+            int row_count = (_colors.Keys.Count / (num_row - 1))+3;
             for (int i = 0; i < row_count; i++)
             {
                 rowtemp = sheet.CreateRow(i);
