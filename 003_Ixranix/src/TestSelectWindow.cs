@@ -187,9 +187,8 @@ Ixranix
 		private void Btn_Click_Clear(object sender, EventArgs e)
 		{
 			Cursor = Cursors.WaitCursor;
-			// Only the items now shown on the available side are moved, yet both available lists
-			// are emptied afterwards.
-			foreach (var item in _listSelect.Items)
+			// Every available title is moved before both available lists are emptied.
+			foreach (var item in _titles)
 			{
 				var value = item.ToString();
 				_titlesSelected.Add(value);
@@ -292,10 +291,9 @@ Ixranix
 
 			if (!string.IsNullOrEmpty(filterValue))
 			{
-				// Each further keystroke narrows the previous result; after Backspace the search
-				// restarts from every available title, since deleting characters can widen the
-				// match.
-				var yRisks = _titlesFilter;
+				// The search always starts from every available title, since any edit can widen
+				// the match.
+				var yRisks = _titles;
 				
 				if (_del)
 				    yRisks = _titles;
@@ -362,7 +360,7 @@ Ixranix
 		/// </summary>
 		private void _distributionGroups_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			if (_distributionGroups != null)
+			if (_distributionGroups.SelectedValue != null)
 			{
 				Form1.NewDistributionGroupName = _distributionGroups.SelectedValue.ToString().Trim();
 			}
