@@ -159,6 +159,8 @@ namespace Dalderen
                     string strParameterNames_Result = "";
 
                     this._mainProgName = "";
+                    this._progFileName = "";
+                    this._subProgName = "";
 
                     while ((nextLine = objStreamReader.ReadLine()) != null)
                     {
@@ -225,9 +227,9 @@ namespace Dalderen
                                         {
                                             // The program name is set only once per file: the
                                             // PROGRAM_FILE name wins if it was seen, otherwise the
-                                            // CSV file name is used. _progFileName is not reset
-                                            // between files, so a later file with no PROGRAM_FILE
-                                            // line takes the previous file's name.
+                                            // CSV file name is used. _progFileName is reset for
+                                            // each file, so a file with no PROGRAM_FILE line uses
+                                            // its own CSV file name.
                                             if (string.IsNullOrEmpty(this._mainProgName))
                                             {
                                                 if (string.IsNullOrEmpty(_progFileName))
@@ -263,9 +265,9 @@ namespace Dalderen
 
 
                                             }
-                                            // _subProgName is cleared only at the start of Load,
-                                            // so after the first file it keeps that value unless a
-                                            // SUB_PROG_NAME key overrides it.
+                                            // _subProgName is cleared at the start of each file,
+                                            // so a file without a SUB_PROG_NAME key uses its own
+                                            // file name.
                                             if (string.IsNullOrEmpty(_subProgName))
                                             {
                                                 this._subProgName = Path.GetFileNameWithoutExtension(Path.GetFileName(strFilePath)).Trim();
