@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 
 namespace Dalderen
@@ -342,7 +343,7 @@ namespace Dalderen
                                             // float.Parse uses the current culture and throws on
                                             // an empty or non-numeric field, which ends the whole
                                             // load, not just this file.
-                                            TnCol2IdNameMap_Dt.Rows[TnCol2IdNameMap_Map[i]]["Args_Info2"] = float.Parse(arry[i].Trim());
+                                            TnCol2IdNameMap_Dt.Rows[TnCol2IdNameMap_Map[i]]["Args_Info2"] = float.Parse(arry[i].Trim(), CultureInfo.InvariantCulture);
                                         }
                                     }
                                     break;
@@ -351,7 +352,7 @@ namespace Dalderen
                                     {
                                         for (int i = 4; i < arry.Length; i++)
                                         {
-                                            TnCol2IdNameMap_Dt.Rows[TnCol2IdNameMap_Map[i]]["Args_Info3"] = float.Parse(arry[i].Trim());
+                                            TnCol2IdNameMap_Dt.Rows[TnCol2IdNameMap_Map[i]]["Args_Info3"] = float.Parse(arry[i].Trim(), CultureInfo.InvariantCulture);
                                         }
                                     }
                                     break;
@@ -377,7 +378,7 @@ namespace Dalderen
                                         // Values are written by column index from the map, not by
                                         // name; a Data line with more fields than the Args-Name
                                         // line throws KeyNotFoundException.
-                                        valueRow[TnCol2MapListCol_Map[i]] = float.Parse(arry[i]);
+                                        valueRow[TnCol2MapListCol_Map[i]] = float.Parse(arry[i], CultureInfo.InvariantCulture);
                                     }
                                     TnCol2MapListCol_Dt.Rows.Add(valueRow);
                                     break;
@@ -393,12 +394,12 @@ namespace Dalderen
                     //統計每個Site的測試點數量
                     List<byte> siteList = TnCol2MapListCol_Dt == null
                         ? new List<byte>()
-                        : TnCol2MapListCol_Dt.AsEnumerable().Select(p => p.Field<byte>(@"Site")).Distinct().ToList();
+                        : TnCol2MapListCol_Dt.AsEnumerable().Where(p => p.Field<int>(@"file_id") == curFileid).Select(p => p.Field<byte>(@"Site")).Distinct().ToList();
                     foreach (byte site in siteList)
                     {
                         // Counts the Data lines per site. Example: sites 1 and 2 with 5 lines each
                         // give two rows with Test_Count 5.
-                        int siteTestCount = TnCol2MapListCol_Dt.AsEnumerable().Count(p => p.Field<byte>(@"Site") == site);
+                        int siteTestCount = TnCol2MapListCol_Dt.AsEnumerable().Count(p => p.Field<int>(@"file_id") == curFileid && p.Field<byte>(@"Site") == site);
                         DataRow siteRow = site_counts.NewRow();
                         siteRow["id"] = site_counts.Rows.Count;
                         siteRow["file_id"] = curFileid;
@@ -422,7 +423,7 @@ namespace Dalderen
                     //為每個不重複的測試點分配id
                     List<string> testPointNames = TnCol2MapListCol_Dt == null
                         ? new List<string>()
-                        : TnCol2MapListCol_Dt.AsEnumerable().Select(p => p.Field<string>(@"MainList_TestPointName")).Distinct().ToList();
+                        : TnCol2MapListCol_Dt.AsEnumerable().Where(p => p.Field<int>(@"file_id") == curFileid).Select(p => p.Field<string>(@"MainList_TestPointName")).Distinct().ToList();
                     foreach (string testPointName in testPointNames)
                     {
                         // Test point ids run on across all files of the load, since
@@ -435,11 +436,10 @@ namespace Dalderen
                         nameRow["waf_site"] = curWi;
                         nameRow["MainList_TestPointName"] = testPointName;
                         test_point_item_names.Rows.Add(nameRow);
-                        var relatedLines = TnCol2MapListCol_Dt.AsEnumerable().Where(p => p.Field<string>(@"MainList_TestPointName") == testPointName);
+                        var relatedLines = TnCol2MapListCol_Dt.AsEnumerable().Where(p => p.Field<int>(@"file_id") == curFileid && p.Field<string>(@"MainList_TestPointName") == testPointName);
                         foreach (DataRow relatedLine in relatedLines)
                         {
-                            // Links every Data row with this name to the new id; rows from earlier
-                            // files of the same program are relinked to the later file's id.
+                            // Links every Data row of this file with this name to the new id.
                             relatedLine[@"TestPoint_Info_Id"] = testPointInfoId;
                         }
                     }
