@@ -28,6 +28,7 @@ namespace Garmevio
         private DisplayRanges _DisplayRange = DisplayRanges.Spec2;
         private String _GroupName = "";
         private int _ListIndex = -1;
+        private bool _IsExporting = false;
         private List<String> _PageKeys = new List<string>();
         private Dictionary<String, TestStatisticalClass> _TestStatiscialDict = new Dictionary<String, TestStatisticalClass>();
         private Dictionary<String, Dictionary<String, List<Nullable<Single>>>> _RawDataGroupDict = new Dictionary<string, Dictionary<string, List<float?>>>();
@@ -204,6 +205,7 @@ namespace Garmevio
         /// </summary>
         private void ToolButtonPrev_Click(object sender, RoutedEventArgs e)
         {
+            if (this._IsExporting) return;
             if (this._ListIndex > 0)
             {
                 this.TestListView.SelectedIndex = this._ListIndex - 1;
@@ -216,6 +218,7 @@ namespace Garmevio
 
         private void ToolButtonNext_Click(object sender, RoutedEventArgs e)
         {
+            if (this._IsExporting) return;
             // The index stops at the last key, and the status bar reports when there is no next
             // page.
             if (this._ListIndex < this._PageKeys.Count - 1)
@@ -259,7 +262,8 @@ namespace Garmevio
                         this._Label = this.Title = "Cumulative 機率圖";
                         break;
                 }
-                this.MainChartObject.LoadData(_TestStatiscialDict[_PageKeys[_ListIndex]], _GroupName, _RawDataGroupDict[_PageKeys[_ListIndex]]);
+                if (this._ListIndex >= 0)
+                    this.MainChartObject.LoadData(_TestStatiscialDict[_PageKeys[_ListIndex]], _GroupName, _RawDataGroupDict[_PageKeys[_ListIndex]]);
             }
         }
 
@@ -461,6 +465,7 @@ namespace Garmevio
 
         private async void ToolButtonExport_Click(object sender, RoutedEventArgs e)
         {
+            if (this._IsExporting) return;
 
             System.Windows.Forms.SaveFileDialog SaveDialog = new System.Windows.Forms.SaveFileDialog();
             SaveDialog.Filter = "Microsoft Word 2007/2010(*.docx)|*.docx";
@@ -481,7 +486,10 @@ namespace Garmevio
                 Rb.AddHeaderFooter("SELDAVIK 電子材料檢驗\n第");
                 Rb.AddTitle(save_file_only_name);
                 // _ListIndex doubles as the export loop cursor, so every page is loaded into the
-                // visible chart in turn. It is set back to 0 once the loop ends.
+                // visible chart in turn. It is set back to the selected page once the loop ends.
+                int saved_index = this._ListIndex;
+                this._IsExporting = true;
+                this.TestListView.IsEnabled = false;
                 this._ListIndex = 0;
                 while (this._ListIndex < this._PageKeys.Count)
                 {
@@ -539,9 +547,12 @@ namespace Garmevio
                     encoder = null;
                     this._ListIndex++;
                 }
-                // The cursor is reset, but the list selection is left where it was before the
-                // export.
-                this._ListIndex = 0;
+                // The cursor is set back to the selected page and that page is shown again.
+                this._ListIndex = saved_index;
+                if (this._ListIndex >= 0)
+                    this.MainChartObject.LoadData(_TestStatiscialDict[_PageKeys[_ListIndex]], _GroupName, _RawDataGroupDict[_PageKeys[_ListIndex]]);
+                this.TestListView.IsEnabled = true;
+                this._IsExporting = false;
                 Rb.Save();
                 Rb.Dispose();
                 this.StatusLabel.Content = "成功輸出至 " + FileName;
