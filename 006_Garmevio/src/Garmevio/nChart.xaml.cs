@@ -96,7 +96,7 @@ namespace Garmevio
             this.XAxisTitle = this.ChartType.ToString() + "X Axis Title";
             this.Y2AxisTitle = this.YAxisTitle = "No Test";
         }
-        public nChart(ChartTypes chartType)
+        public nChart(ChartTypes chartType) : this()
         {
             ChartType = chartType;
         }
@@ -1835,11 +1835,18 @@ namespace Garmevio
             this.SpecInfo = this.SpecInfoFull = "No Test";
             this.StatsSummary = this.StatsFull = "No Test";
             this.Y2AxisTitle = this.YAxisTitle = "No Test";
+            this.DataLoaded = false;
             this.GroupData.Clear();
             this.Names.Clear();
             this.Means.Clear();
+            this.STDevs.Clear();
             this.Mins.Clear();
             this.Maxs.Clear();
+            this.TB_ChartTitle_Line1.Text = this.ChartTitle;
+            this.TB_ChartTitle_Line2.Text = this.SpecInfo;
+            this.TB_ChartTitle_Line3.Text = this.StatsSummary;
+            this.YAxisLabel.Text = this.YAxisTitle;
+            this.Y2AxisLabel.Text = this.Y2AxisTitle;
         }
         #endregion
         #region "Event Handling"
