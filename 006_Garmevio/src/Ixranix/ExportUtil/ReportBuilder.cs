@@ -423,10 +423,8 @@ namespace Ixranix.ExportUtil
                 _SubTitleParagraphRun = _SubTitleParagraph.CreateRun();
                 string picFilename= Path.GetFileNameWithoutExtension(PicturePath[i]);
                 _SubTitleParagraphRun.AddPicture(file, (int)NPOI.XWPF.UserModel.PictureType.BMP, picFilename, rw * 10000, rh * 10000);
-                // The break type is not given here, so whether this is a page break depends on
-                // NPOI's default.
                 if (OnePicOnePage)
-                    _SubTitleParagraphRun.AddBreak();
+                    _SubTitleParagraphRun.AddBreak(BreakType.PAGE);
                 else
                     _SubTitleParagraphRun.AddCarriageReturn();
                 // Each file is closed after its picture is added, so after the loop the stream
@@ -442,10 +440,10 @@ namespace Ixranix.ExportUtil
         /// <param name="FootPrint"></param>
         public void AddHeaderFooter(string FootPrint = "")
         {
-            // This throws away any section properties set earlier, which means the page size set
-            // in the constructor or in AddCapabilityTables is lost. Call this before those
-            // settings if they must be kept.
-            _Report.Document.body.sectPr = new CT_SectPr();
+            // This keeps any section properties set earlier, such as the page size set in the
+            // constructor or in AddCapabilityTables.
+            if (_Report.Document.body.sectPr == null)
+                _Report.Document.body.sectPr = new CT_SectPr();
             CT_SectPr _sectPr = _Report.Document.body.sectPr;
             CT_Ftr ctFooter = new CT_Ftr();
             
