@@ -381,9 +381,8 @@ namespace ReportExport
             Dictionary<ushort, ICellStyle> styles = new Dictionary<ushort, ICellStyle>();
             foreach (ushort key in binCounts.Keys)
             {
-                // Keys are narrowed to a byte before the lookup, so the style table is keyed by
-                // the low 8 bits of the bin.
-                byte bin = (byte)key;
+                // The style table is keyed by the full bin number.
+                ushort bin = key;
                 if (!styles.Keys.Contains((ushort)bin))
                 {
                     if (!passBins.Contains((ushort)bin)) styles.Add((ushort)bin, CreateBinStyle(book, binColors[styles.Count % binColors.Length]));
@@ -395,18 +394,18 @@ namespace ReportExport
 
         /// <summary>
         /// Colours bins by their number rather than their order, so a given bin gets the same
-        /// colour on every wafer. fixedBinColors has 12 entries, so only bins 0 to 11 have a
-        /// colour.
+        /// colour on every wafer. fixedBinColors has 12 entries, so bins from 12 onward reuse
+        /// those colours in turn.
         /// </summary>
         private Dictionary<ushort, ICellStyle> BuildFixedBinStyles(XSSFWorkbook book, Dictionary<ushort, string> binNames)
         {
             Dictionary<ushort, ICellStyle> styles = new Dictionary<ushort, ICellStyle>();
             foreach (ushort key in binNames.Keys)
             {
-                byte bin = (byte)key;
+                ushort bin = key;
                 if (!styles.Keys.Contains((ushort)bin))
                 {
-                    styles.Add((ushort)bin, CreateBinStyle(book, fixedBinColors[(int)bin]));
+                    styles.Add((ushort)bin, CreateBinStyle(book, fixedBinColors[(int)bin % fixedBinColors.Length]));
                 }
             }
             return styles;
@@ -423,7 +422,7 @@ namespace ReportExport
             {
                 foreach (ushort key in binCounts.Keys)
                 {
-                    byte bin = (byte)key;
+                    ushort bin = key;
                     if (!styles.Keys.Contains((ushort)bin))
                     {
                         if (!passBins.Contains((ushort)bin)) styles.Add((ushort)bin, CreateBinStyle(book, binColors[styles.Count % binColors.Length]));
@@ -532,8 +531,8 @@ namespace ReportExport
             IRow sheetRow;
             ICell cell;
             // Reserves more rows than the pairs need. For example, 5 keys take 3 rows at two pairs
-            // per row, and this gives 5 / 3 + 3 = 4.
-            int infoRows = info.Keys.Count / pairsPerRow + 3;
+            // per row, and this gives 5 / 2 + 3 = 5.
+            int infoRows = info.Keys.Count / 2 + 3;
             int pairIndex;
             for (int r = 0; r < infoRows; r++)
             {
@@ -810,6 +809,7 @@ namespace ReportExport
                 {
                     if (initialized == false)
                     {
+                        initialized = true;
                         range[1] = wafer.MaxXCoord;
                         range[0] = wafer.MinXCoord;
                         range[3] = wafer.MaxYCoord;
@@ -818,9 +818,9 @@ namespace ReportExport
                     else
                     {
                         if (wafer.MaxXCoord > range[1]) range[1] = wafer.MaxXCoord;
-                        if (wafer.MinXCoord > range[0]) range[0] = wafer.MinXCoord;
+                        if (wafer.MinXCoord < range[0]) range[0] = wafer.MinXCoord;
                         if (wafer.MaxYCoord > range[3]) range[3] = wafer.MaxYCoord;
-                        if (wafer.MinYCoord > range[2]) range[2] = wafer.MinYCoord;
+                        if (wafer.MinYCoord < range[2]) range[2] = wafer.MinYCoord;
                     }
                 }
             }
@@ -1601,6 +1601,8 @@ namespace ReportExport
                         secondChangedRow.GetCell(binColumns[bin]).CellStyle = percentStyle;
                     }
                 }
+                nextColumn = 0;
+                rowCount = 0;
                 try
                 {
                     outputStream = new FileStream(path, FileMode.Create);
