@@ -101,9 +101,9 @@ namespace Dalderen
                         //Get Map Max and Min. Note: used for WaferMap only. Others type can ignore
                         //Assume all wafer size are same
                         if (wMap.MaxXCoord > MapSize[1]) MapSize[1] = wMap.MaxXCoord;
-                        if (wMap.MinXCoord > MapSize[0]) MapSize[0] = wMap.MinXCoord;
+                        if (wMap == MapList[0] || wMap.MinXCoord < MapSize[0]) MapSize[0] = wMap.MinXCoord;
                         if (wMap.MaxYCoord > MapSize[3]) MapSize[3] = wMap.MaxYCoord;
-                        if (wMap.MinYCoord > MapSize[2]) MapSize[2] = wMap.MinYCoord;
+                        if (wMap == MapList[0] || wMap.MinYCoord < MapSize[2]) MapSize[2] = wMap.MinYCoord;
 
                         //For Die display in Map
                         BinSumDict_List.Add(new Dictionary<ushort, int>(wMap.BinSumDict));
@@ -156,7 +156,7 @@ namespace Dalderen
                         //Each new Bin column will preset as 0 when creating Column. Next line will update the actual value
                         foreach (ushort Sts in wMap.BinSumDict.Keys)
                         {
-                            NewRow["Bin" + Sts.ToString()] = wMap.BinSumDict[Sts].ToString();
+                            if (ConsolidatedSumTable.Columns.Contains("Bin" + Sts.ToString())) NewRow["Bin" + Sts.ToString()] = wMap.BinSumDict[Sts].ToString();
                             if (BinSummaryDict.ContainsKey(Sts))
                             {
                                 // Lot-wide count per bin, used below for the average row's bin
