@@ -1110,6 +1110,21 @@ namespace Dalderen
             // first data row.
             StartRowIndex+=2;
 
+            // The device info and summary headers take 15 rows. Rows the map frame does not reach
+            // are created with cells 0 to 2, and the row cursor moves past them.
+            for (int i = StartRowIndex; i < StartRowIndex + 15; i++)
+            {
+                if (ws.GetRow(i) == null)
+                {
+                    IRow infoRow = ws.CreateRow(i);
+                    CurrRowStartIndex = Math.Max(CurrRowStartIndex, i + 1);
+                    for (int c = 0; c < 3; c++)
+                    {
+                        infoRow.CreateCell(c);
+                    }
+                }
+            }
+
             currRow = ws.GetRow(StartRowIndex++);
             ICell currCell = currRow.GetCell(0);
             currCell.CellStyle = CellStyleHeader;
@@ -1515,9 +1530,9 @@ namespace Dalderen
                     // data, for the rulers.
                     InitMapArea(wb2007, ws_WaferMap, 4, this.CurrRowStartIndex, MapAreaColumns + 2, MapAreaRows + 2, MinMaxCoors);
 
-                    // Data starts one column in from the frame (column 5). The row is counted back
-                    // from the row cursor to just below the top ruler.
-                    FlushMapData(wb2007, ws_WaferMap, 5, this.CurrRowStartIndex - MapAreaRows - 1, MapDataSet.Tables[iMapIndex], BinStyleDict);
+                    // Data starts one column in from the frame (column 5). The row is two below the
+                    // block start, just below the title and the top ruler.
+                    FlushMapData(wb2007, ws_WaferMap, 5, StartIndex + 2, MapDataSet.Tables[iMapIndex], BinStyleDict);
 
                     FlushWaferInfo_BinSum(wb2007, ws_WaferMap, StartIndex, LotInfoDict, WaferInfoDictList[iMapIndex], BinDataDictList[iMapIndex], BinNameDict);
 
