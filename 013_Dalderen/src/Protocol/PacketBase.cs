@@ -32,11 +32,12 @@ namespace Protocol {
                 // Encoding.Default is the machine's ANSI code page, so the output bytes depend on
                 // the host.
                 byte[] b = Encoding.Default.GetBytes(w);
-                // The prefix is the character count cast to a byte, not the encoded byte count, so
-                // it wraps above 255 characters.
-                o.Add((byte)w.Length);
-                foreach(byte zz in b) {
-                    o.Add(zz);  
+                // The prefix is the encoded byte count, and text beyond 255 bytes is cut off so
+                // the prefix still fits in one byte.
+                int n = Math.Min(b.Length, 255);
+                o.Add((byte)n);
+                for (int i = 0; i < n; i++) {
+                    o.Add(b[i]);  
                 }
             }	else {
                 o.Add(0);	
