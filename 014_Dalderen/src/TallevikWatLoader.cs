@@ -144,8 +144,8 @@ namespace Dalderen
                         if (bFileBoarder)
                         {
                             // A first line without the marker reports an error and stops reading.
-                            // The rest of the per-file steps still run, with MsmtDt and MsmtesDt
-                            // still null.
+                            // The streams are then closed and the remaining per-file steps are
+                            // skipped, since MsmtDt and MsmtesDt are still null.
                             if (!lineString.Contains("WAT Data File"))
                             {
                                 // ReportError, like ExtractionComplete, is raised without a null
@@ -355,10 +355,9 @@ namespace Dalderen
                                     }
                                     else
                                     {
-                                        // On a rerun, recCnt takes the count built up by the Site
-                                        // line. This requires the Site line to come before L Lmt.
-                                        // Otherwise recCnt stays 16.
-                                        recCnt = DataPointIndex;
+                                        // On a rerun, recCnt is the ordinal of the first parameter
+                                        // column, right after the 16 fixed columns.
+                                        recCnt = 16;
                                     }
                                 }
                                 else if (lineString.StartsWith("Unit,"))
@@ -472,6 +471,12 @@ namespace Dalderen
                     sr.Dispose();
                     fs.Close();
                     fs.Dispose();
+
+                    if (MsmtesDt == null)
+                    {
+                        FileIndex = FileIndex + 1;
+                        continue;
+                    }
 
                     // The distinct soft bins are read across the whole step table, so rows from
                     // earlier files of the same step are included. Field<byte> throws on a DBNull
