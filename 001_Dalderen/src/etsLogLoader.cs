@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Dalderen
@@ -534,7 +535,7 @@ namespace Dalderen
                 dataRow["color"] = 'P';
                 if (isFloat(tmpImp1kValue))
                 {
-                    double val = double.Parse(tmpImp1kValue);
+                    double val = double.Parse(tmpImp1kValue, CultureInfo.InvariantCulture);
                     // Values outside about ±3e38 are left null, since they would not fit the float
                     // column.
                     if (val < 3e+38 && val > -3e+38)
@@ -542,7 +543,7 @@ namespace Dalderen
                 }
                 if (isFloat(tmpImp100kValue))
                 {
-                    double val = double.Parse(tmpImp100kValue);
+                    double val = double.Parse(tmpImp100kValue, CultureInfo.InvariantCulture);
                     if (val < 3e+38 && val > -3e+38)
                         dataRow["imp_100k"] = (float)val;
                 }
@@ -573,7 +574,7 @@ namespace Dalderen
             {
                 try
                 {
-                    double val = double.Parse(tmpDelta);
+                    double val = double.Parse(tmpDelta, CultureInfo.InvariantCulture);
                     // Values beyond ±3.2e38 are dropped so that the cast stays within float range.
                     if (val < 3.2e+38 && val > -3.2e+38)
                     {

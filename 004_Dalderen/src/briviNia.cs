@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Data;
+using System.Globalization;
 
 namespace Dalderen
 {
@@ -559,7 +560,7 @@ namespace Dalderen
 
                                                         if (RegexDigit(arrParameterNames_CY[j].Trim()))
                                                         {
-                                                            double _tempValue_Lower = double.Parse(arrParameterNames_CY[j].Trim());
+                                                            double _tempValue_Lower = double.Parse(arrParameterNames_CY[j].Trim(), CultureInfo.InvariantCulture);
 
                                                             // Values outside about ±3.2E+38 are left as DBNull
                                                             // instead of being cast. Casting them to float would
@@ -569,7 +570,7 @@ namespace Dalderen
                                                         }
                                                         if (RegexDigit(arrParameterNames_Result[j].Trim()))
                                                         {
-                                                            double _tempValue_Upper = double.Parse(arrParameterNames_Result[j].Trim());
+                                                            double _tempValue_Upper = double.Parse(arrParameterNames_Result[j].Trim(), CultureInfo.InvariantCulture);
 
                                                             if (_tempValue_Upper < 3.2E+38 && _tempValue_Upper > -3.2E+38)
                                                                 row["MUVL_LIMIT"] = (float)_tempValue_Upper;
@@ -637,7 +638,7 @@ namespace Dalderen
                                                 {
                                                     if (RegexDigit(arrValues[i].Trim()))
                                                     {
-                                                        double tmpValue = double.Parse(arrValues[i].Trim());
+                                                        double tmpValue = double.Parse(arrValues[i].Trim(), CultureInfo.InvariantCulture);
 
                                                         if (tmpValue < 3.2E+38 && tmpValue > -3.2E+38)
                                                             rowMeasurement[this._luColName[this._mainProgName][i]] = (float)tmpValue;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.IO;
 
@@ -344,7 +345,7 @@ namespace Dalderen
                                         {
                                             try
                                             {
-                                                float strLowerSpecLimit = float.Parse(tempSplitArray[s].Trim());
+                                                float strLowerSpecLimit = float.Parse(tempSplitArray[s].Trim(), CultureInfo.InvariantCulture);
                                                 MsmtDt.Rows[MsmtPointIndex[s]]["param_SpecLower"] = strLowerSpecLimit;
                                             }
                                             catch (Exception)
@@ -372,7 +373,7 @@ namespace Dalderen
                                             {
                                                 // Unit fields are parsed as float into param_Dim. A
                                                 // non-numeric unit is skipped and leaves DBNull.
-                                                float strLowerSpecLimit = float.Parse(tempSplitArray[s].Trim());
+                                                float strLowerSpecLimit = float.Parse(tempSplitArray[s].Trim(), CultureInfo.InvariantCulture);
                                                 MsmtDt.Rows[MsmtPointIndex[s]]["param_Dim"] = strLowerSpecLimit;
                                             }
                                             catch (Exception)
@@ -446,9 +447,9 @@ namespace Dalderen
                                     for (int i = 2; i < strSplit_l.Length; i++)
                                     {
                                         if (!bIsRerun)
-                                            MsmtPDts[pmNameString][MsmtPointDtstart[i]] = float.Parse(strSplit_l[i].Trim());
+                                            MsmtPDts[pmNameString][MsmtPointDtstart[i]] = float.Parse(strSplit_l[i].Trim(), CultureInfo.InvariantCulture);
                                         else
-                                            MsmtPDts[pmNameString][recCnt + i - 2] = float.Parse(strSplit_l[i].Trim());
+                                            MsmtPDts[pmNameString][recCnt + i - 2] = float.Parse(strSplit_l[i].Trim(), CultureInfo.InvariantCulture);
                                     }
                                 }
                             }

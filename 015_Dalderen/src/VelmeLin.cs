@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Data;
 using Dalderen;
@@ -351,7 +352,7 @@ namespace Dalderen
                                     {
                                         // A value that does not parse is skipped and the limit is
                                         // left empty.
-                                        float Limit = float.Parse(unitStr[i].Trim());
+                                        float Limit = float.Parse(unitStr[i].Trim(), CultureInfo.InvariantCulture);
                                         TestInfo.Rows[ColIdx_TiIdx_Dict[i]]["HI_LIMIT"] = Limit;
                                     }
                                     catch (Exception ex)//only set floats
@@ -376,7 +377,7 @@ namespace Dalderen
                                 {
                                     try
                                     {
-                                        float Limit = float.Parse(unitStr[i].Trim());
+                                        float Limit = float.Parse(unitStr[i].Trim(), CultureInfo.InvariantCulture);
                                         TestInfo.Rows[ColIdx_TiIdx_Dict[i]]["LO_LIMIT"] = Limit;
                                     }
                                     catch (Exception ex)//only set floats
@@ -447,8 +448,8 @@ namespace Dalderen
                                 // recorded for header position j. float.Parse throws on a token
                                 // that is not a number, and that exception is not caught in this
                                 // method.
-                                if (!HasTestDefinition) rawDataBuffer[rawKey][ColIdx_RdIdx_Dict[j]] = float.Parse(dataStr[j].Trim());
-                                else rawDataBuffer[rawKey][testDataStartIdx + j - 2] = float.Parse(dataStr[j].Trim());
+                                if (!HasTestDefinition) rawDataBuffer[rawKey][ColIdx_RdIdx_Dict[j]] = float.Parse(dataStr[j].Trim(), CultureInfo.InvariantCulture);
+                                else rawDataBuffer[rawKey][testDataStartIdx + j - 2] = float.Parse(dataStr[j].Trim(), CultureInfo.InvariantCulture);
                             }
                         }
                         #endregion
