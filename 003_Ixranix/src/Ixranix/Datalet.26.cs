@@ -441,7 +441,7 @@ namespace Ixranix
         /// Copies every non-null cell of source into target, converting between the two coordinate
         /// origins. Example: a source cell at column 2, with source MinX 5 and target MinX 3, lands
         /// in target column 2+5-3 = 4. A source larger than target in either dimension leaves
-        /// target unchanged.
+        /// target unchanged, and a cell that lands outside target's table is skipped.
         /// </summary>
         private Dalderen.WaferMapData MergeWaferMaps(Dalderen.WaferMapData target, Dalderen.WaferMapData source)
         {
@@ -460,6 +460,7 @@ namespace Ixranix
                             int yc = r + source.MinYCoord;
                             int nc = xc - target.MinXCoord;
                             int nr = yc - target.MinYCoord;
+                            if (nc < 0 || nr < 0 || nr >= target.MapTable.Rows.Count || nc >= target.MapTable.Columns.Count) continue;
                             target.MapTable.Rows[nr][nc] = source.MapTable.Rows[r][c];
                         }
                     }
@@ -483,10 +484,6 @@ namespace Ixranix
                 // Retest count, lot info and wafer info are taken wholesale from source, so the
                 // last map merged decides them.
                 target.RetestCount = source.RetestCount;
-                if (source.MinXCoord < target.MinXCoord) target.MinXCoord = source.MinXCoord;
-                if (source.MinYCoord < target.MinYCoord) target.MinYCoord = source.MinYCoord;
-                if (source.MaxXCoord > target.MaxXCoord) target.MaxXCoord = source.MaxXCoord;
-                if (source.MaxYCoord > target.MaxYCoord) target.MaxYCoord = source.MaxYCoord;
                 target.LotInfoDict = source.LotInfoDict;
                 target.WaferInfoDict = source.WaferInfoDict;
                 // The bin totals and the good and fail counts are recomputed from the merged grid
