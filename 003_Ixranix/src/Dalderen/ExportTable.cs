@@ -244,9 +244,7 @@ namespace Dalderen
                             list[col] == typeof(System.SByte))
                         {
                             string sVal = iaData.Rows[rows][col].ToString();
-                            // Every integer type goes through Int32.Parse, so an Int64, UInt32 or
-                            // UInt64 value outside the Int32 range throws OverflowException.
-                            if (!string.IsNullOrEmpty(sVal)) cell.SetCellValue(Int32.Parse(sVal));
+                            if (!string.IsNullOrEmpty(sVal)) cell.SetCellValue(Double.Parse(sVal));
                             else cell.SetCellValue(0);
                         }
                         else if (list[col] == typeof(System.Double) || list[col] == typeof(System.Single))
