@@ -136,7 +136,7 @@ namespace Ixranix
 													ushort BinID = (ushort)rows[k]["BinNumber"];
 													object BinColor = rows[k]["BinColor"];
 													ushort Color = 65535;
-													if (BinColor != null) Color = (ushort)rows[k]["BinColor"];
+													if (BinColor != null && BinColor != DBNull.Value) Color = (ushort)rows[k]["BinColor"];
 
 													char SiteStatus = (char)rows[k]["SiteStatus"];
 													if (SiteStatus != 0)
@@ -158,7 +158,7 @@ namespace Ixranix
 																SiteStatus = (char)rows[kk]["SiteStatus"];
 																BinID = (ushort)rows[kk]["BinNumber"];
 																Color = 65535;
-																if (BinColor != null) Color = (ushort)rows[kk]["BinColor"];
+																if (rows[kk]["BinColor"] != DBNull.Value) Color = (ushort)rows[kk]["BinColor"];
 																k = kk;
 															}
 														}
@@ -167,7 +167,7 @@ namespace Ixranix
 													// Move to the next die in this row. After the last
 													// die, k and XValue stay put, and since j only grows
 													// past that X, no later column matches again.
-													if (k < rows.Length - 1)
+													while (k < rows.Length - 1 && XValue <= j)
 													{
 														k = k + 1;
 														XValue = (short)rows[k]["XIndex"];
@@ -263,7 +263,7 @@ namespace Ixranix
 											ushort BinID = (ushort)rows[k]["BinNumber"];
 											object BinColor = rows[k]["BinColor"];
 											ushort Color = 65535;
-											if (BinColor != null) Color = (ushort)rows[k]["BinColor"];
+											if (BinColor != null && BinColor != DBNull.Value) Color = (ushort)rows[k]["BinColor"];
 
 											char SiteStatus = (char)rows[k]["SiteStatus"];
 											if (SiteStatus != 0)
@@ -281,13 +281,13 @@ namespace Ixranix
 														SiteStatus = (char)rows[kk]["SiteStatus"];
 														BinID = (ushort)rows[kk]["BinNumber"];
 														Color = 65535;
-														if (BinColor != null) Color = (ushort)rows[kk]["BinColor"];
+														if (rows[kk]["BinColor"] != DBNull.Value) Color = (ushort)rows[kk]["BinColor"];
 														k = kk;
 													}
 												}
 											}
 											EachRow[j - 1] = Color;
-											if (k < rows.Length - 1)
+											while (k < rows.Length - 1 && XValue <= j)
 											{
 												k = k + 1;
 												XValue = (short)rows[k]["XIndex"];
