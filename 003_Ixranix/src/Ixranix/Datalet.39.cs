@@ -208,7 +208,7 @@ namespace Ixranix
                             {
                                 indexes[k] = ReadUInt16(stream, ref @BytesConsumed);
                             }
-                            stateCount = returnCount;
+                            stateCount = (System.UInt16)((returnCount + 1) / 2);
                             states = new System.Byte[stateCount];
                             for (int k = 0; k < stateCount; k++)
                             {
@@ -222,7 +222,7 @@ namespace Ixranix
                             {
                                 indexes[k] = ReadUInt16(stream, ref @BytesConsumed);
                             }
-                            stateCount = programCount;
+                            stateCount = (System.UInt16)((programCount + 1) / 2);
                             states = new System.Byte[stateCount];
                             for (int k = 0; k < stateCount; k++)
                             {

@@ -415,22 +415,22 @@ namespace Ixranix
 					if (offset < data.Length)
 					{
 						// The return index array takes two bytes per entry and the return states
-						// one byte each; each step is taken only if it stays inside the record.
+						// half a byte each; each step is taken only if it stays inside the record.
 						if (returnCount > 0 && !(offset + returnCount > data.Length))
 						{
 							offset += returnCount * 2;
 						}
-						if (returnCount > 0 && !(offset + returnCount > data.Length))
+						if (returnCount > 0 && !(offset + (returnCount + 1) / 2 > data.Length))
 						{
-							offset += returnCount;
+							offset += (returnCount + 1) / 2;
 						}
 						if (programCount > 0 && !(offset + programCount > data.Length))
 						{
 							offset += programCount * 2;
 						}
-						if (programCount > 0 && !(offset + programCount > data.Length))
+						if (programCount > 0 && !(offset + (programCount + 1) / 2 > data.Length))
 						{
-							offset += programCount;
+							offset += (programCount + 1) / 2;
 						}
 						if (offset < data.Length)
 						{
