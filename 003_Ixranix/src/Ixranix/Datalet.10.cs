@@ -22,7 +22,7 @@ namespace Ixranix {
             }
             ArrayList returnPaths = new ArrayList();
             string fpath;
-            if (TableIndex < this.ResultDataTables.Tables.Count) {
+            if (TableIndex < this.ResultDataTables.Tables.Count && this.ResultDataTables.Tables.Count > 0) {
                 // Every table gets its own header line because test names are looked up in the
                 // TestInfoTables entry with the same index.
                 if (this.ResultDataTables.Tables.Count > 1 && TableIndex == -1) {

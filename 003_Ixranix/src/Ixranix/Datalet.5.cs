@@ -305,7 +305,8 @@ namespace Ixranix
                     // values stay gone for later tests and calls.
                     for (int j1 = T1.Rows.Count - 1; j1 >= 0; j1--)
                     {
-                        float tempD = float.Parse(T1.Rows[j1][_testNo].ToString());
+                        float tempD;
+                        if (!float.TryParse(T1.Rows[j1][_testNo].ToString(), out tempD)) continue;
                         if (float.IsInfinity(tempD)) T1.Rows.Remove(T1.Rows[j1]);
                     } 
                 #endregion
@@ -383,7 +384,8 @@ namespace Ixranix
                     // Example: rature 3 turns a mean of 0.0012 into 1.2.
                     Histos[k].Mean = (float)((float)Histos[k].Mean * Math.Pow(10, rature));
                     Histos[k].Min = (float)((float)Histos[k].Min * Math.Pow(10, rature));
-                    Histos[k].Stdev = (float)((float)Histos[k].Stdev * Math.Pow(10, rature));
+                    if (Histos[k].Stdev != null)
+                        Histos[k].Stdev = (float)((float)Histos[k].Stdev * Math.Pow(10, rature));
                     Histos[k].Max = (float)((float)Histos[k].Max * Math.Pow(10, rature));
 
                     float RCcpkh = 0;
@@ -394,7 +396,7 @@ namespace Ixranix
                     // both limits the smaller side wins; for example, HLM 10, LLM 4, mean 7 and
                     // stdev 0.5 give 2 on both sides. With one limit, only that side is used. The
                     // mean here is the median.
-                    if ((float)Histos[k].Stdev > 0)
+                    if (Histos[k].Stdev != null && (float)Histos[k].Stdev > 0)
                     {
                         if (hlm != null)
                         {
@@ -463,6 +465,7 @@ namespace Ixranix
                 // shift as Mean and Max.
                 foreach (DataRow d in T1.Select(filterz))
                 {
+                    if (d[_testNo] == DBNull.Value) continue;
                     tble.Rows.Add(
                         d["ID_FK"],
                         (float)d[_testNo] * Math.Pow(10, rature)//score shift

@@ -248,13 +248,14 @@ namespace Ixranix {
                             // scaling is linear.
                             HistoArray[index1].Mean = (float)((double)(float)HistoArray[index1].Mean * Math.Pow(10.0, (double)num2));
                             HistoArray[index1].Min = (float)((double)(float)HistoArray[index1].Min * Math.Pow(10.0, (double)num2));
-                            HistoArray[index1].Stdev = (float)((double)(float)HistoArray[index1].Stdev * Math.Pow(10.0, (double)num2));
+                            if (HistoArray[index1].Stdev != null)
+                                HistoArray[index1].Stdev = (float)((double)(float)HistoArray[index1].Stdev * Math.Pow(10.0, (double)num2));
                             HistoArray[index1].Max = (float)((double)(float)HistoArray[index1].Max * Math.Pow(10.0, (double)num2));
                             float num5 = 0.0f;
                             float num6 = 0.0f;
                             string str6 = StringTable.StringTable.Lookup(9436);
                             string str7 = StringTable.StringTable.Lookup(9436);
-                            if ((double)(float)HistoArray[index1].Stdev > 0.0) {
+                            if (HistoArray[index1].Stdev != null && (double)(float)HistoArray[index1].Stdev > 0.0) {
                                 if (obj1 != null) {
                                     // CPK is the smaller of the upper and lower one-sided indices,
                                     // computed on the scaled mean and scaled limits. For example,
