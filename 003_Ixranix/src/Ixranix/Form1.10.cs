@@ -15,6 +15,8 @@ namespace Ixranix
     {
         private void OnVariabilityChartClick(object sender, EventArgs e)
         {
+            if (reportWorker.IsBusy)
+                return;
             // With no selected tests only the status text changes and no chart is built.
             if (SelectedTestsForChart.Rows.Count > 0)
             {
@@ -57,7 +59,6 @@ namespace Ixranix
                         reportWorker.ProgressChanged -= new ProgressChangedEventHandler(OnExtractionProgressChanged);
                         reportWorker.ProgressChanged += new ProgressChangedEventHandler(OnProgressPercentChanged);
 
-                        // RunWorkerAsync throws if the worker is still busy from an earlier run.
                         reportWorker.RunWorkerAsync();
                         progressBar.Value = 0;
                         progressBar.Visible = true;
@@ -499,6 +500,8 @@ namespace Ixranix
 
 		private void StartCompareRun(object sender, EventArgs e)
 		{
+			if (reportWorker.IsBusy)
+				return;
 			// All compare options are copied into DataStore before the worker starts, because the
 			// work reads them from there.
 			CurrentReport = StringTable.StringTable.Lookup(14054);
@@ -546,6 +549,8 @@ namespace Ixranix
 
 		private void StartYieldRun(object sender, EventArgs e)
 		{
+			if (reportWorker.IsBusy)
+				return;
 			// The chart scale and axis label are captured on the UI thread before the worker runs.
 			ChartScaleIndex = ComboChart.SelectedIndex;
 			XAxisLabel = exportFormatComboBox.SelectedValue.ToString().Trim();
@@ -567,6 +572,8 @@ namespace Ixranix
 
 		private void OnFilterAndSelectClick(object sender, EventArgs e)
 		{
+			if (reportWorker.IsBusy)
+				return;
 			CurrentReport = StringTable.StringTable.Lookup(14132);
 			statusLabel.Text = StringTable.StringTable.Lookup(48086);
 			// The filter window is reset to filter mode before it is shown.

@@ -564,6 +564,8 @@ namespace Ixranix
 
         private void ApplyFiltersAndRefresh(object sender, EventArgs e)
         {
+            if (reportWorker.IsBusy)
+                return;
             CurrentReport = @"\NemoCharts\" + "Test-Pareto" + ".jpg";
             statusLabel.Text = "Generating Report...";
             // Sets the filter dialog to filter mode, not select mode.

@@ -166,6 +166,8 @@ namespace Ixranix
         /// </summary>
         private void StartReportGeneration(object sender, EventArgs e)
         {
+            if (reportWorker.IsBusy)
+                return;
             CurrentReport = "Histogram Report";
             statusLabel.Text = SelectedTestsForChart.Rows.Count.ToString() + " Test(s) was/were selected`";
             // Enum.Parse throws when the chart type text is not a ChartDisplayRangeMode name, and
@@ -201,8 +203,6 @@ namespace Ixranix
 
                     reportWorker.ProgressChanged -= OnExtractionProgressChanged;
                     reportWorker.ProgressChanged += OnProgressPercentChanged;
-                    // RunWorkerAsync throws if the worker is already busy, so a second click
-                    // during a build fails here, after the handlers have already been swapped.
                     reportWorker.RunWorkerAsync();
                     progressBar.Value = 0;
                     progressBar.Visible = true;
@@ -335,7 +335,7 @@ namespace Ixranix
 
             else
             {
-                statusLabel.Text = "There is nothing to create chart";
+                this.Invoke(new Action(() => statusLabel.Text = "There is nothing to create chart"));
                 return;
             }
 

@@ -200,6 +200,8 @@ namespace Ixranix
 
 		void OnRunChartClick(object c, EventArgs d)
 		{
+			if (reportWorker.IsBusy)
+				return;
 			CurrentReport = StringTable.StringTable.Lookup(14144);
 			statusLabel.Text = StringTable.StringTable.Lookup(54980);
 			dfwin.FilterOrSelect = false;
@@ -279,6 +281,8 @@ namespace Ixranix
 		/// </summary>
 		void StartRunChartWork(object c, EventArgs d)
 		{
+			if (reportWorker.IsBusy)
+				return;
 			CurrentReport = StringTable.StringTable.Lookup(14144);
 			statusLabel.Text = SelectedTestsForChart.Rows.Count.ToString() +
 			                   StringTable.StringTable.Lookup(48810);

@@ -364,10 +364,12 @@ namespace Ixranix
                 ct.StatisticalCharts.ShowBoxPlots = true;
             }
 
-            // Max and Min pass through ToString and back. If either is null, ToString yields an
-            // empty string and double.Parse throws FormatException, so both must have values here.
-            ct.MaxValueY = double.Parse(mx.ToString());
-            ct.MinValueY = double.Parse(mn.ToString());
+            // Max and Min pass through ToString and back; either is left at the chart default
+            // when it is null, because its ToString is then empty.
+            if(mx != "")
+                ct.MaxValueY = double.Parse(mx.ToString());
+            if(mn != "")
+                ct.MinValueY = double.Parse(mn.ToString());
 
             // LSL, HSL
             Double uS = ct.MaxValueY;
@@ -796,7 +798,7 @@ namespace Ixranix
             }
             else
             {
-                statusLabel.Text = LocalizedStrings.StringLookup.Lookup(54466);
+                this.Invoke(new Action(() => statusLabel.Text = LocalizedStrings.StringLookup.Lookup(54466)));
             }
         }
 
