@@ -147,6 +147,18 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void DoubleClickOnTheTestInfoHeaderChangesNothing()
+        {
+            using (var w = new LoadedWindow())
+            {
+                // A double click on the column header comes with row index -1.
+                object[][] before = Form1.SelectedTestsForChart.AsEnumerable().Select(r => r.ItemArray).ToArray();
+                w.Call("CopyRowInfoToChart", w.Form, new DataGridViewCellEventArgs(1, -1));
+                Assert.Equal(before, Form1.SelectedTestsForChart.AsEnumerable().Select(r => r.ItemArray).ToArray());
+            }
+        }
+
+        [Fact]
         public void DataManagerAndBinReload()
         {
             using (var w = new LoadedWindow())

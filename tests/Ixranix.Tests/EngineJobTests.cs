@@ -69,6 +69,47 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void TopBinTableRanksBinsByTheirMergedCount()
+        {
+            // Bin 2 has two rows of 4 dies, bin 1 one row of 5: merged, bin 2 is the top bin.
+            var e = new Datalet { LotInfoTable = new DataTable(), BinInfoTable = new DataTable() };
+            foreach (string c in new[] { "LOT_ID", "N", "Waferset_name" })
+                e.LotInfoTable.Columns.Add(c);
+            e.LotInfoTable.Rows.Add("L1", "L1", "L1");
+            e.BinInfoTable.Columns.Add("Bin", typeof(ushort));
+            e.BinInfoTable.Columns.Add("BinDescription");
+            e.BinInfoTable.Columns.Add("PassOrFail");
+            e.BinInfoTable.Columns.Add("Gross", typeof(uint));
+            e.BinInfoTable.Columns.Add("WaferID");
+            e.BinInfoTable.Rows.Add((ushort)1, "A", "F", 5u, "H");
+            e.BinInfoTable.Rows.Add((ushort)2, "B", "F", 4u, "H");
+            e.BinInfoTable.Rows.Add((ushort)2, "B", "F", 4u, "H");
+            DataTable top = e.CreateParetoTableSet("H", 1).Tables["L1"];
+            Assert.Equal(new object[] { (ushort)2, 8u }, new[] { top.Rows[0]["Bin"], top.Rows[0]["Gross"] });
+        }
+
+        [Fact]
+        public void RunSequenceFindsTheLotsHardBins()
+        {
+            var e = new Datalet { LotInfoTable = new DataTable(), ResultDataTables = new DataSet() };
+            foreach (string c in new[] { "FILE_NAME", "PLTP", "BIN_TYPE" })
+                e.LotInfoTable.Columns.Add(c);
+            e.LotInfoTable.Rows.Add("f1", "T1", "L1");
+            DataTable hbin = e.ResultDataTables.Tables.Add("T1");
+            foreach (string c in new[] { "FILE_NAME", "HBIN_NAME", "HBIN_SCATE", "HBIN_PF" })
+                hbin.Columns.Add(c);
+            hbin.Columns.Add("HBIN_NUM", typeof(int));
+            hbin.Columns.Add("HEAD_NUM", typeof(byte));
+            hbin.Rows.Add("f1", "1", "GOOD", "PASS", 1, (byte)1);
+            string none = Path.Combine(Path.GetTempPath(), "noformat-" + Guid.NewGuid().ToString("N"));
+            e.CreateRunSequence(none, none);
+            // The file's hard bins were found and its sequence written from the format file,
+            // which this folder lacks: the failure is reported through the error flag.
+            Assert.True(e.ErrorFlag);
+            Assert.Contains("RS_Format.TestRunSequence", e.ErrorMsg);
+        }
+
+        [Fact]
         public void HistogramData()
         {
             DataTable raw = d.ResultDataTables.Tables[0];

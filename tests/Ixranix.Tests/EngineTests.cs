@@ -232,5 +232,135 @@ namespace Ixranix.Tests
             Assert.Single(d.TestInfoTables.Tables[Engine.Job].Rows);
             Assert.Equal(new object[] { 1.0f, 1.1f, DBNull.Value }, results.AsEnumerable().Select(r => r["Value0"]));
         }
+
+        [Fact]
+        public void RunChartRangeSkipsASeriesWithoutDisplayBounds()
+        {
+            var group = new ChartDataGroup
+            {
+                ChartType = ChartTypes.RunChart,
+                GroupDataSet = new List<ChartData> { new ChartData { PrimaryDisplayMin = 0f, PrimaryDisplayMax = 10f }, new ChartData() }
+            };
+
+            group.UpdatePrimaryAxisMinMax(ChartDisplayRangeMode.Auto, 10);
+
+            Assert.Equal(new float?[] { 0f, 10f, 1f }, new[] { group.YMin, group.YMax, group.YStep });
+        }
+
+        /// <summary>
+        /// The capability row of one item with the given limits, whose site "1" measured the
+        /// given values.
+        /// </summary>
+        private static DataRow CapabilityRow(Datalet d, object ll, object ul, params float[] values)
+        {
+            var table = (DataTable)Engine.Call(d, "CreateResultTable", "T", "");
+            var items = new DataTable();
+            foreach (string n in new[] { "ItemID1", "ITEMID", "BX_Name", "ITEM_Name", "ItemType" })
+                items.Columns.Add(n, typeof(string));
+            items.Columns.Add("LL", typeof(float));
+            items.Columns.Add("UL", typeof(float));
+            items.Rows.Add("1", "C1", "1", "VDD", "P", ll, ul);
+            var measured = new DataTable();
+            measured.Columns.Add("ItemID1", typeof(string));
+            measured.Columns.Add("Value1", typeof(float));
+            foreach (float v in values)
+                measured.Rows.Add("site1", v);
+            typeof(Datalet).GetMethod("AddCapabilityRows", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(d, new object[] { table, measured, items, "", false, "", 1, 0, false });
+            return Assert.Single(table.Rows.Cast<DataRow>());
+        }
+
+        [Fact]
+        public void CapabilityRowPutsEachFigureInItsOwnColumn()
+        {
+            DataRow row = CapabilityRow(new Datalet(), 0f, 10f, 1.5f, 2.5f, 12f);
+
+            Assert.Equal(new object[] { 1.5f, 2.5f, 12f, 3, 1 }, new[] { "Min", "Median", "Max", "Count", "Fail_Count" }.Select(n => row[n]));
+        }
+
+        [Fact]
+        public void CapabilityKeepsASiteWhoseValuesAreAllEqualWhenOutliersAreExcluded()
+        {
+            DataRow row = CapabilityRow(new Datalet { CmpExcludeOutlier = true }, DBNull.Value, DBNull.Value, 5f, 5f, 5f, 5f);
+
+            Assert.Equal(new object[] { 4, 0, 5f, 5f }, new[] { "Count", "BeyondOutlier", "Laq", "Uaq" }.Select(n => row[n]));
+        }
+
+        [Fact]
+        public void ProbabilityChartGroupsByWaferAndTakesTheMedianOfTheSortedValues()
+        {
+            var d = new Datalet { GroupField = "Wafno", BinInfoTable = new DataTable() };
+            d.BinInfoTable.Columns.Add("Wafno", typeof(int));
+            d.BinInfoTable.Rows.Add(1);
+            var tests = new DataTable();
+            tests.Columns.Add("TID_Index", typeof(uint));
+            tests.Columns.Add("TestID", typeof(int));
+            tests.Columns.Add("TestName", typeof(string));
+            tests.Columns.Add("Unit", typeof(string));
+            tests.Columns.Add("LMT", typeof(float));
+            tests.Columns.Add("HMT", typeof(float));
+            tests.Rows.Add(0u, 1, "VDD", "V", DBNull.Value, DBNull.Value);
+            var raw = new DataTable();
+            raw.Columns.Add("Wafno", typeof(int));
+            raw.Columns.Add("ID1", typeof(float));
+            foreach (float v in new[] { 3f, 1f, 2f })
+                raw.Rows.Add(1, v);
+
+            Histo h = Assert.Single(d.CreateProbabilityChart(raw, tests, 0, 0));
+
+            Assert.Equal(2f, h.Median);
+            DataTable wafer = Assert.Single(h.GroupData.Tables.Cast<DataTable>());
+            Assert.Equal(new object[] { 1f, 2f, 3f }, wafer.AsEnumerable().Select(r => r["LotNumber"]));
+        }
+
+        /// <summary>
+        /// An engine whose lot L1 is the one group, with test 1 measured 10, 1, 4, 2 and 3 (median
+        /// 3, mean 4), and limits llm..hlm when given.
+        /// </summary>
+        private static Datalet HistogramEngine(out DataTable tests, out DataTable raw, float? llm = null, float? hlm = null)
+        {
+            var d = new Datalet { GroupSeparator2 = "Lot", LotInfoTable = new DataTable(), TestInfoTables = new DataSet() };
+            d.LotInfoTable.Columns.Add("Lot");
+            d.LotInfoTable.Columns.Add("Waferset_name");
+            d.LotInfoTable.Rows.Add("L1", "A");
+            DataTable limits = d.TestInfoTables.Tables.Add();
+            limits.Columns.Add("TestNO", typeof(int));
+            limits.Columns.Add("HLM", typeof(float));
+            limits.Columns.Add("LLM", typeof(float));
+            limits.Columns.Add("Unit");
+            if (llm != null)
+                limits.Rows.Add(1, hlm, llm, "V");
+            tests = new DataTable();
+            tests.Columns.Add("TestNo", typeof(int));
+            tests.Columns.Add("TestName");
+            tests.Rows.Add(1, "VDD");
+            raw = new DataTable();
+            raw.Columns.Add("ID_FK", typeof(int));
+            raw.Columns.Add("Col_1", typeof(float));
+            foreach (float v in new[] { 10f, 1f, 4f, 2f, 3f })
+                raw.Rows.Add(raw.Rows.Count + 1, v);
+            return d;
+        }
+
+        [Fact]
+        public void CombinedHistogramCentresOnTheMedian()
+        {
+            Datalet d = HistogramEngine(out DataTable tests, out DataTable raw);
+
+            Histo h = Assert.Single(d.GetCombinedHistoReprot(raw, tests, 0, false, 10, 0));
+
+            Assert.Equal(new object[] { 3f, 1f, 10f }, new[] { h.Mean, h.Min, h.Max });
+        }
+
+        [Fact]
+        public void CombinedHistogramCutOffOneKeepsOnlyValuesWithinTheLimits()
+        {
+            Datalet d = HistogramEngine(out DataTable tests, out DataTable raw, llm: 2f, hlm: 4f);
+
+            Histo h = Assert.Single(d.GetCombinedHistoReprot(raw, tests, 0, false, 10, 1));
+
+            // LLM2 and HLM2 carry the median and deviation of the kept values 2, 3 and 4.
+            Assert.Equal(new object[] { 3f, 1f }, new[] { h.LLM2, h.HLM2 });
+        }
     }
 }

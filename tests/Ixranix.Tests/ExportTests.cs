@@ -79,6 +79,23 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void ExcelExporterWritesFractionalDecimalsAndLargeLongsAsNumbers()
+        {
+            var ds = new DataSet();
+            DataTable t = ds.Tables.Add("Stats");
+            t.Columns.Add("Mean", typeof(decimal));
+            t.Columns.Add("Count", typeof(long));
+            t.Rows.Add(1.5m, 3000000000L);
+
+            using (var exporter = new ExcelExporter())
+                exporter.ExportDataSet(File("stats.xlsx"), ds);
+
+            ISheet sheet = ReadXlsx(File("stats.xlsx")).GetSheet("Stats");
+            Assert.Equal(1.5, sheet.GetRow(1).GetCell(0).NumericCellValue);
+            Assert.Equal(3000000000d, sheet.GetRow(1).GetCell(1).NumericCellValue);
+        }
+
+        [Fact]
         public void ExcelExporterStacksTheMachineAndAxisTablesOfTheSameIndexBelowEachTable()
         {
             DataSet Set(params string[] names)
@@ -291,6 +308,27 @@ namespace Ixranix.Tests
             Assert.Equal(new[] { "", "" }, new[] { Text(sheet, 5, 7), Text(sheet, 5, 9) });
             short Colour(int row) => book.GetFontAt(sheet.GetRow(row).GetCell(10).CellStyle.FontIndex).Color;
             Assert.Equal(new short[] { 10, 8 }, new[] { Colour(3), Colour(4) });
+        }
+
+        [Fact]
+        public void CalreraRawExportKeepsTheFirstColumnWhenTheTableHasNoOrigIdx()
+        {
+            var raw = new DataTable("MPR_Result");
+            for (int c = 0; c < 13; c++) raw.Columns.Add("C" + c);
+            raw.Columns.Add("P1VDD");
+            raw.Rows.Add(Enumerable.Range(0, 13).Select(i => (object)i.ToString()).Concat(new object[] { "1.75" }).ToArray());
+            var info = new DataTable();
+            foreach (string name in new[] { "TestPin", "TestName", "Description", "TestNumber", "Limit.LowLimit" }) info.Columns.Add(name);
+            info.Rows.Add("P1", "VDD", "supply", "3", "1.5");
+
+            var calrera = new CALRERA();
+            try { calrera.ExportRawDataToCSV("PROG", raw, info, File("raw.csv")); }
+            finally { calrera.Dispose(); }
+
+            string[] lines = System.IO.File.ReadAllLines(File("raw.csv"));
+            // Six header rows, then the leading column names, then the data.
+            Assert.Equal("C0,C1,C2,C3,C4,C5,C6,C7,C8,C9,C10,C11,C12", lines[6]);
+            Assert.Equal("0,1,2,3,4,5,6,7,8,9,10,11,12,1.75", lines[7]);
         }
     }
 }

@@ -96,6 +96,26 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void EtsLogLoaderKeepsAnEndLineWithAnEmptyStopField()
+        {
+            string file = Write("run.log",
+                "\"REPORT\",7,\"2024-01-02 10:00:00\",x,x,\"T01\",\"b1\",\"sw1\",\"bio1\",\"imp1\",\"mb1\"",
+                "BEGIN,Y,N,N,N,yes",
+                "EVENT-S,PAIR,x,\"PROG1\",\"red\"",
+                "TEST,1.2,x,100.5,200.5,\"ok\",PA",
+                "DETAILTIME,1.2,x,x,3.5",
+                "END,3,\"2024-01-02 10:00:01\",1234,,0,0,1,2",
+                "DETAILTIME,1.2,x,x,3.75",
+                "END,3,\"2024-01-02 10:00:03\",1235,P,0,0,1,2");
+
+            Sink r = Load(new etsLogLoader(), file);
+
+            Assert.Empty(r.Errors);
+            DataTable times = r.Raw.Tables["PROG1"];
+            Assert.Equal(new object[] { DBNull.Value, 'P', 3.5f, 3.75f }, new[] { times.Rows[0]["stop"], times.Rows[1]["stop"], times.Rows[0]["CH-0"], times.Rows[1]["CH-0"] });
+        }
+
+        [Fact]
         public void BriviNiaReadsHeaderLimitsAndMeasurements()
         {
             string file = Write("prog7.csv",
@@ -176,6 +196,26 @@ namespace Ixranix.Tests
             Assert.Equal(new[] { "0 VT 0.25 1.0", "1 ID 0.5 2.0" }, r.Spec.Tables["7"].AsEnumerable().Select(t => $"{t["z_index"]} {t["ParameterName"]} {t["param_SpecLower"]} {t["param_SpecUpper"]}"));
             Assert.Equal(new[] { "1 04 0.5 1.5", "2 04 0.625 1.75" }, r.Raw.Tables["7"].AsEnumerable().Select(m => $"{m["x_str"]} {m["Wafer_Id"]} {m["x0"]} {m["x1"]}"));
             Assert.Equal(new[] { "1:2" }, r.Info.Tables["ExtractSegmentDt"].AsEnumerable().Select(s => $"{s["param_SoftBin"]}:{s["SCount"]}"));
+        }
+
+        [Fact]
+        public void TallevikWatLoaderAppendsASecondFileOfTheSameStep()
+        {
+            string[] File(string wafer, string row1, string row2) => new[]
+            {
+                "TALLEVIK WAT Data File",
+                "Header, V2.1, Lot ID: LT9, Temperature: 25, Step No 7",
+                "Summary, Wafer ID: " + wafer + ", Tested Date: 2024/01/02",
+                "Site,Name,VT,ID", "U Lmt,,1.0,2.0", "L Lmt,,0.25,0.5", row1, row2,
+            };
+            string a = Write("wat1.csv", File("04", "1,1,0.5,1.5", "2,1,0.625,1.75"));
+            string b = Write("wat2.csv", File("05", "1,1,0.75,2.5", "2,1,0.875,2.75"));
+
+            Sink r = Load(new TallevikWatLoader(), a, b);
+
+            Assert.Empty(r.Errors);
+            Assert.Equal(new[] { "1 04 0.5 1.5", "2 04 0.625 1.75", "1 05 0.75 2.5", "2 05 0.875 2.75" },
+                r.Raw.Tables["7"].AsEnumerable().Select(m => $"{m["x_str"]} {m["Wafer_Id"]} {m["x0"]} {m["x1"]}"));
         }
 
         [Fact]

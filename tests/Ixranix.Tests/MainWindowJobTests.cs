@@ -95,6 +95,32 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void FirstStartWithCoordTopLeftInConfigXmlStartsWithATopLeftOrigin()
+        {
+            string xml = Application.StartupPath.TrimEnd('\\') + "\\config.xml";
+            string kept = File.Exists(xml) ? File.ReadAllText(xml) : null;
+            LocalConfig before = Form1.AppConfig;
+            File.WriteAllText(xml,
+                "<configuration><Form1><SoftwareAutoUpdate>false</SoftwareAutoUpdate>" +
+                "<WaferMap><coord_top_left checked='true'/></WaferMap></Form1></configuration>");
+            try
+            {
+                // A first start has no config yet: the program's start leaves it unset without config.json.
+                Form1.AppConfig = null;
+                using (new Form1())
+                    Assert.Equal(MapCoordOriginPos.TopLeft, Form1.AppConfig.WaferMapSetting.CoordOrigin);
+            }
+            finally
+            {
+                Form1.AppConfig = before;
+                if (kept == null)
+                    File.Delete(xml);
+                else
+                    File.WriteAllText(xml, kept);
+            }
+        }
+
+        [Fact]
         public void PreferencesOkCopiesTheParseOptionsIntoTheEngine()
         {
             Form1.AppConfig.FileName = Path.Combine(dir, "config.json");

@@ -32,11 +32,11 @@ namespace Ixranix.Tests
             return exporter;
         }
 
-        private static WaferMapData Wafer(MapTypes type)
+        private static WaferMapData Wafer(MapTypes type, short maxY = 39)
         {
             // The writer sets the wafer's info block beside the map's rows, so the map is as tall as
             // a small wafer; only the first two rows hold dies.
-            var map = new WaferMapData("W01", type, 0, 2, 0, 39) { LOT_ID = "LOT1" };
+            var map = new WaferMapData("W01", type, 0, 2, 0, maxY) { LOT_ID = "LOT1" };
             map.LotInfoDict["LOT_ID"] = "LOT1";
             map.LotInfoDict["PART_TYP"] = "DEV1";
             map.LotInfoDict["JOB_NAM"] = "JOB1";
@@ -69,6 +69,24 @@ namespace Ixranix.Tests
             Assert.Equal(CellType.Blank, row1.GetCell(c + 1).CellType);
             Assert.Equal(101, row1.GetCell(c + 2).NumericCellValue);
             Assert.NotNull(wb.GetSheet("Bin Summary"));
+        }
+
+        [Fact]
+        public void ExportWritesASmallWaferJustBelowTheTopRuler()
+        {
+            Exporter(new Dictionary<string, List<WaferMapData>> { ["LOT1"] = new List<WaferMapData> { Wafer(MapTypes.Bin, 1) } }).Export();
+
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+            IWorkbook wb;
+            using (var fs = File.OpenRead(Path.Combine(folder, "LOT1.xlsx")))
+                wb = new XSSFWorkbook(fs);
+            ISheet sheet = wb.GetSheet("WaferMap");
+            // Title on row 0, top ruler on row 1, data from row 2 in column 5; the info block
+            // starts beside it, on rows the map does not reach.
+            ICell first = FindNumber(sheet, 101);
+            Assert.Equal(new[] { 2, 5 }, new[] { first.RowIndex, first.ColumnIndex });
+            Assert.Equal(104, sheet.GetRow(3).GetCell(5).NumericCellValue);
+            Assert.Equal("Device Info:", sheet.GetRow(2).GetCell(0).StringCellValue);
         }
 
         [Fact]

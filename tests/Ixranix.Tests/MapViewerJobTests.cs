@@ -250,6 +250,29 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void ExcelButtonColoursBinsFrom12OnWithTheFixedColours()
+        {
+            var table = new DataTable("W01");
+            table.Columns.Add("Column0", typeof(ushort));
+            table.Columns.Add("Column1", typeof(ushort));
+            table.Rows.Add((ushort)1, (ushort)12);
+            var maps = new DataSet();
+            maps.Tables.Add(table);
+            var names = new Dictionary<ushort, string> { [1] = "PASS", [12] = "LEAK" };
+            string file = Path.Combine(folder, "bins.xlsx");
+
+            var exporter = new WaferMapExcelExporter();
+            exporter.SetMapType(MapTypes.Bin);
+            exporter.ExportWaferBinWorkbook(file, names, new List<Dictionary<string, string>> { new Dictionary<string, string> { ["WAFER_ID"] = "W01" } },
+                maps, new short[] { 0, 1, 0, 0 }, 1, false);
+
+            ISheet sheet = Read(file).GetSheet("W01");
+            Assert.Equal("12", Text(sheet, 2, 6));
+            // Bin 12 takes the first fixed colour again.
+            Assert.Equal((short)18, ((XSSFCellStyle)sheet.GetRow(2).GetCell(6).CellStyle).FillForegroundColor);
+        }
+
+        [Fact]
         public void CompareButtonWritesTheTwoMapsTheirDifferencesAndTheBinTransitions()
         {
             var lots = Lot();
