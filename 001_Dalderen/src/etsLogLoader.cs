@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Dalderen
@@ -429,9 +430,8 @@ namespace Dalderen
                                     {
                                         if (!mapTestToDataTable.ContainsKey(tmpProgName))
                                         {
-                                            // The detail-table key is changed only when a program
-                                            // is seen for the first time; a repeated program
-                                            // leaves curKeyDetailTime as it was.
+                                            // The detail-table key follows the program named by
+                                            // the first PAIR event of each file.
                                             curKeyDetailTime = tmpProgName;
                                             dtEachTestInfo = CreateTestInfo(tmpProgName);
                                             dsTestInfo.Tables.Add(dtEachTestInfo);
@@ -445,6 +445,7 @@ namespace Dalderen
                                         else
                                         {
                                             dtEachTestInfo = dsTestInfo.Tables[tmpProgName];
+                                            curKeyDetailTime = tmpProgName;
                                             retestFlag = true;
                                         }
                                     }
@@ -534,7 +535,7 @@ namespace Dalderen
                 dataRow["color"] = 'P';
                 if (isFloat(tmpImp1kValue))
                 {
-                    double val = double.Parse(tmpImp1kValue);
+                    double val = double.Parse(tmpImp1kValue, CultureInfo.InvariantCulture);
                     // Values outside about ±3e38 are left null, since they would not fit the float
                     // column.
                     if (val < 3e+38 && val > -3e+38)
@@ -542,7 +543,7 @@ namespace Dalderen
                 }
                 if (isFloat(tmpImp100kValue))
                 {
-                    double val = double.Parse(tmpImp100kValue);
+                    double val = double.Parse(tmpImp100kValue, CultureInfo.InvariantCulture);
                     if (val < 3e+38 && val > -3e+38)
                         dataRow["imp_100k"] = (float)val;
                 }
@@ -573,7 +574,7 @@ namespace Dalderen
             {
                 try
                 {
-                    double val = double.Parse(tmpDelta);
+                    double val = double.Parse(tmpDelta, CultureInfo.InvariantCulture);
                     // Values beyond ±3.2e38 are dropped so that the cast stays within float range.
                     if (val < 3.2e+38 && val > -3.2e+38)
                     {
@@ -619,8 +620,8 @@ namespace Dalderen
                         break;
                     case 4:
                         tmpValue = dataLine[i].Trim().Replace("\"", "");
-                        // An empty stop field makes the index throw.
-                        dr["stop"] = tmpValue[0];
+                        // An empty stop field leaves stop unset.
+                        if (tmpValue.Length > 0) dr["stop"] = tmpValue[0];
                         break;
                     case 5:
                         tmpValue = dataLine[i].Trim().Replace("\"", "");
@@ -847,8 +848,8 @@ namespace Dalderen
                 if (isUnsigned(tmpChanVal)) drCur["channel"] = uint.Parse(tmpChanVal);
                 if (isUnsigned(tmpRssiVal)) drCur["dev_rssi"] = uint.Parse(tmpRssiVal);
                 // The lookup uses curKeyDetailTime, so a DELTA line before any PAIR start event in
-                // the run finds no map for the key "" and throws.
-                if (mapDetailedTime[curKeyDetailTime].ContainsKey(tmpAddrValue.Value))
+                // the run finds no map for the key "" and leaves pat_name unset.
+                if (mapDetailedTime.ContainsKey(curKeyDetailTime) && mapDetailedTime[curKeyDetailTime].ContainsKey(tmpAddrValue.Value))
                 {
                     drCur["pat_name"] = mapDetailedTime[curKeyDetailTime][tmpAddrValue.Value].Key;
                 }

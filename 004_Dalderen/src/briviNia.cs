@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Data;
+using System.Globalization;
 
 namespace Dalderen
 {
@@ -159,6 +160,8 @@ namespace Dalderen
                     string strParameterNames_Result = "";
 
                     this._mainProgName = "";
+                    this._progFileName = "";
+                    this._subProgName = "";
 
                     while ((nextLine = objStreamReader.ReadLine()) != null)
                     {
@@ -225,9 +228,9 @@ namespace Dalderen
                                         {
                                             // The program name is set only once per file: the
                                             // PROGRAM_FILE name wins if it was seen, otherwise the
-                                            // CSV file name is used. _progFileName is not reset
-                                            // between files, so a later file with no PROGRAM_FILE
-                                            // line takes the previous file's name.
+                                            // CSV file name is used. _progFileName is reset for
+                                            // each file, so a file with no PROGRAM_FILE line uses
+                                            // its own CSV file name.
                                             if (string.IsNullOrEmpty(this._mainProgName))
                                             {
                                                 if (string.IsNullOrEmpty(_progFileName))
@@ -263,9 +266,9 @@ namespace Dalderen
 
 
                                             }
-                                            // _subProgName is cleared only at the start of Load,
-                                            // so after the first file it keeps that value unless a
-                                            // SUB_PROG_NAME key overrides it.
+                                            // _subProgName is cleared at the start of each file,
+                                            // so a file without a SUB_PROG_NAME key uses its own
+                                            // file name.
                                             if (string.IsNullOrEmpty(_subProgName))
                                             {
                                                 this._subProgName = Path.GetFileNameWithoutExtension(Path.GetFileName(strFilePath)).Trim();
@@ -557,7 +560,7 @@ namespace Dalderen
 
                                                         if (RegexDigit(arrParameterNames_CY[j].Trim()))
                                                         {
-                                                            double _tempValue_Lower = double.Parse(arrParameterNames_CY[j].Trim());
+                                                            double _tempValue_Lower = double.Parse(arrParameterNames_CY[j].Trim(), CultureInfo.InvariantCulture);
 
                                                             // Values outside about ±3.2E+38 are left as DBNull
                                                             // instead of being cast. Casting them to float would
@@ -567,7 +570,7 @@ namespace Dalderen
                                                         }
                                                         if (RegexDigit(arrParameterNames_Result[j].Trim()))
                                                         {
-                                                            double _tempValue_Upper = double.Parse(arrParameterNames_Result[j].Trim());
+                                                            double _tempValue_Upper = double.Parse(arrParameterNames_Result[j].Trim(), CultureInfo.InvariantCulture);
 
                                                             if (_tempValue_Upper < 3.2E+38 && _tempValue_Upper > -3.2E+38)
                                                                 row["MUVL_LIMIT"] = (float)_tempValue_Upper;
@@ -635,7 +638,7 @@ namespace Dalderen
                                                 {
                                                     if (RegexDigit(arrValues[i].Trim()))
                                                     {
-                                                        double tmpValue = double.Parse(arrValues[i].Trim());
+                                                        double tmpValue = double.Parse(arrValues[i].Trim(), CultureInfo.InvariantCulture);
 
                                                         if (tmpValue < 3.2E+38 && tmpValue > -3.2E+38)
                                                             rowMeasurement[this._luColName[this._mainProgName][i]] = (float)tmpValue;

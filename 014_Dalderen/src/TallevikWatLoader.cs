@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.IO;
 
@@ -144,8 +145,8 @@ namespace Dalderen
                         if (bFileBoarder)
                         {
                             // A first line without the marker reports an error and stops reading.
-                            // The rest of the per-file steps still run, with MsmtDt and MsmtesDt
-                            // still null.
+                            // The streams are then closed and the remaining per-file steps are
+                            // skipped, since MsmtDt and MsmtesDt are still null.
                             if (!lineString.Contains("WAT Data File"))
                             {
                                 // ReportError, like ExtractionComplete, is raised without a null
@@ -344,7 +345,7 @@ namespace Dalderen
                                         {
                                             try
                                             {
-                                                float strLowerSpecLimit = float.Parse(tempSplitArray[s].Trim());
+                                                float strLowerSpecLimit = float.Parse(tempSplitArray[s].Trim(), CultureInfo.InvariantCulture);
                                                 MsmtDt.Rows[MsmtPointIndex[s]]["param_SpecLower"] = strLowerSpecLimit;
                                             }
                                             catch (Exception)
@@ -355,10 +356,9 @@ namespace Dalderen
                                     }
                                     else
                                     {
-                                        // On a rerun, recCnt takes the count built up by the Site
-                                        // line. This requires the Site line to come before L Lmt.
-                                        // Otherwise recCnt stays 16.
-                                        recCnt = DataPointIndex;
+                                        // On a rerun, recCnt is the ordinal of the first parameter
+                                        // column, right after the 16 fixed columns.
+                                        recCnt = 16;
                                     }
                                 }
                                 else if (lineString.StartsWith("Unit,"))
@@ -373,7 +373,7 @@ namespace Dalderen
                                             {
                                                 // Unit fields are parsed as float into param_Dim. A
                                                 // non-numeric unit is skipped and leaves DBNull.
-                                                float strLowerSpecLimit = float.Parse(tempSplitArray[s].Trim());
+                                                float strLowerSpecLimit = float.Parse(tempSplitArray[s].Trim(), CultureInfo.InvariantCulture);
                                                 MsmtDt.Rows[MsmtPointIndex[s]]["param_Dim"] = strLowerSpecLimit;
                                             }
                                             catch (Exception)
@@ -447,9 +447,9 @@ namespace Dalderen
                                     for (int i = 2; i < strSplit_l.Length; i++)
                                     {
                                         if (!bIsRerun)
-                                            MsmtPDts[pmNameString][MsmtPointDtstart[i]] = float.Parse(strSplit_l[i].Trim());
+                                            MsmtPDts[pmNameString][MsmtPointDtstart[i]] = float.Parse(strSplit_l[i].Trim(), CultureInfo.InvariantCulture);
                                         else
-                                            MsmtPDts[pmNameString][recCnt + i - 2] = float.Parse(strSplit_l[i].Trim());
+                                            MsmtPDts[pmNameString][recCnt + i - 2] = float.Parse(strSplit_l[i].Trim(), CultureInfo.InvariantCulture);
                                     }
                                 }
                             }
@@ -472,6 +472,12 @@ namespace Dalderen
                     sr.Dispose();
                     fs.Close();
                     fs.Dispose();
+
+                    if (MsmtesDt == null)
+                    {
+                        FileIndex = FileIndex + 1;
+                        continue;
+                    }
 
                     // The distinct soft bins are read across the whole step table, so rows from
                     // earlier files of the same step are included. Field<byte> throws on a DBNull

@@ -17,8 +17,8 @@ namespace Ixranix
 
 			DataSet EmapSet = new DataSet();
 			bool EachWafer = true;
-			// The array length is taken from WaferInfoTable before the null check that follows.
-			string[] Values = new string[WaferInfoTable.Rows.Count];
+			// The array length is taken from WaferInfoTable when it is loaded.
+			string[] Values = new string[WaferInfoTable?.Rows.Count ?? 0];
 
 			if (WaferInfoTable == null || WaferInfoTable.Rows.Count <= 0)
 			{
@@ -72,7 +72,7 @@ namespace Ixranix
 					{
 
 						string WaferFilter = "[LotNumber]= " + row["Number"].ToString();
-						DataRow[] WaferRows = WaferInfoTable.Select(WaferFilter, "WaferNumber");
+						DataRow[] WaferRows = WaferInfoTable == null ? new DataRow[0] : WaferInfoTable.Select(WaferFilter, "WaferNumber");
 						//If it has 1 wafer
 						if (WaferRows.Length > 0)
 						{
@@ -136,7 +136,7 @@ namespace Ixranix
 													ushort BinID = (ushort)rows[k]["BinNumber"];
 													object BinColor = rows[k]["BinColor"];
 													ushort Color = 65535;
-													if (BinColor != null) Color = (ushort)rows[k]["BinColor"];
+													if (BinColor != null && BinColor != DBNull.Value) Color = (ushort)rows[k]["BinColor"];
 
 													char SiteStatus = (char)rows[k]["SiteStatus"];
 													if (SiteStatus != 0)
@@ -158,7 +158,7 @@ namespace Ixranix
 																SiteStatus = (char)rows[kk]["SiteStatus"];
 																BinID = (ushort)rows[kk]["BinNumber"];
 																Color = 65535;
-																if (BinColor != null) Color = (ushort)rows[kk]["BinColor"];
+																if (rows[kk]["BinColor"] != DBNull.Value) Color = (ushort)rows[kk]["BinColor"];
 																k = kk;
 															}
 														}
@@ -167,7 +167,7 @@ namespace Ixranix
 													// Move to the next die in this row. After the last
 													// die, k and XValue stay put, and since j only grows
 													// past that X, no later column matches again.
-													if (k < rows.Length - 1)
+													while (k < rows.Length - 1 && XValue <= j)
 													{
 														k = k + 1;
 														XValue = (short)rows[k]["XIndex"];
@@ -263,7 +263,7 @@ namespace Ixranix
 											ushort BinID = (ushort)rows[k]["BinNumber"];
 											object BinColor = rows[k]["BinColor"];
 											ushort Color = 65535;
-											if (BinColor != null) Color = (ushort)rows[k]["BinColor"];
+											if (BinColor != null && BinColor != DBNull.Value) Color = (ushort)rows[k]["BinColor"];
 
 											char SiteStatus = (char)rows[k]["SiteStatus"];
 											if (SiteStatus != 0)
@@ -281,13 +281,13 @@ namespace Ixranix
 														SiteStatus = (char)rows[kk]["SiteStatus"];
 														BinID = (ushort)rows[kk]["BinNumber"];
 														Color = 65535;
-														if (BinColor != null) Color = (ushort)rows[kk]["BinColor"];
+														if (rows[kk]["BinColor"] != DBNull.Value) Color = (ushort)rows[kk]["BinColor"];
 														k = kk;
 													}
 												}
 											}
 											EachRow[j - 1] = Color;
-											if (k < rows.Length - 1)
+											while (k < rows.Length - 1 && XValue <= j)
 											{
 												k = k + 1;
 												XValue = (short)rows[k]["XIndex"];
@@ -416,9 +416,12 @@ namespace Ixranix
 		/// </summary>
 		private List<System.Collections.Generic.Dictionary<string, string>> LoadBinCounts(DataRow LotRow, List<Dictionary<ushort, uint>> waferInfo, List<ushort> passBins)
 		{
-			waferInfo = new List<Dictionary<ushort, uint>>();
+			waferInfo = waferInfo ?? new List<Dictionary<ushort, uint>>();
+			waferInfo.Clear();
 			Dictionary<ushort, uint> dicWaferInfo = new Dictionary<ushort, uint>();
-			passBins = new List<ushort>();
+			waferInfo.Add(dicWaferInfo);
+			passBins = passBins ?? new List<ushort>();
+			passBins.Clear();
 			string BinFilter = "[LotNumber]= " + LotRow["Number"].ToString();
 			DataRow[] BinRows = BinInfoTable.Select(BinFilter, "Index");
 			foreach (var item in BinRows)

@@ -208,7 +208,7 @@ namespace Ixranix
                             {
                                 indexes[k] = ReadUInt16(stream, ref @BytesConsumed);
                             }
-                            stateCount = returnCount;
+                            stateCount = (System.UInt16)((returnCount + 1) / 2);
                             states = new System.Byte[stateCount];
                             for (int k = 0; k < stateCount; k++)
                             {
@@ -222,7 +222,7 @@ namespace Ixranix
                             {
                                 indexes[k] = ReadUInt16(stream, ref @BytesConsumed);
                             }
-                            stateCount = programCount;
+                            stateCount = (System.UInt16)((programCount + 1) / 2);
                             states = new System.Byte[stateCount];
                             for (int k = 0; k < stateCount; k++)
                             {
@@ -480,7 +480,7 @@ namespace Ixranix
                         System.String itemName = testName;
                         // With item names present, each column is named as the test name, "_", and
                         // the item name at the same position as the result.
-                        if (@ItemNames[testIndex.ToString()].Count > 0)
+                        if (i < @ItemNames[testIndex.ToString()].Count)
                             itemName = itemName + StringTable.StringTable.Lookup(0) /* "_" */ + @ItemNames[testIndex.ToString()][i];
                         if (!(columnIndex < @CurrentTestInfoTable.Rows.Count))
                         {

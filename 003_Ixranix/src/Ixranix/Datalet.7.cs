@@ -177,7 +177,9 @@ namespace Ixranix {
                     // be checked. The removal changes the shared ResultDataTables table, so later
                     // tests and later calls see it without these rows.
                     for (int index2 = dataTable.Rows.Count - 1; index2 >= 0; --index2) {
-                        float Value = float.Parse(dataTable.Rows[index2][str1].ToString());
+                        float Value;
+                        if (!float.TryParse(dataTable.Rows[index2][str1].ToString(), out Value))
+                            continue;
                         if (float.IsInfinity(Value))
                             dataTable.Rows.Remove(dataTable.Rows[index2]);
                     }
@@ -246,13 +248,14 @@ namespace Ixranix {
                             // scaling is linear.
                             HistoArray[index1].Mean = (float)((double)(float)HistoArray[index1].Mean * Math.Pow(10.0, (double)num2));
                             HistoArray[index1].Min = (float)((double)(float)HistoArray[index1].Min * Math.Pow(10.0, (double)num2));
-                            HistoArray[index1].Stdev = (float)((double)(float)HistoArray[index1].Stdev * Math.Pow(10.0, (double)num2));
+                            if (HistoArray[index1].Stdev != null)
+                                HistoArray[index1].Stdev = (float)((double)(float)HistoArray[index1].Stdev * Math.Pow(10.0, (double)num2));
                             HistoArray[index1].Max = (float)((double)(float)HistoArray[index1].Max * Math.Pow(10.0, (double)num2));
                             float num5 = 0.0f;
                             float num6 = 0.0f;
                             string str6 = StringTable.StringTable.Lookup(9436);
                             string str7 = StringTable.StringTable.Lookup(9436);
-                            if ((double)(float)HistoArray[index1].Stdev > 0.0) {
+                            if (HistoArray[index1].Stdev != null && (double)(float)HistoArray[index1].Stdev > 0.0) {
                                 if (obj1 != null) {
                                     // CPK is the smaller of the upper and lower one-sided indices,
                                     // computed on the scaled mean and scaled limits. For example,
@@ -300,7 +303,8 @@ namespace Ixranix {
                         // The Number column is read from the result table, so that table must
                         // carry it. Result is scaled by PowX to match the statistics.
                         foreach (System.Data.DataRow row in dataTable.Rows)
-                            dataTable1.Rows.Add(row["Number"], (object)((float)row[str1] * Math.Pow(10.0, (double)num2)));
+                            if (row[str1] != DBNull.Value)
+                                dataTable1.Rows.Add(row["Number"], (object)((float)row[str1] * Math.Pow(10.0, (double)num2)));
 
                         dataTable1.TableName = HistoArray[index1].Title;
                         HistoArray[index1].HistoData = dataTable1;

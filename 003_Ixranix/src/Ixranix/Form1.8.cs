@@ -200,6 +200,8 @@ namespace Ixranix
 
 		void OnRunChartClick(object c, EventArgs d)
 		{
+			if (reportWorker.IsBusy)
+				return;
 			CurrentReport = StringTable.StringTable.Lookup(14144);
 			statusLabel.Text = StringTable.StringTable.Lookup(54980);
 			dfwin.FilterOrSelect = false;
@@ -235,8 +237,9 @@ namespace Ixranix
 				string widthText = limitValueTextBox.Text.Trim();
 				string heightText = heightBox.Text.Trim();
 				string chartType = RunChartTypeComboBox.Text.ToString().Trim();
-				// This handler does not reset ChartOffset first, so an unmatched chart type keeps
-				// the previous value. StartRunChartWork resets it to 0.
+				// ChartOffset is reset to 0 first, as in StartRunChartWork, so an unmatched chart
+				// type does not keep the previous value.
+				ChartOffset = 0;
 				if (chartType == StringTable.StringTable.Lookup(55062)) {
 					ChartOffset = 1;
 				} else if (chartType == StringTable.StringTable.Lookup(54028)) {
@@ -278,6 +281,8 @@ namespace Ixranix
 		/// </summary>
 		void StartRunChartWork(object c, EventArgs d)
 		{
+			if (reportWorker.IsBusy)
+				return;
 			CurrentReport = StringTable.StringTable.Lookup(14144);
 			statusLabel.Text = SelectedTestsForChart.Rows.Count.ToString() +
 			                   StringTable.StringTable.Lookup(48810);
