@@ -7,7 +7,7 @@ using Xunit;
 namespace Ixranix.Tests
 {
     /// <summary>
-    /// Capability, chart and wafer-map jobs (jobs.md §3 E, F, G) from their tab's buttons, behind
+    /// Capability, chart and wafer-map jobs from their tab's buttons, behind
     /// the licence check. Each stops where it reads a column by a hidden or unknown name, before a
     /// chart or map file is written; the tests check how far each gets.
     /// </summary>

@@ -13,7 +13,7 @@ using Xunit;
 namespace Ixranix.Tests
 {
     /// <summary>
-    /// The interactive chart window (jobs.md F13, M6): Form1's statistics per group that
+    /// The interactive chart window: Form1's statistics per group that
     /// OpenChartWindow hands to Garmevio.MainWindow, and what the window computes with them outside
     /// WPF. The window and its nChart derive from WPF classes that Mono cannot load, so their own
     /// methods cannot run here. BuildTestStatistics reads the test row by hidden column names

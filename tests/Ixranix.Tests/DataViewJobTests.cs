@@ -7,7 +7,7 @@ using Xunit;
 namespace Ixranix.Tests
 {
     /// <summary>
-    /// The main window's jobs on extracted data (jobs.md §3 C, D), behind the licence check: each
+    /// The main window's jobs on extracted data, behind the licence check: each
     /// runs its handler on the window LoadedWindow sets up and checks what it does, or where a
     /// hidden or unknown column name stops it.
     /// </summary>

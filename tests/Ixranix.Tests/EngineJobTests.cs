@@ -12,7 +12,7 @@ namespace Ixranix.Tests
 {
     /// <summary>
     /// The engine's jobs on the tables the parser filled (Engine.Parse). Most stop where they look
-    /// up a column whose name is hidden (PLAN.md §3): each test checks what the job computes up to
+    /// up a column whose name is hidden: each test checks what the job computes up to
     /// there and the lookup it stops at.
     /// </summary>
     public class EngineJobTests : IDisposable

@@ -10,7 +10,7 @@ using Xunit;
 namespace Ixranix.Tests
 {
     /// <summary>
-    /// Reports, exports and STDF tools from the main window (jobs.md §3 H, I), behind the licence
+    /// Reports, exports and STDF tools from the main window, behind the licence
     /// check, on the window LoadedWindow sets up.
     /// </summary>
     public class ReportJobTests : IDisposable

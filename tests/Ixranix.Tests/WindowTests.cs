@@ -457,7 +457,7 @@ namespace Ixranix.Tests
         [Fact]
         public void XyCoordinateManagerSetsCoordinatesFromTheChosenColumns()
         {
-            // Nothing in the program opens this window (jobs.md §6); shown as a caller would, on
+            // Nothing in the program opens this window; shown as a caller would, on
             // tables in the shape it reads: tests by PatternNo/UtilityName/TestNo, their values
             // in "Col" + TestNo, coordinates and wafer rows by Form1's XY column names.
             DataTable tests = Table("PROG1", ":PatternNo :UtilityName :TestNo", typeof(string), new object[] { "1", "XADR", "5" }, new object[] { "2", "YADR", "6" });
