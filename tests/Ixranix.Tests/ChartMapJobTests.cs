@@ -20,7 +20,7 @@ namespace Ixranix.Tests
             {
                 // Setup: cancelled, nothing runs; confirmed with the subgroup the window offers
                 // (as last chosen), the worker lists that column's values to split the capability
-                // tables, and the column is named from the hidden string table (Datalet.3.cs:585).
+                // tables, and the column is named from the hidden string table (Datalet.CapabilityReport.cs:585).
                 w.Click("OnSetupClick");
                 Assert.Contains(w.Windows, t => t.StartsWith("SetupWindow"));
                 Assert.Equal("Setup Cancel", w.Status);

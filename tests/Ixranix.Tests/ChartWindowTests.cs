@@ -17,7 +17,7 @@ namespace Ixranix.Tests
     /// OpenChartWindow hands to Garmevio.MainWindow, and what the window computes with them outside
     /// WPF. The window and its nChart derive from WPF classes that Mono cannot load, so their own
     /// methods cannot run here. BuildTestStatistics reads the test row by hidden column names
-    /// (Form1.4.cs:362), so the statistics holder is made here as it makes it, and the raw rows
+    /// (Form1.WaferMapMenu.cs:362), so the statistics holder is made here as it makes it, and the raw rows
     /// are laid out as BuildGroupStatistics and MTR2VirtualValue name them: the test's DMTID name,
     /// the group column, the value in the column of that name.
     /// </summary>

@@ -133,7 +133,7 @@ namespace Ixranix.Tests
                 Assert.Equal(rows, result.Rows.Count);
                 Assert.Contains(w.Windows, t => t.Contains("無重複資料!"));
                 // A later row on the same wafer, X and Y replaces the earlier one; the refresh after
-                // the removal stops on the hidden value-column prefix (Form1.16.cs:507), before the
+                // the removal stops on the hidden value-column prefix (Form1.UiLayout.cs:507), before the
                 // count message.
                 DataRow first = result.Rows[1], copy = result.NewRow();
                 copy.ItemArray = first.ItemArray;

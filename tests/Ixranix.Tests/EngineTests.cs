@@ -12,7 +12,7 @@ namespace Ixranix.Tests
 {
     /// <summary>
     /// Reaches the engine behind its licence check: the tables and per-file state that
-    /// Datalet.ExtractAll (Datalet.26.cs) sets up once IsWaferMapValid && VerifyCode(...) hold are
+    /// Datalet.ExtractAll (Datalet.Extraction.cs) sets up once IsWaferMapValid && VerifyCode(...) hold are
     /// set up here through the engine's own schema builders, and then the engine's own record
     /// parser (ParseRecords) reads the file.
     /// </summary>
@@ -98,7 +98,7 @@ namespace Ixranix.Tests
                 Set(d, h, new Hashtable());
             foreach (string m in new[] { "PartBinMap", "BinPartMap", "TestSetMap", "PgmBinTestMatrix", "PgmTestBinMatrix", "ItemNames", "ItemCodes" })
                 Set(d, m, Activator.CreateInstance(Get(d, m).GetType()));
-            // The lot rows OpenFiles' MIR parse (ParseLotRecord, Datalet.22.cs) adds, in its
+            // The lot rows OpenFiles' MIR parse (ParseLotRecord, Datalet.StreamSummaryRecords.cs) adds, in its
             // column order; the columns' names come from the hidden string table.
             for (int l = 0; l < files.Length; l++)
             {
@@ -113,9 +113,9 @@ namespace Ixranix.Tests
         /// ExtractAll's per-file loop body for lot row l, up to and including ParseRecords.
         /// ExtractAll reads the lot row by readable names (LOT_ID, FILE_PATH, SPEC_ID, PROGRAM,
         /// INS_DATE, TRIM_BAD_SORT), which the lot table, named from the hidden string table, does
-        /// not have (Datalet.26.cs:70); here they are taken by position as ParseLotRecord wrote
+        /// not have (Datalet.Extraction.cs:70); here they are taken by position as ParseLotRecord wrote
         /// them. The parser then reads every record; only the last, the MRR, stops: its handler
-        /// (UpdateLotStartTime, Datalet.44.cs:415) also looks up lot columns by readable names.
+        /// (UpdateLotStartTime, Datalet.StdfParsing.cs:415) also looks up lot columns by readable names.
         /// </summary>
         public static void Parse(Datalet d, int l)
         {

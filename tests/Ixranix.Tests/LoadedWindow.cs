@@ -13,8 +13,8 @@ namespace Ixranix.Tests
     /// <summary>
     /// The main window as the extraction's completion (OnExtractionCompleted) leaves it, behind the
     /// licence check, with the engine's tables from Engine.WriteLot. The completion stops where it
-    /// lists the bin codes by the hidden column "BinCode" (Form1.17.cs:28), and the raw-data grid
-    /// builder stops on the hidden value-column prefix (Form1.16.cs:507); what the completion does
+    /// lists the bin codes by the hidden column "BinCode" (Form1.TableExport.cs:28), and the raw-data grid
+    /// builder stops on the hidden value-column prefix (Form1.UiLayout.cs:507); what the completion does
     /// after those lines is done here: the chart selection, the grids bound, the view mode.
     /// Dialogs the handlers open are noted in Windows and closed (or answered by Answer).
     /// </summary>

@@ -137,7 +137,7 @@ namespace Ixranix.Tests
         }
 
         /// <summary>
-        /// The state extraction leaves (Form1.OnExtractionCompleted, Form1.2.cs:485): the engine's
+        /// The state extraction leaves (Form1.OnExtractionCompleted, Form1.TabSwitching.cs:485): the engine's
         /// result and test tables, working copies of the first, its name in the result combo, and
         /// the data tabs attached.
         /// </summary>
@@ -156,7 +156,7 @@ namespace Ixranix.Tests
             Engine.Call(form, "SetViewMode", true);
         }
 
-        /// <summary>Test information in the layout Form1 reads by name (Form1.12.cs:426): index, number, name, text, kind, scales, limits, units, formats.</summary>
+        /// <summary>Test information in the layout Form1 reads by name (Form1.MenuItemClicks.cs:426): index, number, name, text, kind, scales, limits, units, formats.</summary>
         private static DataTable TestInfo(params object[][] rows) =>
             Table("PROG1", "TEST_INDEX TEST_NUM :TEST_NAME :TEST_TXT :TEST_TYPE RES_SCAL LLM_SCAL HLM_SCAL LO_LIMIT HI_LIMIT :UNITS :C_RESFMT :C_LLMFMT", typeof(uint), rows);
 
@@ -165,7 +165,7 @@ namespace Ixranix.Tests
         {
             // DataFilterWin reads the raw rows' lot, wafer, part, head, site and bins by these
             // names (DataFilterWin.cs:165) and a test's values from "TEST_" + its number; the
-            // engine's result table names its columns otherwise (Datalet.21.cs:17).
+            // engine's result table names its columns otherwise (Datalet.StreamReading.cs:17).
             DataTable raw = Table("PROG1", ":LotID :WaferId PartId Headnum SiteNum Hbin Sbin XCoord YCoord :PartFlag TestTime TEST_100 TEST_200", typeof(int),
                 new object[] { "L1", "W01", 1, 1, 1, 1, 1, 3, 4, "P", 10, 1, 10 },
                 new object[] { "L1", "W01", 2, 1, 2, 1, 1, 3, 5, "P", 10, 2, 12 },
@@ -268,8 +268,8 @@ namespace Ixranix.Tests
         public void MirEditorOpensOnTheLotRowAndRefusesAWrongTesterId()
         {
             // The MIR editor reads the lot row by these names (MirEditor.cs:47-94, the handler
-            // "PathFileName" at Form1.6.cs:68); the engine's lot table is named from the hidden
-            // string table (Datalet.19.cs:99), so the handler stops there on it.
+            // "PathFileName" at Form1.ParetoCharts.cs:68); the engine's lot table is named from the hidden
+            // string table (Datalet.TestResultSchemas.cs:99), so the handler stops there on it.
             string stdf = Engine.WriteLot();
             DataTable lots = Table("lots", ":PathFileName :PATH :LOT_ID :USER_TXT :PRE_FAC ST_TIME :PRI_IN :SUB_IN :WAF_POST :OPE_DESC :TST_TMP_DAT1 :TST_TEMP :LOT_TYP1 "
                 + ":OPERATOR_NM :FINISH_DY :TESTTYPE :FLAT_TYPE :PART_TYP :NODE_NAME :AUX_FILE :HAND_MODEL :OPE_FREQ :JOB_REV :PACKAGE_TYPE :FAMILY_ID :STAT_NUM :PART_NUM "
@@ -358,7 +358,7 @@ namespace Ixranix.Tests
                 // With no group the separation (job E1) takes the tests of the included kinds by
                 // "TEST_TYP" and builds one capability table for the whole result table, which the
                 // completion handler shows. Each test's row is then read in another layout
-                // ("ItemID1", "ITEMID", "LL", "UL"; Datalet_Calculator_MultiSite_Window1.cs:27),
+                // ("ItemID1", "ITEMID", "LL", "UL"; Datalet.MultiSiteCapability.cs:27),
                 // so every row fails with the engine's own warning and the table stays empty.
                 var table = (DataTable)Field<DataGridView>(form, "GridResults").DataSource;
                 Assert.Equal("File_Name", table.Columns[0].ColumnName);
@@ -378,7 +378,7 @@ namespace Ixranix.Tests
                 object[] configs = null;
                 On<TextSumWin>(w => { configs = Field<ComboBox>(w, "cbParams").Items.Cast<object>().ToArray(); Click(w, "button1"); });
 
-                // The handler goes on to the lots and reads each by "lot_index" (Form1.6.cs:156),
+                // The handler goes on to the lots and reads each by "lot_index" (Form1.ParetoCharts.cs:156),
                 // which the engine's lot table, named from the hidden string table, lacks.
                 var e = Assert.Throws<ArgumentException>(() => Click(form, "summaryMenuItem"));
 
@@ -410,7 +410,7 @@ namespace Ixranix.Tests
         [Fact]
         public void LotPropertiesAndManualInkerWriteBackIntoTheTables()
         {
-            // The handler flags the lot's "FileSample" column (Form1.12.cs:42); the inker finds
+            // The handler flags the lot's "FileSample" column (Form1.MenuItemClicks.cs:42); the inker finds
             // dies by wafer, X and Y and sets both bins by these names (ManualInker.cs:47).
             DataTable lots = Table("lots", ":LOT_ID :FileSample", typeof(string), new object[] { Engine.Lot, "N" });
             DataTable raw = Table("PROG1", "WAFER_ID X_COORD Y_COORD HARD_BIN SOFT_BIN", typeof(int),
@@ -516,7 +516,7 @@ namespace Ixranix.Tests
                 Click(form, "settingsMenuItem");
 
                 AssertAnswered();
-                // As the start reads it (Form1.InitializeAppConfig, Form1.18.cs:189).
+                // As the start reads it (Form1.InitializeAppConfig, Form1.Configuration.cs:189).
                 LocalConfig read = JsonConvert.DeserializeObject<LocalConfig>(File.ReadAllText(file));
                 Assert.True(read.ExtractionSetting.ParseFTR);
                 Assert.Equal(new object[] { LicenseTypes.Floating, "127.0.0.1", "27000", TestKeyType.TEST_NAME },
@@ -564,8 +564,8 @@ namespace Ixranix.Tests
                 Assert.Equal(new[] { "Vdd" }, Form1.DataStore.TestInfoTables.Tables[0].AsEnumerable().Select(r => r["TNAME"]));
                 Assert.Equal(3, Form1.DataStore.ResultDataTables.Tables[0].Rows.Count);
                 // Its lot table is named "MasterKey" (GeneralCsvLoader.cs:826), not the "LotInfo"
-                // the handler routes to the engine (Form1.14.cs:195): no lot table, so the import
-                // ends here (Form1.14.cs:25) and never reaches the extraction's licence check.
+                // the handler routes to the engine (Form1.CsvLoaderCallbacks.cs:195): no lot table, so the import
+                // ends here (Form1.CsvLoaderCallbacks.cs:25) and never reaches the extraction's licence check.
                 Assert.Null(Form1.DataStore.LotInfoTable);
                 Assert.Equal("Csv Extract Completed", Field<ToolStripStatusLabel>(form, "statusLabel").Text);
             }

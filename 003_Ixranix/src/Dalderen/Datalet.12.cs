@@ -1,6 +1,0 @@
-namespace Dalderen
-{
-    public partial class Datalet
-    {
-    }
-}
