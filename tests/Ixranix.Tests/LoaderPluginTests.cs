@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Ixranix.Tests
 {
-    /// <summary>The five loader plug-ins (001, 004, 005, 014, 015), each on a small file of its format, and Form1's plug-in path.</summary>
+    /// <summary>The five loader plug-ins, each on a small file of its format, and Form1's plug-in path.</summary>
     public class LoaderPluginTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "loaders-" + Guid.NewGuid().ToString("N"));
