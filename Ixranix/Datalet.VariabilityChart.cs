@@ -332,7 +332,7 @@ namespace Ixranix
                 else { aItem.HLM = null; }
                 // Only non-blank numeric values are kept. The list is sorted in ascending order
                 // because the median below is read by index.
-                var rowdata = CurrentRawDataTable.AsEnumerable().Where(r => r[jack + "]"].ToString() != "" && PrivetixPlanet.IsNumeric(r[jack + "]"].ToString())).Select(r => float.Parse(r[jack + "]"].ToString())).ToList();
+                var rowdata = CurrentRawDataTable.AsEnumerable().Where(r => r[jack + "]"].ToString() != "" && Microsoft.VisualBasic.Information.IsNumeric(r[jack + "]"].ToString())).Select(r => float.Parse(r[jack + "]"].ToString())).ToList();
                 rowdata.Sort();
                 if (rowdata.Count > 0)
                 {
@@ -379,7 +379,7 @@ namespace Ixranix
                                 {
                              
 
-                                    List<float> RRowdata = selectedRs.AsEnumerable().Where(r => r[jack + "]"].ToString() != "" && PrivetixPlanet.IsNumeric(r[jack + "]"].ToString())).Select(r => float.Parse(r[jack + "]"].ToString())).ToList();
+                                    List<float> RRowdata = selectedRs.AsEnumerable().Where(r => r[jack + "]"].ToString() != "" && Microsoft.VisualBasic.Information.IsNumeric(r[jack + "]"].ToString())).Select(r => float.Parse(r[jack + "]"].ToString())).ToList();
                                     RRowdata.Sort();
                                     // When a group has rows but none of them are numeric, the
                                     // quartiles fall back to the whole item's data. This avoids
@@ -465,7 +465,7 @@ namespace Ixranix
                                     DataRow[] selectedRs = CurrentRawDataTable.Select(Filters2, jack);
                                     if (selectedRs.Length > 0)
                                     {
-                                        List<float> RRowdata = selectedRs.AsEnumerable().Where(r => r[jack + "]"].ToString() != "" && PrivetixPlanet.IsNumeric(r[jack + "]"].ToString())).Select(r => float.Parse(r[jack + "]"].ToString())).ToList();
+                                        List<float> RRowdata = selectedRs.AsEnumerable().Where(r => r[jack + "]"].ToString() != "" && Microsoft.VisualBasic.Information.IsNumeric(r[jack + "]"].ToString())).Select(r => float.Parse(r[jack + "]"].ToString())).ToList();
                                         RRowdata.Sort();
                                         if (RRowdata.Count == 0) RRowdata = rowdata;
 
