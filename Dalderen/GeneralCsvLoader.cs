@@ -412,7 +412,7 @@ namespace Dalderen
                                     nrow_tminfo["TNAME"] = "";
                                     nrow_tminfo["DataType"] = 'P';
                                     if (additionalUnitNoTNUM.ContainsKey(unitNo))
-                                        nrow_tminfo["TNUM"] = (uint)additionalUnitNoTNUM[unitNo];
+                                        nrow_tminfo["TNUM"] = additionalUnitNoTNUM[unitNo];
                                     if (additionalUnitNoTName.ContainsKey(unitNo))
                                         nrow_tminfo["TNAME"] = additionalUnitNoTName[unitNo];
                                     // Limits stored as null (non-numeric cells) are skipped, so

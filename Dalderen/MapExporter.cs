@@ -161,7 +161,7 @@ namespace Dalderen
                             {
                                 // Lot-wide count per bin, used below for the average row's bin
                                 // percentages.
-                                BinSummaryDict[Sts] = (uint)(BinSummaryDict[Sts] + (uint)wMap.BinSumDict[Sts]);
+                                BinSummaryDict[Sts] = BinSummaryDict[Sts] + (uint)wMap.BinSumDict[Sts];
                             }
                             else
                             {

@@ -678,8 +678,8 @@ namespace Dalderen
                     // lands on primary row j + secondary MinY - MinYCoord. For example, secondary
                     // MinY = -3 and primary MinY = -5 give j = 0 -> row 2. A secondary window
                     // reaching outside the primary bounds throws on indexing.
-                    short x_coord_offset = (short)SecondaryMap.MinXCoord;
-                    short y_coord_offset = (short)SecondaryMap.MinYCoord;
+                    short x_coord_offset = SecondaryMap.MinXCoord;
+                    short y_coord_offset = SecondaryMap.MinYCoord;
                     // Update bin sum and condition code
                     for (int j = 0; j < SecondaryMap.MapTable.Rows.Count; j++)
                     {

@@ -126,7 +126,7 @@ namespace ExcelExport2
                     {
                         String text = table.Rows[rowIndex][colIndex].ToString();
                         if (!String.IsNullOrEmpty(text))
-                            dataCell.SetCellValue((double)int.Parse(text));
+                            dataCell.SetCellValue(int.Parse(text));
                         else
                             dataCell.SetCellValue(0);
                     }

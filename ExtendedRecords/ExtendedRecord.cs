@@ -116,7 +116,7 @@ namespace ExtendedRecords
             WriteNullableSingle(bytes, 0f);
             WriteNullableSingle(bytes, 0f);
             // Single zero byte written after the limit slots, ahead of the closing step.
-            bytes.Add((byte)0);
+            bytes.Add(0);
 
             // FinalizePacket runs on the full list, so every field must be added before this call.
             WriteLengthHeader(bytes);

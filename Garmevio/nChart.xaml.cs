@@ -1564,7 +1564,7 @@ namespace Garmevio
                 for (int z = 0; z < values.Count; z++)
                 {
                     double x = (values[z] - XMin) * ChartCanvasWidth / xRange;
-                    double probability = (z + 0.5) / (float)values.Count;
+                    double probability = (z + 0.5) / values.Count;
                     double quantile = normal.InverseCumulativeDistribution(probability);
                     double y = ChartCanvasHeight - ((quantile - YMin) * ChartCanvasHeight / yRange);
                     if (z == 0 || (Math.Abs(lastX - x) > 1 || Math.Abs(lastY - y) > 1))

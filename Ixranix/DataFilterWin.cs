@@ -386,7 +386,7 @@ namespace Ixranix
                 {
                     // TEST_NUM must be stored as uint, or Field<uint> throws. Width is 8 pixels
                     // per digit plus 3, so a largest number of 12345 gives 5 * 8 + 3 = 43.
-                    uint maxtestnum = (uint)(from f in Form1.CurrentTestInfoTable.AsEnumerable() select f.Field<uint>("TEST_NUM")).Max();
+                    uint maxtestnum = (from f in Form1.CurrentTestInfoTable.AsEnumerable() select f.Field<uint>("TEST_NUM")).Max();
 
                     int maxtestnumstrlen = maxtestnum.ToString().Length;
 

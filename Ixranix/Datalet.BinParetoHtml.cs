@@ -285,7 +285,7 @@ namespace Ixranix
                 newDataTable.Columns.Add("percent", typeof(double));
                 // Here the percentages are shares of all merged dies of this lot and bin type. For
                 // example, 30 of 1200 gives 2.5.
-                uint totalGross = (uint)ParetoTable.AsEnumerable().Cast<DataRow>().Select(row => (uint)row["Gross"]).Sum(g => (long)g); ;
+                uint totalGross = (uint)ParetoTable.AsEnumerable().Cast<DataRow>().Select(row => (uint)row["Gross"]).Sum(g => g); ;
                 foreach (DataRow row in ParetoTable.Rows)
                 {
                     newDataTable.Rows.Add(new Object[] { row["Bin"], row["BinDescription"], row["Gross"], Math.Round(((uint)row["Gross"] * 100.0) / totalGross, 2) });

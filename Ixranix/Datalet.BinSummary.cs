@@ -307,12 +307,12 @@ namespace Ixranix {
                     if (NonPass) {
                         // A zero total writes a fixed text instead of dividing by zero.
                         if (SumOfQty > 0)
-                            NewSumRow[StringTable.StringTable.Lookup(15942)] = (SumFailCount * 100.0 / (double)SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
+                            NewSumRow[StringTable.StringTable.Lookup(15942)] = (SumFailCount * 100.0 / SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
                         else
                             NewSumRow[StringTable.StringTable.Lookup(15942)] = StringTable.StringTable.Lookup(10090);
                     } else {
                         if (SumOfQty > 0)
-                            NewSumRow[StringTable.StringTable.Lookup(15942)] = (SumPassCnt * 100.0 / (double)SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
+                            NewSumRow[StringTable.StringTable.Lookup(15942)] = (SumPassCnt * 100.0 / SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
                         else
                             NewSumRow[StringTable.StringTable.Lookup(15942)] = StringTable.StringTable.Lookup(10090);
                         // The column is renamed on the table, so the heading reflects the last row
@@ -358,13 +358,13 @@ namespace Ixranix {
                             NewSumRow[1] = SumOfQty;
                             if (NonPass) {
                                 if (SumOfQty > 0)
-                                    NewSumRow[2] = (SumFailCount * 100.0 / (double)SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
+                                    NewSumRow[2] = (SumFailCount * 100.0 / SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
                                 else
                                     NewSumRow[2] = StringTable.StringTable.Lookup(10090);
                             } else {
                                 if (NewSumRow.ItemArray.Length > 2) {
                                     if (SumOfQty > 0)
-                                        NewSumRow[2] = (SumPassCnt * 100.0 / (double)SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
+                                        NewSumRow[2] = (SumPassCnt * 100.0 / SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
                                     else
                                         NewSumRow[2] = StringTable.StringTable.Lookup(10090);
                                     BinSum.Columns[2].ColumnName = StringTable.StringTable.Lookup(23140);
@@ -434,7 +434,7 @@ namespace Ixranix {
                                 NewSumRow[1] = SumOfQty;
                             if (NonPass) {
                                 if (SumOfQty > 0)
-                                    NewSumRow[2] = (SumFailCount * 100.0 / (double)SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
+                                    NewSumRow[2] = (SumFailCount * 100.0 / SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
                                 else
                                     NewSumRow[2] = StringTable.StringTable.Lookup(10090);
                                 // The percentage is worked out on NewSumRow and copied into the
@@ -443,7 +443,7 @@ namespace Ixranix {
                             } else {
                                 if (NewSumRow.ItemArray.Length > 2) {
                                     if (SumOfQty > 0)
-                                        NewSumRow[2] = (SumPassCnt * 100.0 / (double)SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
+                                        NewSumRow[2] = (SumPassCnt * 100.0 / SumOfQty).ToString(StringTable.StringTable.Lookup(10322));
                                     else
                                         NewSumRow[2] = StringTable.StringTable.Lookup(10090);
                                     BinSum.Columns[2].ColumnName = StringTable.StringTable.Lookup(23140);

@@ -487,9 +487,9 @@ namespace Ixranix
                             // the rows by this parameter. For example, 10 rows give the median at
                             // index 5, Q1 at index 2 and Q3 at index 7. The check for more than 3
                             // rows keeps these indexes apart.
-                            string median = temDt.Rows[(int)(temDt.Rows.Count / 2)][paraname].ToString();
-                            string q1 = temDt.Rows[(int)(temDt.Rows.Count / 4)][paraname].ToString();
-                            string q3 = temDt.Rows[(int)(temDt.Rows.Count * 3 / 4)][paraname].ToString();
+                            string median = temDt.Rows[temDt.Rows.Count / 2][paraname].ToString();
+                            string q1 = temDt.Rows[temDt.Rows.Count / 4][paraname].ToString();
+                            string q3 = temDt.Rows[temDt.Rows.Count * 3 / 4][paraname].ToString();
                             if (!string.IsNullOrEmpty(median))
                             {
                                 histolist[i, j].Median = float.Parse(median);

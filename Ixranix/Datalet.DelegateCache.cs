@@ -18,8 +18,8 @@ namespace Ixranix
 		{
 			byte[] hnum = new byte[2];
 			hnum[0] = hnum[1] = data[index];
-			hnum[0] &= (byte)0x0f;
-			hnum[1] &= (byte)0xf0;
+			hnum[0] &= 0x0f;
+			hnum[1] &= 0xf0;
 			// The counter advances by one byte per call, because both nibbles come from the same
 			// data[index].
 			this.BytesConsumed++;

@@ -146,7 +146,7 @@ namespace Ixranix
                     float hBarWidht = barWidht / 2;
                     // Column 0 holds x in display units and column 1 holds the bar count.
                     DataTable FoundData = new DataTable(output[c].Title);
-                    FoundData.Columns.Add((string)output[c].Unit, typeof(float));
+                    FoundData.Columns.Add(output[c].Unit, typeof(float));
                     FoundData.Columns.Add("Count", typeof(float));
                     // First zero
                     FoundData.Rows.Add((float)((localMin - hBarWidht - barWidht) * Math.Pow(10, unit)), 0);
@@ -294,7 +294,7 @@ namespace Ixranix
                     float barWidht = (localMax - localMin) / (BarCnt - 2);
                     float hBarWidht = barWidht / 2;
                     DataTable FoundData = new DataTable(output[c].Title);
-                    FoundData.Columns.Add((string)output[c].Unit, typeof(float));
+                    FoundData.Columns.Add(output[c].Unit, typeof(float));
                     FoundData.Columns.Add("Count", typeof(float));
                     // The rows of this group are taken once. Every bar then counts within that
                     // subset only, instead of the whole table.
@@ -404,7 +404,7 @@ namespace Ixranix
                     }
                 }
                 DataTable FoundData = new DataTable(output[c].Title);
-                FoundData.Columns.Add((string)output[c].Unit, typeof(float));
+                FoundData.Columns.Add(output[c].Unit, typeof(float));
                 DataTable infoTable = testTable;
                 // Each group's rows are copied once here and reused for every bar below.
                 DataTable[] filteredTables = new DataTable[processLotNumbers.Length];

@@ -73,7 +73,7 @@ namespace Ixranix
             /// A row has a usable value only when the cell is neither DBNull nor NaN; callers
             /// should test this before ReadValue, which throws on DBNull.
             /// </summary>
-            internal bool HasNumericValue(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
+            internal bool HasNumericValue(System.Data.DataRow dr) => dr[ColumnName] != DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
 
             internal float ReadValue(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
 
@@ -120,7 +120,7 @@ namespace Ixranix
 
             public Histo Histogram;
 
-            internal bool HasNumericValue(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
+            internal bool HasNumericValue(System.Data.DataRow dr) => dr[ColumnName] != DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
 
             internal float ReadNumber(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
 
@@ -147,15 +147,15 @@ namespace Ixranix
             /// Same guard as HasNumericOutput and HasNumericInput: all three read the one
             /// ColumnName, so they give the same answer for a row.
             /// </summary>
-            internal bool HasNumericValue(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
+            internal bool HasNumericValue(System.Data.DataRow dr) => dr[ColumnName] != DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
 
             internal float ReadValue(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
 
-            internal bool HasNumericOutput(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
+            internal bool HasNumericOutput(System.Data.DataRow dr) => dr[ColumnName] != DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
 
             internal float ReadOutputValue(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
 
-            internal bool HasNumericInput(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
+            internal bool HasNumericInput(System.Data.DataRow dr) => dr[ColumnName] != DBNull.Value && !float.IsNaN(System.Data.DataRowExtensions.Field<float>(dr, ColumnName));
 
             internal float ReadInputValue(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
         }
@@ -224,7 +224,7 @@ namespace Ixranix
             /// A DBNull cell is checked first so Field&lt;float&gt; is not asked to unbox a null;
             /// UpperLimit must have a value when this runs.
             /// </summary>
-            internal bool IsAboveUpper(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && System.Data.DataRowExtensions.Field<float>(dr, ColumnName) > UpperLimit.Value;
+            internal bool IsAboveUpper(System.Data.DataRow dr) => dr[ColumnName] != DBNull.Value && System.Data.DataRowExtensions.Field<float>(dr, ColumnName) > UpperLimit.Value;
 
             internal float ReadValue(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
 
@@ -232,11 +232,11 @@ namespace Ixranix
             /// As with the upper check, DBNull cells never count as below, and LowerLimit must have
             /// a value.
             /// </summary>
-            internal bool IsBelowLower(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && System.Data.DataRowExtensions.Field<float>(dr, ColumnName) < LowerLimit.Value;
+            internal bool IsBelowLower(System.Data.DataRow dr) => dr[ColumnName] != DBNull.Value && System.Data.DataRowExtensions.Field<float>(dr, ColumnName) < LowerLimit.Value;
 
             internal float ReadRawValue(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
 
-            internal bool IsOutsideBounds(System.Data.DataRow dr) => dr[ColumnName] != (object)System.DBNull.Value && (System.Data.DataRowExtensions.Field<float>(dr, ColumnName) > UpperLimit.Value || System.Data.DataRowExtensions.Field<float>(dr, ColumnName) < LowerLimit.Value);
+            internal bool IsOutsideBounds(System.Data.DataRow dr) => dr[ColumnName] != DBNull.Value && (System.Data.DataRowExtensions.Field<float>(dr, ColumnName) > UpperLimit.Value || System.Data.DataRowExtensions.Field<float>(dr, ColumnName) < LowerLimit.Value);
 
             internal float ReadNumber(System.Data.DataRow dr) => System.Data.DataRowExtensions.Field<float>(dr, ColumnName);
         }

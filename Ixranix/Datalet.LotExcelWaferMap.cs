@@ -156,7 +156,7 @@ namespace Ixranix
                             // zero.
                             if (allcount != 0)
                             {
-                                TestResultRow["YieldValue"] = (double)((double)failCount * (double)100 / (double)allcount);
+                                TestResultRow["YieldValue"] = failCount * (double)100 / allcount;
                             }
 
                             foreach (UInt16 BinKeyIndex in Result.Keys)
@@ -208,7 +208,7 @@ namespace Ixranix
                             // The yield here uses the totals for all wafers processed so far, not
                             // just this wafer.
                             if (createLotCount != 0)
-                                TestResultUnit["YieldValue"] = (double)createLotPass * 100 / (double)createLotCount;
+                                TestResultUnit["YieldValue"] = (double)createLotPass * 100 / createLotCount;
 
                             columnTable.Rows.Add(TestResultUnit);
                         }
@@ -352,7 +352,7 @@ namespace Ixranix
                         TestResultUnit["YieldValue"] = 0;
 
                         if (failTotalCount != 0)
-                            TestResultUnit["YieldValue"] = (double)((double)passCount * (double)100 / (double)failTotalCount);
+                            TestResultUnit["YieldValue"] = passCount * (double)100 / failTotalCount;
 
                         DataRow[] BinInfoDr = BinInfoTable.Select("WaferID = " + waferId.ToString(), "BinID");
 

@@ -161,7 +161,7 @@ namespace Ixranix
                 }
 
                 // Runs once after the loop, so it always reports 100.
-                Form1.ReportProgress((int)(NowWaferIndex * 100 / WaferList.Count));
+                Form1.ReportProgress(NowWaferIndex * 100 / WaferList.Count);
                 Dictionary<string, string> LotKeyDictionaryTable = new Dictionary<string, string>(); 
                 List<Dictionary<string, string>> subbinList = new List<Dictionary<string, string>>();                 
 

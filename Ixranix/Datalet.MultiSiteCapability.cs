@@ -87,7 +87,7 @@ namespace Ixranix
                         // to 5 places, and magnitudes above 1 round to 2; for example 0.00003
                         // stays as is and 12.3456 becomes 12.35.
                         avg = (float)Math.Round(avgv, 4);
-                        if ((float?)avg == 0)
+                        if (avg == 0)
                             avg = avgv;
                         else
                             avg = (float)Math.Round(avgv, 5);
@@ -100,11 +100,11 @@ namespace Ixranix
                         {
                             float var = GetStdevOfList(fds, avg.Value);
                             std = (float)Math.Round(var, 4);
-                            if ((float?)std == 0)
+                            if (std == 0)
                                 std = var;
                             else
                                 std = (float)Math.Round(var, 5);
-                            if ((float?)std > 1)
+                            if (std > 1)
                                 std = (float)Math.Round(std.Value, 2);
                         }
 
@@ -177,11 +177,11 @@ namespace Ixranix
                             {
                                 float std1 = GetStdevOfList(fdsList, avg.Value);
                                 std = (float)Math.Round(std1, 4);
-                                if ((float?)std == 0)
+                                if (std == 0)
                                     std = std1;
                                 else
                                     std = (float)Math.Round(std1, 5);
-                                if ((float?)std > 1)
+                                if (std > 1)
                                     std = (float)Math.Round(std.Value, 2);
                             }
                         }
@@ -310,7 +310,7 @@ namespace Ixranix
                 {
                     // A failing row sets bit 2 of the error code and raises a warning, and the
                     // loop then continues with the next row.
-                    errorCodeValue = (uint)ErrorCode | 2;
+                    errorCodeValue = ErrorCode | 2;
                     hasWarning = true;
                     errorMessage = "Processing data failed!";
                 }

@@ -66,8 +66,8 @@ namespace Ixranix
                 float Item5 = (float)(Table4.Compute("Min(" + TestItem + ")", ""));
                 float Item4 = (float)(Table4.Compute("Max(" + TestItem + ")", ""));
 
-                string sdTmp = Table4.Rows[(int)Table4.Rows.Count / 4][TestItem].ToString();
-                string qrTmp = Table4.Rows[(int)Table4.Rows.Count * 3 / 4][TestItem].ToString();
+                string sdTmp = Table4.Rows[Table4.Rows.Count / 4][TestItem].ToString();
+                string qrTmp = Table4.Rows[Table4.Rows.Count * 3 / 4][TestItem].ToString();
 
                 float q1, q3, iqr;
                 // When both quartile cells hold text, the bounds become q1 - 2*IQR and q3 + 2*IQR.

@@ -223,7 +223,7 @@ namespace Ixranix {
                 for (int i = 0; i < groups.Length; i++) {
                     string filter = YieldSeparator + " = " + groups[i];
                     // The lot's Program selects the result table that holds its rows.
-                    int tableIndex = (int)tableIndexByLot[((DataRow)this.LotInfoTable.Rows[int.Parse(groups[i])])["Program"]];
+                    int tableIndex = (int)tableIndexByLot[this.LotInfoTable.Rows[int.Parse(groups[i])]["Program"]];
                     DataRow[] rows = this.ResultDataTables.Tables[tableIndex].Select(filter, "SBLOT");
                     if (rows.Length != 0) {
                         DataTable ledt = rows.CopyToDataTable();

@@ -228,11 +228,11 @@ namespace Ixranix
             // A zero argument gives record id 40, and any other value gives 50.
             if (GLobalLID_or_GlobalError_ == 0)
             {
-                RecordById = new byte[] { (byte)40 };
+                RecordById = new byte[] { 40 };
             }
             else
             {
-                RecordById = new byte[] { (byte)50 };
+                RecordById = new byte[] { 50 };
             }
 
             // Only multi-byte fields are reversed. Single bytes have no byte order, so hard bin,
@@ -396,7 +396,7 @@ namespace Ixranix
             foreach (DataRow temp_BinSummaryTable_Row in BinSummaryTable.Rows)
             {
                 byte hard_bin = (byte)temp_BinSummaryTable_Row[StringTable.StringTable.Lookup(638)];
-                if (hard_bin == (byte)255)
+                if (hard_bin == 255)
                 {
                     FirstRow = temp_BinSummaryTable_Row;
                 }
@@ -495,7 +495,7 @@ namespace Ixranix
 
             byte[] test_time_sec_byte = System.BitConverter.GetBytes(test_time_sec);
             // Fixed values: x is 32 and center y is 0.
-            byte[] x_byte = new byte[] { (byte)32 };
+            byte[] x_byte = new byte[] { 32 };
             byte[] center_y_byte = new byte[] { 0 };
             byte[] wf_flat_byte = System.Text.Encoding.Default.GetBytes(wf_flat);
             byte[] wf_flat_length_c = new byte[] { (byte)wf_flat_byte.Length };

@@ -283,7 +283,7 @@ namespace Ixranix
                     // later duplicates are ignored.
                     if (!xRetestPartQty.ContainsKey(xKey))
                     {
-                        xRetestPartQty.Add(xKey, (UInt32)xPartQty);
+                        xRetestPartQty.Add(xKey, xPartQty);
                     }
                 }
 

@@ -58,7 +58,7 @@ namespace Ixranix {
                         // Cells that do not parse as float are dropped, so Count can be smaller
                         // than rows.Length. Each kept cell is parsed twice, once in the test and
                         // once in the projection.
-                        List<float> list2 = Enumerable.Where(rows, (Func<DataRow, bool>)(dr1 => { float value; return float.TryParse(dr1[str1].ToString(), out value); })).Select(dr1 => float.Parse(dr1[str1].ToString())).ToList();
+                        List<float> list2 = Enumerable.Where(rows, dr1 => { float value; return float.TryParse(dr1[str1].ToString(), out value); }).Select(dr1 => float.Parse(dr1[str1].ToString())).ToList();
                         string str2;
                         int num3;
                         double num4;
@@ -86,11 +86,11 @@ namespace Ixranix {
                             if (list2.Count > 0) {
                                 if (HistoOfList[num1].HLM == null) {
                                     if (HistoOfList[num1].LLM != null) {
-                                        num3 = list2.Where((Func<float, bool>)(v => (double)v < (double)Convert.ToSingle(HistoOfList[num1].LLM))).Count<float>();
+                                        num3 = list2.Where(v => (double)v < (double)Convert.ToSingle(HistoOfList[num1].LLM)).Count<float>();
                                         // This is the percentage of values on the passing side.
                                         // For example, 10 values with 2 below LLM give (10 - 2) *
                                         // 100 / 10 = 80.
-                                        num4 = (double)((list2.Count - num3) * 100) / (double)list2.Count;
+                                        num4 = (list2.Count - num3) * 100 / (double)list2.Count;
                                         str2 = str3;
                                     }
                                     else {
@@ -101,8 +101,8 @@ namespace Ixranix {
                                 }
                                 else if (HistoOfList[num1].LLM == null) {
                                     if (HistoOfList[num1].HLM != null) {
-                                        num3 = list2.Where((Func<float, bool>)(v => (double)v > (double)Convert.ToSingle(HistoOfList[num1].HLM))).Count<float>();
-                                        num4 = (double)((list2.Count - num3) * 100) / (double)list2.Count;
+                                        num3 = list2.Where(v => (double)v > (double)Convert.ToSingle(HistoOfList[num1].HLM)).Count<float>();
+                                        num4 = (list2.Count - num3) * 100 / (double)list2.Count;
                                         str2 = str3;
                                     }
                                     else {
@@ -114,8 +114,8 @@ namespace Ixranix {
                                 else {
                                     // A value outside either limit counts once, because the two
                                     // tests are joined into one condition.
-                                    num3 = list2.Where((Func<float, bool>)(v => (double)v < (double)Convert.ToSingle(HistoOfList[num1].LLM) | (double)v > (double)Convert.ToSingle(HistoOfList[num1].HLM))).Count<float>();
-                                    num4 = (double)((list2.Count - num3) * 100) / (double)list2.Count;
+                                    num3 = list2.Where(v => (double)v < (double)Convert.ToSingle(HistoOfList[num1].LLM) | (double)v > (double)Convert.ToSingle(HistoOfList[num1].HLM)).Count<float>();
+                                    num4 = (list2.Count - num3) * 100 / (double)list2.Count;
                                     // Cp is only formatted when the deviation is positive, which
                                     // avoids a division by zero. For example, HLM 10, LLM 4 and a
                                     // stdev of 0.5 give 6 / 3 = 2.0000.
@@ -192,8 +192,8 @@ namespace Ixranix {
                         sbyte num2 = 0;
                         sbyte num3 = 0;
                         sbyte num4 = 0;
-                        object obj1 = (object)null;
-                        object obj2 = (object)null;
+                        object obj1 = null;
+                        object obj2 = null;
                         if (rows.Length != 0) {
                             try {
                                 // PowX is the power of ten for the results. Any parse failure
@@ -206,12 +206,12 @@ namespace Ixranix {
                                     // Each limit is scaled by its own power. For example, LCLx 2.5
                                     // with PowLCLx -3 becomes 0.0025. obj2 keeps the raw value for
                                     // the axis range.
-                                    HistoArray[index1].LLM = (float)(float.Parse(rows[0]["LCLx"].ToString()) * Math.Pow(10.0, (double)num3));
+                                    HistoArray[index1].LLM = (float)(float.Parse(rows[0]["LCLx"].ToString()) * Math.Pow(10.0, num3));
                                     obj2 = rows[0]["LCLx"];
                                 }
                                 if (rows[0]["PowUCLx"].ToString() != "" && rows[0]["UCLx"].ToString() != "") {
                                     num4 = sbyte.Parse(rows[0]["PowUCLx"].ToString());
-                                    HistoArray[index1].HLM = (float)(float.Parse(rows[0]["UCLx"].ToString()) * Math.Pow(10.0, (double)num4));
+                                    HistoArray[index1].HLM = (float)(float.Parse(rows[0]["UCLx"].ToString()) * Math.Pow(10.0, num4));
                                     obj1 = rows[0]["UCLx"];
                                 }
                             }
@@ -232,13 +232,13 @@ namespace Ixranix {
                             string str4 = dataTable.Compute("Min(" + str1 + ")", filters).ToString();
                             string str5 = dataTable.Compute("Max(" + str1 + ")", filters).ToString();
                             if (str2 != "")
-                                HistoArray[index1].Mean = (float)float.Parse(str2);
+                                HistoArray[index1].Mean = float.Parse(str2);
                             if (str3 != "")
-                                HistoArray[index1].Stdev = (float)float.Parse(str3);
+                                HistoArray[index1].Stdev = float.Parse(str3);
                             if (str4 != "")
-                                HistoArray[index1].Min = (float)float.Parse(str4);
+                                HistoArray[index1].Min = float.Parse(str4);
                             if (str5 != "")
-                                HistoArray[index1].Max = (float)float.Parse(str5);
+                                HistoArray[index1].Max = float.Parse(str5);
                             // The axis range is captured before scaling, so it stays in raw units.
                             // It is compared below with the raw limits in obj1 and obj2.
                             float Hlm = (float)HistoArray[index1].Max;
@@ -246,11 +246,11 @@ namespace Ixranix {
                             // The statistics are rescaled by PowX. For example, a mean of 12 with
                             // PowX -3 becomes 0.012. Stdev scales by the same factor because the
                             // scaling is linear.
-                            HistoArray[index1].Mean = (float)((double)(float)HistoArray[index1].Mean * Math.Pow(10.0, (double)num2));
-                            HistoArray[index1].Min = (float)((double)(float)HistoArray[index1].Min * Math.Pow(10.0, (double)num2));
+                            HistoArray[index1].Mean = (float)((double)(float)HistoArray[index1].Mean * Math.Pow(10.0, num2));
+                            HistoArray[index1].Min = (float)((double)(float)HistoArray[index1].Min * Math.Pow(10.0, num2));
                             if (HistoArray[index1].Stdev != null)
-                                HistoArray[index1].Stdev = (float)((double)(float)HistoArray[index1].Stdev * Math.Pow(10.0, (double)num2));
-                            HistoArray[index1].Max = (float)((double)(float)HistoArray[index1].Max * Math.Pow(10.0, (double)num2));
+                                HistoArray[index1].Stdev = (float)((double)(float)HistoArray[index1].Stdev * Math.Pow(10.0, num2));
+                            HistoArray[index1].Max = (float)((double)(float)HistoArray[index1].Max * Math.Pow(10.0, num2));
                             float num5 = 0.0f;
                             float num6 = 0.0f;
                             string str6 = StringTable.StringTable.Lookup(9436);
@@ -270,16 +270,16 @@ namespace Ixranix {
                                 }
                                 if (str7 == StringTable.StringTable.Lookup(9436)) {
                                     if (str6 != StringTable.StringTable.Lookup(9436))
-                                        HistoArray[index1].CPK = (float)num5;
+                                        HistoArray[index1].CPK = num5;
                                 }
                                 else if (str6 == StringTable.StringTable.Lookup(9436)) {
                                     if (str7 != StringTable.StringTable.Lookup(9436))
-                                        HistoArray[index1].CPK = (float)num6;
+                                        HistoArray[index1].CPK = num6;
                                 }
                                 else if ((double)num6 < (double)num5)
-                                    HistoArray[index1].CPK = (float)num6;
+                                    HistoArray[index1].CPK = num6;
                                 else
-                                    HistoArray[index1].CPK = (float)num5;
+                                    HistoArray[index1].CPK = num5;
                             }
                             // With ShowLimits the axis range is widened to include the raw limits,
                             // so the limit lines fit on the chart.
@@ -304,7 +304,7 @@ namespace Ixranix {
                         // carry it. Result is scaled by PowX to match the statistics.
                         foreach (System.Data.DataRow row in dataTable.Rows)
                             if (row[str1] != DBNull.Value)
-                                dataTable1.Rows.Add(row["Number"], (object)((float)row[str1] * Math.Pow(10.0, (double)num2)));
+                                dataTable1.Rows.Add(row["Number"], (float)row[str1] * Math.Pow(10.0, num2));
 
                         dataTable1.TableName = HistoArray[index1].Title;
                         HistoArray[index1].HistoData = dataTable1;
@@ -323,7 +323,7 @@ namespace Ixranix {
         public Histo[] GetScatterPlotReport(System.Data.DataTable RawDataTable, System.Data.DataTable TestsTable, int TableIndex) {
             hasError = false;
             errorMessage = "";
-            Histo[] histoArray = (Histo[])null;
+            Histo[] histoArray = null;
             int num = GetGrpValues(GroupSeparator).Length;
             if (num > 0) {
                 if (GroupSeparator.Trim() == "")
@@ -393,13 +393,13 @@ namespace Ixranix {
                                 string str6 = table.Compute("Min(" + str2 + ")", filters).ToString();
                                 string str7 = table.Compute("Max(" + str2 + ")", filters).ToString();
                                 if (str6 != "")
-                                    histoArray[index1].Min = (float)float.Parse(str6);
+                                    histoArray[index1].Min = float.Parse(str6);
                                 if (str7 != "")
-                                    histoArray[index1].Max = (float)float.Parse(str7);
+                                    histoArray[index1].Max = float.Parse(str7);
                                 float Hlm = (float)histoArray[index1].Max;
                                 float Llm = (float)histoArray[index1].Min;
-                                histoArray[index1].Min = (float)((double)(float)histoArray[index1].Min * Math.Pow(10.0, (double)num3));
-                                histoArray[index1].Max = (float)((double)(float)histoArray[index1].Max * Math.Pow(10.0, (double)num3));
+                                histoArray[index1].Min = (float)((double)(float)histoArray[index1].Min * Math.Pow(10.0, num3));
+                                histoArray[index1].Max = (float)((double)(float)histoArray[index1].Max * Math.Pow(10.0, num3));
                                 System.Data.DataTable dataTable1 = new System.Data.DataTable();
                                 dataTable1.Columns.Add(str1, typeof(float));
                                 dataTable1.Columns.Add(str2, typeof(float));
@@ -407,7 +407,7 @@ namespace Ixranix {
                                     // A row whose cells cannot be cast to float is skipped, so the
                                     // pair table can hold fewer rows than rows3.
                                     try {
-                                        dataTable1.Rows.Add((object)((float)row[str1] * Math.Pow(10.0, (double)num2)), (object)((float)row[str2] * Math.Pow(10.0, (double)num3)));
+                                        dataTable1.Rows.Add((float)row[str1] * Math.Pow(10.0, num2), (float)row[str2] * Math.Pow(10.0, num3));
                                     }
                                     catch (Exception) {
                                     }
@@ -456,7 +456,7 @@ namespace Ixranix {
             float num2 = 0.0f;
             string CpkL = StringTable.StringTable.Lookup(9436);
             string CpkH = StringTable.StringTable.Lookup(9436);
-            object obj = (object)null;
+            object obj = null;
             if (Stdev != null && (double)float.Parse(Stdev.ToString()) > 0.0) {
                 if (Hlm != null && !(Hlm.ToString() == "")) {
                     num2 = (float.Parse(Hlm.ToString()) - float.Parse(Mean.ToString())) / (3f * float.Parse(Stdev.ToString()));
@@ -470,16 +470,16 @@ namespace Ixranix {
                 // be chosen.
                 if (CpkH == StringTable.StringTable.Lookup(9436)) {
                     if (CpkL != StringTable.StringTable.Lookup(9436))
-                        obj = (object)num1;
+                        obj = num1;
                 }
                 else if (CpkL == StringTable.StringTable.Lookup(9436)) {
                     if (CpkH != StringTable.StringTable.Lookup(9436))
-                        obj = (object)num2;
+                        obj = num2;
                 }
                 else if ((double)num2 < (double)num1)
-                    obj = (object)num2;
+                    obj = num2;
                 else
-                    obj = (object)num1;
+                    obj = num1;
             }
             return obj;
         }

@@ -340,11 +340,11 @@ namespace Ixranix
                     // With more than six layers, the count range is split into six bands. For
                     // example, with 10 wafers avg is about 1.67 and the band ends are 2, 4, 5, 7,
                     // 9, 10, giving labels "1-2", "3-4", "5", "6-7", "8-9", "10".
-                    double avg = (double)((double)WaferCount/(double)6);
+                    double avg = (double)(WaferCount / (double)6);
                     int rightend = 0;
                     for (int j = 1; j <= 6; j++)
                     {
-                        int temp = (int)Math.Ceiling(avg * (double)j);
+                        int temp = (int)Math.Ceiling(avg * j);
                         string CountRange = "";
                         // A band that holds one value is shown as that number and not as a range.
                         if (rightend + 1 < temp)
@@ -398,9 +398,9 @@ namespace Ixranix
                 // uses ReportHeaders[3], the band "5". bn 0 always maps to index 0.
                 if (bn > 0)
                 {
-                    double avg = (double)WaferCount / (double)6;
+                    double avg = WaferCount / (double)6;
                     Color_N = 1;
-                    while (Color_N < 6 && (int)Math.Ceiling(avg * (double)Color_N) < bn)
+                    while (Color_N < 6 && (int)Math.Ceiling(avg * Color_N) < bn)
                         Color_N++;
                 }
             }

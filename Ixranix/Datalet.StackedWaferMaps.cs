@@ -190,7 +190,7 @@ namespace Ixranix
                     {
                         // Later rows with the same coordinate overwrite earlier ones through
                         // UpdateDie.
-                        _m.UpdateDie(die.X_COORD, die.Y_COORD, die.SOFT_BIN, (byte)die.SITE_NUM, die.PART_FLG);
+                        _m.UpdateDie(die.X_COORD, die.Y_COORD, die.SOFT_BIN, die.SITE_NUM, die.PART_FLG);
                     }
 
                     _maps.Add(_m);
@@ -256,7 +256,7 @@ namespace Ixranix
             var _LotInfoString = "";
             foreach (var loti in _LotInfoStrings)
             {
-                _LotInfoString += ((string)loti + Config.DefinitionMgr.WaferMapMgr.SplitChar_AVE);
+                _LotInfoString += (loti + Config.DefinitionMgr.WaferMapMgr.SplitChar_AVE);
             }
             // TrimEnd removes only trailing commas, so the final separator is removed only when
             // SplitChar_AVE ends with a comma.

@@ -703,7 +703,7 @@ namespace Ixranix
                 }
                 else
                 {
-                    myHt.Add(keyStr, (object)dtRepair.Rows.Count);
+                    myHt.Add(keyStr, dtRepair.Rows.Count);
                     dtRepair.Rows.Add(drBin.ItemArray);
                 }
 
@@ -738,7 +738,7 @@ namespace Ixranix
                 {
 
 
-                    myHt.Add(keyStr, (object)dtRepair.Rows.Count);
+                    myHt.Add(keyStr, dtRepair.Rows.Count);
                     dtRepair.Rows.Add(drPart.ItemArray);
                 }
 

@@ -516,7 +516,7 @@ namespace Ixranix
             int FStreamPos = 0;
             byte bySiteNum = PeekByte(bBuffer, FStreamPos++);
             byte byHeadNum = PeekByte(bBuffer, FStreamPos++);
-            UInt16 NumBins = (UInt16)(ReadUInt16(bBuffer, FStreamPos));
+            UInt16 NumBins = ReadUInt16(bBuffer, FStreamPos);
             FStreamPos += 2;
             UInt32 Ct = ReadUInt32(bBuffer, FStreamPos);
             FStreamPos += 4;
@@ -560,7 +560,7 @@ namespace Ixranix
             int FStreamPos = 0;
             byte bySiteNum = PeekByte(bBuffer, FStreamPos++);
             byte byHeadNum = PeekByte(bBuffer, FStreamPos++);
-            UInt16 NumBins = (UInt16)(ReadUInt16(bBuffer, FStreamPos));
+            UInt16 NumBins = ReadUInt16(bBuffer, FStreamPos);
             FStreamPos += 2;
             UInt32 Ct = ReadUInt32(bBuffer, FStreamPos);
             FStreamPos += 4;
@@ -599,9 +599,9 @@ namespace Ixranix
         private void ReadDeviceInfoRecord(byte[] bBuffer)//取Site數量和Site中文名稱
         {
             int FStreamPos = 0;
-            UInt16 PlrGrpCnt = (UInt16)ReadUInt16(bBuffer, FStreamPos);
+            UInt16 PlrGrpCnt = ReadUInt16(bBuffer, FStreamPos);
             FStreamPos += 2;
-            UInt16 PlrGrpLng = (UInt16)ReadUInt16(bBuffer, FStreamPos);
+            UInt16 PlrGrpLng = ReadUInt16(bBuffer, FStreamPos);
             FStreamPos += 2;
             string PBIN_SBIN = ReadString(bBuffer, FStreamPos);
             // Each string is one length byte followed by its characters, so "ABC" advances the
@@ -769,7 +769,7 @@ namespace Ixranix
             int FStreamPos = 0;
             // This stores the record's own start offset, not a time: the position after the
             // payload minus the payload and the 4-byte header, e.g. 1000 - 12 - 4 = 984.
-            TotalTestTime = (long)(CurrentStream.Position - 4 - RecordLength);//WIR位置
+            TotalTestTime = CurrentStream.Position - 4 - RecordLength;//WIR位置
 
 
             byte HEAD_RUM = PeekByte(bBuffer, FStreamPos++);
@@ -959,9 +959,9 @@ namespace Ixranix
             // for the first part of the name.
             if (HasExistingTests)
             {
-                if (TestIndexByName.ContainsKey((object)AryTestName[0]))
+                if (TestIndexByName.ContainsKey(AryTestName[0]))
                 {
-                    TestNum = (UInt32)TestIndexByName[(object)AryTestName[0]];
+                    TestNum = (UInt32)TestIndexByName[AryTestName[0]];
                 }
             }
 

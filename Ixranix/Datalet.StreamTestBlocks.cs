@@ -112,8 +112,8 @@ namespace Ixranix
                     if ((@CurrentScale != 0))
                     {
                         @Unit = ApplyUnitPrefix(@Unit, @CurrentScale);
-                        if (!(@DefaultSiteValue == System.DBNull.Value)) @DefaultSiteValue = System.Convert.ToDouble(@DefaultSiteValue) * System.Math.Pow(10, (System.Double)@CurrentScale);
-                        if (!(@DefaultPartValue == System.DBNull.Value)) @DefaultPartValue = System.Convert.ToDouble(@DefaultPartValue) * System.Math.Pow(10, (System.Double)@CurrentScale);
+                        if (!(@DefaultSiteValue == System.DBNull.Value)) @DefaultSiteValue = System.Convert.ToDouble(@DefaultSiteValue) * System.Math.Pow(10, @CurrentScale);
+                        if (!(@DefaultPartValue == System.DBNull.Value)) @DefaultPartValue = System.Convert.ToDouble(@DefaultPartValue) * System.Math.Pow(10, @CurrentScale);
                     }
                     // A new test index adds a description row, a result column "R<index>" and a
                     // DBNull slot in every site's record list. All three must grow together so
@@ -147,10 +147,10 @@ namespace Ixranix
                     if (@ExponentByIndex.ContainsKey(testIndex)) @CurrentScale = ((System.SByte)@ExponentByIndex[testIndex]);
                     if (!(value == System.DBNull.Value))
                     {
-                        value = System.Convert.ToDouble(value) * System.Math.Pow(10, (System.Double)@CurrentScale);
+                        value = System.Convert.ToDouble(value) * System.Math.Pow(10, @CurrentScale);
                         // A site's record row holds fixed leading fields, so test values start at
                         // ColumnOffset.
-                        @RecordsByEntry[siteNumber][((System.Int32)(@ColumnOffset + testIndex))] = ((System.Object)(value));
+                        @RecordsByEntry[siteNumber][@ColumnOffset + testIndex] = value;
                     }
                 }
             }
@@ -255,7 +255,7 @@ namespace Ixranix
                                     @RecordsByEntry[key].Add(System.DBNull.Value);
                                 }
                             }
-                            if (testIndex < @CurrentTestInfoTable.Rows.Count) @RecordsByEntry[siteNumber][((System.Int32)(@ColumnOffset + testIndex))] = ((System.Object)(failValue));
+                            if (testIndex < @CurrentTestInfoTable.Rows.Count) @RecordsByEntry[siteNumber][@ColumnOffset + testIndex] = failValue;
                             // Slot 15 receives the vector name when the chip ID type is "DTR" and
                             // the filter is empty or contained in the name. Each later matching
                             // record overwrites it.
@@ -469,8 +469,8 @@ namespace Ixranix
                     if ((scale != 0))
                     {
                         scaledUnits = ApplyUnitPrefix(units, scale);
-                        if (!(lowLimit == System.DBNull.Value)) scaledLow = System.Convert.ToDouble(lowLimit) * System.Math.Pow(10, (System.Double)scale);
-                        if (!(highLimit == System.DBNull.Value)) scaledHigh = System.Convert.ToDouble(highLimit) * System.Math.Pow(10, (System.Double)scale);
+                        if (!(lowLimit == System.DBNull.Value)) scaledLow = System.Convert.ToDouble(lowLimit) * System.Math.Pow(10, scale);
+                        if (!(highLimit == System.DBNull.Value)) scaledHigh = System.Convert.ToDouble(highLimit) * System.Math.Pow(10, scale);
                     }
                     // Each result gets its own column, numbered consecutively from testIndex. For
                     // example, index 10 with 3 results uses R10, R11 and R12.
@@ -505,8 +505,8 @@ namespace Ixranix
                         {
                             scale = 0;
                             if (@ExponentByIndex.ContainsKey(testIndex)) scale = ((System.SByte)@ExponentByIndex[testIndex]);
-                            if (values[i] == System.DBNull.Value) @RecordsByEntry[siteNumber][((System.Int32)(@ColumnOffset + columnIndex))] = System.DBNull.Value;
-                            else @RecordsByEntry[siteNumber][((System.Int32)(@ColumnOffset + columnIndex))] = ((System.Single)values[i] * (System.Math.Pow(10, (System.Double)scale)));
+                            if (values[i] == System.DBNull.Value) @RecordsByEntry[siteNumber][@ColumnOffset + columnIndex] = System.DBNull.Value;
+                            else @RecordsByEntry[siteNumber][@ColumnOffset + columnIndex] = ((System.Single)values[i] * (System.Math.Pow(10, scale)));
                             columnIndex++;
                         }
                         // The site counter jumps past every column this record used. For example,
@@ -550,18 +550,18 @@ namespace Ixranix
                 // new row will take.
                 @RowIndexByKey.Add(siteKey, @TestCountTable_ForRepair.Rows.Count);
                 siteRow = @TestCountTable_ForRepair.NewRow();
-                siteRow[StringTable.StringTable.Lookup(498) /* "TI" */] = ((System.Object)(@TestCountTable_ForRepair.Rows.Count));
-                siteRow[StringTable.StringTable.Lookup(806) /* "TestNum" */] = ((System.Object)(0));
-                siteRow[StringTable.StringTable.Lookup(816) /* "AvgTestNum" */] = ((System.Object)(0));
-                siteRow[StringTable.StringTable.Lookup(638) /* "SiteNum" */] = ((System.Object)(siteNumber));
-                siteRow[StringTable.StringTable.Lookup(658) /* "HardBin" */] = ((System.Object)(binNumber));
-                siteRow[StringTable.StringTable.Lookup(506) /* "TestNumber" */] = ((System.Object)(testNumber));
-                siteRow[StringTable.StringTable.Lookup(546) /* "TestType" */] = ((System.Object)('P'));
-                siteRow[StringTable.StringTable.Lookup(3016) /* "ExecCount" */] = ((System.Object)(0));
-                siteRow[StringTable.StringTable.Lookup(3036) /* "Fail_Count" */] = ((System.Object)(0));
-                siteRow[StringTable.StringTable.Lookup(3056) /* "Alarms" */] = ((System.Object)(0));
-                siteRow[StringTable.StringTable.Lookup(526) /* "TestName" */] = ((System.Object)(testName));
-                siteRow[StringTable.StringTable.Lookup(3076) /* "CPU_TIME" */] = ((System.Object)(""));
+                siteRow[StringTable.StringTable.Lookup(498) /* "TI" */] = @TestCountTable_ForRepair.Rows.Count;
+                siteRow[StringTable.StringTable.Lookup(806) /* "TestNum" */] = 0;
+                siteRow[StringTable.StringTable.Lookup(816) /* "AvgTestNum" */] = 0;
+                siteRow[StringTable.StringTable.Lookup(638) /* "SiteNum" */] = siteNumber;
+                siteRow[StringTable.StringTable.Lookup(658) /* "HardBin" */] = binNumber;
+                siteRow[StringTable.StringTable.Lookup(506) /* "TestNumber" */] = testNumber;
+                siteRow[StringTable.StringTable.Lookup(546) /* "TestType" */] = 'P';
+                siteRow[StringTable.StringTable.Lookup(3016) /* "ExecCount" */] = 0;
+                siteRow[StringTable.StringTable.Lookup(3036) /* "Fail_Count" */] = 0;
+                siteRow[StringTable.StringTable.Lookup(3056) /* "Alarms" */] = 0;
+                siteRow[StringTable.StringTable.Lookup(526) /* "TestName" */] = testName;
+                siteRow[StringTable.StringTable.Lookup(3076) /* "CPU_TIME" */] = "";
                 @TestCountTable_ForRepair.Rows.Add(siteRow);
             }
             siteRow = @TestCountTable_ForRepair.Rows[(System.Int32)@RowIndexByKey[siteKey]];
@@ -571,20 +571,20 @@ namespace Ixranix
                 @RowIndexByKey.Add(totalKey, @TestCountTable_ForRepair.Rows.Count);
                 totalRow = @TestCountTable_ForRepair.NewRow();
 
-                totalRow[StringTable.StringTable.Lookup(498) /* "TI" */] = ((System.Object)(@TestCountTable_ForRepair.Rows.Count));
-                totalRow[StringTable.StringTable.Lookup(806) /* "TestNum" */] = ((System.Object)(0));
-                totalRow[StringTable.StringTable.Lookup(816) /* "AvgTestNum" */] = ((System.Object)(0));
+                totalRow[StringTable.StringTable.Lookup(498) /* "TI" */] = @TestCountTable_ForRepair.Rows.Count;
+                totalRow[StringTable.StringTable.Lookup(806) /* "TestNum" */] = 0;
+                totalRow[StringTable.StringTable.Lookup(816) /* "AvgTestNum" */] = 0;
                 // The total row uses 255 as its site and bin so that it can be told apart from
                 // per-site rows.
-                totalRow[StringTable.StringTable.Lookup(638) /* "SiteNum" */] = ((System.Object)(255));
-                totalRow[StringTable.StringTable.Lookup(658) /* "HardBin" */] = ((System.Object)(255));
-                totalRow[StringTable.StringTable.Lookup(506) /* "TestNumber" */] = ((System.Object)(testNumber));
-                totalRow[StringTable.StringTable.Lookup(546) /* "TestType" */] = ((System.Object)('P'));
-                totalRow[StringTable.StringTable.Lookup(3016) /* "ExecCount" */] = ((System.Object)(0));
-                totalRow[StringTable.StringTable.Lookup(3036) /* "Fail_Count" */] = ((System.Object)(0));
-                totalRow[StringTable.StringTable.Lookup(3056) /* "Alarms" */] = ((System.Object)(0));
-                totalRow[StringTable.StringTable.Lookup(526) /* "TestName" */] = ((System.Object)(testName));
-                totalRow[StringTable.StringTable.Lookup(3076) /* "CPU_TIME" */] = ((System.Object)(""));
+                totalRow[StringTable.StringTable.Lookup(638) /* "SiteNum" */] = 255;
+                totalRow[StringTable.StringTable.Lookup(658) /* "HardBin" */] = 255;
+                totalRow[StringTable.StringTable.Lookup(506) /* "TestNumber" */] = testNumber;
+                totalRow[StringTable.StringTable.Lookup(546) /* "TestType" */] = 'P';
+                totalRow[StringTable.StringTable.Lookup(3016) /* "ExecCount" */] = 0;
+                totalRow[StringTable.StringTable.Lookup(3036) /* "Fail_Count" */] = 0;
+                totalRow[StringTable.StringTable.Lookup(3056) /* "Alarms" */] = 0;
+                totalRow[StringTable.StringTable.Lookup(526) /* "TestName" */] = testName;
+                totalRow[StringTable.StringTable.Lookup(3076) /* "CPU_TIME" */] = "";
                 @TestCountTable_ForRepair.Rows.Add(totalRow);
             }
             totalRow = @TestCountTable_ForRepair.Rows[(System.Int32)@RowIndexByKey[totalKey]];

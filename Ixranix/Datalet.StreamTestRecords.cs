@@ -189,23 +189,23 @@ namespace Ixranix
 				byte testFlag = this.ReadByte(fileIn, ref this.BytesConsumed);
 				ushort psrNum = this.ReadUInt16(fileIn, ref this.BytesConsumed);
 				ushort numRes = this.ReadUInt16(fileIn, ref this.BytesConsumed);
-				byte[] psrBins = new byte[(int)psrNum];
+				byte[] psrBins = new byte[psrNum];
 				// Each read returns two 4-bit values, so the loop advances by two per read. With
 				// an odd count the second nibble of the last read is discarded; for example, 3
 				// entries take 2 reads.
-				for (int i = 0; i < (int)psrNum; i++)
+				for (int i = 0; i < psrNum; i++)
 				{
 					byte[] temp = this.ReadNibbles(fileIn, ref this.BytesConsumed);
 					psrBins[i] = temp[0];
 					i++;
-					if (i < (int)psrNum)
+					if (i < psrNum)
 					{
 						psrBins[i] = temp[1];
 					}
 				}
-				object[] resArray = new object[(int)numRes];
-				float[] resFloatArray = new float[(int)numRes];
-				for (int i = 0; i < (int)numRes; i++)
+				object[] resArray = new object[numRes];
+				float[] resFloatArray = new float[numRes];
+				for (int i = 0; i < numRes; i++)
 				{
 					resFloatArray[i] = this.ReadFloat(fileIn, ref this.BytesConsumed);
 					// NaN results are stored as null rather than as a number.
@@ -222,12 +222,12 @@ namespace Ixranix
 				// were read.
 				if ((hDataByte & 4) == 4)
 				{
-					for (int i = 0; i < (int)numRes; i++)
+					for (int i = 0; i < numRes; i++)
 					{
 						resArray[i] = DBNull.Value;
 					}
 				}
-				ushort[] psrNums = new ushort[(int)psrNum];
+				ushort[] psrNums = new ushort[psrNum];
 				string testName = this.ReadCountedString(fileIn, ref this.BytesConsumed).Trim().Replace("<\0", "").Replace("\0", "");
 				if (this.Flag_TrimTName && !string.IsNullOrEmpty(testName))
 				{
@@ -307,10 +307,10 @@ namespace Ixranix
 						fileIn.Read(tmp, 0, 20);
 						this.BytesConsumed += 20;
 					}
-					psrNums = new ushort[(int)psrNum];
+					psrNums = new ushort[psrNum];
 					if (this.BytesConsumed < this.RecordLength)
 					{
-						for (int i = 0; i < (int)psrNum; i++)
+						for (int i = 0; i < psrNum; i++)
 						{
 							psrNums[i] = this.ReadUInt16(fileIn, ref this.BytesConsumed);
 						}
@@ -323,11 +323,11 @@ namespace Ixranix
 					// The pin list is replaced only when this record lists more pins than the
 					// stored list, so the widest pin set seen for the test wins. A pin code with
 					// no entry in NameByCode adds no name, so names can be fewer than codes.
-					if (this.ItemCodes[TestKey].Count < (int)psrNum)
+					if (this.ItemCodes[TestKey].Count < psrNum)
 					{
 						this.ItemCodes[TestKey].Clear();
 						this.ItemNames[TestKey].Clear();
-						for (int i = 0; i < (int)psrNum; i++)
+						for (int i = 0; i < psrNum; i++)
 						{
 							this.ItemCodes[TestKey].Add(psrNums[i]);
 							if (this.NameByCode.ContainsKey(psrNums[i]))
@@ -360,7 +360,7 @@ namespace Ixranix
 				}
 				if (_haveLimit)
 				{
-					for (int i = 0; i < (int)numRes; i++)
+					for (int i = 0; i < numRes; i++)
 					{
 						string psrIndex = trueTestNum.ToString();
 						if (this.TK_Type == TestKeyType.TEST_NAME)
@@ -408,11 +408,11 @@ namespace Ixranix
 								{
 									// Limits are stored already scaled by 10^scale. For example, a
 									// limit of 0.5 with scale -3 becomes 0.0005.
-									_hLimit = Convert.ToDouble(hlimit) * Math.Pow(10.0, (double)resScale);
+									_hLimit = Convert.ToDouble(hlimit) * Math.Pow(10.0, resScale);
 								}
 								if (llimit != DBNull.Value)
 								{
-									_lLimit = Convert.ToDouble(llimit) * Math.Pow(10.0, (double)resScale);
+									_lLimit = Convert.ToDouble(llimit) * Math.Pow(10.0, resScale);
 								}
 							}
 							string parameterSite = testName;
@@ -493,7 +493,7 @@ namespace Ixranix
 								{
 									// Results use the column's stored exponent, not this record's
 									// scale, so they match the scaled limits.
-									this.RecordsByEntry[ssiteNum][this.ColumnOffset + patIndx] = (float)resArray[i] * Math.Pow(10.0, (double)resScale);
+									this.RecordsByEntry[ssiteNum][this.ColumnOffset + patIndx] = (float)resArray[i] * Math.Pow(10.0, resScale);
 								}
 							}
 						}
@@ -610,11 +610,11 @@ namespace Ixranix
 						this.Unit = this.ApplyUnitPrefix(this.Unit, this.CurrentScale);
 						if (this.DefaultSiteValue != DBNull.Value)
 						{
-							this.DefaultSiteValue = Convert.ToDouble(this.DefaultSiteValue) * Math.Pow(10.0, (double)this.CurrentScale);
+							this.DefaultSiteValue = Convert.ToDouble(this.DefaultSiteValue) * Math.Pow(10.0, CurrentScale);
 						}
 						if (this.DefaultPartValue != DBNull.Value)
 						{
-							this.DefaultPartValue = Convert.ToDouble(this.DefaultPartValue) * Math.Pow(10.0, (double)this.CurrentScale);
+							this.DefaultPartValue = Convert.ToDouble(this.DefaultPartValue) * Math.Pow(10.0, CurrentScale);
 						}
 					}
 					if (!this.ChannelMap.Contains(TestKey))
@@ -680,7 +680,7 @@ namespace Ixranix
 					// A null result leaves the cell unchanged rather than clearing it.
 					if (resVal != DBNull.Value)
 					{
-						resVal = Convert.ToDouble(resVal) * Math.Pow(10.0, (double)this.CurrentScale);
+						resVal = Convert.ToDouble(resVal) * Math.Pow(10.0, CurrentScale);
 						this.RecordsByEntry[ssiteNum][this.ColumnOffset + npatIdx] = resVal;
 					}
 				}
@@ -735,30 +735,30 @@ namespace Ixranix
 						ushort numRes = this.ReadUInt16(fileIn, ref this.BytesConsumed);
 						// Each array is read only when its count is smaller than the bytes left in
 						// the record.
-						if ((int)psrNum < this.RecordLength - this.BytesConsumed)
+						if (psrNum < this.RecordLength - this.BytesConsumed)
 						{
-							ushort[] psrPort = new ushort[(int)psrNum];
-							for (int i = 0; i < (int)psrNum; i++)
+							ushort[] psrPort = new ushort[psrNum];
+							for (int i = 0; i < psrNum; i++)
 							{
 								psrPort[i] = this.ReadUInt16(fileIn, ref this.BytesConsumed);
 							}
-							ushort byteLength = (ushort)(((int)psrNum + 1) / 2);
-							byte[] psrBin = new byte[(int)byteLength];
-							for (int i = 0; i < (int)byteLength; i++)
+							ushort byteLength = (ushort)((psrNum + 1) / 2);
+							byte[] psrBin = new byte[byteLength];
+							for (int i = 0; i < byteLength; i++)
 							{
 								psrBin[i] = this.ReadOctet(fileIn, ref this.BytesConsumed);
 							}
 						}
-						if ((int)numRes < this.RecordLength - this.BytesConsumed)
+						if (numRes < this.RecordLength - this.BytesConsumed)
 						{
-							ushort[] psrIndx = new ushort[(int)numRes];
-							for (int i = 0; i < (int)numRes; i++)
+							ushort[] psrIndx = new ushort[numRes];
+							for (int i = 0; i < numRes; i++)
 							{
 								psrIndx[i] = this.ReadUInt16(fileIn, ref this.BytesConsumed);
 							}
-							ushort byteLength = (ushort)(((int)numRes + 1) / 2);
-							byte[] pinMode = new byte[(int)byteLength];
-							for (int i = 0; i < (int)byteLength; i++)
+							ushort byteLength = (ushort)((numRes + 1) / 2);
+							byte[] pinMode = new byte[byteLength];
+							for (int i = 0; i < byteLength; i++)
 							{
 								pinMode[i] = this.ReadOctet(fileIn, ref this.BytesConsumed);
 							}

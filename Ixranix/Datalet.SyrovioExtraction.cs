@@ -46,8 +46,8 @@ namespace Ixranix
                 // from the existing test rows.
                 if (tableIndexByLot.ContainsKey(JobName))
                 {
-                    CurrentResultTable = (DataTable)ResultDataTables.Tables[(int)tableIndexByLot[JobName]];
-                    CurrentTestInfoTable = (DataTable)TestInfoTables.Tables[(int)tableIndexByLot[JobName]];
+                    CurrentResultTable = ResultDataTables.Tables[(int)tableIndexByLot[JobName]];
+                    CurrentTestInfoTable = TestInfoTables.Tables[(int)tableIndexByLot[JobName]];
                     ChannelMap = BuildLookupTable(CurrentTestInfoTable, StringTable.StringTable.Lookup(506), StringTable.StringTable.Lookup(526));
                     TestIndexByName = BuildLookupTable(CurrentTestInfoTable, StringTable.StringTable.Lookup(526), StringTable.StringTable.Lookup(506));
                     HasExistingTests = (bool)BinNameMap[JobName];
@@ -240,7 +240,7 @@ namespace Ixranix
                                                 // kept.
                                                 if (i >= N2)
                                                 {
-                                                    drData[StringTable.StringTable.Lookup(714)] = (float)tmp2;
+                                                    drData[StringTable.StringTable.Lookup(714)] = tmp2;
                                                 }
                                                 else
                                                 {
@@ -250,14 +250,14 @@ namespace Ixranix
                                                     // This holds only while the test-info table started
                                                     // empty for this file.
                                                     string inx = CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString();
-                                                    drData[StringTable.StringTable.Lookup(836) + inx] = (float)tmp2;
+                                                    drData[StringTable.StringTable.Lookup(836) + inx] = tmp2;
                                                     string tmpstr2 = CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(526)].ToString().ToUpper();
                                                     // When the test name matches this entry, the value
                                                     // is also stored scaled by 1000 in a second field,
                                                     // for example 0.0025 becomes 2.5.
                                                     if (tmpstr2 == StringTable.StringTable.Lookup(36728))
                                                     {
-                                                        drData[StringTable.StringTable.Lookup(774)] = (float)(tmp2 * 1000);
+                                                        drData[StringTable.StringTable.Lookup(774)] = tmp2 * 1000;
                                                     }
                                                 }
                                             }
@@ -278,7 +278,7 @@ namespace Ixranix
                                                 // The raw mark string is stored in a Char column; an
                                                 // empty mark is stored as null, and one longer than a
                                                 // single character will not convert.
-                                                drData[StringTable.StringTable.Lookup(836) + CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString()] = tmp1 != "" ? (object)tmp1 : DBNull.Value;
+                                                drData[StringTable.StringTable.Lookup(836) + CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString()] = tmp1 != "" ? tmp1 : DBNull.Value;
                                             }
                                         }
                                         drData[StringTable.StringTable.Lookup(620)] = BaseTestId;
@@ -318,7 +318,7 @@ namespace Ixranix
                                 else
                                 {
                                     string inx = CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString();
-                                    drData[StringTable.StringTable.Lookup(836) + inx] = (float)tmp2;
+                                    drData[StringTable.StringTable.Lookup(836) + inx] = tmp2;
                                     if (CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(526)].ToString().ToUpper() == StringTable.StringTable.Lookup(36728))
                                     {
                                         drData[StringTable.StringTable.Lookup(774)] = tmp2 * 1000;
@@ -336,7 +336,7 @@ namespace Ixranix
                                     drData[StringTable.StringTable.Lookup(754)] = 'P';//P:Pass
                                     PartNum++;//PartNum 的統計要在此項
                                 }
-                                drData[StringTable.StringTable.Lookup(836) + CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString()] = tmp1 != "" ? (object)tmp1 : DBNull.Value;
+                                drData[StringTable.StringTable.Lookup(836) + CurrentTestInfoTable.Rows[i][StringTable.StringTable.Lookup(498)].ToString()] = tmp1 != "" ? tmp1 : DBNull.Value;
                             }
                         }
                         drData[StringTable.StringTable.Lookup(620)] = BaseTestId;

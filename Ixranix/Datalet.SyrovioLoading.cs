@@ -175,7 +175,7 @@ namespace Ixranix
                             // first and last map to about -1.15 and +1.15. The half-step offset
                             // keeps the position strictly between 0 and 1, so the quantile never
                             // comes out infinite at either end.
-                            newRow[StringTable.StringTable.Lookup(9528)] = normalDist.InverseCumulativeDistribution(((double)rowIndex + 0.5) / iGD);
+                            newRow[StringTable.StringTable.Lookup(9528)] = normalDist.InverseCumulativeDistribution((rowIndex + 0.5) / iGD);
                             GD_Sorted.Rows.Add(newRow);
                         }
                         chart.Histogram.GroupData.Tables.Add(GD_Sorted);
@@ -205,7 +205,7 @@ namespace Ixranix
                                 // Same plotting positions as the ungrouped case, but n is the row
                                 // count of this group only, so each group gets its own normal
                                 // scale.
-                                newRow[StringTable.StringTable.Lookup(9528)] = normalDist.InverseCumulativeDistribution(((double)rowIndex + 0.5) / iGD);
+                                newRow[StringTable.StringTable.Lookup(9528)] = normalDist.InverseCumulativeDistribution((rowIndex + 0.5) / iGD);
                                 GD_Sorted.Rows.Add(newRow);
                             }
                             chart.Histogram.GroupData.Tables.Add(GD_Sorted);
@@ -277,7 +277,7 @@ namespace Ixranix
                                 SetupTime = File.GetLastWriteTime(Sum_FileName);
                                 // File size in megabytes, for example 5,242,880 bytes / 1024 /
                                 // 1024 = 5.0.
-                                WaferId = ((double)CurrentStream.Length / 1024.0 / 1024.0).ToString(StringTable.StringTable.Lookup(10322)) + StringTable.StringTable.Lookup(33900);
+                                WaferId = (CurrentStream.Length / 1024.0 / 1024.0).ToString(StringTable.StringTable.Lookup(10322)) + StringTable.StringTable.Lookup(33900);
                                 CurrentStream.Close();
 
                                 lotId = ExtractLotId(Sum_FileName);
@@ -401,7 +401,7 @@ namespace Ixranix
                             }
                             break;
                         case 2:
-                            DateTime exact = DateTime.ParseExact(line, StringTable.StringTable.Lookup(36376), (IFormatProvider)CultureInfo.CurrentCulture, DateTimeStyles.None);
+                            DateTime exact = DateTime.ParseExact(line, StringTable.StringTable.Lookup(36376), CultureInfo.CurrentCulture, DateTimeStyles.None);
                             StartTime = exact;
                             break;
                         default:

@@ -149,7 +149,7 @@ namespace Ixranix
             dataTable.Columns.Add(StringTable.StringTable.Lookup(2170),System.Type.GetTypeFromHandle(RuntimeHandles.MetadataResolver.GetTypeHandle(16777279)));
             dataTable.Columns.Add(StringTable.StringTable.Lookup(2198),System.Type.GetTypeFromHandle(RuntimeHandles.MetadataResolver.GetTypeHandle(16777225)));
             // New rows that leave this column unset get this looked-up string instead of DBNull.
-            dataTable.Columns[StringTable.StringTable.Lookup(2198)].DefaultValue = (object)StringTable.StringTable.Lookup(2220);
+            dataTable.Columns[StringTable.StringTable.Lookup(2198)].DefaultValue = StringTable.StringTable.Lookup(2220);
             dataTable.Columns.Add(StringTable.StringTable.Lookup(2226),System.Type.GetTypeFromHandle(RuntimeHandles.MetadataResolver.GetTypeHandle(16777225)));
             // The key is the first column alone. The table rejects a second row with the same
             // value there and rejects null in it; Rows.Find works on that column.

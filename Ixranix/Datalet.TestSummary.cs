@@ -106,7 +106,7 @@ namespace Ixranix {
                             // Once a BinUID is in BinCatch, later records that are not 255 no
                             // longer add to COUNT or COUNT_PASS for it; they only feed the
                             // BIN_TOTAL_<head> columns.
-                            BinCatch.Add( TBIN.ToString() + "_" + TBIN_NAME, (int) 255 );
+                            BinCatch.Add( TBIN.ToString() + "_" + TBIN_NAME, 255);
                             if( TempCount != 0 ) {
                                 // Pass count over lot total, rounded to two decimals through a
                                 // string. For example 37 passes of 400 parts gives "9.25". If

@@ -148,7 +148,7 @@ namespace Ixranix
 
 
 
-                                    DataTable mooTmp = (DataTable)selectedRs.CopyToDataTable();
+                                    DataTable mooTmp = selectedRs.CopyToDataTable();
 
                                     // A group needs more than 3 rows to get Median, Q1, Q3 and
                                     // tails. Smaller groups keep the Histo defaults for these

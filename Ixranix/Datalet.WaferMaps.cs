@@ -214,7 +214,7 @@ namespace Ixranix
                             {
                                 // Dies are applied in row order. Because the rows are sorted by
                                 // PART_FLG, PART_FLG=1 dies are written first.
-                                wf.UpdateDie((short)die.X_COORD, (short)die.Y_COORD, (UInt16)die.SOFT_BIN, (byte)die.SITE_NUM, (char)die.PART_FLG);
+                                wf.UpdateDie(die.X_COORD, die.Y_COORD, die.SOFT_BIN, die.SITE_NUM, die.PART_FLG);
                             }
 
                             // The first wafer of a lot creates that lot's list. Later wafers

@@ -125,7 +125,7 @@ namespace Ixranix
                                             // count, not of the fails. With 12 fails and 400 good
                                             // parts the value is 3.0. The values can therefore sum
                                             // past 100.
-                                            float Def = (((float)TestFailCnt / Denominator) * 100);
+                                            float Def = ((TestFailCnt / Denominator) * 100);
                                             // The TestName cell holds "TestNum;TestName" so the
                                             // chart label carries both parts.
                                             tmpTable.Rows.Add(SUMTestNum, SUMTestNum.ToString() + ";" + TestName, Def);
@@ -140,7 +140,7 @@ namespace Ixranix
                                 // last test is written here. It is skipped when no row was read.
                                 if (SUMTestNum != 0)
                                 {
-                                    float Def = (((float)TestFailCnt / Denominator) * 100);
+                                    float Def = ((TestFailCnt / Denominator) * 100);
                                     tmpTable.Rows.Add(SUMTestNum, SUMTestNum.ToString() + ";" + TestName, Def);
                                 }
                             }   //#Edn If drs
@@ -251,7 +251,7 @@ namespace Ixranix
                                 {
                                     if (SUMTestNum != 0)
                                     {
-                                        float Def = (((float)TestFailCnt / Denominator) * 100);
+                                        float Def = ((TestFailCnt / Denominator) * 100);
                                         tmpTable.Rows.Add(SUMTestNum, SUMTestNum.ToString() + ";" + TestName, Def);
                                     }
                                     SUMTestNum = tmpTestNum;
@@ -262,7 +262,7 @@ namespace Ixranix
 
                             if (SUMTestNum != 0)
                             {
-                                float Def = (((float)TestFailCnt / Denominator) * 100);
+                                float Def = ((TestFailCnt / Denominator) * 100);
                                 tmpTable.Rows.Add(SUMTestNum, SUMTestNum.ToString() + ";" + TestName, Def);
                             }
                         }   //#End If drs.length
@@ -427,7 +427,7 @@ namespace Ixranix
                                             // Same as for tests: the bin count is a percentage of
                                             // the good-part count, so 50 parts in a bin out of
                                             // 1000 good gives 5.0.
-                                            float Def = (((float)BinCount / Denominator) * 100);
+                                            float Def = ((BinCount / Denominator) * 100);
                                             // The row label is "BinType;BinNum;BinValue".
                                             tmpTable.Rows.Add(BinType + ";" + SUMBinNum.ToString() + ";" + BinValue, Def);
                                         }
@@ -440,7 +440,7 @@ namespace Ixranix
                                 // Writes the last bin, which the loop leaves open.
                                 if (SUMBinNum != -1)
                                 {
-                                    float Def = (((float)BinCount / Denominator) * 100);
+                                    float Def = ((BinCount / Denominator) * 100);
                                     tmpTable.Rows.Add(BinType + ";" + SUMBinNum.ToString() + ";" + BinValue, Def);
                                 }
                                 DataRow[] dr;
@@ -539,7 +539,7 @@ namespace Ixranix
                                 {
                                     if (SUMBinNum != -1)
                                     {
-                                        float Def = (((float)BinCount / Denominator) * 100);
+                                        float Def = ((BinCount / Denominator) * 100);
                                         tmpTable.Rows.Add(BinType + ";" + SUMBinNum.ToString() + ";" + BinValue, Def);
                                     }
                                     SUMBinNum = tmpBinNum;
@@ -550,7 +550,7 @@ namespace Ixranix
 
                             if (SUMBinNum != -1)
                             {
-                                float Def = (((float)BinCount / Denominator) * 100);
+                                float Def = ((BinCount / Denominator) * 100);
                                 tmpTable.Rows.Add(BinType + ";" + SUMBinNum.ToString() + ";" + BinValue, Def);
                             }
 

@@ -393,7 +393,7 @@ namespace Ixranix
                     .Cast<DataRow>()
                     .Where(row => ids.Contains(row.Field<int>("ProdId")))
                     .Select(row => row.Field<uint>("BIN_COUNT"))
-                    .Sum(x => (long)x);
+                    .Sum(x => x);
 
                 // The table is named after the LOTID, so lot ids must be unique within the
                 // DataSet. Distinct guarantees this.

@@ -196,7 +196,7 @@ namespace Ixranix
             SetupGrid(dataGridView);
             DateTime startTime = DateTime.Now;
             BindTableToGrid(dataGridView, sourceTable);
-            statusLabel.Text = "Rendering " + ((TimeSpan)(DateTime.Now - startTime)).TotalSeconds.ToString("0.00") + " s";
+            statusLabel.Text = "Rendering " + (DateTime.Now - startTime).TotalSeconds.ToString("0.00") + " s";
 
             BuildIndexLists(sourceTable);
             FillIndexComboBoxes();

@@ -37,7 +37,7 @@ namespace Ixranix
                     DataGridViewCell cell = (DataGridViewCell)row.Tag;
                     string text = Convert.ToString(row.Cells[1].Value);
                     if (text != Convert.ToString(cell.Value))
-                        cell.Value = text == "" ? (object)DBNull.Value : text;
+                        cell.Value = text == "" ? DBNull.Value : text;
                 }
                 base.Close();
             }

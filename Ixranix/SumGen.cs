@@ -661,7 +661,7 @@ namespace Ixranix
                         // zero.
                         if (SiteCount1 > 0)
                         {
-                            cString += Print(((double)FailCount * 100.0 / SiteCount1).ToString(("0.00")), 8, TextAlignment.Back) + " ";
+                            cString += Print((FailCount * 100.0 / SiteCount1).ToString(("0.00")), 8, TextAlignment.Back) + " ";
                         }
                         else
                         {
@@ -669,7 +669,7 @@ namespace Ixranix
                         }
                         if (PassCount > 0)
                         {
-                            cString += Print(((double)FailCount * 100.0 / PassCount).ToString(("0.00")), 8, TextAlignment.Back) + " ";
+                            cString += Print((FailCount * 100.0 / PassCount).ToString(("0.00")), 8, TextAlignment.Back) + " ";
                         }
                         else
                         {
@@ -687,7 +687,7 @@ namespace Ixranix
 
                 string cString2 = "";
 
-                uint SiteCount = RetriveSiteCount((byte)255);
+                uint SiteCount = RetriveSiteCount(255);
 
                 // The Site 255 rows of the test table hold the whole-file totals that follow the
                 // per-site blocks.
@@ -704,7 +704,7 @@ namespace Ixranix
                     cString2 += " " + Print(PassCount.ToString(), 8, TextAlignment.Back) + " " + Print(FailCount.ToString(), 8, TextAlignment.Back) + " ";
                     if (SiteCount > 0)
                     {
-                        cString2 += Print(((double)FailCount * 100.0 / SiteCount).ToString(("0.00")), 8, TextAlignment.Back) + " ";
+                        cString2 += Print((FailCount * 100.0 / SiteCount).ToString(("0.00")), 8, TextAlignment.Back) + " ";
                     }
                     else
                     {
@@ -712,7 +712,7 @@ namespace Ixranix
                     }
                     if (PassCount > 0)
                     {
-                        cString2 += Print(((double)FailCount * 100.0 / PassCount).ToString(("0.00")), 8, TextAlignment.Back) + " ";
+                        cString2 += Print((FailCount * 100.0 / PassCount).ToString(("0.00")), 8, TextAlignment.Back) + " ";
                     }
                     else
                     {
@@ -1116,7 +1116,7 @@ namespace Ixranix
             // The number of pieces is the length divided by the chunk size, rounded up. For
             // example, 150 characters in chunks of 69 give 3 pieces of 69, 69 and 12, and the last
             // piece takes whatever remains.
-            int iCount = (int)System.Math.Ceiling((double)iLength / (double)Length);
+            int iCount = (int)System.Math.Ceiling(iLength / (double)Length);
             cReturn = new string[iCount];
 
 

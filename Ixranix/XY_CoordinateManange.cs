@@ -345,7 +345,7 @@ namespace Ixranix
                                      select dr.Field<int>(Form1.Lot_No_Index)).Distinct())
                 {
 
-                    long gg = (long)num;
+                    long gg = num;
 
                     // The distinct index values are gathered from the whole raw table and are not
                     // filtered by the current lot. Each lot therefore gets one wafer record per

@@ -423,7 +423,7 @@ namespace MapViewer
                                     }
                                     else
                                     {
-                                        Color rgbFillColor = Color.FromRgb((byte)(255 - (colorIncrByte * (colorCount - halfBinCount + 1))), (byte)0, (byte)0);
+                                        Color rgbFillColor = Color.FromRgb((byte)(255 - (colorIncrByte * (colorCount - halfBinCount + 1))), 0, 0);
                                         Brush newfill = new SolidColorBrush(rgbFillColor);
                                         binBrushDict.Add(Bin, newfill);
                                     }
@@ -828,7 +828,7 @@ namespace MapViewer
                             // the plain fill.
                             if (inkedDieList.Contains(XYKeyString))
                             {
-                                DieBlock.Fill = (Brush)inkBrushDict[DieBin];
+                                DieBlock.Fill = inkBrushDict[DieBin];
                             }
 
                             DieBlock.Tag = DieBin;
@@ -2028,7 +2028,7 @@ namespace MapViewer
                 MessageBox.Show(SavedFolder, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                 // Plug-in callbacks may come from the worker thread, so the label is updated
                 // through the dispatcher.
-                this.Dispatcher.Invoke((Action)delegate { StatusLabel.Content = SavedFolder; });
+                this.Dispatcher.Invoke(delegate { StatusLabel.Content = SavedFolder; });
             }
             else
             {
@@ -2036,7 +2036,7 @@ namespace MapViewer
                 {
                     MessageBox.Show("Exported Results in " + pluginTypeList[pluginIndex].GetProperty(StringTable.mDKWwM2ogx(6370)).GetValue(pluginWorkerList[pluginIndex], new object[] { }).ToString(),
                         "Export Completed", MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                    this.Dispatcher.Invoke((Action)delegate { StatusLabel.Content = StringTable.mDKWwM2ogx(8174); });
+                    this.Dispatcher.Invoke(delegate { StatusLabel.Content = StringTable.mDKWwM2ogx(8174); });
                 }
                 else
                 {
@@ -2058,7 +2058,7 @@ namespace MapViewer
         public void ReportError_Function(string msg)
         {
             pluginErrorFlag = true;
-            this.Dispatcher.Invoke((Action)delegate { StatusLabel.Content = StringTable.mDKWwM2ogx(8216) + msg; });
+            this.Dispatcher.Invoke(delegate { StatusLabel.Content = StringTable.mDKWwM2ogx(8216) + msg; });
         }
 
         private void StartMapChooserStuff()

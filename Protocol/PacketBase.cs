@@ -18,7 +18,7 @@ namespace Protocol {
             // A present value is widened to short and writes two bytes, while null writes a single
             // zero byte.
             if (w != null) {
-                byte[] z=BitConverter.GetBytes((short)w.Value);
+                byte[] z=BitConverter.GetBytes(w.Value);
                 foreach(var p in z) {
                     o.Add(p);
                 	}

@@ -383,10 +383,10 @@ namespace ReportExport
             {
                 // The style table is keyed by the full bin number.
                 ushort bin = key;
-                if (!styles.Keys.Contains((ushort)bin))
+                if (!styles.Keys.Contains(bin))
                 {
-                    if (!passBins.Contains((ushort)bin)) styles.Add((ushort)bin, CreateBinStyle(book, binColors[styles.Count % binColors.Length]));
-                    else styles.Add((ushort)bin, CreateBinStyle(book, 11));
+                    if (!passBins.Contains(bin)) styles.Add(bin, CreateBinStyle(book, binColors[styles.Count % binColors.Length]));
+                    else styles.Add(bin, CreateBinStyle(book, 11));
                 }
             }
             return styles;
@@ -403,9 +403,9 @@ namespace ReportExport
             foreach (ushort key in binNames.Keys)
             {
                 ushort bin = key;
-                if (!styles.Keys.Contains((ushort)bin))
+                if (!styles.Keys.Contains(bin))
                 {
-                    styles.Add((ushort)bin, CreateBinStyle(book, fixedBinColors[(int)bin % fixedBinColors.Length]));
+                    styles.Add(bin, CreateBinStyle(book, fixedBinColors[bin % fixedBinColors.Length]));
                 }
             }
             return styles;
@@ -423,10 +423,10 @@ namespace ReportExport
                 foreach (ushort key in binCounts.Keys)
                 {
                     ushort bin = key;
-                    if (!styles.Keys.Contains((ushort)bin))
+                    if (!styles.Keys.Contains(bin))
                     {
-                        if (!passBins.Contains((ushort)bin)) styles.Add((ushort)bin, CreateBinStyle(book, binColors[styles.Count % binColors.Length]));
-                        else styles.Add((ushort)bin, CreateBinStyle(book, 11));
+                        if (!passBins.Contains(bin)) styles.Add(bin, CreateBinStyle(book, binColors[styles.Count % binColors.Length]));
+                        else styles.Add(bin, CreateBinStyle(book, 11));
                     }
                 }
             }
@@ -1693,7 +1693,7 @@ namespace ReportExport
                                     }
                                     symbol = binSymbolMap[bin];
                                 }
-                                else symbol = binSymbols[(int)bin];
+                                else symbol = binSymbols[bin];
                                 writer.Write(symbol);
                             }
                         }
@@ -1719,7 +1719,7 @@ namespace ReportExport
                         }
                         symbol = binSymbolMap[bin];
                     }
-                    else symbol = binSymbols[(int)bin];
+                    else symbol = binSymbols[bin];
                     // Each legend entry and each count is padded to 10 characters, so the counts
                     // line up under their bins.
                     legendLine += Pad(bin.ToString() + StringResources.StringTable.GetString(1410) + symbol, 10, false);

@@ -426,7 +426,7 @@ namespace Charting
             if (o is string s) { if (!double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out d)) return null; }
             else if (o is IConvertible c && !(o is DBNull)) { try { d = c.ToDouble(CultureInfo.CurrentCulture); } catch (Exception) { return null; } }
             else return null;
-            return double.IsNaN(d) || double.IsInfinity(d) ? (double?)null : d;
+            return double.IsNaN(d) || double.IsInfinity(d) ? null : d;
         }
 
         private static object Field(object o, string name) => o?.GetType().GetField(name)?.GetValue(o);

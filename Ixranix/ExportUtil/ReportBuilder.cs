@@ -23,8 +23,8 @@ namespace Ixranix.ExportUtil
             NPOI.OpenXmlFormats.Wordprocessing.CT_SectPr s = new NPOI.OpenXmlFormats.Wordprocessing.CT_SectPr();
             // Page sizes are in twentieths of a point. Width is larger than height here, so the
             // default page is wider than it is tall.
-            s.pgSz.w = (ulong)16838;
-            s.pgSz.h = (ulong)11906;
+            s.pgSz.w = 16838;
+            s.pgSz.h = 11906;
             // Assigning body.sectPr replaces the whole section property set. AddCapabilityTables
             // assigns it again later, and whichever assignment runs last decides the page setup
             // of the body's final section.
@@ -334,8 +334,8 @@ namespace Ixranix.ExportUtil
             // for the capability tables that follow.
             NPOI.OpenXmlFormats.Wordprocessing.CT_SectPr s = new NPOI.OpenXmlFormats.Wordprocessing.CT_SectPr();
             s.pgSz.orient = NPOI.OpenXmlFormats.Wordprocessing.ST_PageOrientation.landscape;
-            s.pgSz.w = (ulong)16840;
-            s.pgSz.h = (ulong)11900;
+            s.pgSz.w = 16840;
+            s.pgSz.h = 11900;
             document.Document.body.sectPr = s;
 
             AddSubTitle("設備稼動績效");
@@ -365,7 +365,7 @@ namespace Ixranix.ExportUtil
                     int i2 = (n + 1) * 24;
                     if(i2 > column)
                     {
-                        i2 = (int)column;
+                        i2 = column;
                     }
           
                     XWPFTable table = document.CreateTable(1, ColumnCounts);

@@ -403,14 +403,14 @@ namespace Spreadsheet.Export
             foreach (ushort index in _colorMap.Keys)
             {
                 ushort value = index;
-                if (_colors.Keys.Contains((ushort)value))
+                if (_colors.Keys.Contains(value))
                     continue;
                 else
                 {
-                    if(!_exclude.Contains((ushort)value))
-                        _colors.Add((ushort)value,GetHeading(workbook, Color[_colors.Count % Color.Length]));
+                    if(!_exclude.Contains(value))
+                        _colors.Add(value, GetHeading(workbook, Color[_colors.Count % Color.Length]));
                     else
-                        _colors.Add((ushort)value, GetHeading(workbook, 11));
+                        _colors.Add(value, GetHeading(workbook, 11));
                 }
             }
             return _colors;            
@@ -427,16 +427,16 @@ namespace Spreadsheet.Export
                 foreach (ushort index in _colorMap.Keys)
                 {
                     ushort value = index;
-                    if (_colors.Keys.Contains((ushort)value))
+                    if (_colors.Keys.Contains(value))
                     {
                         continue;
                     }
                     else
                     {
-                        if (!_exclude.Contains((ushort)value))
-                            _colors.Add((ushort)value, GetHeading(workbook, Color[_colors.Count % Color.Length]));
+                        if (!_exclude.Contains(value))
+                            _colors.Add(value, GetHeading(workbook, Color[_colors.Count % Color.Length]));
                         else
-                            _colors.Add((ushort)value, GetHeading(workbook, 11));
+                            _colors.Add(value, GetHeading(workbook, 11));
                     }
                 }
             }
