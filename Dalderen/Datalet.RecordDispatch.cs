@@ -85,13 +85,13 @@ namespace Dalderen
 			}
 			// The first text seen for a test number wins; later records for that test reuse it
 			// even if they carry other or empty text, so site and overall rows share one label.
-			if (!this.dIGRN1st0A.ContainsKey(testNumber))
+			if (!this.BinLimitMap.ContainsKey(testNumber))
 			{
-				this.dIGRN1st0A.Add(testNumber, testText);
+				this.BinLimitMap.Add(testNumber, testText);
 			}
 			else
 			{
-				testText = this.dIGRN1st0A[testNumber].ToString();
+				testText = this.BinLimitMap[testNumber].ToString();
 			}
 			// Each test gets one row per site, keyed "test_site"; the same test on another site
 			// gets its own row and tally.
@@ -99,12 +99,12 @@ namespace Dalderen
 			// The "_255_255" key holds the overall row for the test across all sites, so each
 			// record bumps both its site row and this row.
 			string summaryKey = testNumber.ToString() + "_255_255";
-			if (!this.uQsRPRJx5B.ContainsKey(testKey))
+			if (!this.RowIndexByKey.ContainsKey(testKey))
 			{
 				// The stored value is the row index the new row will take, since Rows.Count is
 				// read before Rows.Add; it is later used to fetch the row by position, so rows
 				// must never be removed or reordered.
-				this.uQsRPRJx5B.Add(testKey, this.TestCountTable_ForRepair.Rows.Count);
+				this.RowIndexByKey.Add(testKey, this.TestCountTable_ForRepair.Rows.Count);
 				DataRow newTestRow = this.TestCountTable_ForRepair.NewRow();
 				// TST_TEMP_SN takes the same index as the hashtable entry, so the row number and
 				// the key stay in step.
@@ -125,10 +125,10 @@ namespace Dalderen
 				newTestRow["ALARM_ID"] = "";
 				this.TestCountTable_ForRepair.Rows.Add(newTestRow);
 			}
-			DataRow testRow = this.TestCountTable_ForRepair.Rows[(int)this.uQsRPRJx5B[testKey]];
-			if (!this.uQsRPRJx5B.ContainsKey(summaryKey))
+			DataRow testRow = this.TestCountTable_ForRepair.Rows[(int)this.RowIndexByKey[testKey]];
+			if (!this.RowIndexByKey.ContainsKey(summaryKey))
 			{
-				this.uQsRPRJx5B.Add(summaryKey, this.TestCountTable_ForRepair.Rows.Count);
+				this.RowIndexByKey.Add(summaryKey, this.TestCountTable_ForRepair.Rows.Count);
 				DataRow newSummaryRow = this.TestCountTable_ForRepair.NewRow();
 				newSummaryRow["TST_TEMP_SN"] = this.TestCountTable_ForRepair.Rows.Count;
 				newSummaryRow["HEAD_NUM"] = 0;
@@ -145,7 +145,7 @@ namespace Dalderen
 				newSummaryRow["ALARM_ID"] = "";
 				this.TestCountTable_ForRepair.Rows.Add(newSummaryRow);
 			}
-			DataRow summaryRow = this.TestCountTable_ForRepair.Rows[(int)this.uQsRPRJx5B[summaryKey]];
+			DataRow summaryRow = this.TestCountTable_ForRepair.Rows[(int)this.RowIndexByKey[summaryKey]];
 			// Counts are stored as uint, so the cast on unboxing must stay uint; the rows are
 			// seeded with 0u for the same reason.
 			testRow["TST_COUNT"] = (uint)testRow["TST_COUNT"] + 1u;
@@ -260,7 +260,7 @@ namespace Dalderen
 					case 10:
 						if (this.Flag_PTR)
 						{
-							this.qCgbzjvU6G(this.qN6LRAyMcE);
+							this.ReadPointRecord(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -270,7 +270,7 @@ namespace Dalderen
 					case 15:
 						if (this.Flag_MPR)
 						{
-							this.k4xJw8I9Xi(this.qN6LRAyMcE);
+							this.ReadLimitsRecord(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -280,7 +280,7 @@ namespace Dalderen
 					case 20:
 						if (this.Flag_FTR)
 						{
-							this.aBHJuqHIRU(this.qN6LRAyMcE);
+							this.ReadFlagRecord(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -419,7 +419,7 @@ namespace Dalderen
 					case 10:
 						if (this.Flag_PTR)
 						{
-							this.qCgbzjvU6G(this.qN6LRAyMcE);
+							this.ReadPointRecord(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -429,7 +429,7 @@ namespace Dalderen
 					case 15:
 						if (this.Flag_MPR)
 						{
-							this.k4xJw8I9Xi(this.qN6LRAyMcE);
+							this.ReadLimitsRecord(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -439,7 +439,7 @@ namespace Dalderen
 					case 20:
 						if (this.Flag_FTR)
 						{
-							this.aBHJuqHIRU(this.qN6LRAyMcE);
+							this.ReadFlagRecord(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -569,7 +569,7 @@ namespace Dalderen
 					case 10:
 						if (this.Flag_PTR)
 						{
-							this.yPAbAIxLAr(this.qN6LRAyMcE);
+							this.ReadAnalogBlock(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -579,7 +579,7 @@ namespace Dalderen
 					case 15:
 						if (this.Flag_MPR)
 						{
-							this.k4xJw8I9Xi(this.qN6LRAyMcE);
+							this.ReadLimitsRecord(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -589,7 +589,7 @@ namespace Dalderen
 					case 20:
 						if (this.Flag_FTR)
 						{
-							this.Q01b37T4l3(this.qN6LRAyMcE);
+							this.ReadDigitalBlock(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -718,7 +718,7 @@ namespace Dalderen
 					case 10:
 						if (this.Flag_PTR)
 						{
-							this.yPAbAIxLAr(this.qN6LRAyMcE);
+							this.ReadAnalogBlock(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -728,7 +728,7 @@ namespace Dalderen
 					case 15:
 						if (this.Flag_MPR)
 						{
-							this.mVoJbyeW9f(this.qN6LRAyMcE);
+							this.ReadMultiValueBlock(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -738,7 +738,7 @@ namespace Dalderen
 					case 20:
 						if (this.Flag_FTR)
 						{
-							this.Q01b37T4l3(this.qN6LRAyMcE);
+							this.ReadDigitalBlock(this.qN6LRAyMcE);
 						}
 						else
 						{
@@ -780,8 +780,8 @@ namespace Dalderen
 			this.qN6LRAyMcE = new FileStream(d, FileMode.Open, FileAccess.Read);
 			// Both hashtables are new on each load, so counts never carry over from an earlier
 			// file.
-			this.uQsRPRJx5B = new Hashtable();
-			this.dIGRN1st0A = new Hashtable();
+			this.RowIndexByKey = new Hashtable();
+			this.BinLimitMap = new Hashtable();
 			this.TestCountTable_ForRepair = this.XScWjcHAV();
 			this.TestCountTable_ForRepair.TableName = "PTR_FTR";
 			while (this.UYiZ60Nrh(this.qN6LRAyMcE) != 0)
@@ -797,10 +797,10 @@ namespace Dalderen
 					switch (recordSubType)
 					{
 					case 10:
-						this.gTWJJ0IoSW(this.qN6LRAyMcE);
+						this.ReadTestCountBlock(this.qN6LRAyMcE);
 						break;
 					case 15:
-						this.x5OJL0Nt40(this.qN6LRAyMcE);
+						this.ReadMultiTestRecord(this.qN6LRAyMcE);
 						break;
 					case 20:
 						this.ReadFunctionalTestForRepair(this.qN6LRAyMcE);

@@ -28,26 +28,26 @@ namespace Dalderen
                 SiteInfoTable = RW2K4occg();
                 WaferInfoTable = GBXfvbHPA();
                 WaferConfigTable = zGPlSvEPM();
-                tmKL1alxyX = new Hashtable();
-                P1rL5173bW = new Hashtable();
-                CY6LFhRFkR = new Hashtable();
+                NameByCode = new Hashtable();
+                PatternMap = new Hashtable();
+                ExponentByIndex = new Hashtable();
                 ResultDataTables = new DataSet();
                 TestInfoTables = new DataSet();
                 TestTables = new DataSet();
                 HistoTestsTables = new DataSet();
-                tXSLyrfi1X = new Hashtable();
+                ChannelMap = new Hashtable();
                 HlbLqbHWoR = new Hashtable();
-                BruLMJiruh = new Hashtable();
-                n82Lndoc4C = new Hashtable();
-                k0ML60RM7f = new Dictionary<string, List<ushort>>();
-                bN0L48Q2c0 = new Dictionary<string, List<ushort>>();
+                tableIndexByLot = new Hashtable();
+                BinNameMap = new Hashtable();
+                PartBinMap = new Dictionary<string, List<ushort>>();
+                BinPartMap = new Dictionary<string, List<ushort>>();
                 cOvLQs4bjA = new Dictionary<string, HashSet<string>>();
                 mViLY5Cm12 = 0;
                 MsdL7Npfvg = 0;
-                xIZLXVTgua = "";
-                fDSRX4iZCl = new Dictionary<string, List<string>>();
-                kGrRTl0rOh = new Dictionary<string, List<ushort>>();
-                rmxRYByhZ7 = new Hashtable();
+                ChipLabel = "";
+                ItemNames = new Dictionary<string, List<string>>();
+                ItemCodes = new Dictionary<string, List<ushort>>();
+                ParamMap = new Hashtable();
 
 				// Every shared table and map above is rebuilt on each call, so earlier parse
 				// results are dropped.
@@ -58,64 +58,64 @@ namespace Dalderen
                     string tableKey = LotInfoTable.Rows[xk][ASCIIEncoding.ASCII.GetString(new byte[] { 102, 105, 108, 101 }) + WebbLgYQDs(4, 0)].ToString();
 
                     // Rows sharing a key share one result table and one test info table; the index
-                    // stored in BruLMJiruh is that table's position in both DataSets, since both
+                    // stored in tableIndexByLot is that table's position in both DataSets, since both
                     // are added in step.
-                    if (BruLMJiruh.ContainsKey(tableKey))
+                    if (tableIndexByLot.ContainsKey(tableKey))
                     {
                         // The shared state is reloaded only when the key differs from the previous
                         // row's, so consecutive rows for the same key keep building on what is
                         // already in memory.
-                        if (U4WLKHN29b != tableKey)
+                        if (JobName != tableKey)
                         {
 
-                            I4PL0ELgKA = ResultDataTables.Tables[(int)BruLMJiruh[tableKey]];
+                            I4PL0ELgKA = ResultDataTables.Tables[(int)tableIndexByLot[tableKey]];
 
-                            A0IL8xeZbZ = TestInfoTables.Tables[(int)BruLMJiruh[tableKey]];
+                            CurrentTestInfoTable = TestInfoTables.Tables[(int)tableIndexByLot[tableKey]];
                             // Two lookups are rebuilt from the stored test info table, one for
                             // each direction between the same two columns.
-                            tXSLyrfi1X = HoIbeEunUa(A0IL8xeZbZ, WebbLgYQDs(4, 1), WebbLgYQDs(4, 2));
+                            ChannelMap = BuildLookupTable(CurrentTestInfoTable, WebbLgYQDs(4, 1), WebbLgYQDs(4, 2));
 
-                            HlbLqbHWoR = HoIbeEunUa(A0IL8xeZbZ, WebbLgYQDs(4, 2), WebbLgYQDs(4, 1));
+                            HlbLqbHWoR = BuildLookupTable(CurrentTestInfoTable, WebbLgYQDs(4, 2), WebbLgYQDs(4, 1));
 
-                            iOPLVFMSKT = (bool)n82Lndoc4C[tableKey];
-                            Vk2LIpHgku = JAvLU3aT3p[tableKey];
+                            iOPLVFMSKT = (bool)BinNameMap[tableKey];
+                            BaseTestId = TestCountByName[tableKey];
                         }
                     }
                     else
                     {
-                        A0IL8xeZbZ = CreateTestInfo(tableKey);
-                        TestInfoTables.Tables.Add(A0IL8xeZbZ);
-                        tXSLyrfi1X = new Hashtable();
+                        CurrentTestInfoTable = CreateTestInfo(tableKey);
+                        TestInfoTables.Tables.Add(CurrentTestInfoTable);
+                        ChannelMap = new Hashtable();
                         HlbLqbHWoR = new Hashtable();
                         iOPLVFMSKT = false;
                         I4PL0ELgKA = M4tVh64q9(tableKey);
                         ResultDataTables.Tables.Add(I4PL0ELgKA);
                         // The new index equals the count before adding, matching the position both
                         // tables were just given.
-                        BruLMJiruh.Add(tableKey, BruLMJiruh.Count);
-                        Vk2LIpHgku = 0;
+                        tableIndexByLot.Add(tableKey, tableIndexByLot.Count);
+                        BaseTestId = 0;
                     }
                     spvLbcSqRG = LotInfoTable.Rows[xk][ASCIIEncoding.ASCII.GetString(new byte[] { 112, 65, 100, 100, 114 }) + WebbLgYQDs(4, 3)].ToString();
                     MsdL7Npfvg = Convert.ToInt32(LotInfoTable.Rows[xk][ASCIIEncoding.ASCII.GetString(new byte[] { 72, 101, 97, 100, 67, 111, 100, 101 })].ToString());
                     YxqLaJSsQX = LotInfoTable.Rows[xk][ASCIIEncoding.ASCII.GetString(new byte[] { 72, 101, 97, 100, 78, 97, 109, 101 })].ToString();
                     P0nLoTBCXy = Convert.ToDateTime(LotInfoTable.Rows[xk][ASCIIEncoding.ASCII.GetString(new byte[] { 99, 114, 101, 97, 116, 105, 111, 110, 84, 105, 109, 101 })].ToString());
-                    U4WLKHN29b = tableKey;
+                    JobName = tableKey;
                     MJ1L2kauP8 = LotInfoTable.Rows[xk][WebbLgYQDs(5, 0)].ToString();
                     nlELWgonCq = LotInfoTable.Rows[xk][WebbLgYQDs(5, 1)].ToString();
                     Dr2LfZLQgu = LotInfoTable.Rows[xk][WebbLgYQDs(5, 2)].ToString();
-                    T21JH9Afch = bool.Parse(LotInfoTable.Rows[xk][WebbLgYQDs(5, 3)].ToString());
-                    iSQJzG2Hi1 = 0;
+                    reverseByteOrder = bool.Parse(LotInfoTable.Rows[xk][WebbLgYQDs(5, 3)].ToString());
+                    FirstRecordPosition = 0;
                     jlILuy1rKY = 0;
-                    IamLwUi33K = 0;
-                    u5ZLxZ4Q0Q = false;
-                    tVhLl6P9Oc = false;
+                    LastRecordPosition = 0;
+                    IsParsing = false;
+                    HasWaferMap = false;
                     // The file is opened read only and must exist; a missing file throws and ends
                     // the loop with later rows left unread.
                     qN6LRAyMcE = new FileStream(spvLbcSqRG, FileMode.Open, FileAccess.Read);
 
                     CurrentFile = WebbLgYQDs(6, 0) + (xk + 1) + WebbLgYQDs(6, 1) + LotInfoTable.Rows.Count + WebbLgYQDs(6, 2) + Path.GetFileName(qN6LRAyMcE.Name);
 
-                    K95JZTHGQy = qN6LRAyMcE.Length;
+                    ByteOffset = qN6LRAyMcE.Length;
                     string category = LotInfoTable.Rows[xk][WebbLgYQDs(5, 2)].ToString().Trim().ToUpper();
                     // The category text is trimmed and upper-cased before matching, so the
                     // compared values have to be upper case; a category equal to the value tested
@@ -135,21 +135,21 @@ namespace Dalderen
 
                     // The end position is read before Close, since a closed stream can no longer
                     // report it.
-                    WSNJ3YYCeB = qN6LRAyMcE.Position;
+                    FileSize = qN6LRAyMcE.Position;
                     qN6LRAyMcE.Close();
                     LKgL9LA1Fl.Clear();
                     LKgL9LA1Fl = null;
 
                     // The two counters reset at the start of each row are written back here as
                     // that file's in and out counts.
-                    LotInfoTable.Rows[xk][ASCIIEncoding.ASCII.GetString(new byte[] { 70, 105, 108, 101, 115, 105, 122, 101, 73, 110 }) + WebbLgYQDs(6, 10)] = iSQJzG2Hi1;
+                    LotInfoTable.Rows[xk][ASCIIEncoding.ASCII.GetString(new byte[] { 70, 105, 108, 101, 115, 105, 122, 101, 73, 110 }) + WebbLgYQDs(6, 10)] = FirstRecordPosition;
                     LotInfoTable.Rows[xk][ASCIIEncoding.ASCII.GetString(new byte[] { 70, 105, 108, 101, 115, 105, 122, 101, 79, 117, 116 }) + WebbLgYQDs(6, 11)] = jlILuy1rKY;
 
                     // Only the first value seen for a key is kept; later rows for the same key do
                     // not replace it.
-                    if (!n82Lndoc4C.ContainsKey(U4WLKHN29b)) { n82Lndoc4C.Add(U4WLKHN29b, iOPLVFMSKT); }
+                    if (!BinNameMap.ContainsKey(JobName)) { BinNameMap.Add(JobName, iOPLVFMSKT); }
 
-                    JAvLU3aT3p[tableKey] = Vk2LIpHgku;
+                    TestCountByName[tableKey] = BaseTestId;
                 }
             }
             else
@@ -165,11 +165,11 @@ namespace Dalderen
 
         // public routines
         //------------------------------------------------------------------------------------------
-        public void ParseStdf(string StdfFile) { UJDb67VQZf(new string[] { StdfFile }, false, false, false); ProcessLots(); }
+        public void ParseStdf(string StdfFile) { OpenFiles(new string[] { StdfFile }, false, false, false); ProcessLots(); }
         /// <summary>
         /// Both entry points prepare the same way and then hand off to the shared routine.
         /// </summary>
-        public void ParseStdfs(string[] StdfFileArray) { UJDb67VQZf(StdfFileArray, false, false, false); ProcessLots(); }
+        public void ParseStdfs(string[] StdfFileArray) { OpenFiles(StdfFileArray, false, false, false); ProcessLots(); }
         //------------------------------------------------------------------------------------------
         public void TearDown()
         {
@@ -186,9 +186,9 @@ namespace Dalderen
             if (TestInfoTables != null) { kgLNZux7G(); TestInfoTables = null; }
             if (TestCountTable != null) { x0EOZaDoe(); TestCountTable = null; }
             if (ResultDataTables != null) { dhG9J0nMf(); ResultDataTables = null; }
-            if (tmKL1alxyX != null) { tmKL1alxyX.Clear(); tmKL1alxyX = null; }
-            if (P1rL5173bW != null) { P1rL5173bW.Clear(); P1rL5173bW = null; }
-            if (CY6LFhRFkR != null) { CY6LFhRFkR.Clear(); CY6LFhRFkR = null; }
+            if (NameByCode != null) { NameByCode.Clear(); NameByCode = null; }
+            if (PatternMap != null) { PatternMap.Clear(); PatternMap = null; }
+            if (ExponentByIndex != null) { ExponentByIndex.Clear(); ExponentByIndex = null; }
             if (qN6LRAyMcE != null) { qN6LRAyMcE.Dispose(); qN6LRAyMcE = null; }
             gdERRlAsMI = "";
             GXbR7jMnvW = 0;
@@ -212,9 +212,9 @@ namespace Dalderen
             if (dDrJQxy8N4) { TestCountTable.Rows.Clear(); dDrJQxy8N4 = false; }
             if (ayaJeZugWO) { foreach (DataTable tbl in TestTables.Tables) { tbl.Rows.Clear(); } ayaJeZugWO = false; }
             if (I5ZJDRfabv) { foreach (DataTable tbl in ResultDataTables.Tables) { tbl.Rows.Clear(); } I5ZJDRfabv = false; }
-            if (tmKL1alxyX != null) { tmKL1alxyX.Clear(); }
-            // The condition tests tmKL1alxyX while clearing CY6LFhRFkR.
-            if (tmKL1alxyX != null) { CY6LFhRFkR.Clear(); }
+            if (NameByCode != null) { NameByCode.Clear(); }
+            // The condition tests NameByCode while clearing ExponentByIndex.
+            if (NameByCode != null) { ExponentByIndex.Clear(); }
             GC.Collect();
         }
 

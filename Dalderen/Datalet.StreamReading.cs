@@ -431,7 +431,7 @@ namespace Dalderen
             int readCount = stream.Read(buffer, 0, 2);
             // Reversing happens before BitConverter, which decodes in host order. With bytes 01 02
             // on a little-endian host, the result is 513 unreversed and 258 reversed.
-            if (T21JH9Afch)
+            if (reverseByteOrder)
                 Array.Reverse(buffer);
             // The position moves by the full width even on a short read, so byte counting stays
             // tied to the record layout. A partial read decodes with the missing bytes left as
@@ -447,7 +447,7 @@ namespace Dalderen
         {
             byte[] buffer = new byte[4];
             int readCount = stream.Read(buffer, 0, 4);
-            if (T21JH9Afch)
+            if (reverseByteOrder)
                 Array.Reverse(buffer);
             position = position + 4;
             if (readCount == 0)
@@ -471,7 +471,7 @@ namespace Dalderen
         {
             byte[] buffer = new byte[2];
             int readCount = stream.Read(buffer, 0, 2);
-            if (T21JH9Afch)
+            if (reverseByteOrder)
                 Array.Reverse(buffer);
             position = position + 2;
             if (readCount == 0)
@@ -484,7 +484,7 @@ namespace Dalderen
         {
             byte[] buffer = new byte[4];
             int readCount = stream.Read(buffer, 0, 4);
-            if (T21JH9Afch)
+            if (reverseByteOrder)
                 Array.Reverse(buffer);
             position = position + 4;
             if (readCount == 0)
@@ -497,7 +497,7 @@ namespace Dalderen
         {
             byte[] buffer = new byte[4];
             int readCount = stream.Read(buffer, 0, 4);
-            if (T21JH9Afch)
+            if (reverseByteOrder)
                 Array.Reverse(buffer);
             position = position + 4;
             // An empty read yields -1 here, while the integer readers yield 0.
@@ -511,7 +511,7 @@ namespace Dalderen
         {
             byte[] buffer = new byte[8];
             int readCount = stream.Read(buffer, 0, 8);
-            if (T21JH9Afch)
+            if (reverseByteOrder)
                 Array.Reverse(buffer);
             position = position + 8;
             if (readCount == 0)
@@ -659,7 +659,7 @@ namespace Dalderen
             byte[] buffer = new byte[2];
             int readCount = 1;
             readCount = stream.Read(buffer, 0, 2);
-            if (T21JH9Afch)
+            if (reverseByteOrder)
                 Array.Reverse(buffer);
             // At end of stream readCount is forced to 1 so the branch still runs. A zero result
             // then comes from the one-byte reads below.
@@ -670,10 +670,10 @@ namespace Dalderen
                 UeiJkipqGt = BitConverter.ToUInt16(buffer, 0);
                 if (UeiJkipqGt < 0)
                 {
-                    if (T21JH9Afch)
+                    if (reverseByteOrder)
                     {
                         stream.Seek(0, SeekOrigin.Begin);
-                        T21JH9Afch = !T21JH9Afch;
+                        reverseByteOrder = !reverseByteOrder;
                         return ReadRecordHeader(stream);
                     }
                     else
@@ -701,11 +701,11 @@ namespace Dalderen
             byte cpuType;
             cpuType = ReadByte(stream, ref u0DJAMyqcS);
             // A value of 2 means no reversal and 1 means reversal. Any other value leaves
-            // T21JH9Afch as it was.
+            // reverseByteOrder as it was.
             if (cpuType == 2)
-                T21JH9Afch = false;
+                reverseByteOrder = false;
             else if (cpuType == 1)
-                T21JH9Afch = true;
+                reverseByteOrder = true;
             // The second byte is read so that u0DJAMyqcS counts both bytes consumed.
             byte version;
             version = ReadByte(stream, ref u0DJAMyqcS);

@@ -12,7 +12,7 @@ namespace Dalderen
         // Group item
         private void ReadGroupItem(FileStream stream)
         {
-            uint itemIndex = Vk2LIpHgku;
+            uint itemIndex = BaseTestId;
 
             // Retrieve group number and use name
             u0DJAMyqcS = 0;
@@ -123,9 +123,9 @@ namespace Dalderen
                 // Parameter configuration
                 if (u0DJAMyqcS < UeiJkipqGt)
                 {
-                    // This lookup result is not used further; kGrRTl0rOh[groupKey] is overwritten
+                    // This lookup result is not used further; ItemCodes[groupKey] is overwritten
                     // below whenever paramCount is above zero.
-                    bool isKnownGroup = kGrRTl0rOh.ContainsKey(groupKey);
+                    bool isKnownGroup = ItemCodes.ContainsKey(groupKey);
                     configFlags = yyNGGxEIg(stream, ref u0DJAMyqcS);
                     exponent = CE74jMiVH(stream, ref u0DJAMyqcS);
                     calMinDisplay = CE74jMiVH(stream, ref u0DJAMyqcS);
@@ -164,16 +164,16 @@ namespace Dalderen
                     if (paramCount > 0)
                     {
                         // The lists are replaced, not appended to, so the last configuration read
-                        // for a group key wins. fDSRX4iZCl gets a name only for indices found in
-                        // tmKL1alxyX, so it can be shorter than paramCount.
-                        kGrRTl0rOh[groupKey] = new List<ushort>();
-                        fDSRX4iZCl[groupKey] = new List<string>();
+                        // for a group key wins. ItemNames gets a name only for indices found in
+                        // NameByCode, so it can be shorter than paramCount.
+                        ItemCodes[groupKey] = new List<ushort>();
+                        ItemNames[groupKey] = new List<string>();
                         for (int i = 0; i < paramCount; i++)
                         {
-                            kGrRTl0rOh[groupKey].Add(fieldIndices[i]);
-                            if (tmKL1alxyX.ContainsKey(fieldIndices[i]))
+                            ItemCodes[groupKey].Add(fieldIndices[i]);
+                            if (NameByCode.ContainsKey(fieldIndices[i]))
                             {
-                                fDSRX4iZCl[groupKey].Add(P1rL5173bW[fieldIndices[i]].ToString());
+                                ItemNames[groupKey].Add(PatternMap[fieldIndices[i]].ToString());
                             }
                         }
                         configRead = true;
@@ -204,37 +204,37 @@ namespace Dalderen
                 }
 
                 // Write values to report table, only if read completed now or previously
-                if (configRead && fDSRX4iZCl.ContainsKey(groupKey))
+                if (configRead && ItemNames.ContainsKey(groupKey))
                 {
-                    // Runs when configuration was read in this record and fDSRX4iZCl holds
+                    // Runs when configuration was read in this record and ItemNames holds
                     // groupKey, which the lookup below needs.
                     for (int i = 0; i < valueCount; i++)
                     {
                         // Build parameter key
                         string paramKey = groupNo.ToString() + "_" + groupName + "_";
                         // The parameter key appends the i-th field name. This assumes
-                        // fDSRX4iZCl[groupKey] has at least valueCount entries whenever it is not
+                        // ItemNames[groupKey] has at least valueCount entries whenever it is not
                         // empty.
-                        if (fDSRX4iZCl[groupKey].Count > 0) paramKey += fDSRX4iZCl[groupKey][i];
+                        if (ItemNames[groupKey].Count > 0) paramKey += ItemNames[groupKey][i];
 
                         // Add parameters
-                        int paramId = A0IL8xeZbZ.Rows.Count;
-                        if (tXSLyrfi1X.ContainsKey(paramKey))
+                        int paramId = CurrentTestInfoTable.Rows.Count;
+                        if (ChannelMap.ContainsKey(paramKey))
                         {
-                            paramId = (int)tXSLyrfi1X[paramKey];
+                            paramId = (int)ChannelMap[paramKey];
                         }
                         else
                         {
-                            tXSLyrfi1X.Add(paramKey, paramId);
-                            if (!CY6LFhRFkR.ContainsKey(paramId))
+                            ChannelMap.Add(paramKey, paramId);
+                            if (!ExponentByIndex.ContainsKey(paramId))
                             {
-                                CY6LFhRFkR.Add(paramId, exponent);
+                                ExponentByIndex.Add(paramId, exponent);
                             }
                             else
                             {
                                 // An exponent already stored for this id takes precedence over the
                                 // one just read, so scaling stays consistent across records.
-                                exponent = (sbyte)CY6LFhRFkR[paramId];
+                                exponent = (sbyte)ExponentByIndex[paramId];
                             }
                             object scaledMin = calMinStored;
                             object scaledMax = calMaxStored;
@@ -249,10 +249,10 @@ namespace Dalderen
                             }
 
                             string displayGroupName = groupName;
-                            if (fDSRX4iZCl[groupKey].Count > 0) displayGroupName = displayGroupName + "_" + fDSRX4iZCl[groupKey][i];
+                            if (ItemNames[groupKey].Count > 0) displayGroupName = displayGroupName + "_" + ItemNames[groupKey][i];
 
                             // Create row in table (excluding result fields)
-                            A0IL8xeZbZ.Rows.Add(new object[] {
+                            CurrentTestInfoTable.Rows.Add(new object[] {
                                 paramId, // parameterId
                                 groupNo, // groupId
                                 displayGroupName, // groupName
@@ -279,7 +279,7 @@ namespace Dalderen
                     }
                 }
 
-                if (!isReserved && fDSRX4iZCl.ContainsKey(groupKey))
+                if (!isReserved && ItemNames.ContainsKey(groupKey))
                 {
                     // (if parameterId exists)
                     if (valueCount > 0)
@@ -291,17 +291,17 @@ namespace Dalderen
                             exponent = 0;
                             // Set new parameter to calculation result
                             string paramKey = groupNo.ToString() + "_" + groupName + "_";
-                            if (fDSRX4iZCl[groupKey].Count > 0) paramKey += fDSRX4iZCl[groupKey][i];
-                            if (tXSLyrfi1X.ContainsKey(paramKey))
+                            if (ItemNames[groupKey].Count > 0) paramKey += ItemNames[groupKey][i];
+                            if (ChannelMap.ContainsKey(paramKey))
                             {
-                                int paramId = (int)tXSLyrfi1X[paramKey];
-                                if (CY6LFhRFkR.ContainsKey(paramId)) exponent = (sbyte)CY6LFhRFkR[paramId];
-                                // Slots are addressed at offset smyJmMBSyP plus the parameter id,
+                                int paramId = (int)ChannelMap[paramKey];
+                                if (ExponentByIndex.ContainsKey(paramId)) exponent = (sbyte)ExponentByIndex[paramId];
+                                // Slots are addressed at offset ColumnOffset plus the parameter id,
                                 // matching the order in which the columns were added above.
-                                if (values[i] == DBNull.Value) { fU9LrBEvfL[deviceNo][smyJmMBSyP + paramId] = DBNull.Value; continue; }
+                                if (values[i] == DBNull.Value) { fU9LrBEvfL[deviceNo][ColumnOffset + paramId] = DBNull.Value; continue; }
                                 // The stored value is the raw float times 10^exponent. For
                                 // example, 1234 with exponent -2 gives 12.34.
-                                fU9LrBEvfL[deviceNo][smyJmMBSyP + paramId] = (float)values[i] * Math.Pow(10, exponent);
+                                fU9LrBEvfL[deviceNo][ColumnOffset + paramId] = (float)values[i] * Math.Pow(10, exponent);
                             }
                         }
                     }
@@ -335,13 +335,13 @@ namespace Dalderen
             }
             // The first name seen for a test number is kept; later records with the same number
             // reuse it, so the rows' groupName stays stable.
-            if (!dIGRN1st0A.ContainsKey(testNo))
+            if (!BinLimitMap.ContainsKey(testNo))
             {
-                dIGRN1st0A.Add(testNo, groupName);
+                BinLimitMap.Add(testNo, groupName);
             }
             else
             {
-                groupName = dIGRN1st0A[testNo].ToString();
+                groupName = BinLimitMap[testNo].ToString();
             }
 
             // Count result in report table
@@ -349,10 +349,10 @@ namespace Dalderen
             // Each test gets one row per device serial and one aggregate row keyed
             // "<testNo>_parent". Both count every record.
             string parentKey = testNo.ToString() + "_parent";
-            if (!uQsRPRJx5B.ContainsKey(deviceKey))
+            if (!RowIndexByKey.ContainsKey(deviceKey))
             {
                 // Add row to new internal table
-                uQsRPRJx5B.Add(deviceKey, TestCountTable_ForRepair.Rows.Count);
+                RowIndexByKey.Add(deviceKey, TestCountTable_ForRepair.Rows.Count);
                 DataRow newRow = TestCountTable_ForRepair.NewRow();
                 newRow["rowKey"] = TestCountTable_ForRepair.Rows.Count;
                 newRow["isParent"] = 0;
@@ -368,11 +368,11 @@ namespace Dalderen
                 newRow["signature"] = "";
                 TestCountTable_ForRepair.Rows.Add(newRow);
             }
-            DataRow row = TestCountTable_ForRepair.Rows[(int)uQsRPRJx5B[deviceKey]];
-            if (!uQsRPRJx5B.ContainsKey(parentKey))
+            DataRow row = TestCountTable_ForRepair.Rows[(int)RowIndexByKey[deviceKey]];
+            if (!RowIndexByKey.ContainsKey(parentKey))
             {
                 // Add row to new internal table
-                uQsRPRJx5B.Add(parentKey, TestCountTable_ForRepair.Rows.Count);
+                RowIndexByKey.Add(parentKey, TestCountTable_ForRepair.Rows.Count);
                 DataRow newParentRow = TestCountTable_ForRepair.NewRow();
                 newParentRow["rowKey"] = TestCountTable_ForRepair.Rows.Count;
                 newParentRow["isParent"] = 0;
@@ -389,7 +389,7 @@ namespace Dalderen
                 newParentRow["signature"] = "";
                 TestCountTable_ForRepair.Rows.Add(newParentRow);
             }
-            DataRow parentRow = TestCountTable_ForRepair.Rows[(int)uQsRPRJx5B[parentKey]];
+            DataRow parentRow = TestCountTable_ForRepair.Rows[(int)RowIndexByKey[parentKey]];
             // The counters are unboxed as uint, so the column type must be uint for these casts to
             // succeed.
             row["resultRunStarted"] = (uint)row["resultRunStarted"] + 1;
@@ -468,22 +468,22 @@ namespace Dalderen
                 }
                 // As with tests, the first signature seen for a repetition number is reused for
                 // all later records with that number.
-                if (!dIGRN1st0A.ContainsKey(repetitionNo))
+                if (!BinLimitMap.ContainsKey(repetitionNo))
                 {
-                    dIGRN1st0A.Add(repetitionNo, signature);
+                    BinLimitMap.Add(repetitionNo, signature);
                 }
                 else
                 {
-                    signature = dIGRN1st0A[repetitionNo].ToString();
+                    signature = BinLimitMap[repetitionNo].ToString();
                 }
 
                 // Count result in report table
                 string deviceKey = repetitionNo.ToString() + "_" + deviceSerial.ToString();
                 string parentKey = repetitionNo.ToString() + "_parent";
-                if (!uQsRPRJx5B.ContainsKey(deviceKey))
+                if (!RowIndexByKey.ContainsKey(deviceKey))
                 {
                     // Add row to new internal table
-                    uQsRPRJx5B.Add(deviceKey, TestCountTable_ForRepair.Rows.Count);
+                    RowIndexByKey.Add(deviceKey, TestCountTable_ForRepair.Rows.Count);
                     DataRow newRow = TestCountTable_ForRepair.NewRow();
                     newRow["rowKey"] = TestCountTable_ForRepair.Rows.Count;
                     newRow["isParent"] = 0;
@@ -501,11 +501,11 @@ namespace Dalderen
                     newRow["signature"] = "";
                     TestCountTable_ForRepair.Rows.Add(newRow);
                 }
-                DataRow row = TestCountTable_ForRepair.Rows[(int)uQsRPRJx5B[deviceKey]];
-                if (!uQsRPRJx5B.ContainsKey(parentKey))
+                DataRow row = TestCountTable_ForRepair.Rows[(int)RowIndexByKey[deviceKey]];
+                if (!RowIndexByKey.ContainsKey(parentKey))
                 {
                     // Add row to new internal table
-                    uQsRPRJx5B.Add(parentKey, TestCountTable_ForRepair.Rows.Count);
+                    RowIndexByKey.Add(parentKey, TestCountTable_ForRepair.Rows.Count);
                     DataRow newParentRow = TestCountTable_ForRepair.NewRow();
                     newParentRow["rowKey"] = TestCountTable_ForRepair.Rows.Count;
                     newParentRow["isParent"] = 0;
@@ -523,7 +523,7 @@ namespace Dalderen
                     newParentRow["signature"] = signature;
                     TestCountTable_ForRepair.Rows.Add(newParentRow);
                 }
-                DataRow parentRow = TestCountTable_ForRepair.Rows[(int)uQsRPRJx5B[parentKey]];
+                DataRow parentRow = TestCountTable_ForRepair.Rows[(int)RowIndexByKey[parentKey]];
                 row["resultRunStarted"] = (uint)row["resultRunStarted"] + 1;
                 parentRow["resultRunStarted"] = (uint)parentRow["resultRunStarted"] + 1;
                 if ((exitFlags & 0x80) != 0)

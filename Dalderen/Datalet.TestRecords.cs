@@ -14,7 +14,7 @@ public partial class Datalet {
     {
         // Starts as the instance default and is replaced by the per-site entry in LKgL9LA1Fl when
         // the site has one.
-        uint headValue = this.Vk2LIpHgku;
+        uint headValue = this.BaseTestId;
         // The byte counter is reset per record, so every read below is measured from the record
         // start and compared with UeiJkipqGt.
         u0DJAMyqcS = 0;
@@ -89,14 +89,14 @@ public partial class Datalet {
 
         // A new test takes the current row count as its index, so the index always equals the
         // row's position and Rows[testIndex] below relies on that.
-        int testIndex = A0IL8xeZbZ.Rows.Count;
-        if (tXSLyrfi1X.ContainsKey(testKey)) 
+        int testIndex = CurrentTestInfoTable.Rows.Count;
+        if (ChannelMap.ContainsKey(testKey)) 
 {
-            testIndex = (int)tXSLyrfi1X[testKey];
+            testIndex = (int)ChannelMap[testKey];
         }
         else 
 {
-            A0IL8xeZbZ.Rows.Add(
+            CurrentTestInfoTable.Rows.Add(
                 testIndex, 
                 testNumber, 
                 testName, 
@@ -112,7 +112,7 @@ public partial class Datalet {
                 fU9LrBEvfL[site].Add(DBNull.Value);
             }
 
-            tXSLyrfi1X.Add(testKey, testIndex);
+            ChannelMap.Add(testKey, testIndex);
         }
 
         // The limit and format block is optional. It is read only while the counter is still below
@@ -141,8 +141,8 @@ public partial class Datalet {
 
             // Only the first set of return indexes is kept for a test index. Later records that
             // leave out this block reuse it through the else branch.
-            if(!rmxRYByhZ7.ContainsKey(testIndex))
-                rmxRYByhZ7.Add(testIndex, returnIndexes);
+            if(!ParamMap.ContainsKey(testIndex))
+                ParamMap.Add(testIndex, returnIndexes);
 
             string units = NpbDAQvtO(d, ref u0DJAMyqcS);
             string unitsIn = NpbDAQvtO(d, ref u0DJAMyqcS);
@@ -152,10 +152,10 @@ public partial class Datalet {
 
             // The first scale seen for a test index is kept and later records reuse it, so all
             // values of one test share a scale.
-            if(!CY6LFhRFkR.ContainsKey(testIndex)) {
-                CY6LFhRFkR.Add(testIndex, resScale);
+            if(!ExponentByIndex.ContainsKey(testIndex)) {
+                ExponentByIndex.Add(testIndex, resScale);
             } else {
-                resScale = (sbyte)CY6LFhRFkR[testIndex];
+                resScale = (sbyte)ExponentByIndex[testIndex];
             }
 
 
@@ -185,22 +185,22 @@ public partial class Datalet {
 
             // These columns are written on every record that carries the optional block, so the
             // last such record wins.
-            A0IL8xeZbZ.Rows[testIndex]["CODI"] = resScale;
+            CurrentTestInfoTable.Rows[testIndex]["CODI"] = resScale;
 
 
-            A0IL8xeZbZ.Rows[testIndex]["MIN"] = loScale;
-            A0IL8xeZbZ.Rows[testIndex]["MAX"] = hiScale;
-            A0IL8xeZbZ.Rows[testIndex]["MINC"] = loLimit;
-            A0IL8xeZbZ.Rows[testIndex]["MAXC"] = hiLimit;
-            A0IL8xeZbZ.Rows[testIndex]["UNITS"] = units;
+            CurrentTestInfoTable.Rows[testIndex]["MIN"] = loScale;
+            CurrentTestInfoTable.Rows[testIndex]["MAX"] = hiScale;
+            CurrentTestInfoTable.Rows[testIndex]["MINC"] = loLimit;
+            CurrentTestInfoTable.Rows[testIndex]["MAXC"] = hiLimit;
+            CurrentTestInfoTable.Rows[testIndex]["UNITS"] = units;
 
 
 
         }
         else 
 {
-            if(rmxRYByhZ7.ContainsKey(testIndex)) {
-                returnIndexes = (ushort[])rmxRYByhZ7[testIndex];
+            if(ParamMap.ContainsKey(testIndex)) {
+                returnIndexes = (ushort[])ParamMap[testIndex];
             }
         }
 
@@ -210,8 +210,8 @@ public partial class Datalet {
 {
                 // Values use the stored scale of the test, not the scale in this record.
                 sbyte resScale = 0;
-                if(CY6LFhRFkR.ContainsKey(testIndex))
-                    resScale = (sbyte)CY6LFhRFkR[testIndex];
+                if(ExponentByIndex.ContainsKey(testIndex))
+                    resScale = (sbyte)ExponentByIndex[testIndex];
 
                 double sum = 0;
                 for(int i = 0; i < resultCount; i++) 
@@ -221,8 +221,8 @@ public partial class Datalet {
                     sum += System.Convert.ToSingle(results[i]) * Math.Pow(10, resScale);
                 }
 
-                // smyJmMBSyP offsets the test index into the site's list.
-                fU9LrBEvfL[siteNumber][smyJmMBSyP + testIndex] = sum / resultCount;
+                // ColumnOffset offsets the test index into the site's list.
+                fU9LrBEvfL[siteNumber][ColumnOffset + testIndex] = sum / resultCount;
             }
         }
 
@@ -236,9 +236,9 @@ public partial class Datalet {
     /// Pass/fail record. 1 is stored for a site when bit 0x80 of the test flags is set, otherwise
     /// 0.
     /// </summary>
-    private void Q01b37T4l3(System.IO.FileStream d) 
+    private void ReadDigitalBlock(System.IO.FileStream d) 
 {
-        uint headValue = this.Vk2LIpHgku;
+        uint headValue = this.BaseTestId;
         u0DJAMyqcS = 0;
 
         uint testNumber = j896L9leo(d, ref u0DJAMyqcS);
@@ -321,16 +321,16 @@ public partial class Datalet {
 
             string testKey = testNumber.ToString() + "_" + testName;
 
-            int testIndex = A0IL8xeZbZ.Rows.Count;
-            if (tXSLyrfi1X.ContainsKey(testKey)) 
+            int testIndex = CurrentTestInfoTable.Rows.Count;
+            if (ChannelMap.ContainsKey(testKey)) 
 {
-                testIndex = (int)tXSLyrfi1X[testKey];
+                testIndex = (int)ChannelMap[testKey];
             }
             else 
 {
-                testIndex = A0IL8xeZbZ.Rows.Count;
+                testIndex = CurrentTestInfoTable.Rows.Count;
                 // 'F' marks a pass/fail row. It carries no scale, limits or units.
-                A0IL8xeZbZ.Rows.Add(
+                CurrentTestInfoTable.Rows.Add(
                     testIndex, 
                     testNumber, 
                     testName, 
@@ -345,12 +345,12 @@ public partial class Datalet {
                     fU9LrBEvfL[site].Add(DBNull.Value);
                 }
 
-                tXSLyrfi1X.Add(testKey, testIndex);
+                ChannelMap.Add(testKey, testIndex);
             }
 
             // Stores the pass/fail value only for an index that has a row.
-            if(testIndex < A0IL8xeZbZ.Rows.Count) {
-                fU9LrBEvfL[siteNumber][smyJmMBSyP + testIndex] = failValue;
+            if(testIndex < CurrentTestInfoTable.Rows.Count) {
+                fU9LrBEvfL[siteNumber][ColumnOffset + testIndex] = failValue;
             }
 
         }
@@ -366,9 +366,9 @@ public partial class Datalet {
     /// Single-result record. Its key is the test number alone, unlike the number_name key used by
     /// the other readers.
     /// </summary>
-    private void qCgbzjvU6G(System.IO.FileStream d) 
+    private void ReadPointRecord(System.IO.FileStream d) 
     {
-        uint headValue = this.Vk2LIpHgku;
+        uint headValue = this.BaseTestId;
         u0DJAMyqcS = 0;
 
         uint testNumber = j896L9leo(d, ref u0DJAMyqcS);
@@ -404,65 +404,65 @@ public partial class Datalet {
 
         string testKey = testNumber.ToString();
         
-        int testIndex = A0IL8xeZbZ.Rows.Count;
-        if (tXSLyrfi1X.ContainsKey(testKey)) 
+        int testIndex = CurrentTestInfoTable.Rows.Count;
+        if (ChannelMap.ContainsKey(testKey)) 
 {
-            testIndex = (int)tXSLyrfi1X[testKey];
+            testIndex = (int)ChannelMap[testKey];
         }
 
         // These limits are held in instance fields and reused for the row built below.
         if (u0DJAMyqcS < UeiJkipqGt) {
             byte optFlags = yyNGGxEIg(d, ref u0DJAMyqcS);
-            gqIRK09Fee = CE74jMiVH(d, ref u0DJAMyqcS);
-            tJhR2aCELl = CE74jMiVH(d, ref u0DJAMyqcS);
-            O9lRWRDcvH = CE74jMiVH(d, ref u0DJAMyqcS);
-            dyCRfceOF3 = vQFiy0g7y(d, ref u0DJAMyqcS);
-            NYIRlqhMCK = vQFiy0g7y(d, ref u0DJAMyqcS);
+            CurrentScale = CE74jMiVH(d, ref u0DJAMyqcS);
+            DefaultLotValue = CE74jMiVH(d, ref u0DJAMyqcS);
+            DefaultWaferValue = CE74jMiVH(d, ref u0DJAMyqcS);
+            DefaultSiteValue = vQFiy0g7y(d, ref u0DJAMyqcS);
+            DefaultPartValue = vQFiy0g7y(d, ref u0DJAMyqcS);
 
             if ((optFlags & 0x40) == 0x40) 
 {
-                tJhR2aCELl = DBNull.Value;
-                dyCRfceOF3 = DBNull.Value;
+                DefaultLotValue = DBNull.Value;
+                DefaultSiteValue = DBNull.Value;
             }
             if ((optFlags & 0x80) == 0x80) 
 {
-                O9lRWRDcvH = DBNull.Value;
-                NYIRlqhMCK = DBNull.Value;
+                DefaultWaferValue = DBNull.Value;
+                DefaultPartValue = DBNull.Value;
             }
 
-            fDbRVRQ8wt = NpbDAQvtO(d, ref u0DJAMyqcS);
+            Unit = NpbDAQvtO(d, ref u0DJAMyqcS);
 
             // As in the other readers, the first scale for a test index is kept and later ones
             // reuse it.
-            if(!CY6LFhRFkR.ContainsKey(testIndex)) {
-                CY6LFhRFkR.Add(testIndex, gqIRK09Fee);
+            if(!ExponentByIndex.ContainsKey(testIndex)) {
+                ExponentByIndex.Add(testIndex, CurrentScale);
             } else {
-                gqIRK09Fee = (sbyte)CY6LFhRFkR[testIndex];
+                CurrentScale = (sbyte)ExponentByIndex[testIndex];
             }
 
 
-            if(gqIRK09Fee != 0) {
-                fDbRVRQ8wt = HsZ1Nfb1C(fDbRVRQ8wt, gqIRK09Fee);
-                if(dyCRfceOF3 != DBNull.Value) dyCRfceOF3 = 
-                    Convert.ToDouble(dyCRfceOF3) * Math.Pow(10, gqIRK09Fee);
-                if(NYIRlqhMCK != DBNull.Value) NYIRlqhMCK = 
-                    Convert.ToDouble(NYIRlqhMCK) * Math.Pow(10, gqIRK09Fee);
+            if(CurrentScale != 0) {
+                Unit = HsZ1Nfb1C(Unit, CurrentScale);
+                if(DefaultSiteValue != DBNull.Value) DefaultSiteValue = 
+                    Convert.ToDouble(DefaultSiteValue) * Math.Pow(10, CurrentScale);
+                if(DefaultPartValue != DBNull.Value) DefaultPartValue = 
+                    Convert.ToDouble(DefaultPartValue) * Math.Pow(10, CurrentScale);
             }
 
 
             // A new row is created only when this optional block is present. A record without it
             // and with an unknown key stores nothing, because testIndex equals the row count.
-            if (!tXSLyrfi1X.Contains(testKey)) 
+            if (!ChannelMap.Contains(testKey)) 
 {
-                testIndex = A0IL8xeZbZ.Rows.Count;
-                A0IL8xeZbZ.Rows.Add(
+                testIndex = CurrentTestInfoTable.Rows.Count;
+                CurrentTestInfoTable.Rows.Add(
                     testIndex, 
                     testNumber, 
                     testName, 
                     "", 
                     'P', 
-                    gqIRK09Fee, tJhR2aCELl, O9lRWRDcvH, dyCRfceOF3, NYIRlqhMCK, 
-                    fDbRVRQ8wt, 
+                    CurrentScale, DefaultLotValue, DefaultWaferValue, DefaultSiteValue, DefaultPartValue, 
+                    Unit, 
                     null, null);
                 I4PL0ELgKA.Columns.Add("RID" + testIndex.ToString(), typeof(float));
 
@@ -470,18 +470,18 @@ public partial class Datalet {
 {
                     fU9LrBEvfL[site].Add(DBNull.Value);
                 }
-                tXSLyrfi1X.Add(testKey, testIndex);
+                ChannelMap.Add(testKey, testIndex);
             }
         }
 
         // Only indexes that have a row receive a value.
-        if(testIndex < A0IL8xeZbZ.Rows.Count) {
-            gqIRK09Fee = 0;
-            if(CY6LFhRFkR.ContainsKey(testIndex)) gqIRK09Fee = (sbyte)CY6LFhRFkR[testIndex];
+        if(testIndex < CurrentTestInfoTable.Rows.Count) {
+            CurrentScale = 0;
+            if(ExponentByIndex.ContainsKey(testIndex)) CurrentScale = (sbyte)ExponentByIndex[testIndex];
             if(value != DBNull.Value) {
                 // For example, 0.5 with scale -3 stores 0.0005.
-                value = Convert.ToDouble(value) * Math.Pow(10, gqIRK09Fee);
-                fU9LrBEvfL[siteNumber][smyJmMBSyP + testIndex] = value;
+                value = Convert.ToDouble(value) * Math.Pow(10, CurrentScale);
+                fU9LrBEvfL[siteNumber][ColumnOffset + testIndex] = value;
             }
         }
 
@@ -496,7 +496,7 @@ public partial class Datalet {
     /// Functional-test record. A key that is already known skips every optional field and only
     /// stores the pass/fail value.
     /// </summary>
-    private void aBHJuqHIRU(System.IO.FileStream d) 
+    private void ReadFlagRecord(System.IO.FileStream d) 
     {
         u0DJAMyqcS = 0;
 
@@ -513,9 +513,9 @@ public partial class Datalet {
         bool known = false;
 
         string testKey = testNumber.ToString();
-        int testIndex = A0IL8xeZbZ.Rows.Count;
+        int testIndex = CurrentTestInfoTable.Rows.Count;
         // The key is the test number alone, the same form the single-result reader uses.
-        if (tXSLyrfi1X.ContainsKey(testKey)) {testIndex = (int)tXSLyrfi1X[testKey]; known = true;}
+        if (ChannelMap.ContainsKey(testKey)) {testIndex = (int)ChannelMap[testKey]; known = true;}
 
 
         if (!known) {
@@ -589,8 +589,8 @@ public partial class Datalet {
                 
                 // The row is added only after the name has been read, so a record that ends early
                 // adds no row and stores nothing.
-                testIndex = A0IL8xeZbZ.Rows.Count;
-                A0IL8xeZbZ.Rows.Add(
+                testIndex = CurrentTestInfoTable.Rows.Count;
+                CurrentTestInfoTable.Rows.Add(
                     testIndex, testNumber, 
                     testName.Trim().Replace("\0", ""),
                     "", 'F', 
@@ -604,7 +604,7 @@ public partial class Datalet {
                     fU9LrBEvfL[site].Add(DBNull.Value);
                 }
 
-                tXSLyrfi1X.Add(testKey, testIndex);
+                ChannelMap.Add(testKey, testIndex);
             }
 
             // These trailing strings are read only to advance the stream, each one only while
@@ -626,8 +626,8 @@ public partial class Datalet {
             }
         }
 
-        if(testIndex < A0IL8xeZbZ.Rows.Count) {
-            fU9LrBEvfL[siteNumber][smyJmMBSyP + testIndex] = failValue;
+        if(testIndex < CurrentTestInfoTable.Rows.Count) {
+            fU9LrBEvfL[siteNumber][ColumnOffset + testIndex] = failValue;
         }
 
         roKFXNN4W(u0DJAMyqcS);
@@ -640,9 +640,9 @@ public partial class Datalet {
     /// Multi-result record. One row is created per returned pin, and each result is stored in its
     /// pin's column.
     /// </summary>
-    private void k4xJw8I9Xi(System.IO.FileStream d) 
+    private void ReadLimitsRecord(System.IO.FileStream d) 
     {
-        uint headValue = this.Vk2LIpHgku;
+        uint headValue = this.BaseTestId;
         u0DJAMyqcS = 0;
 
         uint testNumber = j896L9leo(d, ref u0DJAMyqcS);
@@ -720,9 +720,9 @@ public partial class Datalet {
         object loSpec = null;
         object hiSpec = null;
 
-        // Limits are parsed only the first time a number_name key appears in kGrRTl0rOh.
+        // Limits are parsed only the first time a number_name key appears in ItemCodes.
         if (u0DJAMyqcS < UeiJkipqGt) {
-            bool knownTest = kGrRTl0rOh.ContainsKey(testKey);
+            bool knownTest = ItemCodes.ContainsKey(testKey);
             if (!knownTest) {
                 optFlags = yyNGGxEIg(d, ref u0DJAMyqcS);
                 resScale = CE74jMiVH(d, ref u0DJAMyqcS);
@@ -752,25 +752,25 @@ public partial class Datalet {
                 }
             }
 
-            // kGrRTl0rOh holds the return indexes for each key, and fDSRX4iZCl holds the matching
-            // labels found in tmKL1alxyX.
-            if(!kGrRTl0rOh.ContainsKey(testKey)) {
-                kGrRTl0rOh[testKey] = new List<ushort>();
-                fDSRX4iZCl[testKey] = new List<string>();
+            // ItemCodes holds the return indexes for each key, and ItemNames holds the matching
+            // labels found in NameByCode.
+            if(!ItemCodes.ContainsKey(testKey)) {
+                ItemCodes[testKey] = new List<ushort>();
+                ItemNames[testKey] = new List<string>();
             }
 
             // The lists are replaced only when a record brings more return indexes than stored, so
             // the largest set is kept and new pin rows can be added.
-            if (kGrRTl0rOh[testKey].Count < returnCount) {
-                kGrRTl0rOh[testKey].Clear();
-                fDSRX4iZCl[testKey].Clear();
+            if (ItemCodes[testKey].Count < returnCount) {
+                ItemCodes[testKey].Clear();
+                ItemNames[testKey].Clear();
                 for (int i = 0; i < returnCount; i++) {
-                    kGrRTl0rOh[testKey].Add(returnIndexes[i]);
+                    ItemCodes[testKey].Add(returnIndexes[i]);
                     
-                    // An index with no entry in tmKL1alxyX adds no label, so the label list can be
+                    // An index with no entry in NameByCode adds no label, so the label list can be
                     // shorter than the index list.
-                    if(tmKL1alxyX.ContainsKey(returnIndexes[i])) {
-                        fDSRX4iZCl[testKey].Add(tmKL1alxyX[returnIndexes[i]].ToString());
+                    if(NameByCode.ContainsKey(returnIndexes[i])) {
+                        ItemNames[testKey].Add(NameByCode[returnIndexes[i]].ToString());
                     }
                 }
                 addColumns = true;
@@ -801,26 +801,26 @@ public partial class Datalet {
                     // The pin key is number_name_label. With no labels it ends in "_", and all
                     // results share one row.
                     string pinKey = testNumber.ToString() + "_" + testName + "_";
-                    if (fDSRX4iZCl[testKey].Count > i) 
+                    if (ItemNames[testKey].Count > i) 
                 {
-                    pinKey += fDSRX4iZCl[testKey][i];
+                    pinKey += ItemNames[testKey][i];
                     }
 
-                    int pinIndex = A0IL8xeZbZ.Rows.Count;
-                    if (tXSLyrfi1X.ContainsKey(pinKey)) 
+                    int pinIndex = CurrentTestInfoTable.Rows.Count;
+                    if (ChannelMap.ContainsKey(pinKey)) 
 {
-                        pinIndex = (int)tXSLyrfi1X[pinKey];
+                        pinIndex = (int)ChannelMap[pinKey];
                     }
                     else 
 {
-                        tXSLyrfi1X.Add(pinKey, pinIndex);
+                        ChannelMap.Add(pinKey, pinIndex);
 
                         // Each pin row takes the first scale seen for its index. This assignment
                         // also changes resScale for the remaining pins of the loop.
-                        if(!CY6LFhRFkR.ContainsKey(pinIndex)) {
-                            CY6LFhRFkR.Add(pinIndex, resScale);
+                        if(!ExponentByIndex.ContainsKey(pinIndex)) {
+                            ExponentByIndex.Add(pinIndex, resScale);
                         } else {
-                            resScale = (sbyte)CY6LFhRFkR[pinIndex];
+                            resScale = (sbyte)ExponentByIndex[pinIndex];
                         }
                         object scaledLo = loLimit;
                         object scaledHi = hiLimit;
@@ -836,13 +836,13 @@ public partial class Datalet {
                         }
 
                         string rowName = testName;
-                        if (fDSRX4iZCl[testKey].Count > i) 
+                        if (ItemNames[testKey].Count > i) 
 {
                             rowName += "_" + 
-                            fDSRX4iZCl[testKey][i];
+                            ItemNames[testKey][i];
                         }
 
-                        A0IL8xeZbZ.Rows.Add(
+                        CurrentTestInfoTable.Rows.Add(
                             pinIndex, testNumber, rowName, 
                             "", 
                             'M', 
@@ -861,30 +861,30 @@ public partial class Datalet {
             if (!skipValues) {
                 // Values are stored only for keys whose pin rows were set up by this or an earlier
                 // record.
-                if (fDSRX4iZCl.ContainsKey(testKey)) {
+                if (ItemNames.ContainsKey(testKey)) {
                     if (resultCount > 0) 
                     {
                         for (int i = 0; i < resultCount; i++) {
                             resScale = 0;
                             string pinKey = testNumber.ToString() + "_" + testName + "_";
-                            if (fDSRX4iZCl[testKey].Count > i) 
+                            if (ItemNames[testKey].Count > i) 
                             {
-                                pinKey += fDSRX4iZCl[testKey][i];
+                                pinKey += ItemNames[testKey][i];
                             }
 
-                            if (tXSLyrfi1X.ContainsKey(pinKey)) 
+                            if (ChannelMap.ContainsKey(pinKey)) 
                             {
-                                int pinIndex = (int)tXSLyrfi1X[pinKey];
+                                int pinIndex = (int)ChannelMap[pinKey];
 
-                                if(CY6LFhRFkR.ContainsKey(pinIndex))
-                                    resScale = (sbyte)CY6LFhRFkR[pinIndex];
+                                if(ExponentByIndex.ContainsKey(pinIndex))
+                                    resScale = (sbyte)ExponentByIndex[pinIndex];
 
                                 // A NaN result or flag 0x4 leaves the pin's value as DBNull.
                                 // Otherwise it is scaled by the stored scale of that pin.
                                 if (results[i] == DBNull.Value) {
-                                        fU9LrBEvfL[siteNumber][smyJmMBSyP + pinIndex] = 
+                                        fU9LrBEvfL[siteNumber][ColumnOffset + pinIndex] = 
                                             DBNull.Value;
-                                    } else fU9LrBEvfL[siteNumber][smyJmMBSyP + pinIndex] = 
+                                    } else fU9LrBEvfL[siteNumber][ColumnOffset + pinIndex] = 
                                             (float) results[i] * Math.Pow(10, resScale);
                             }
                         }
