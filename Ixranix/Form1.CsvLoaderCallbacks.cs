@@ -25,7 +25,7 @@ namespace Ixranix
             if (DataStore.LotInfoTable != null && DataStore.LotInfoTable.Rows.Count > 0)
             {
                 LotGrid.DataSource = DataStore.LotInfoTable;
-                J1QLs0nyan(true);
+                SetLotControlsEnabled(true);
                 OnExtractionCompleted(null, new RunWorkerCompletedEventArgs(null, null, false));
             }
         }

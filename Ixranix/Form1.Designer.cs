@@ -3243,10 +3243,8 @@ namespace Ixranix
 
         // The code reaches the test-info grid and the bin summary grid under these other names too.
         private System.Windows.Forms.DataGridView HHLLShow => this.testInfoGrid;
-        private System.Windows.Forms.DataGridView HHwTO6Guba => this.testInfoGrid;
         private System.Windows.Forms.DataGridView editGrid => this.testInfoGrid;
         private System.Windows.Forms.DataGridView dataGridView2 => this.testInfoGrid;
         private System.Windows.Forms.DataGridView dataGridView5 => this.testInfoGrid;
-        private System.Windows.Forms.DataGridView jGtZnareyn => this.SortedSummaryView;
     }
 }

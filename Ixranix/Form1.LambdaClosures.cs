@@ -14,7 +14,6 @@ namespace Ixranix
         {
             public string ImageUrl;
             public ChartTestContext Context;
-            private ChartTestContext EDBYRder9O => Context;
 
             internal void AddChartImage() => AddPictureThumbnailToLimitPanel();
 
@@ -22,14 +21,14 @@ namespace Ixranix
             {
                 PictureBox picture = new PictureBox();
                 picture.ImageLocation = ImageUrl;
-                picture.Width = EDBYRder9O.Owner.chartWidth;
-                picture.Height = EDBYRder9O.Owner.chartHeight;
-                picture.Click += new EventHandler(EDBYRder9O.Owner.TogglePictureBorder);
+                picture.Width = Context.Owner.chartWidth;
+                picture.Height = Context.Owner.chartHeight;
+                picture.Click += new EventHandler(Context.Owner.TogglePictureBorder);
                 // The Tag holds the row's index in SelectedTestsForChart followed by the chart
                 // offset. IndexOf gives -1 when the row is not in that table.
-                picture.Tag = new int[] { Form1.SelectedTestsForChart.Rows.IndexOf(EDBYRder9O.j8KYsiTolf), EDBYRder9O.Owner.ChartOffset };
-                picture.ContextMenuStrip = EDBYRder9O.Owner.pictureMenu;
-                EDBYRder9O.Owner.limitFlowPanel.Controls.Add(picture);
+                picture.Tag = new int[] { Form1.SelectedTestsForChart.Rows.IndexOf(Context.Row), Context.Owner.ChartOffset };
+                picture.ContextMenuStrip = Context.Owner.pictureMenu;
+                Context.Owner.limitFlowPanel.Controls.Add(picture);
             }
         }
 
@@ -37,7 +36,6 @@ namespace Ixranix
         {
             public Form1 Owner;
             public DataRow Row;
-            public DataRow j8KYsiTolf => Row;
         }
 
         private sealed class ChartTestImageContext

@@ -87,7 +87,7 @@ namespace Ixranix
                                              DataGridViewCellEventArgs e)
         {
 
-            // The row index is used for both CurrentTestInfoTable and HHwTO6Guba, so both must
+            // The row index is used for both CurrentTestInfoTable and testInfoGrid, so both must
             // list the same tests in the same order.
             int curID = e.RowIndex; //CurrentTestInfo
             if (curID < 0)
@@ -96,7 +96,7 @@ namespace Ixranix
             object tmpDescripObj = CurrentTestInfoTable.Rows[curID][8]; //Description
             object tmpResScalObj = CurrentTestInfoTable.Rows[curID][9]; //ResScal
             // Builds a DataTable.Select filter expression such as "TEST_NUM=1001".
-            string testnumStr = "TEST_NUM=" + HHwTO6Guba.Rows[curID].Cells[0].Value.ToString();
+            string testnumStr = "TEST_NUM=" + testInfoGrid.Rows[curID].Cells[0].Value.ToString();
             DataRow[] foundRows = SelectedTestsForChart.Select(testnumStr);
 
             // Copies description and scaling only when the test is already in the chart selection;
@@ -223,14 +223,14 @@ namespace Ixranix
                     // Both grids are unbound before filtering so they do not repaint while their
                     // tables change; DoEvents lets the UI take the cleared state first.
                     rawDataGrid.DataSource = null;
-                    HHwTO6Guba.DataSource = null;
+                    testInfoGrid.DataSource = null;
                     Application.DoEvents();
                     dfwin.DoFilterActions();
                     setSelectedTestsForChart();
                     BuildGridColumns(rawDataGrid, CurrentRawdataTable);
                     rawDataGrid.DataSource = CurrentRawdataTable;
                     rawDataGrid.Refresh();
-                    HHwTO6Guba.DataSource = CurrentTestInfoTable;
+                    testInfoGrid.DataSource = CurrentTestInfoTable;
                     ConfigureEditableColumns();
                 }
 
@@ -277,14 +277,14 @@ namespace Ixranix
                 if (CurrentTestInfoTable.Rows.Count <= SocketTimeoutMs)
                 {
                     rawDataGrid.DataSource = null;
-                    HHwTO6Guba.DataSource = null;
+                    testInfoGrid.DataSource = null;
                     Application.DoEvents();
                     dfwin.DoFilterActions();
                     setSelectedTestsForChart();
                     BuildGridColumns(rawDataGrid, CurrentRawdataTable);
                     rawDataGrid.DataSource = CurrentRawdataTable;
                     rawDataGrid.Refresh();
-                    HHwTO6Guba.DataSource = CurrentTestInfoTable;
+                    testInfoGrid.DataSource = CurrentTestInfoTable;
                     ConfigureEditableColumns();
                 }
 
@@ -319,14 +319,14 @@ namespace Ixranix
             if (dfwin.FilterWindowApplyStatus)
             {
                 rawDataGrid.DataSource = null;
-                HHwTO6Guba.DataSource = null;
+                testInfoGrid.DataSource = null;
                 Application.DoEvents();
                 dfwin.DoFilterActions();
                 setSelectedTestsForChart();
                 BuildGridColumns(rawDataGrid, CurrentRawdataTable);
                 rawDataGrid.DataSource = CurrentRawdataTable;
                 rawDataGrid.Refresh();
-                HHwTO6Guba.DataSource = CurrentTestInfoTable;
+                testInfoGrid.DataSource = CurrentTestInfoTable;
                 ConfigureEditableColumns();
 
                 statusLabel.Text = SelectedTestsForChart.Rows.Count.ToString() + " CT/RETEST items selected. Start Map generating...";
@@ -365,14 +365,14 @@ namespace Ixranix
             if (dfwin.FilterWindowApplyStatus)
             {
                 rawDataGrid.DataSource = null;
-                HHwTO6Guba.DataSource = null;
+                testInfoGrid.DataSource = null;
                 Application.DoEvents();
                 dfwin.DoFilterActions();
                 setSelectedTestsForChart();
                 BuildGridColumns(rawDataGrid, CurrentRawdataTable);
                 rawDataGrid.DataSource = CurrentRawdataTable;
                 rawDataGrid.Refresh();
-                HHwTO6Guba.DataSource = CurrentTestInfoTable;
+                testInfoGrid.DataSource = CurrentTestInfoTable;
                 ConfigureEditableColumns();
 
                 statusLabel.Text = SelectedTestsForChart.Rows.Count.ToString() + " CT/RETEST items selected. Start Map generating...";

@@ -217,8 +217,8 @@ namespace Ixranix {
 
         private void OnPasteKeyDown(object sender, KeyEventArgs e) {
             if (e.Control && e.KeyCode == Keys.V) {
-                // Ctrl+V always pastes into HHwTO6Guba, whichever control raised the key event.
-                PasteClipboardIntoGrid(HHwTO6Guba);
+                // Ctrl+V always pastes into testInfoGrid, whichever control raised the key event.
+                PasteClipboardIntoGrid(testInfoGrid);
             }
         }
 

@@ -218,14 +218,14 @@ namespace Ixranix
 					// the underlying tables are replaced; DoEvents lets the cleared grids paint
 					// first.
 					rawDataGrid.DataSource = null;
-					HHwTO6Guba.DataSource = null;
+					testInfoGrid.DataSource = null;
 					System.Windows.Forms.Application.DoEvents();
 					dfwin.DoFilterActions();
 					RefreshFilteredData();
 					BuildGridColumns(rawDataGrid, CurrentRawdataTable);
 					rawDataGrid.DataSource = CurrentRawdataTable;
 					rawDataGrid.Refresh();
-					HHwTO6Guba.DataSource = CurrentTestInfoTable;
+					testInfoGrid.DataSource = CurrentTestInfoTable;
 					ConfigureEditableColumns();
 				}
 
@@ -449,14 +449,14 @@ namespace Ixranix
 			if (dfwin.FilterWindowApplyStatus || tswin.TestSelectWindowApplyStatus) {
 				if (!(CurrentTestInfoTable.Rows.Count > SocketTimeoutMs)) {
 					rawDataGrid.DataSource = null;
-					HHwTO6Guba.DataSource = null;
+					testInfoGrid.DataSource = null;
 					System.Windows.Forms.Application.DoEvents();
 					dfwin.DoFilterActions();
 					RefreshFilteredData();
 					BuildGridColumns(rawDataGrid, CurrentRawdataTable);
 					rawDataGrid.DataSource = CurrentRawdataTable;
 					rawDataGrid.Refresh();
-					HHwTO6Guba.DataSource = CurrentTestInfoTable;
+					testInfoGrid.DataSource = CurrentTestInfoTable;
 					ConfigureEditableColumns();
 				}
 

@@ -39,19 +39,19 @@ namespace Ixranix
                 if(!(CurrentTestInfoTable.Rows.Count > SocketTimeoutMs))
                 {
                     rawDataGrid.DataSource = null;
-                    HHwTO6Guba.DataSource = null;
+                    testInfoGrid.DataSource = null;
                     // Lets the grids repaint empty before the filter runs, so they are not redrawn
                     // while bound to tables that are changing.
                     Application.DoEvents();
 
                     dfwin.DoFilterActions();
 
-                    vECLMppotS();
+                    ApplyTestSelection();
 
                     BuildGridColumns(rawDataGrid, CurrentRawdataTable);
                     rawDataGrid.DataSource = CurrentRawdataTable;
                     rawDataGrid.Refresh();
-                    HHwTO6Guba.DataSource = CurrentTestInfoTable;
+                    testInfoGrid.DataSource = CurrentTestInfoTable;
                     ConfigureEditableColumns();
                 }
 

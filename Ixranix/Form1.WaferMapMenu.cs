@@ -197,16 +197,16 @@ namespace Ixranix {
             dfwin.ShowDialog();
             if (dfwin.FilterWindowApplyStatus) {
                 rawDataGrid.DataSource = null;
-                HHwTO6Guba.DataSource = null;
+                testInfoGrid.DataSource = null;
                 Application.DoEvents();
                 dfwin.DoFilterActions();
                 // The raw-data and test-info grids are detached before filtering and rebound
                 // afterwards, so the grids never display tables while they are being rebuilt.
-                vECLMppotS();
+                ApplyTestSelection();
                 BuildGridColumns(rawDataGrid, CurrentRawdataTable);
                 rawDataGrid.DataSource = CurrentRawdataTable;
                 rawDataGrid.Refresh();
-                HHwTO6Guba.DataSource = CurrentTestInfoTable;
+                testInfoGrid.DataSource = CurrentTestInfoTable;
                 ConfigureEditableColumns();
 
                 statusLabel.Text = SelectedTestsForChart.Rows.Count.ToString() + Strings.Lookup(48810);
@@ -291,9 +291,9 @@ namespace Ixranix {
                         }
                         break;
                     case 1:
-                        if (jGtZnareyn.Focused) {
-                            if (jGtZnareyn.SelectedCells.Count > 0) {
-                                Clipboard.SetDataObject(jGtZnareyn.GetClipboardContent());
+                        if (SortedSummaryView.Focused) {
+                            if (SortedSummaryView.SelectedCells.Count > 0) {
+                                Clipboard.SetDataObject(SortedSummaryView.GetClipboardContent());
                                 statusLabel.Text = Strings.Lookup(49170);
                             } else {
                                 MessageBox.Show(Strings.Lookup(49242), Strings.Lookup(49318), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -325,8 +325,8 @@ namespace Ixranix {
                         }
                         break;
                     case 3:
-                        if (HHwTO6Guba.SelectedCells.Count > 0) {
-                            Clipboard.SetDataObject(HHwTO6Guba.GetClipboardContent());
+                        if (testInfoGrid.SelectedCells.Count > 0) {
+                            Clipboard.SetDataObject(testInfoGrid.GetClipboardContent());
                             statusLabel.Text = Strings.Lookup(49170);
                         } else {
                             MessageBox.Show(Strings.Lookup(49242), Strings.Lookup(49318), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

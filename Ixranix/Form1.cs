@@ -675,10 +675,8 @@ namespace Ixranix
         private void RefreshFilteredData() => ApplyTestSelection();
         private void setSelectedTestsForChart() => ApplyTestSelection();
         private void CreateSelectedTestForChart() => ApplyTestSelection();
-        private void vECLMppotS() => ApplyTestSelection();
         private void DataGridViewColumnInitialize() => ApplyTestSelection();
 
-        private void J1QLs0nyan(bool enabled) => SetLotControlsEnabled(enabled);
         private void OKDialog(bool enabled) => SetLotControlsEnabled(enabled);
 
         private void UpdateBinCombine(bool combine) => AggregateAllLots();
