@@ -241,7 +241,7 @@ namespace Ixranix
             this.heightBox = new System.Windows.Forms.TextBox();
             this.RunChartTypeComboBox = new System.Windows.Forms.ComboBox();
             this.ShowLimitsCheckBox = new System.Windows.Forms.CheckBox();
-            this.aTTIN0GLQq = new System.Windows.Forms.CheckBox();
+            this.CombineChartsCheckBox = new System.Windows.Forms.CheckBox();
             this.RunChartButton = new System.Windows.Forms.Button();
             this.limitAddButton = new System.Windows.Forms.Button();
             this.limitApplyButton = new System.Windows.Forms.Button();
@@ -2511,7 +2511,7 @@ namespace Ixranix
             this.limitPanel.Controls.Add(this.heightBox);
             this.limitPanel.Controls.Add(this.RunChartTypeComboBox);
             this.limitPanel.Controls.Add(this.ShowLimitsCheckBox);
-            this.limitPanel.Controls.Add(this.aTTIN0GLQq);
+            this.limitPanel.Controls.Add(this.CombineChartsCheckBox);
             this.limitPanel.Controls.Add(this.RunChartButton);
             this.limitPanel.Controls.Add(this.limitAddButton);
             this.limitPanel.Controls.Add(this.limitApplyButton);
@@ -2570,15 +2570,15 @@ namespace Ixranix
             this.ShowLimitsCheckBox.Text = "Show limits";
             this.ShowLimitsCheckBox.UseVisualStyleBackColor = true;
             // 
-            // aTTIN0GLQq
+            // CombineChartsCheckBox
             // 
-            this.aTTIN0GLQq.AutoSize = true;
-            this.aTTIN0GLQq.Location = new System.Drawing.Point(447, 9);
-            this.aTTIN0GLQq.Name = "aTTIN0GLQq";
-            this.aTTIN0GLQq.Size = new System.Drawing.Size(73, 16);
-            this.aTTIN0GLQq.TabIndex = 5;
-            this.aTTIN0GLQq.Text = "Combine";
-            this.aTTIN0GLQq.UseVisualStyleBackColor = true;
+            this.CombineChartsCheckBox.AutoSize = true;
+            this.CombineChartsCheckBox.Location = new System.Drawing.Point(447, 9);
+            this.CombineChartsCheckBox.Name = "CombineChartsCheckBox";
+            this.CombineChartsCheckBox.Size = new System.Drawing.Size(73, 16);
+            this.CombineChartsCheckBox.TabIndex = 5;
+            this.CombineChartsCheckBox.Text = "Combine";
+            this.CombineChartsCheckBox.UseVisualStyleBackColor = true;
             // 
             // RunChartButton
             // 
@@ -3239,7 +3239,7 @@ namespace Ixranix
         private System.Windows.Forms.ToolStripButton GetBinInfoToolStripButton;
         private System.Windows.Forms.ToolStripMenuItem summaryMenuItem;
         private System.Windows.Forms.TextBox btTlWidth;
-        private System.Windows.Forms.CheckBox aTTIN0GLQq;
+        private System.Windows.Forms.CheckBox CombineChartsCheckBox;
 
         // The code reaches the test-info grid and the bin summary grid under these other names too.
         private System.Windows.Forms.DataGridView HHLLShow => this.testInfoGrid;

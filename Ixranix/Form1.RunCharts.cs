@@ -27,7 +27,7 @@ namespace Ixranix
 				int emptyCount = 0;
 				int totalCount = SelectedTestsForChart.Rows.Count;
 				bool showLimits = ShowLimitsCheckBox.Checked;
-				bool combineCharts = aTTIN0GLQq.Checked;
+				bool combineCharts = CombineChartsCheckBox.Checked;
 				foreach (DataRow testRow in SelectedTestsForChart.Rows) {
 					ChartTestContext rowContext = new ChartTestContext();
 					rowContext.Owner = this;
