@@ -79,7 +79,7 @@ namespace Ixranix
                                 // The file name comes only from the row position, so each run
                                 // overwrites ProbChart_0.bmp, ProbChart_1.bmp and so on from the
                                 // run before.
-                                job.ImageUrl = SBvhTtituy + "ProbChart_" + index.ToString() + ".bmp";
+                                job.ImageUrl = TempImagePath + "ProbChart_" + index.ToString() + ".bmp";
                                 chart.SaveChart(job.ImageUrl, Charting.Chartlet.ChartTypes.Line, System.Drawing.Imaging.ImageFormat.Bmp);
                                 // This method runs on the worker thread, so the thumbnail is added
                                 // to the UI through Invoke. It must come after SaveChart because
@@ -216,13 +216,13 @@ namespace Ixranix
         {
             string reportDir = Application.StartupPath.TrimEnd(new char[] { '\\' }) + @"\reports";
             // Row 0 of LotInfoTable must exist, otherwise this throws.
-            string html = DataStore.CreateBinParetoHtmlReport(LEshhPpmYH, reportDir, DataStore.LotInfoTable.Rows[0]["LotId"].ToString());
+            string html = DataStore.CreateBinParetoHtmlReport(TempDirectory, reportDir, DataStore.LotInfoTable.Rows[0]["LotId"].ToString());
 
             // A null or empty result means the report failed, so the folder is opened only when it
             // succeeded.
             if (!string.IsNullOrEmpty(html))
             {
-                System.Diagnostics.Process.Start(LEshhPpmYH);
+                System.Diagnostics.Process.Start(TempDirectory);
             }
             else
             {
@@ -242,12 +242,12 @@ namespace Ixranix
                 // sets is used.
                 if (DataStore.LotListContainRetestData)
                 {
-                    html = DataStore.CreateBinParetoHtmlReport(LEshhPpmYH, reportDir, paretoComboBox.Text, binSummarySet, reportDataSet);
+                    html = DataStore.CreateBinParetoHtmlReport(TempDirectory, reportDir, paretoComboBox.Text, binSummarySet, reportDataSet);
 
                 }
                 else
                 {
-                    html = DataStore.CreateBinParetoHtmlReport(LEshhPpmYH, reportDir, paretoComboBox.Text);
+                    html = DataStore.CreateBinParetoHtmlReport(TempDirectory, reportDir, paretoComboBox.Text);
                 }
 
 
@@ -273,8 +273,8 @@ namespace Ixranix
         private void DeleteOutputFiles(object sender, EventArgs e)
         {
             // Both output folders are cleared, the report folder and the chart image folder.
-            DeleteOldFiles(LEshhPpmYH);
-            DeleteOldFiles(SBvhTtituy);
+            DeleteOldFiles(TempDirectory);
+            DeleteOldFiles(TempImagePath);
             System.Windows.Forms.MessageBox.Show("暫存檔清除完成！", "確認", System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
         private void ToggleChartPanelBorders(object sender, EventArgs e)
@@ -455,7 +455,7 @@ namespace Ixranix
             SelectedTestsForChart = CurrentTestInfoTable.Copy();
 
             // A timestamp down to the second keeps each report file name unique.
-            string reportPath = LEshhPpmYH + @"\QAReport_LotNo.B" + reportIndexCombo.Text + @"_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".docx";
+            string reportPath = TempDirectory + @"\QAReport_LotNo.B" + reportIndexCombo.Text + @"_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".docx";
             string title = @"OverKillRate_" + reportIndexCombo.Text + @"\";
             ReportBuilder myword = new ReportBuilder(reportPath);
             myword.AddHeaderFooter(CurrentVersion);
@@ -519,10 +519,10 @@ namespace Ixranix
                                 }
                                 monchar.BindChartData(ZZ_probmapdot.GroupData);
                                 // This value is overwritten on the next line.
-                                string s_GraphicName_bmp = SBvhTtituy + @"\DrawSavePic3.bmp";
+                                string s_GraphicName_bmp = TempImagePath + @"\DrawSavePic3.bmp";
                                 // The test title is turned into a valid file name so the image is
                                 // named after the test.
-                                s_GraphicName_bmp = SBvhTtituy + RegText.GetValidFileName("ProbabilityPlot_" + ZZ_probmapdot.TitleX) + ".bmp";//之前檔名為數字
+                                s_GraphicName_bmp = TempImagePath + RegText.GetValidFileName("ProbabilityPlot_" + ZZ_probmapdot.TitleX) + ".bmp";//之前檔名為數字
                                 monchar.SaveChart(s_GraphicName_bmp, Charting.Chartlet.ChartTypes.Line, System.Drawing.Imaging.ImageFormat.Bmp);
 
                                 ExportGraphicFiles[t] = s_GraphicName_bmp;
@@ -651,14 +651,14 @@ namespace Ixranix
                     if (same)
                     {
                         ExcelExport2.WorkbookExporter exporter = new ExcelExport2.WorkbookExporter();
-                        string ArrayReport = LEshhPpmYH + @"\" + CurrentRawdataTable.TableName + @"_" + ComboFilterA.Text + "_ArrayMap.xlsx";
+                        string ArrayReport = TempDirectory + @"\" + CurrentRawdataTable.TableName + @"_" + ComboFilterA.Text + "_ArrayMap.xlsx";
                         // The file is checked first so that a workbook open in Excel does not
                         // cause a failed write.
                         if (CanCreateFile(ArrayReport))
                         {
                             exporter.ExportToFile(ArrayReport, SourceDataSet);
 
-                            System.Diagnostics.Process.Start(LEshhPpmYH);
+                            System.Diagnostics.Process.Start(TempDirectory);
                         }
                         else
                         {
@@ -686,7 +686,7 @@ namespace Ixranix
         {
             // Forward slashes are turned into backslashes and a trailing backslash is added so
             // that Explorer opens the folder.
-            Process.Start(LEshhPpmYH.Replace(@"/", @"\") + @"\");
+            Process.Start(TempDirectory.Replace(@"/", @"\") + @"\");
         }
 
         private void DrawRowMarkerIcon(object sender, DataGridViewRowPostPaintEventArgs e)

@@ -164,7 +164,7 @@ namespace Ixranix
 
                 // A timestamp in the name gives each report a new file, so opening it does not
                 // collide with an earlier report still open.
-                string fileInTmp = LEshhPpmYH + StringTable.StringTable.Lookup(61714) + DateTime.Now.ToString(StringTable.StringTable.Lookup(46486)) + StringTable.StringTable.Lookup(61744);
+                string fileInTmp = TempDirectory + StringTable.StringTable.Lookup(61714) + DateTime.Now.ToString(StringTable.StringTable.Lookup(46486)) + StringTable.StringTable.Lookup(61744);
                 WriteReport(fileInTmp, l);
                 // Opens the report with the shell's default handler for its extension.
                 System.Diagnostics.Process.Start(fileInTmp);

@@ -108,12 +108,12 @@ namespace Ixranix
                                 onechart.BindChartData(onehist.HistoData);
                                 // This value is always replaced on the next line; only the
                                 // title-based name reaches SaveChart.
-                                string imglocDisplay = SBvhTtituy + "images" + imgCount.ToString() + ".bmp";
+                                string imglocDisplay = TempImagePath + "images" + imgCount.ToString() + ".bmp";
 
                                 // The file name comes from the chart title, so two histograms with
                                 // the same title write to the same file and the later one
                                 // overwrites it.
-                                imglocDisplay = SBvhTtituy + RegText.GetValidFileName("CALRERA TEST " + onehist.Title) + ".bmp";
+                                imglocDisplay = TempImagePath + RegText.GetValidFileName("CALRERA TEST " + onehist.Title) + ".bmp";
 
                                 onechart.SaveChart(imglocDisplay, Chartlet.ChartTypes.Line, System.Drawing.Imaging.ImageFormat.Bmp);
 
@@ -296,9 +296,9 @@ namespace Ixranix
 
                             // This value is replaced by the title-based path on the next
                             // assignment.
-                            dispatch.ImagePath = SBvhTtituy + "images" + "3" + ".bmp";
+                            dispatch.ImagePath = TempImagePath + "images" + "3" + ".bmp";
 
-                            dispatch.ImagePath = SBvhTtituy + RegText.GetValidFileName("CALRERA TEST " + onehist.Title) + ".bmp";
+                            dispatch.ImagePath = TempImagePath + RegText.GetValidFileName("CALRERA TEST " + onehist.Title) + ".bmp";
 
                             onechart.SaveChart(dispatch.ImagePath, Chartlet.ChartTypes.Line, System.Drawing.Imaging.ImageFormat.Bmp);
 
@@ -464,9 +464,9 @@ namespace Ixranix
                                 onehist.Dispose();
 
                                 // This value is overwritten by the title-based path below.
-                                string imglocDisplay = SBvhTtituy + "images" + "3" + ".bmp";
+                                string imglocDisplay = TempImagePath + "images" + "3" + ".bmp";
 
-                                imglocDisplay = SBvhTtituy + RegText.GetValidFileName("CALRERA TEST " + onehist.Title) + ".bmp";
+                                imglocDisplay = TempImagePath + RegText.GetValidFileName("CALRERA TEST " + onehist.Title) + ".bmp";
 
                                 onechart2.SaveChart(imglocDisplay, Chartlet.ChartTypes.Line, System.Drawing.Imaging.ImageFormat.Bmp);
                                 LogoPictureBox.ImageLocation = imglocDisplay;
@@ -522,9 +522,9 @@ namespace Ixranix
                                     currentchart.XLabels.SampleSize = 1;
                                     currentchart.BindChartData(onechart.GroupData);
 
-                                    string imglocDisplay = SBvhTtituy + "images" + iii.ToString() + ".bmp";
+                                    string imglocDisplay = TempImagePath + "images" + iii.ToString() + ".bmp";
 
-                                    imglocDisplay = SBvhTtituy + RegText.GetValidFileName(onechart.Title) + ".bmp";
+                                    imglocDisplay = TempImagePath + RegText.GetValidFileName(onechart.Title) + ".bmp";
 
                                     currentchart.SaveChart(imglocDisplay, Chartlet.ChartTypes.ScatterPlot, System.Drawing.Imaging.ImageFormat.Bmp);
                                     LogoPictureBox.ImageLocation = imglocDisplay;
@@ -625,8 +625,8 @@ namespace Ixranix
                                 currentchart.BindChartData(probabilityData.GroupData);
 
                                 // Index-based name, for example index 2 gives "images2.bmp" in the
-                                // folder SBvhTtituy.
-                                string imglocDisplay = SBvhTtituy + "images" + iii.ToString() + ".bmp";
+                                // folder TempImagePath.
+                                string imglocDisplay = TempImagePath + "images" + iii.ToString() + ".bmp";
 
                                 currentchart.SaveChart(imglocDisplay, Chartlet.ChartTypes.Line, System.Drawing.Imaging.ImageFormat.Bmp);
                                 LogoPictureBox.ImageLocation = imglocDisplay;

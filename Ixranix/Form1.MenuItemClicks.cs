@@ -250,12 +250,12 @@ namespace Ixranix
                         {
                             pngFilePath += @"\Map\";
                         }
-                DataStore.CreateParametricMap(pngFilePath, LEshhPpmYH, CurrentRawdataTable, SelectedTestsForChart, CurrentRawTableIndex);
-                statusLabel.Text = "Map file NDF output to " + LEshhPpmYH;
+                DataStore.CreateParametricMap(pngFilePath, TempDirectory, CurrentRawdataTable, SelectedTestsForChart, CurrentRawTableIndex);
+                statusLabel.Text = "Map file NDF output to " + TempDirectory;
                 
-                // Opens the generated output with its associated program; this fails if LEshhPpmYH
+                // Opens the generated output with its associated program; this fails if TempDirectory
                 // does not point to something that can be opened.
-                Process.Start(LEshhPpmYH);
+                Process.Start(TempDirectory);
             }
             else
             {
@@ -342,10 +342,10 @@ namespace Ixranix
                 {
                     pngFilePath += @"\Map\";
                 }
-                DataStore.CreateParametricPassFailMap(pngFilePath, LEshhPpmYH, CurrentRawdataTable, SelectedTestsForChart, CurrentRawTableIndex);
-                statusLabel.Text = "Map file NDF output to " + LEshhPpmYH;
+                DataStore.CreateParametricPassFailMap(pngFilePath, TempDirectory, CurrentRawdataTable, SelectedTestsForChart, CurrentRawTableIndex);
+                statusLabel.Text = "Map file NDF output to " + TempDirectory;
 
-                Process.Start(LEshhPpmYH);
+                Process.Start(TempDirectory);
 
             }
             else
@@ -388,10 +388,10 @@ namespace Ixranix
                 {
                     pngFilePath += @"\Map\";
                 }
-                DataStore.CreateParaStackedMap(pngFilePath, LEshhPpmYH, CurrentRawdataTable, SelectedTestsForChart, CurrentRawTableIndex);
-                statusLabel.Text = "Map file NDF output to " + LEshhPpmYH;
+                DataStore.CreateParaStackedMap(pngFilePath, TempDirectory, CurrentRawdataTable, SelectedTestsForChart, CurrentRawTableIndex);
+                statusLabel.Text = "Map file NDF output to " + TempDirectory;
 
-                Process.Start(LEshhPpmYH);
+                Process.Start(TempDirectory);
             }
             else
             {

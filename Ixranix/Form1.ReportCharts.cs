@@ -40,7 +40,7 @@ namespace Ixranix {
 
                 // File names depend only on type and position, so each run overwrites files from
                 // an earlier run.
-                string dir = SBvhTtituy + ParetoType + "_" + chartIndex.ToString() + ".bmp";
+                string dir = TempImagePath + ParetoType + "_" + chartIndex.ToString() + ".bmp";
                 chart.SaveChart(dir, Charting.Chartlet.ChartTypes.Line, ImageFormat.Bmp);
                 chartIndex++;
             }
@@ -79,7 +79,7 @@ namespace Ixranix {
                 else
                     statusLabel.Text = "Data Is Empty On Item:" + paretoTable.TableName;
 
-                string dir = SBvhTtituy + ParetoType + "_" + chartIndex.ToString() + ".bmp";
+                string dir = TempImagePath + ParetoType + "_" + chartIndex.ToString() + ".bmp";
                 chart.SaveChart(dir, Charting.Chartlet.ChartTypes.Line, ImageFormat.Bmp);
                 chartIndex++;
             }
@@ -108,7 +108,7 @@ namespace Ixranix {
                 chart.BindChartData(histo.HistoData);
 
                 // The list returned holds the paths in the same order as the histograms.
-                string dir = SBvhTtituy + "Histo_" + chartIndex.ToString() + ".bmp";
+                string dir = TempImagePath + "Histo_" + chartIndex.ToString() + ".bmp";
                 chart.SaveChart(dir, Charting.Chartlet.ChartTypes.Line, ImageFormat.Bmp);
                 chartFiles.Add(dir);
                 chartIndex++;
@@ -156,7 +156,7 @@ namespace Ixranix {
                 }
                 chart.BindChartData(histo.HistoData);
 
-                string dir = SBvhTtituy + "RunChart_" + chartIndex.ToString() + ".bmp";
+                string dir = TempImagePath + "RunChart_" + chartIndex.ToString() + ".bmp";
                 chart.SaveChart(dir, Charting.Chartlet.ChartTypes.Line, ImageFormat.Bmp);
                 chartFiles.Add(dir);
                 chartIndex++;
@@ -339,7 +339,7 @@ namespace Ixranix {
 
                 // Variability files are numbered from 0, unlike the other chart types, which start
                 // at 1.
-                string dir = SBvhTtituy + "Variability_" + j.ToString() + ".bmp";
+                string dir = TempImagePath + "Variability_" + j.ToString() + ".bmp";
                 chart.SaveChart(dir, Charting.Chartlet.ChartTypes.Variability, ImageFormat.Bmp);
                 chartFiles.Add(dir);
                 // Lets the form repaint between charts, since this loop runs on the UI thread.
@@ -370,7 +370,7 @@ namespace Ixranix {
                 }
                 chart.BindChartData(histo.HistoData);
 
-                string dir = SBvhTtituy + "Scatter_" + chartIndex.ToString() + ".bmp";
+                string dir = TempImagePath + "Scatter_" + chartIndex.ToString() + ".bmp";
                 chart.SaveChart(dir, Charting.Chartlet.ChartTypes.ScatterPlot, ImageFormat.Bmp);
                 chartFiles.Add(dir);
                 chartIndex++;

@@ -114,8 +114,8 @@ namespace Ixranix
 							// This value is overwritten on the next line. The saved file is named
 							// after the sanitised title, so two Histos with the same title write
 							// to the same bitmap.
-							imageContext.ImagePath = SBvhTtituy + StringTable.StringTable.Lookup(54854);
-							imageContext.ImagePath = SBvhTtituy + RegText.GetValidFileName(StringTable.StringTable.Lookup(54882) + histo.Title) + StringTable.StringTable.Lookup(47648);
+							imageContext.ImagePath = TempImagePath + StringTable.StringTable.Lookup(54854);
+							imageContext.ImagePath = TempImagePath + RegText.GetValidFileName(StringTable.StringTable.Lookup(54882) + histo.Title) + StringTable.StringTable.Lookup(47648);
 							chart.SaveChart(imageContext.ImagePath,
 								Charting.Chartlet.ChartTypes.Line, ImageFormat.Bmp);
 							// AddChartImage is marshalled to the UI thread because panel controls
@@ -145,8 +145,8 @@ namespace Ixranix
 										RunChartButton.BackColor, showLimits, ChartOffset);
 								}
 								chart.BindChartData(histo.HistoData);
-								labelContext.ImageUrl = SBvhTtituy + StringTable.StringTable.Lookup(54904) + chartIndex + StringTable.StringTable.Lookup(47648);
-								labelContext.ImageUrl = SBvhTtituy + RegText.GetValidFileName(StringTable.StringTable.Lookup(54882) + histo.Title) + StringTable.StringTable.Lookup(47648);
+								labelContext.ImageUrl = TempImagePath + StringTable.StringTable.Lookup(54904) + chartIndex + StringTable.StringTable.Lookup(47648);
+								labelContext.ImageUrl = TempImagePath + RegText.GetValidFileName(StringTable.StringTable.Lookup(54882) + histo.Title) + StringTable.StringTable.Lookup(47648);
 								chart.SaveChart(labelContext.ImageUrl,
 									Charting.Chartlet.ChartTypes.Line, ImageFormat.Bmp);
 								System.Action addImage = labelContext.AddChartImage;
@@ -357,9 +357,9 @@ namespace Ixranix
 								ChartSetup.SetupRunChart(chart, histo, width, height, RunChartButton.BackColor, showLimits, chartOffset);
 							}
 							chart.BindChartData(histo.HistoData);
-							string fileName = SBvhTtituy + StringTable.StringTable.Lookup(54904) + chartIndex +
+							string fileName = TempImagePath + StringTable.StringTable.Lookup(54904) + chartIndex +
 							                  StringTable.StringTable.Lookup(47648);
-							fileName = SBvhTtituy + RegText.GetValidFileName(StringTable.StringTable.Lookup(54882) + histo.Title) + StringTable.StringTable.Lookup(47648);
+							fileName = TempImagePath + RegText.GetValidFileName(StringTable.StringTable.Lookup(54882) + histo.Title) + StringTable.StringTable.Lookup(47648);
 							chart.SaveChart(fileName,
 								Charting.Chartlet.ChartTypes.Line, ImageFormat.Bmp);
 							PictureBox picture = new PictureBox();
@@ -521,13 +521,13 @@ namespace Ixranix
 							chart.InflateBottom = 10;
 							chart.XLabels.SampleSize = 1;
 							chart.BindChartData(histo.HistoData);
-							string fileName = SBvhTtituy + StringTable.StringTable.Lookup(54594) + chartIndex +
+							string fileName = TempImagePath + StringTable.StringTable.Lookup(54594) + chartIndex +
 							                  StringTable.StringTable.Lookup(47648);
 							// Scatter files use the bare sanitised title with no prefix, so a run
 							// chart and a scatter plot only collide if the run-chart prefix makes
 							// their names equal.
 							fileName =
-								SBvhTtituy + RegText.GetValidFileName(histo.Title) + StringTable.StringTable.Lookup(47648);
+								TempImagePath + RegText.GetValidFileName(histo.Title) + StringTable.StringTable.Lookup(47648);
 							chart.SaveChart(fileName,
 								Charting.Chartlet.ChartTypes.ScatterPlot, ImageFormat.Bmp);
 							PictureBox picture = new PictureBox();

@@ -186,11 +186,11 @@ namespace Ixranix
                             ct.XLabels.SampleSize = 1;
                             ct.BindChartData(plotData.GroupData);
 
-                            String bitmapPath = SBvhTtituy + LocalizedStrings.StringLookup.Lookup(54594) + index.ToString() + LocalizedStrings.StringLookup.Lookup(47648);
+                            String bitmapPath = TempImagePath + LocalizedStrings.StringLookup.Lookup(54594) + index.ToString() + LocalizedStrings.StringLookup.Lookup(47648);
                             // The file name comes from the plot title only, so plots with equal
                             // titles write to the same bitmap and the later one replaces the
                             // earlier.
-                            bitmapPath = SBvhTtituy + RegText.GetValidFileName(plotData.Title) + LocalizedStrings.StringLookup.Lookup(47648);
+                            bitmapPath = TempImagePath + RegText.GetValidFileName(plotData.Title) + LocalizedStrings.StringLookup.Lookup(47648);
                             ct.SaveChart(bitmapPath, Charting.Chartlet.ChartTypes.ScatterPlot, ImageFormat.Bmp);
 
                             PictureBox pb = new PictureBox();
@@ -486,10 +486,10 @@ namespace Ixranix
             ct.BindChartData(chartData.HistoData);
 
             String bitmapPath = "";
-            bitmapPath = SBvhTtituy + LocalizedStrings.StringLookup.Lookup(55570);
+            bitmapPath = TempImagePath + LocalizedStrings.StringLookup.Lookup(55570);
             // The bitmap name is prefixed and made file-safe from the title. Two tests with the
             // same title therefore write to the same file.
-            bitmapPath = SBvhTtituy + RegText.GetValidFileName(LocalizedStrings.StringLookup.Lookup(55596) + chartData.Title) + LocalizedStrings.StringLookup.Lookup(47648);
+            bitmapPath = TempImagePath + RegText.GetValidFileName(LocalizedStrings.StringLookup.Lookup(55596) + chartData.Title) + LocalizedStrings.StringLookup.Lookup(47648);
             ct.SaveChart(bitmapPath, Charting.Chartlet.ChartTypes.Variability, ImageFormat.Bmp);
 
             return bitmapPath;
@@ -769,10 +769,10 @@ namespace Ixranix
                         ct.XLabels.UnitText = XAxisLabel;
                         ct.BindChartData(chartData.HistoData);
 
-                        job.ImageUrl = SBvhTtituy + LocalizedStrings.StringLookup.Lookup(55570);
+                        job.ImageUrl = TempImagePath + LocalizedStrings.StringLookup.Lookup(55570);
                         // Prefixed, file-safe title. Tests with equal titles overwrite each
                         // other's bitmap, and both thumbnails show the last one saved.
-                        job.ImageUrl = SBvhTtituy + RegText.GetValidFileName(LocalizedStrings.StringLookup.Lookup(55596) + chartData.Title) + LocalizedStrings.StringLookup.Lookup(47648);
+                        job.ImageUrl = TempImagePath + RegText.GetValidFileName(LocalizedStrings.StringLookup.Lookup(55596) + chartData.Title) + LocalizedStrings.StringLookup.Lookup(47648);
                         ct.SaveChart(job.ImageUrl, Charting.Chartlet.ChartTypes.Variability, ImageFormat.Bmp);
 
                         System.Action action = new System.Action(job.AddPictureThumbnailToPanel);

@@ -122,7 +122,7 @@ namespace Ixranix {
             var _distinctFiles = DataStore.LotInfoTable.AsEnumerable().Select(c => c.Field<string>("File")).Distinct().ToList();
             foreach (string _filename in _distinctFiles) {
                 DataStore.CurrentFile = _filename;
-                DataStore.CreateLotExcelWaferMap(LEshhPpmYH, _filename);
+                DataStore.CreateLotExcelWaferMap(TempDirectory, _filename);
             }
         }
 
@@ -139,8 +139,8 @@ namespace Ixranix {
             statusLabel.Visible = true;
             progressBar.Visible = false;
             progressBar.Value = 0;
-            statusLabel.Text = Strings.Lookup(48466) + LEshhPpmYH;
-            Process.Start(LEshhPpmYH);
+            statusLabel.Text = Strings.Lookup(48466) + TempDirectory;
+            Process.Start(TempDirectory);
         }
         private void CreateWaferMapClick(object sender, EventArgs e) {
             statusLabel.Text = Strings.Lookup(48348);
@@ -151,17 +151,17 @@ namespace Ixranix {
             } else {
                 _wafermapdownloaddir += Strings.Lookup(48424);
             }
-            DataStore.CreateWaferMap(_wafermapdownloaddir, LEshhPpmYH);
-            statusLabel.Text = Strings.Lookup(48466) + LEshhPpmYH;
-            Process.Start(LEshhPpmYH);
+            DataStore.CreateWaferMap(_wafermapdownloaddir, TempDirectory);
+            statusLabel.Text = Strings.Lookup(48466) + TempDirectory;
+            Process.Start(TempDirectory);
         }
 
         private void CreateDefaultWaferMapClick(object sender, EventArgs e) {
             statusLabel.Text = Strings.Lookup(48348);
             Application.DoEvents();
-            DataStore.CreateWaferMap(LEshhPpmYH);
-            statusLabel.Text = Strings.Lookup(48466) + LEshhPpmYH;
-            Process.Start(LEshhPpmYH);
+            DataStore.CreateWaferMap(TempDirectory);
+            statusLabel.Text = Strings.Lookup(48466) + TempDirectory;
+            Process.Start(TempDirectory);
         }
 
         private void CreateStackedMapClick(object sender, EventArgs e) {
@@ -173,9 +173,9 @@ namespace Ixranix {
             } else {
                 _wafermapdownloaddir += Strings.Lookup(48424);
             }
-            DataStore.CreateStackedMap(_wafermapdownloaddir, LEshhPpmYH);
-            statusLabel.Text = Strings.Lookup(48612) + LEshhPpmYH;
-            Process.Start(LEshhPpmYH);
+            DataStore.CreateStackedMap(_wafermapdownloaddir, TempDirectory);
+            statusLabel.Text = Strings.Lookup(48612) + TempDirectory;
+            Process.Start(TempDirectory);
         }
 
         private void ShowStackedMapsClick(object sender, EventArgs e) {
@@ -219,9 +219,9 @@ namespace Ixranix {
                 } else {
                     _wafermapdownloaddir += Strings.Lookup(48424);
                 }
-                DataStore.CreateParaStackedMap(_wafermapdownloaddir, LEshhPpmYH, CurrentRawdataTable, SelectedTestsForChart, CurrentRawTableIndex);
-                statusLabel.Text = Strings.Lookup(48966) + LEshhPpmYH;
-                Process.Start(LEshhPpmYH);
+                DataStore.CreateParaStackedMap(_wafermapdownloaddir, TempDirectory, CurrentRawdataTable, SelectedTestsForChart, CurrentRawTableIndex);
+                statusLabel.Text = Strings.Lookup(48966) + TempDirectory;
+                Process.Start(TempDirectory);
             } else {
                 MessageBox.Show(Strings.Lookup(49058), Strings.Lookup(49118), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }

@@ -54,7 +54,7 @@ namespace Ixranix
         string TreeViewAListSelectedPath;
         string TreeViewBListSelectedPath;
         string ConfigDirectory;
-        string LEshhPpmYH, SBvhTtituy, gosPath, WSummPath, ChartSavePath, chartImageFolder, openFolderPath;
+        string TempDirectory, TempImagePath, gosPath, WSummPath, ChartSavePath, chartImageFolder, openFolderPath;
         bool IRGIX2Q1d5;
 
         bool IsReady;
@@ -630,10 +630,10 @@ namespace Ixranix
 
             CurrentVersion = Application.ProductVersion;
             ConfigDirectory = openFolderPath = Application.StartupPath + @"\";
-            LEshhPpmYH = Application.StartupPath + @"\Temp";
-            SBvhTtituy = ChartSavePath = chartImageFolder = gosPath = LEshhPpmYH + @"\";
+            TempDirectory = Application.StartupPath + @"\Temp";
+            TempImagePath = ChartSavePath = chartImageFolder = gosPath = TempDirectory + @"\";
             WSummPath = Application.StartupPath + @"\SUMMARYALL";
-            System.IO.Directory.CreateDirectory(LEshhPpmYH);
+            System.IO.Directory.CreateDirectory(TempDirectory);
             System.IO.Directory.CreateDirectory(WSummPath);
             SocketTimeoutMs = 1000;
             RowLimit = 100;

@@ -249,7 +249,7 @@ namespace Ixranix.Tests
         [Fact]
         public void ClearTemporaryFilesDeletesOnlyFilesOlderThanADay()
         {
-            string temp = Item<string>("LEshhPpmYH");
+            string temp = Item<string>("TempDirectory");
             string old = Path.Combine(temp, "old-" + Guid.NewGuid().ToString("N") + ".png");
             string recent = Path.Combine(temp, "new-" + Guid.NewGuid().ToString("N") + ".png");
             File.WriteAllText(old, "x");

@@ -123,7 +123,7 @@ namespace Ixranix.Tests
                 grid.Rows[0].Selected = true;
                 Assert.Contains("'test_no'", w.Stop<ArgumentException>("ExportSelectedRowsClick").Message);
                 // Its name: the temp path, then hidden text and a time format that is hidden too.
-                string datalog = w.Get<string>("LEshhPpmYH").Replace('\\', '/') + "S61714S46486S61744";
+                string datalog = w.Get<string>("TempDirectory").Replace('\\', '/') + "S61714S46486S61744";
                 Assert.Equal(0, new FileInfo(datalog).Length);
                 File.Delete(datalog);
                 // The array map needs a capability run's groups.
