@@ -267,7 +267,7 @@ namespace Ixranix
             {
                 // Any failure, including a timeout or an empty reply, clears this flag and leaves
                 // the result as "".
-                IRGIX2Q1d5 = false;
+                versionServerReachable = false;
             }
             return strCheck;
         }

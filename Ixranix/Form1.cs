@@ -55,7 +55,7 @@ namespace Ixranix
         string TreeViewBListSelectedPath;
         string ConfigDirectory;
         string TempDirectory, TempImagePath, gosPath, WSummPath, ChartSavePath, chartImageFolder, openFolderPath;
-        bool IRGIX2Q1d5;
+        bool versionServerReachable;
 
         bool IsReady;
         bool IsExtracting;
