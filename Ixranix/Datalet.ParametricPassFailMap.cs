@@ -44,12 +44,15 @@ namespace Ixranix
             {
                 // Parametric Map的專案測試項目
                 DataRow TestInfoRow = TestsTable.Rows[z];
-                string TestItem = "[" + TestInfoRow["abbr_opt"].ToString();
+                // The column name for expressions goes in brackets; the row indexers take the
+                // name itself.
+                string TestColumn = TestInfoRow["abbr_opt"].ToString();
+                string TestItem = "[" + TestColumn + "]";
 
                 string TestName = TestInfoRow["test_name"].ToString();
 
                 // SL間隔
-                DataRow[] SLRow = TestInfoTables.Tables[TableIndex].Select("test_name='" + TestInfoRow["abbr_opt"].ToString(), "");
+                DataRow[] SLRow = TestInfoTables.Tables[TableIndex].Select("test_name='" + TestColumn + "'", "");
                 string sl_unit = "";
                 Nullable<float> sl_low_limt = null;
                 Nullable<float> sl_high_limt = null;
@@ -66,8 +69,8 @@ namespace Ixranix
                 float Item5 = (float)(Table4.Compute("Min(" + TestItem + ")", ""));
                 float Item4 = (float)(Table4.Compute("Max(" + TestItem + ")", ""));
 
-                string sdTmp = Table4.Rows[Table4.Rows.Count / 4][TestItem].ToString();
-                string qrTmp = Table4.Rows[Table4.Rows.Count * 3 / 4][TestItem].ToString();
+                string sdTmp = Table4.Rows[Table4.Rows.Count / 4][TestColumn].ToString();
+                string qrTmp = Table4.Rows[Table4.Rows.Count * 3 / 4][TestColumn].ToString();
 
                 float q1, q3, iqr;
                 // When both quartile cells hold text, the bounds become q1 - 2*IQR and q3 + 2*IQR.
@@ -112,7 +115,7 @@ namespace Ixranix
                         sTmp[0] = sTmp[0].Replace("<!![TitleLot]!!>", tempStr);
 
                         // 把參數寫入Header
-                        string sSummary = GetPPFMapSummary(Table4, TestItem, TestName, sl_unit, sl_high_limt, sl_low_limt);
+                        string sSummary = GetPPFMapSummary(Table4, TestItem, TestName, sl_unit, sl_low_limt, sl_high_limt);
                         sTmp[0] = sTmp[0].Replace("<!![Summary]!!>", sSummary);
                         sTmp[0] = sTmp[0].Replace("<!![Parameter]!!>", TestItem + "_" + TestName);
 
@@ -174,17 +177,17 @@ namespace Ixranix
                                                 maxVal = (short)SelectedRow[srch]["die_x"];
                                                 if (maxVal == CompareValue) pointer = srch;
                                             }
-                                            if (SelectedRow[pointer][TestItem] != null && !string.IsNullOrEmpty(SelectedRow[pointer][TestItem].ToString()))
+                                            if (SelectedRow[pointer][TestColumn] != null && !string.IsNullOrEmpty(SelectedRow[pointer][TestColumn].ToString()))
                                             {
                                                 string content = "<font color='#000000'>";
                                                 string val = "";
-                                                if (!(SelectedRow[pointer][TestItem] == DBNull.Value))
+                                                if (!(SelectedRow[pointer][TestColumn] == DBNull.Value))
                                                 {
-                                                    float element = (float)SelectedRow[pointer][TestItem];
+                                                    float element = (float)SelectedRow[pointer][TestColumn];
                                                     // Values are shown with three decimals, so 3.14159
                                                     // becomes "3.142".
                                                     val = element.ToString("##0.000");
-                                                    if (element >= sl_high_limt && element <= sl_low_limt)
+                                                    if (element >= sl_low_limt && element <= sl_high_limt)
                                                     {
                                                         content = "<font color='#000000' >";
                                                     }
@@ -275,7 +278,7 @@ namespace Ixranix
                         sTmp[0] = sTmp[0].Replace("<!![TitleLot]!!>", tempStr);
 
                         // 把參數寫入Header
-                        string sSummary = GetPPFMapSummary(Table4, TestItem, TestName, sl_unit, sl_high_limt, sl_low_limt);
+                        string sSummary = GetPPFMapSummary(Table4, TestItem, TestName, sl_unit, sl_low_limt, sl_high_limt);
                         sTmp[0] = sTmp[0].Replace("<!![Summary]!!>", sSummary);
                         sTmp[0] = sTmp[0].Replace("<!![Parameter]!!>", TestItem + "_" + TestName);
 
@@ -326,15 +329,15 @@ namespace Ixranix
                                                 maxVal = (short)SelectedRow[srch]["die_x"];
                                                 if (maxVal == CompareValue) pointer = srch;
                                             }
-                                            if (SelectedRow[pointer][TestItem] != null && !string.IsNullOrEmpty(SelectedRow[pointer][TestItem].ToString()))
+                                            if (SelectedRow[pointer][TestColumn] != null && !string.IsNullOrEmpty(SelectedRow[pointer][TestColumn].ToString()))
                                             {
                                                 string content = "<font color='#000000'>";
                                                 string val = "";
-                                                if (!(SelectedRow[pointer][TestItem] == DBNull.Value))
+                                                if (!(SelectedRow[pointer][TestColumn] == DBNull.Value))
                                                 {
-                                                    float element = (float)SelectedRow[pointer][TestItem];
+                                                    float element = (float)SelectedRow[pointer][TestColumn];
                                                     val = element.ToString("##0.000");
-                                                    if (element >= sl_high_limt && element <= sl_low_limt)
+                                                    if (element >= sl_low_limt && element <= sl_high_limt)
                                                     {
                                                         content = "<font color='#000000' >";
                                                     }
