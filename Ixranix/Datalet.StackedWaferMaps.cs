@@ -31,8 +31,8 @@ namespace Ixranix
             short _y_range_min = 0;
 
             List<Dalderen.WaferMapData> _maps = new List<Dalderen.WaferMapData>();
-            // Only EDS rows choose which wafers are built, but the die query below reads every row
-            // with that PROD_ID regardless of test type.
+            // Only EDS rows choose which wafers are built, and the die query below reads only the
+            // EDS rows of each wafer.
             List<string> _waferIDList = Form1.CurrentRawdataTable //可能有兩個以上的wafer, 將同一片wafer 分成兩個測試程序來執行
                 .AsEnumerable()
                 .Where(dr => dr[(int)Parameter.WaferInfoColumns.TEST_TYPE].ToString() == "EDS")
@@ -91,7 +91,7 @@ namespace Ixranix
                 //wafer 的 Wafer 每一個 die
                 List<WaferDie> wafer_allColumn_query_temp = Form1.CurrentRawdataTable
                     .AsEnumerable()
-                    .Where(dr => dr.Field<string>("PROD_ID") == waferID)
+                    .Where(dr => dr.Field<string>("PROD_ID") == waferID && dr[(int)Parameter.WaferInfoColumns.TEST_TYPE].ToString() == "EDS")
                     .Select(dr => new WaferDie
                     {
                         SBIN_COUNT = dr.Field<uint>("COUNT_COL"),
@@ -199,23 +199,19 @@ namespace Ixranix
 
             // 共用一個 pass bin, 只有一個共同堆疊資料
             Dalderen.WaferMapData common_map = new Dalderen.WaferMapData(Form1.CurrentRawdataTable.TableName, Dalderen.MapTypes.Count, _x_range_min, _x_range_max, _y_range_min, _y_range_max);//這裡的WaferID的給值是為了方便在TOTAL的窗格看到資訊,並顯示在stack的視窗的標籤上
-            // Walks the union bounding box of all wafers; map cells are indexed from the range
-            // minimum, e.g. x range -3..5 gives column index mydx + 3, so x = -3 is column 0.
+            // Walks the union bounding box of all wafers; each wafer's cells are indexed from its
+            // own minimum, e.g. x range -3..5 gives column index mydx + 3, so x = -3 is column 0.
             for (short mydy = _y_range_min; mydy <= _y_range_max; mydy++)
             {
-                int _mydy = mydy - _y_range_min;
                 for (short mydx = _x_range_min; mydx <= _x_range_max; mydx++)
                 {
-                    int _mydx = mydx - _x_range_min;
-
                     ushort? stackBin = null;
 
                     foreach (Dalderen.WaferMapData map in _maps)
                     {
-                        // Each wafer map starts at its own minimum, yet the same offset from the
-                        // union minimum is read here, so wafers whose minimum differs from the
-                        // union minimum are compared at shifted positions.
-                        if (map.MapTable.Rows.Count > _mydy && map.MapTable.Columns.Count > _mydx) //在Wafer範圍內
+                        int _mydy = mydy - map.MinYCoord;
+                        int _mydx = mydx - map.MinXCoord;
+                        if (_mydy >= 0 && _mydx >= 0 && map.MapTable.Rows.Count > _mydy && map.MapTable.Columns.Count > _mydx) //在Wafer範圍內
 
                             if (!(map.MapTable.Rows[_mydy][_mydx] is System.DBNull)) //不是空Die
                             {
