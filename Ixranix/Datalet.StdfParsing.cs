@@ -59,6 +59,7 @@ namespace Ixranix
                     writer.Write(oCurrentRecord, 0, iLength);
                     LastPosition = reader.Position;
                     ReadFileHeader(reader);
+                    intCount++;
                 }
 
                 // The payload of the original type 1/10 record is skipped, and WriteMirRecord

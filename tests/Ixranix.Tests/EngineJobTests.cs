@@ -180,6 +180,20 @@ namespace Ixranix.Tests
             Assert.Contains("'UpdateModeCode'", e.Message);
             // The target is created before the lot row is read, and stays empty.
             Assert.Equal(0, new FileInfo(target).Length);
+
+            // A file with no MIR among its first records: after ten records the copy stops, and the
+            // record in the MIR's place is written from the lot row, which has no "IS_LITTLE_END".
+            var noMir = new StdfBuilder().Far();
+            for (int i = 0; i < 12; i++) noMir.Pir(1);
+            string source = files[0] + ".src";
+            files.AddRange(new[] { source, target += ".nomir" });
+            noMir.Save(source);
+            var lot = new DataTable();
+            lot.Columns.Add("UpdateModeCode", typeof(bool));
+            lot.Rows.Add(false);
+            var edit = System.Threading.Tasks.Task.Run(() => d.ModifyMIROfStdf(source, target, lot.Rows[0]));
+            Assert.True(((IAsyncResult)edit).AsyncWaitHandle.WaitOne(10000));
+            Assert.Contains("'IS_LITTLE_END'", Assert.IsType<ArgumentException>(edit.Exception.InnerException).Message);
         }
 
         [Fact]
