@@ -48,7 +48,7 @@ namespace Ixranix {
                         // null cells separately.
                         data = new string[lines.Length, nCol];
                     }
-                    for (int j = 0; j < nCol; j++) {
+                    for (int j = 0; j < nCol && j < data.GetLength(1); j++) {
                         data[i, j] = parts[j].Trim();
                     }
                 }
@@ -64,9 +64,9 @@ namespace Ixranix {
 
                 //each column
                 for (int c = 0; c < CCount; c++) {
-                    // A column stays int only while every non-null cell matches NumberPattern, and
-                    // stays numeric only while every non-null cell matches NamePattern. The first
-                    // NamePattern miss ends the scan of that column.
+                    // A column stays int only while every non-null cell matches NamePattern, and
+                    // stays numeric only while every non-null cell matches NumberPattern. The first
+                    // NumberPattern miss ends the scan of that column.
                     bool allNum = true;
                     //whether all elements of the column are int
                     bool checkIntFirst = true;
@@ -74,12 +74,12 @@ namespace Ixranix {
                     for (int r = 0; r < RCount; r++) {
                         //dectect int
                         if (checkIntFirst) {
-                            if (data[r, c] != null && !NumberPattern.IsMatch(data[r, c])) {
+                            if (data[r, c] != null && !NamePattern.IsMatch(data[r, c])) {
                                 checkIntFirst = false; //element is not int, no need to check int any more because col type will be double or string
                             }
                         }
                         //detect float, allNum mean all col elements is number
-                        if (data[r, c] != null && !NamePattern.IsMatch(data[r, c])) {
+                        if (data[r, c] != null && !NumberPattern.IsMatch(data[r, c])) {
                             allNum = false;
                             break; //col type will be string, no need to check more
                         }
@@ -126,10 +126,10 @@ namespace Ixranix {
                                 // table column back to its offset in the pasted block.
                                 dt.Columns.Add(colName, dataTypes[dtColCount - curColIndex]);
                                 // update DataGridView
-                                if (dtColCount > dgv.ColumnCount) {
-                                    // Grid columns are added ten at a time once the table gets
-                                    // ahead of the grid, so the indexer below has a grid column to
-                                    // configure.
+                                if (dtColCount >= dgv.ColumnCount) {
+                                    // Grid columns are added ten at a time once the grid has no
+                                    // column at the new table column's index, so the indexer below
+                                    // has a grid column to configure.
                                     for (int i = 0; i < 10; i++) {
                                         DataGridViewColumn column = new DataGridViewColumn();
                                         DataGridViewTextBoxCell cellTemplate = new DataGridViewTextBoxCell();
@@ -176,14 +176,14 @@ namespace Ixranix {
                                 if (colType == typeof(double)) {
                                     //detect float
                                     if (data[r, c] != null)
-                                        isTypeCorrect = NamePattern.IsMatch(data[r, c]);
+                                        isTypeCorrect = NumberPattern.IsMatch(data[r, c]);
                                     else
                                         isTypeCorrect = false;
                                 }
                                 else if (colType == typeof(int)) {
                                     //detect int
                                     if (data[r, c] != null)
-                                        isTypeCorrect = NumberPattern.IsMatch(data[r, c]);
+                                        isTypeCorrect = NamePattern.IsMatch(data[r, c]);
                                     else
                                         isTypeCorrect = false;
                                 }

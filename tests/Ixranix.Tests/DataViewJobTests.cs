@@ -147,6 +147,28 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void PasteKeepsTheFirstLinesWidthAndAddsTypedColumnsPastTheLast()
+        {
+            using (var w = new LoadedWindow())
+            {
+                var info = w.Get<DataGridView>("testInfoGrid");
+                DataTable table = Form1.CurrentTestInfoTable;
+                int columns = table.Columns.Count;
+                // A later line wider than the first is cut to the first line's width.
+                info.CurrentCell = info.Rows[0].Cells[2];
+                Clipboard.SetText("VCC\r\nVEE\t9");
+                w.Call("OnPasteKeyDown", info, new KeyEventArgs(Keys.Control | Keys.V));
+                Assert.Equal(new object[] { "VCC", "VEE" }, table.AsEnumerable().Take(2).Select(r => r[2]));
+                // From the last column on, a new column is added, typed by its pasted values.
+                info.CurrentCell = info.Rows[0].Cells[columns - 1];
+                Clipboard.SetText("True\t1.5");
+                w.Call("OnPasteKeyDown", info, new KeyEventArgs(Keys.Control | Keys.V));
+                Assert.Equal(typeof(double), table.Columns[columns].DataType);
+                Assert.Equal(new object[] { true, 1.5 }, new[] { table.Rows[0][columns - 1], table.Rows[0][columns] });
+            }
+        }
+
+        [Fact]
         public void DoubleClickOnTheTestInfoHeaderChangesNothing()
         {
             using (var w = new LoadedWindow())
