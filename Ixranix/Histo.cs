@@ -103,7 +103,7 @@ namespace Ixranix
                         }
                     }
                 }
-                else if (ChartType == ChartTypes.Histo_Horiz ||
+                else if (ChartType == ChartTypes.Histo || ChartType == ChartTypes.Histo_Horiz ||
                     ChartType == ChartTypes.Probability
                     || ChartType == ChartTypes.XY_Plot)
                 {
@@ -144,7 +144,7 @@ namespace Ixranix
                 YStep = (float)result[2];
                 YStepCount = (int)result[3];
             }
-            else if (ChartType == ChartTypes.Histo_Horiz ||
+            else if (ChartType == ChartTypes.Histo || ChartType == ChartTypes.Histo_Horiz ||
                      ChartType == ChartTypes.Probability)
             {
                 int fd = 10;

@@ -247,6 +247,18 @@ namespace Ixranix.Tests
             Assert.Equal(new float?[] { 0f, 10f, 1f }, new[] { group.YMin, group.YMax, group.YStep });
         }
 
+        [Fact]
+        public void HistogramAxisTakesTheRequestedBarCount()
+        {
+            // As GetNewHistogram's group (type Histo) asks for its shared x axis with BarCount 5.
+            var group = new ChartDataGroup { GroupDataSet = new List<ChartData> { new ChartData { PrimaryDisplayMin = 0f, PrimaryDisplayMax = 10f } } };
+
+            group.UpdatePrimaryAxisMinMax(ChartDisplayRangeMode.Auto, 5);
+
+            Assert.Equal(new float?[] { 0f, 10f, 2f }, new[] { group.XMin, group.XMax, group.XStep });
+            Assert.Equal(5, group.XStepCount);
+        }
+
         /// <summary>
         /// The capability row of one item with the given limits, whose site "1" measured the
         /// given values.
