@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -125,6 +126,74 @@ namespace Ixranix.Tests
                 Assert.Contains("Header_Id", w.Stop<IndexOutOfRangeException>("OnCreateStackedMapClick").Message);
                 Assert.Contains("'FILE_NAME'", w.Stop<ArgumentException>("OnCreateRunSequenceClick").Message);
             }
+        }
+
+        [Fact]
+        public void ParametricPassFailMapReadsTheTestsColumnAndLimitsUpToTheHiddenLotFilter()
+        {
+            // The table layout CreateParametricPassFailMap reads (Datalet.ParametricPassFailMap.cs).
+            string dir = Path.Combine(Path.GetTempPath(), "ppf-" + Guid.NewGuid().ToString("N")), template = Path.Combine(dir, "map.html");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(template, "<html>$$99</html>");
+            var spec = new DataSet();
+            spec.Tables.Add(Table("test_name sl_unit sl_low_limt sl_high_limt", new[] { typeof(string), typeof(string), typeof(float), typeof(float) }, new object[] { "VDD", "V", 1f, 2f }));
+            var d = new Datalet
+            {
+                TestInfoTables = spec,
+                WaferInfoTable = Table("lot_id abbr_opt wafer_id", new[] { typeof(int), typeof(string), typeof(int) }, new object[] { 1, "P1", 3 }),
+                LotInfoTable = Table("LOT_DTL_ID lot_id", new[] { typeof(int), typeof(string) }, new object[] { 1, "LOT42" }),
+            };
+            DataTable raw = Table("RecordID lot_id wafer_id die_x die_y VDD", new[] { typeof(int), typeof(int), typeof(int), typeof(short), typeof(short), typeof(float) },
+                new object[] { 1, 1, 3, (short)0, (short)0, 1.5f }, new object[] { 2, 1, 3, (short)1, (short)1, 2.5f });
+            try
+            {
+                // The test's column and limits are found; the wafer's file is opened, and the lot
+                // text is then looked up by hidden columns.
+                var e = Assert.ThrowsAny<Exception>(() => d.CreateParametricPassFailMap(template, dir, raw, Table("abbr_opt test_name", new[] { typeof(string), typeof(string) }, new object[] { "VDD", "Supply" }), 0));
+                Assert.Contains("S806", e.Message);
+                Assert.True(File.Exists(Path.Combine(dir, "Map_LOT42_P1_3_[VDD].html")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void StackedMapCountsEachWafersEdsFailsAtTheirOwnCoordinates()
+        {
+            // The table layout GetStackedMaps reads (Datalet.StackedWaferMaps.cs): wafer W1's EDS
+            // test failed the die at (1,1) and passed (2,2); a final test row passed (1,1).
+            Type u2 = typeof(ushort), u4 = typeof(uint), s = typeof(string), f = typeof(float);
+            Form1.CurrentRawdataTable = Table("TEST_TYPE PROD_ID COUNT_COL SBIN_FAIL_RATE TEST_QTY SBIN_NUM FAIL_QTY PARTFLG LOT_ID X_COORD Y_COORD",
+                new[] { s, s, u4, typeof(double), u4, u2, u4, typeof(short), s, f, f },
+                new object[] { "EDS", "W1", 1u, 0d, 1u, (ushort)7, 1u, (short)'F', "L1", 1f, 1f },
+                new object[] { "EDS", "W1", 1u, 0d, 1u, (ushort)1, 0u, (short)'P', "L1", 2f, 2f },
+                new object[] { "FT", "W1", 1u, 0d, 1u, (ushort)1, 0u, (short)'P', "L1", 1f, 1f });
+            var d = new Datalet
+            {
+                WaferInfoTable = Table("TEST_TYPE PROD_ID TESTSITE LOT_ID PROD_VERSION TEST_TEMPERATURE TESTTIME", new[] { s, s, typeof(int), typeof(int), s, s, s },
+                    new object[] { "EDS", "W1", 1, 0, "V1", "25", "10" }),
+                BinInfoTable = Table("IS_PASS BIN_T SBIN_NUM", new[] { typeof(bool), u2, u2 }, new object[] { true, (ushort)1, (ushort)1 }),
+                LotInfoTable = Table("PROG PROD_TYPE TEST_STEP OPERATOR TEST_ENG_ID", new[] { s, s, s, s, s }, new object[] { "P", "T", "CP1", "OP", "E" }),
+                WaferConfigTable = Table("SITE_NO", new[] { s }),
+            };
+
+            DataTable stacked = d.GetStackedMaps()["T"].Single().MapTable;
+
+            // The union range starts at 0: no die at (0,0), one failing wafer at (1,1), none at (2,2).
+            Assert.Equal(new object[] { DBNull.Value, (ushort)1, (ushort)0 }, new[] { stacked.Rows[0][0], stacked.Rows[1][1], stacked.Rows[2][2] });
+        }
+
+        private static DataTable Table(string columns, Type[] types, params object[][] rows)
+        {
+            var table = new DataTable("T");
+            string[] names = columns.Split(' ');
+            for (int c = 0; c < names.Length; c++)
+                table.Columns.Add(names[c], types[c]);
+            foreach (object[] row in rows)
+                table.Rows.Add(row);
+            return table;
         }
     }
 }
