@@ -19,6 +19,7 @@ namespace Ixranix
 		bool TrimTestName_TEMP   = true;
 
 		TestKeyType TestKey_TEMP = TestKeyType.TEST_NUM;
+		MapCoordOriginPos CoordOrigin_TEMP = MapCoordOriginPos.TopLeft;
 		ChipIdTypes ChipIdType_TEMP = ChipIdTypes.DTR;
 
 		string LicenseType_TEMP = Const.LICENSE_TYPE.STANDALONE;
@@ -60,6 +61,7 @@ namespace Ixranix
 				TrimTestName_TEMP   = ApplicationConfig.ExtractionSetting.TrimTestName;
 				TestKey_TEMP        = ApplicationConfig.ExtractionSetting.TestKey;
 				ChipIdType_TEMP     = ApplicationConfig.ExtractionSetting.ChipIdType;
+				CoordOrigin_TEMP    = ApplicationConfig.WaferMapSetting.CoordOrigin;
 
 				LicenseHost_TEMP    = ApplicationConfig.LicenseSetting.Host;
 				LicensePort_TEMP    = ApplicationConfig.LicenseSetting.Port;
@@ -264,6 +266,7 @@ namespace Ixranix
 			ApplicationConfig.AutoExtract       = AutoExtract_TEMP;
 			ApplicationConfig.AutoUpdate        = AutoUpdate_TEMP;
 			ApplicationConfig.WaferMapSetting.SplitToSheets = SplitMapSheets_TEMP;
+			ApplicationConfig.WaferMapSetting.CoordOrigin   = CoordOrigin_TEMP;
 
 			ApplicationConfig.ExtractionSetting.ParseFTR     = ParseFTR_TEMP;
 			ApplicationConfig.ExtractionSetting.ParseMPR     = ParseMPR_TEMP;
@@ -338,27 +341,26 @@ namespace Ixranix
 		}
 
 		/// <summary>
-		/// Shared CheckedChanged handler for all five origin buttons. It writes CoordOrigin
-		/// straight into ApplicationConfig as soon as the selection changes, including the changes
-		/// made by PreferencesWin_Load, so Cancel does not undo an origin change; only Flush in
-		/// buttonOkay_Click persists it.
+		/// Shared CheckedChanged handler for all five origin buttons. It keeps the selected origin
+		/// in CoordOrigin_TEMP, which buttonOkay_Click copies into ApplicationConfig; Cancel leaves
+		/// the setting as it was.
 		/// </summary>
 		private void radioButton_mapCoordTopLeft_CheckedChanged(object sender, EventArgs e)
 		{
 			if (radioButton_mapCoordAuto.Checked)
-				ApplicationConfig.WaferMapSetting.CoordOrigin = MapCoordOriginPos.Auto;
+				CoordOrigin_TEMP = MapCoordOriginPos.Auto;
 
 			if (radioButton_mapCoordTopLeft.Checked)
-				ApplicationConfig.WaferMapSetting.CoordOrigin = MapCoordOriginPos.TopLeft;
+				CoordOrigin_TEMP = MapCoordOriginPos.TopLeft;
 
 			if (radioButton_mapCoordBottomLeft.Checked)
-				ApplicationConfig.WaferMapSetting.CoordOrigin = MapCoordOriginPos.BottomLeft;
+				CoordOrigin_TEMP = MapCoordOriginPos.BottomLeft;
 
 			if (radioButton_mapCoordBottomRight.Checked)
-				ApplicationConfig.WaferMapSetting.CoordOrigin = MapCoordOriginPos.BottmoRight;
+				CoordOrigin_TEMP = MapCoordOriginPos.BottmoRight;
 
 			if (radioButton_mapCoordTopRight.Checked)
-				ApplicationConfig.WaferMapSetting.CoordOrigin = MapCoordOriginPos.TopRight;
+				CoordOrigin_TEMP = MapCoordOriginPos.TopRight;
 		}
 	}
 }

@@ -147,6 +147,26 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void PreferencesCancelKeepsTheMapOriginAndOkSavesIt()
+        {
+            Form1.AppConfig.FileName = Path.Combine(dir, "config.json");
+            MapCoordOriginPos before = Form1.AppConfig.WaferMapSetting.CoordOrigin;
+            Form1.AppConfig.WaferMapSetting.CoordOrigin = MapCoordOriginPos.Auto;
+            foreach (string button in new[] { "buttonCancel", "buttonOkay" })
+            {
+                dialogs.OnWindow = w =>
+                {
+                    Priv.Get<RadioButton>(w, "radioButton_mapCoordBottomLeft").Checked = true;
+                    Priv.Get<Button>(w, button).PerformClick();
+                };
+                Click("settingsMenuItem");
+                Assert.Equal(button == "buttonOkay" ? MapCoordOriginPos.BottomLeft : MapCoordOriginPos.Auto, Form1.AppConfig.WaferMapSetting.CoordOrigin);
+            }
+            Assert.Empty(dialogs.Errors);
+            Form1.AppConfig.WaferMapSetting.CoordOrigin = before;
+        }
+
+        [Fact]
         public void ImportingAFileThatIsNoLicenceStopsAtTheExpiryStampAndSaysSo()
         {
             // The install's folder for the imported key, with the copy the import falls back to.
