@@ -117,14 +117,19 @@ namespace Ixranix
         }
 
         /// <summary>
-        /// The grid and follow-up steps run only when the lot table has rows; an empty or missing
-        /// table leaves just the status text changed.
+        /// The grid and follow-up steps run only when the plug-in finished and the lot table has
+        /// rows; an error, an empty or a missing table leaves just the status text changed.
         /// </summary>
         public void DllExtractComplete(object sender, RunWorkerCompletedEventArgs e)
         {
             this.statusLabel.Text = "Extract Lot complete!";
             this.progressBar.Visible = false;
             Application.DoEvents();
+            if (e.Error != null)
+            {
+                this.statusLabel.Text = (e.Error.InnerException ?? e.Error).Message;
+                return;
+            }
             if (DataStore.LotInfoTable != null && DataStore.LotInfoTable.Rows.Count > 0)
             {
                 this.LotGrid.DataSource = DataStore.LotInfoTable;

@@ -221,6 +221,7 @@ namespace Dalderen
                                     ResultData = this.RawDataSet.Tables[ProgramTableIdx_Dict[CurrProgramName]];
                                     ColIdx_TiIdx_Dict = ColIdx_TiIdx_Dict_Dict[this.CurrProgramName];
                                     ColIdx_RdIdx_Dict = ColIdx_RdIdx_Dict_Dict[this.CurrProgramName];//use previous dict
+                                    TestInfoDict = TestInfoDictDict[this.CurrProgramName];
                                 }
                                 else
                                 {
@@ -232,6 +233,7 @@ namespace Dalderen
                                     
                                     ColIdx_TiIdx_Dict_Dict[this.CurrProgramName] = ColIdx_TiIdx_Dict;//add new test info table
                                     ColIdx_RdIdx_Dict_Dict[this.CurrProgramName] = ColIdx_RdIdx_Dict;//add new result data table
+                                    TestInfoDictDict[this.CurrProgramName] = TestInfoDict;
                                 }
                             }
                             // When "PCM Spec :" is missing, this still parses the whole line, and
@@ -283,9 +285,9 @@ namespace Dalderen
                                 if (!HasTestDefinition)
                                 {
                                     var header = wafHeaStr[i].Trim();
-                                    // A test name already seen in this file gets no new row or
-                                    // column, and its position keeps whatever mapping an earlier
-                                    // file stored for it.
+                                    // A test name already seen for this spec gets no new row or
+                                    // column, and its position keeps the mapping stored when the
+                                    // name was first seen.
                                     if (!TestInfoDict.ContainsKey(header))
                                     {
                                         // A new test gets the next row index of the program's test
@@ -474,13 +476,13 @@ namespace Dalderen
 
                 #region filled other info tables
                 //add partcount
-                List<byte> siteIdxList = ResultData.AsEnumerable().Cast<DataRow>().Select(r => r.Field<byte>("SITE_NUM")).Distinct().ToList();
+                List<byte> siteIdxList = ResultData.AsEnumerable().Cast<DataRow>().Where(r => r.Field<int>("LID") == file_idx).Select(r => r.Field<byte>("SITE_NUM")).Distinct().ToList();
                 string siteStr = "";
                 foreach (byte s in siteIdxList)
                 {
                     siteStr = siteStr + s.ToString() + ",";
                     // The count of rows whose SITE_NUM is s is the part count for that site.
-                    int partUsed = ResultData.AsEnumerable().Cast<DataRow>().Where(r => r.Field<byte>("SITE_NUM") == s).Select(r => r.Field<byte>("SITE_NUM")).Count();
+                    int partUsed = ResultData.AsEnumerable().Cast<DataRow>().Where(r => r.Field<int>("LID") == file_idx && r.Field<byte>("SITE_NUM") == s).Select(r => r.Field<byte>("SITE_NUM")).Count();
                     DataRow pc_row = partcount.NewRow();
                     pc_row["ID"] = partcount.Rows.Count;
                     pc_row["LID"] = file_idx;
@@ -502,7 +504,7 @@ namespace Dalderen
                 siteinfo.Rows.Add(site_row);
 
                 //add waferinfo
-                List<string> waferList = ResultData.AsEnumerable().Cast<DataRow>().Select(r => r.Field<string>("WAFER_ID")).Distinct().ToList();
+                List<string> waferList = ResultData.AsEnumerable().Cast<DataRow>().Where(r => r.Field<int>("LID") == file_idx).Select(r => r.Field<string>("WAFER_ID")).Distinct().ToList();
                 foreach (string w in waferList)
                 {
                     int row_idx = waferinfo.Rows.Count;
@@ -514,7 +516,7 @@ namespace Dalderen
                     wi_row["WAFER_ID"] = w;
                     waferinfo.Rows.Add(wi_row);
                     //add WID
-                    var rr = ResultData.AsEnumerable().Cast<DataRow>().Where(dr_l => dr_l.Field<string>("WAFER_ID") == w);
+                    var rr = ResultData.AsEnumerable().Cast<DataRow>().Where(dr_l => dr_l.Field<int>("LID") == file_idx && dr_l.Field<string>("WAFER_ID") == w);
                     foreach (DataRow r in rr)
                     {
                         r["WID"] = row_idx;

@@ -650,7 +650,9 @@ namespace Dalderen
                                         tMeasurement.Rows.Add(rowMeasurement);
 
                                         // 일단 부품별 Test Count를 구함.
-                                        if (arrValues.Length > 3 && this.RegexInteger(arrValues[0].Trim()) && this.RegexUnsigned(arrValues[3].Trim()))
+                                        // A site below 0 or an empty site has no byte key, so that
+                                        // part is loaded but not counted in the bin summaries.
+                                        if (arrValues.Length > 3 && this.RegexUnsigned(arrValues[0].Trim()) && this.RegexUnsigned(arrValues[3].Trim()))
                                         {
                                             byte intSite = byte.Parse(arrValues[0].Trim()); // Site가 byte max(255) 보다 크지는 않겠지
                                             ushort intHbin = ushort.Parse(arrValues[3].Trim());

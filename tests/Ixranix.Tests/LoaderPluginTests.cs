@@ -130,7 +130,8 @@ namespace Ixranix.Tests
                 "LOW_LIMIT,,,,,,,,,1.0,0.5",
                 "FAIL,,,,,,,,,2.0,1.5",
                 "0,1,PASS,1,12,0,0,0,0,1.5,1.0",
-                "0,2,FAIL,2,13,0,0,0,0,2.5,0.75");
+                "0,2,FAIL,2,13,0,0,0,0,2.5,0.75",
+                "-1,3,PASS,1,14,0,0,0,0,1.25,1.25");
 
             Sink r = Load(new briviNia(), file);
 
@@ -142,6 +143,8 @@ namespace Ixranix.Tests
             DataTable parts = r.Raw.Tables["prog7"];
             Assert.Equal(new object[] { 1u, 'P', (ushort)1, 1.5f, 1.0f }, new[] { parts.Rows[0]["PART_NUM"], parts.Rows[0]["TEST_RSLT"], parts.Rows[0]["SOFT_BIN"], parts.Rows[0]["TG0"], parts.Rows[0]["TG1"] });
             Assert.Equal(new object[] { 'F', 2.5f, 0.75f }, new[] { parts.Rows[1]["TEST_RSLT"], parts.Rows[1]["TG0"], parts.Rows[1]["TG1"] });
+            // A part on a site below 0 (relative to site 0) is loaded, but not counted per site.
+            Assert.Equal(new object[] { 3u, 1.25f }, new[] { parts.Rows[2]["PART_NUM"], parts.Rows[2]["TG0"] });
             // All sites (255) and site 0: two parts tested, one good.
             Assert.Equal(new[] { "255:2/1", "0:2/1" }, r.Info.Tables["HBinSummary"].AsEnumerable().Select(h => $"{h["SITE_NUM"]}:{h["TOTN"]}/{h["GOOD"]}"));
         }
@@ -234,6 +237,22 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void VelmeLinAddsALaterFileOfTheSameSpecToThatSpecsTables()
+        {
+            string first = Write("lot1.wat", VelmeLinFile), second = Write("lot2.wat", VelmeLinFile.Select(l => l.Replace("LV1", "LV2")).ToArray());
+
+            Sink r = Load(new VelmeLin(), first, second);
+
+            Assert.Empty(r.Errors);
+            Assert.Equal(new[] { "VT", "ID" }, r.Spec.Tables["SPEC1"].AsEnumerable().Select(t => (string)t["TEST_NAM"]));
+            Assert.Equal(new[] { "0 01 0 0.5 1.5", "0 02 1 0.625 1.75", "1 01 2 0.5 1.5", "1 02 3 0.625 1.75" },
+                r.Raw.Tables["SPEC1"].AsEnumerable().Select(p => $"{p["LID"]} {p["WAFER_ID"]} {p["WID"]} {p["T0"]} {p["T1"]}"));
+            // Each file's wafers and part count come from that file's rows.
+            Assert.Equal(new[] { "0 01", "0 02", "1 01", "1 02" }, r.Info.Tables["WAFERINFO"].AsEnumerable().Select(w => $"{w["LID"]} {w["WAFER_ID"]}"));
+            Assert.Equal(new[] { "0 2", "1 2" }, r.Info.Tables["PARTCOUNT"].AsEnumerable().Select(c => $"{c["LID"]} {c["PART_CNT"]}"));
+        }
+
+        [Fact]
         public void EachLoaderReportsAMissingFileAndSkipsIt()
         {
             string missing = Path.Combine(dir, "missing.dat");
@@ -285,6 +304,20 @@ namespace Ixranix.Tests
                 Assert.Same(Form1.DataStore.LotInfoTable, Priv.Get<DataGridView>(form, "LotGrid").DataSource);
                 Assert.Equal("LV1", Form1.DataStore.LotInfoTable.Rows[0]["LOT_ID"]);
                 Assert.Equal(Form1.DataStore.ErrorMsg, Priv.Get<ToolStripStatusLabel>(form, "statusLabel").Text);
+
+                // A file whose header names no spec stops the loader on its first "WAF" line: the
+                // status says why, and the tables of the earlier load stay off the lot grid.
+                Priv.Get<DataGridView>(form, "LotGrid").DataSource = null;
+                Priv.Get<List<Type>>(form, "KnownTypes")[index].GetProperty("FileNameList").SetValue(Priv.Get<List<object>>(form, "ObjectCache")[index],
+                    new List<string> { Write("nospec.wat", VelmeLinFile.Where(l => !l.Contains("PCM Spec")).ToArray()) });
+                done = false;
+                worker.RunWorkerAsync();
+                for (DateTime end = DateTime.Now.AddSeconds(20); !done && DateTime.Now < end;)
+                    Application.DoEvents();
+
+                Assert.True(done);
+                Assert.Null(Priv.Get<DataGridView>(form, "LotGrid").DataSource);
+                Assert.StartsWith("Object reference not set", Priv.Get<ToolStripStatusLabel>(form, "statusLabel").Text);
             }
         }
     }
