@@ -679,9 +679,10 @@ namespace Dalderen
                     // a null check.
                     ProgressChanged(Convert.ToInt32(fs.Position * 100 / fs.Length));
                 }
-                // master_wir and dtTestInfo are created only when the first data line is reached.
-                waferDataSet.Tables.Add(master_wir);
-                testInfoDataSet.Tables.Add(dtTestInfo);
+                // master_wir and dtTestInfo are created only when the first data line is reached, so
+                // a file that ends before its data rows adds neither.
+                if (master_wir != null) waferDataSet.Tables.Add(master_wir);
+                if (dtTestInfo != null) testInfoDataSet.Tables.Add(dtTestInfo);
                 foreach (string key in progTypeTable.Keys)
                 {
                     DataRow nrow_data = dt_MasterKey.NewRow();

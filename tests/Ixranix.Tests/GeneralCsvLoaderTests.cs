@@ -68,6 +68,19 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void AFileThatEndsBeforeItsDataRowsCompletesWithNoPartTable()
+        {
+            // The parameter code export's data starts at row 6; this file has its first line only.
+            File.WriteAllLines(file, new[] { "Parameter code,a,b" });
+
+            Import();
+
+            Assert.Empty(errors);
+            Assert.Equal(0, master.Tables["MasterKey"].Rows.Count);
+            Assert.Equal(0, parts.Tables.Count + testInfo.Tables.Count);
+        }
+
+        [Fact]
         public void MissingFileIsReportedAndCompletesWithEmptyTables()
         {
             var loader = new GeneralCsvLoader(new CsvDataConfig()) { FileName = file };
