@@ -126,19 +126,19 @@ namespace Dalderen
                     cell.CellStyle = cs;
 
                     cell = row2.CreateCell(cells);
-                    cell.SetCellValue("Unit");
+                    cell.SetCellValue("Index");
                     cell.CellStyle = cs;
 
                     cell = row3.CreateCell(cells);
-                    cell.SetCellValue("Maximum");
+                    cell.SetCellValue("Minimum");
                     cell.CellStyle = cs;
 
                     cell = row4.CreateCell(cells);
-                    cell.SetCellValue("Description");
+                    cell.SetCellValue("Maximum");
                     cell.CellStyle = cs;
 
                     cell = row5.CreateCell(cells);
-                    cell.SetCellValue("Index (?)");
+                    cell.SetCellValue("Description");
                     cell.CellStyle = cs;
                 }
                 else
@@ -155,9 +155,8 @@ namespace Dalderen
             // insert the needed information. In order of added LIST :
             foreach (DataRow dr in iaData.Rows)
             {
-                // Parameter, Index and Description go in the first, second and fifth rows, while
-                // Minimum and Maximum go in the third and fourth, so these rows do not always
-                // match the labels written in column 0.
+                // Parameter, Index and Description go in the first, second and fifth rows, and
+                // Minimum and Maximum in the third and fourth, under the labels of column 0.
                 row.CreateCell(cells).SetCellValue(dr["Parameter"].ToString());
                 row.GetCell(cells).CellStyle = cs;
 

@@ -273,6 +273,8 @@ namespace Ixranix.Tests
             ISheet sheet = ReadXlsx(File("limits.xlsx")).GetSheet("Raw_data");
             Assert.Equal(new[] { "Parameter", "VDD", "3", "1.5", "2.5", "supply" },
                 new[] { Text(sheet, 0, 0), Text(sheet, 0, 13), Text(sheet, 1, 13), Text(sheet, 2, 13), Text(sheet, 3, 13), Text(sheet, 4, 13) });
+            // Each row's label in column 0 names what the row holds.
+            Assert.Equal(new[] { "Index", "Minimum", "Maximum", "Description" }, Enumerable.Range(1, 4).Select(r => Text(sheet, r, 0)));
             // Under the block the data header names only the first 13 columns.
             Assert.Equal(new[] { "C12", "", "1.75" }, new[] { Text(sheet, 5, 12), Text(sheet, 5, 13), Text(sheet, 6, 13) });
             ISheet plain = ReadXlsx(File("plain.xlsx")).GetSheet("Raw_data");
