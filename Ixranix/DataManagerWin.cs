@@ -546,10 +546,10 @@ namespace Ixranix
         {
             if (!string.IsNullOrEmpty(txt))
             {
-                // The pattern allows an optional leading minus, digits and at most one dot. A plus
-                // sign, an exponent or inner spaces fail the check. Empty text is rejected before
-                // this point.
-                string _pattern = @"^-?0*\d{0,}\.?\d{0,}$"; //数字正则表达式
+                // The pattern allows an optional leading minus, digits and at most one dot, with at
+                // least one digit. A plus sign, an exponent or inner spaces fail the check. Empty
+                // text is rejected before this point.
+                string _pattern = @"^(?=.*\d)-?0*\d{0,}\.?\d{0,}$"; //数字正则表达式
                 return RegCheck(txt, _pattern);
             }
             else

@@ -245,6 +245,15 @@ namespace Ixranix.Tests
                     Click(w, "btn_addF");
                     Assert.Equal("1.5", Field<TextBox>(w, "tb_Vhalue").Text);
                     Click(w, "btn_addInput");
+                    // The split preview on a value: an index of a lone minus sign is no number yet;
+                    // 1 takes the second part.
+                    Field<TextBox>(w, "tb_Vhalue").Text = "1.5";
+                    Field<TextBox>(w, "tb_RDicSplit").Text = "\\.";
+                    Field<TextBox>(w, "tb_RDicSplitIndex").Text = "-";
+                    Assert.Equal(Color.Red, Field<TextBox>(w, "tb_RDicSplitIndex").BackColor);
+                    Field<TextBox>(w, "tb_RDicSplitIndex").Text = "1";
+                    Assert.Equal("5", Field<TextBox>(w, "tb_DMResult").Text);
+                    Field<TextBox>(w, "tb_RDicSplitIndex").Text = Field<TextBox>(w, "tb_RDicSplit").Text = Field<TextBox>(w, "tb_Vhalue").Text = "";
                     Click(w, "btn_submitdataManager");
                     DataGridView operations = Field<DataGridView>(w, "dataGridView1");
                     Assert.Equal("PROG1<>STDF_LotId", operations.Rows[0].Cells[1].Value);
