@@ -475,14 +475,16 @@ namespace Dalderen
                 #endregion
 
                 #region filled other info tables
+                // The spec's tables may hold earlier files' rows; this file's rows are its LID's.
+                List<DataRow> fileRows = ResultData.AsEnumerable().Where(r => r.Field<int>("LID") == file_idx).ToList();
                 //add partcount
-                List<byte> siteIdxList = ResultData.AsEnumerable().Cast<DataRow>().Where(r => r.Field<int>("LID") == file_idx).Select(r => r.Field<byte>("SITE_NUM")).Distinct().ToList();
+                List<byte> siteIdxList = fileRows.Select(r => r.Field<byte>("SITE_NUM")).Distinct().ToList();
                 string siteStr = "";
                 foreach (byte s in siteIdxList)
                 {
                     siteStr = siteStr + s.ToString() + ",";
                     // The count of rows whose SITE_NUM is s is the part count for that site.
-                    int partUsed = ResultData.AsEnumerable().Cast<DataRow>().Where(r => r.Field<int>("LID") == file_idx && r.Field<byte>("SITE_NUM") == s).Select(r => r.Field<byte>("SITE_NUM")).Count();
+                    int partUsed = fileRows.Where(r => r.Field<byte>("SITE_NUM") == s).Select(r => r.Field<byte>("SITE_NUM")).Count();
                     DataRow pc_row = partcount.NewRow();
                     pc_row["ID"] = partcount.Rows.Count;
                     pc_row["LID"] = file_idx;
@@ -504,7 +506,7 @@ namespace Dalderen
                 siteinfo.Rows.Add(site_row);
 
                 //add waferinfo
-                List<string> waferList = ResultData.AsEnumerable().Cast<DataRow>().Where(r => r.Field<int>("LID") == file_idx).Select(r => r.Field<string>("WAFER_ID")).Distinct().ToList();
+                List<string> waferList = fileRows.Select(r => r.Field<string>("WAFER_ID")).Distinct().ToList();
                 foreach (string w in waferList)
                 {
                     int row_idx = waferinfo.Rows.Count;
@@ -516,7 +518,7 @@ namespace Dalderen
                     wi_row["WAFER_ID"] = w;
                     waferinfo.Rows.Add(wi_row);
                     //add WID
-                    var rr = ResultData.AsEnumerable().Cast<DataRow>().Where(dr_l => dr_l.Field<int>("LID") == file_idx && dr_l.Field<string>("WAFER_ID") == w);
+                    var rr = fileRows.Where(dr_l => dr_l.Field<string>("WAFER_ID") == w);
                     foreach (DataRow r in rr)
                     {
                         r["WID"] = row_idx;
