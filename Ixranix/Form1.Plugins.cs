@@ -122,14 +122,11 @@ namespace Ixranix
         /// </summary>
         public void DllExtractComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.statusLabel.Text = "Extract Lot complete!";
+            this.statusLabel.Text = e.Error == null ? "Extract Lot complete!" : (e.Error.InnerException ?? e.Error).Message;
             this.progressBar.Visible = false;
             Application.DoEvents();
             if (e.Error != null)
-            {
-                this.statusLabel.Text = (e.Error.InnerException ?? e.Error).Message;
                 return;
-            }
             if (DataStore.LotInfoTable != null && DataStore.LotInfoTable.Rows.Count > 0)
             {
                 this.LotGrid.DataSource = DataStore.LotInfoTable;
