@@ -385,7 +385,7 @@ namespace Ixranix
                     // A SumTestNumber of 255 marks the whole-file row of a bin. Its count goes to
                     // key 255 instead of a site column, so one output line carries both the
                     // whole-file count and the per-site counts.
-                    int iOffset = int.Parse(dr[i]["SumTestNumber"].ToString());     // 255 as offset
+                    int iOffset = dr[i]["SumTestNumber"] == DBNull.Value ? 0 : int.Parse(dr[i]["SumTestNumber"].ToString());     // 255 as offset
 
                     string cBin = dr[i]["BinName"].ToString();
                     if (iOffset == 255)
@@ -416,7 +416,7 @@ namespace Ixranix
                             // BinHash keys must be boxed as ushort. A Hashtable treats an int key
                             // with the same value as a different key, and the lookup then returns
                             // null.
-                            WriteLine = WriteLine + BinHash[(ushort)iSite].ToString().PadLeft(6, ' ') + " "; // write bin name
+                            WriteLine = WriteLine + BinHash[(ushort)nSite].ToString().PadLeft(6, ' ') + " "; // write bin name
                         }
                         else
                         {
@@ -691,7 +691,7 @@ namespace Ixranix
 
                 // The Site 255 rows of the test table hold the whole-file totals that follow the
                 // per-site blocks.
-                DataRow[] dr2 = SumTestTable.Select("Site == 255", "");
+                DataRow[] dr2 = SumTestTable.Select("Site = 255", "");
                 for (int id = 0; id < dr2.Length; id++)
                 {
                     string TestStatus = dr2[id]["OverallStatus"].ToString();

@@ -26,7 +26,7 @@ namespace Ixranix.Tests
 
             var bins = new DataTable();
             bins.Columns.Add("SumTestNumber", typeof(int));
-            bins.Columns.Add("Site", typeof(int));
+            bins.Columns.Add("Site", typeof(byte));
             bins.Columns.Add("HardBin", typeof(int));
             bins.Columns.Add("HardBinCount", typeof(int));
             bins.Columns.Add("BinName");
@@ -74,6 +74,48 @@ namespace Ixranix.Tests
             text = File.ReadAllText(file);
             Assert.Matches(@"PASS COUNT : 30 +30\.000%", text);
             Assert.Matches(@"FAIL COUNT : 70 +70\.000%", text);
+        }
+
+        [Fact]
+        public void SiteBinSummaryWritesEachGroupWithItsOwnName()
+        {
+            var gen = Generator("NA", 0, 0);
+            gen.SumBinTable.Rows.Clear();
+            // Per-site rows have no SumTestNumber; the groups follow Site.
+            gen.SumBinTable.Rows.Add(DBNull.Value, (byte)1, 1, 5, "PASS");
+            gen.SumBinTable.Rows.Add(DBNull.Value, (byte)2, 1, 4, "PASS");
+            gen.BinHash = new Hashtable { [(ushort)1] = "NAME1", [(ushort)2] = "NAME2" };
+
+            Assert.True(gen.GenerateSummary(file), gen.ErrorMsg);
+
+            string text = File.ReadAllText(file);
+            Assert.Contains("SITE BIN SUMMARY Based On : 1 2", text);
+            Assert.Matches(@"PASS +1  NAME1 ", text);
+            Assert.Matches(@"PASS +2  NAME2 ", text);
+        }
+
+        [Fact]
+        public void EngineeringLotWritesTheWholeFileTestSummary()
+        {
+            var gen = Generator("ENGINE1", 9, 1);
+            // The tested counts are read from the rows these flags select (RetriveSiteCount).
+            gen.SumBinTable.Columns.Add("TestCount_Site1", typeof(bool));
+            gen.SumBinTable.Columns.Add("Eval_Count", typeof(bool));
+            gen.SumBinTable.Rows.Add(DBNull.Value, (byte)1, 1, 9, "PASS", true, true);
+            gen.SumTestTable = new DataTable();
+            gen.SumTestTable.Columns.Add("Site", typeof(byte));
+            gen.SumTestTable.Columns.Add("OverallStatus");
+            gen.SumTestTable.Columns.Add("TestStatus");
+            gen.SumTestTable.Columns.Add("Test_Count", typeof(uint));
+            gen.SumTestTable.Columns.Add("Fail_Count", typeof(uint));
+            gen.SumTestTable.Rows.Add((byte)1, "FAIL", "VDD", 10u, 1u);
+            gen.SumTestTable.Rows.Add((byte)255, "FAIL", "VDD", 10u, 1u);
+
+            Assert.True(gen.GenerateSummary(file), gen.ErrorMsg);
+
+            string text = File.ReadAllText(file);
+            Assert.Contains("Error : LOT Type is ENGINEERING", text);
+            Assert.Matches(@"WHOLE FILE TEST SUMMARY\s+-+\s+FAIL +VDD +10 +1 ", text);
         }
 
         [Fact]
