@@ -247,11 +247,12 @@ namespace Ixranix
                     {
                         LotsRetestBinDict.Add(binName, rrcode);
                     }
-                   
+                    if (!rrcInDict.ContainsKey(binName))
+                        rrcInDict.Add(binName, rrcode);
                 }
             }
-            // rrcInDict is never filled, so this always returns an empty dictionary; the codes go
-            // into LotsRetestBinDict.
+            // The same first code per SYID is kept in LotsRetestBinDict, which earlier calls may
+            // have filled too.
             return rrcInDict;
         }
 		#endregion

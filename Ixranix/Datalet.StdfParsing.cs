@@ -676,7 +676,7 @@ namespace Ixranix
             for (int iCnt = 0; iCnt < SITE_CNT; iCnt++)
             {
                 SITE_LIST[iCnt] = PeekByte(bBuffer, FStreamPos++);
-                if (FStreamPos == SITE_CNT - 1)
+                if (iCnt == SITE_CNT - 1)
                     SITE_LIST_STR += SITE_LIST[iCnt].ToString();
                 else
                     SITE_LIST_STR += SITE_LIST[iCnt].ToString() + ",";

@@ -234,6 +234,36 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void SiteRecordListsItsSitesSeparatedByCommas()
+        {
+            Datalet d = Engine.Prepare();
+            Engine.Set(d, "IsFirstLot", false);
+
+            // SDR: head 1, group 1, three sites 1, 2 and 4.
+            Engine.Call(d, "ReadSiteInfoRecord", new byte[] { 1, 1, 3, 1, 2, 4 });
+
+            Assert.Equal("1,2,4", d.SiteInfoTable.Rows[0][4]);
+        }
+
+        [Fact]
+        public void RetestCodesAreReturnedForTheRetestLots()
+        {
+            var d = new Datalet { LotInfoTable = new DataTable() };
+            d.LotInfoTable.Columns.Add("RTU1");
+            d.LotInfoTable.Columns.Add("RTU2");
+            d.LotInfoTable.Columns.Add("SYID", typeof(int));
+            d.LotInfoTable.Rows.Add("ReTEST", "B2", 5);
+            d.LotInfoTable.Rows.Add("FIRST", "", 6);
+            d.LotInfoTable.Rows.Add("ReTEST", "ALL", 7);
+
+            Dictionary<int, string> codes = d.GetLotsRetestCodeInDict();
+
+            Assert.Equal(new[] { "5 B2", "7 ALL" }, codes.Select(c => c.Key + " " + c.Value));
+            Assert.True(d.LotListContainRetestData);
+            Assert.False(d.AllRetestAll);
+        }
+
+        [Fact]
         public void RunChartRangeSkipsASeriesWithoutDisplayBounds()
         {
             var group = new ChartDataGroup
