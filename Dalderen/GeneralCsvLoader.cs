@@ -579,10 +579,10 @@ namespace Dalderen
                                             }
                                         }
                                     }
-                                    else
+                                    else if (j == 0)
                                     {
-                                        // With no hard-bin column configured, this runs once per
-                                        // field of the row, not once per row.
+                                        // With no hard-bin column configured, each row counts once
+                                        // in bin 0, on its first field.
                                         wirbindigit[0][0] += 1;
                                         wirbindigit[255][0] += 1;
                                     }
@@ -625,10 +625,10 @@ namespace Dalderen
                                             }
                                         }
                                     }
-                                    else
+                                    else if (j == 0)
                                     {
-                                        // With no soft-bin column configured, this runs once per
-                                        // field of the row, not once per row.
+                                        // With no soft-bin column configured, each row counts once
+                                        // in bin 0, on its first field.
                                         bindigit[0][0] += 1;
                                         bindigit[255][0] += 1;
                                     }

@@ -55,6 +55,25 @@ namespace Ixranix.Tests
         }
 
         [Fact]
+        public void SemiTestLayoutWithoutBinColumnsCountsEachPartOnceInBinZero()
+        {
+            File.WriteAllLines(file, new[] { "LOT,Vdd,Idd", "NUM,1,2", "L1,1.5,0.25", "L1,1.625,0.5" });
+            // Names in row 0, numbers in row 1, the lot in column 0; no hard- or soft-bin column.
+            var config = new CsvDataConfig { DataFormat = CsvDataFormats.SemiTest, RowIdx_Header = null, ColIdx_Series = null, RowIdx_Tnam = 0, RowIdx_Tnum = 1, ColIdx_LotId = 0 };
+            config.RowIdxIconNameDict[1] = null;
+            var loader = new GeneralCsvLoader(config) { FileName = file };
+            loader.ExtractionComplete += (m, t, p) => { master = m; parts = p; };
+            loader.ReportError += msg => errors.Add(msg);
+            loader.ProgressChanged += percent => { };
+
+            loader.Load();
+
+            Assert.Empty(errors);
+            Assert.Equal(2, parts.Tables[0].Rows.Count);
+            Assert.Equal(new[] { "S 0 0 2", "H 0 0 2" }, master.Tables["MasterTestRunSummarySBin"].AsEnumerable().Select(r => $"{r["DataType"]} {r["SiteNum"]} {r["DataBinType"]} {r["Para0"]}"));
+        }
+
+        [Fact]
         public void PreviewRecognisesTheParameterCodeExportWithoutATable()
         {
             File.WriteAllLines(file, new[] { "Parameter code,a,b" });
