@@ -354,19 +354,19 @@ namespace Ixranix
                                     if (_inItm.ApplySplit)
                                     {
                                         string[] _splitItems = RegSplit(_item_value, _inItm.Splitter);
-                                        // An index past the end keeps the whole unsplit value. The
-                                        // preview in BuildRefinedText gives "" in the same case.
-                                        if (_inItm.SplitIndex < _splitItems.Length)
+                                        // An index outside the parts keeps the whole unsplit value.
+                                        // The preview in BuildRefinedText gives "" in the same case.
+                                        if (_inItm.SplitIndex >= 0 && _inItm.SplitIndex < _splitItems.Length)
                                         {
                                             _item_value = _splitItems[_inItm.SplitIndex];
                                         }
                                     }
 
-                                    if (_inItm.ApplySubStr)
+                                    if (_inItm.ApplySubStr && _inItm.SubStrStart >= 0 && _inItm.SubStrLength >= 0 && _inItm.SubStrStart + _inItm.SubStrLength <= _item_value.Length)
                                     {
                                         // The second number is a length, not an end index. Start 2
-                                        // with length 3 on "ABCDEFG" gives "CDE". Substring throws
-                                        // when start plus length runs past the end of the text.
+                                        // with length 3 on "ABCDEFG" gives "CDE". Like the split, a
+                                        // cut that does not fit keeps the whole value.
                                         _item_value = _item_value.Substring(_inItm.SubStrStart, _inItm.SubStrLength);
                                     }
 
@@ -420,10 +420,9 @@ namespace Ixranix
 
                 foreach (int site_num in site_list)
                 {
-                    // The wafer list is drawn from the whole table, not filtered by site_num. Each
-                    // DataFileId gets one summary row per distinct wafer id in the table.
+                    // Each DataFileId gets one summary row per distinct wafer id in its own rows.
                     var _wafer_list = Form1.CurrentRawdataTable.AsEnumerable()
-                                                            .Where(dr => dr.Field<string>("STDF_WaferId") != null)
+                                                            .Where(dr => dr.Field<int>("DataFileId") == site_num && dr.Field<string>("STDF_WaferId") != null)
                                                                 .Select(dr => dr.Field<string>("STDF_WaferId"))
                                                                 .Distinct().ToList();
 
@@ -466,11 +465,11 @@ namespace Ixranix
                             Form1.DataStore.WaferInfoTable.Rows.Add(_site_row);
 
 
-                            // This tags the rows of the result table, not the snapshot in
+                            // This tags the file's rows of the result table, not the snapshot in
                             // CurrentRawdataTable. The snapshot is taken again after the wafer
                             // loop so that it carries the new indexes.
                             var _dr_list = Form1.DataStore.ResultDataTables.Tables[Form1.CurrentRawTableIndex].AsEnumerable()
-                                                                                                        .Where(dr => dr.Field<string>("STDF_WaferId") == v);
+                                                                                                        .Where(dr => dr.Field<int>("DataFileId") == site_num && dr.Field<string>("STDF_WaferId") == v);
 
                             foreach (DataRow _wm_site_row in _dr_list)
                             {
@@ -1182,7 +1181,7 @@ namespace Ixranix
 
                             string[] _splitResult = RegSplit(ot, tb_RDicSplit.Text.Trim());
 
-                            if (rDicSplitIndex_int < _splitResult.Length)
+                            if (rDicSplitIndex_int >= 0 && rDicSplitIndex_int < _splitResult.Length)
                             {
                                 ot = _splitResult[rDicSplitIndex_int];
                             }
@@ -1212,9 +1211,9 @@ namespace Ixranix
                             int rDicEndChar_int = (int)float.Parse(_rDicEndChar);
 
                             // The second box is a length, not an end position. Start 2 with length
-                            // 3 on "ABCDEFG" gives "CDE". Substring throws if the text is too
-                            // short.
-                            ot = ot.Substring(rDicStartChar_int, rDicEndChar_int);
+                            // 3 on "ABCDEFG" gives "CDE". A cut that does not fit the text gives
+                            // "".
+                            ot = rDicStartChar_int >= 0 && rDicEndChar_int >= 0 && rDicStartChar_int + rDicEndChar_int <= ot.Length ? ot.Substring(rDicStartChar_int, rDicEndChar_int) : "";
                         }
                         else
                         {
@@ -1311,7 +1310,7 @@ namespace Ixranix
 
                     string[] _splitedStrArry = RegSplit(tb_Vhalue.Text.Trim(), tb_RDicSplit.Text.Trim());
 
-                    if (_intValue < _splitedStrArry.Length)
+                    if (_intValue >= 0 && _intValue < _splitedStrArry.Length)
                     {
                         tb_DMResult.Text = _splitedStrArry[_intValue];
                     }
@@ -1380,8 +1379,9 @@ namespace Ixranix
                 {
                     int _intValue = (int)float.Parse(_rDicEndChar_txt);
                     tb_RDicEndChar.BackColor = Color.White;
-                    // The preview cuts the raw source value in tb_Vhalue, not the split result.
-                    tb_DMResult.Text = tb_Vhalue.Text.Substring(_intValueSC, _intValue);
+                    // The preview cuts the raw source value in tb_Vhalue, not the split result. A cut
+                    // that does not fit the value shows nothing.
+                    tb_DMResult.Text = _intValueSC >= 0 && _intValue >= 0 && _intValueSC + _intValue <= tb_Vhalue.Text.Length ? tb_Vhalue.Text.Substring(_intValueSC, _intValue) : "";
                 }
             }
             else

@@ -347,11 +347,10 @@ namespace Ixranix
 
                     long gg = num;
 
-                    // The distinct index values are gathered from the whole raw table and are not
-                    // filtered by the current lot. Each lot therefore gets one wafer record per
-                    // distinct index value in the table. Rows with a null index are skipped.
+                    // The distinct index values of this lot's rows; each gets one wafer record.
+                    // Rows with a null index are skipped.
                     List<string> list = (from dr in Form1.CurrentRawdataTable.AsEnumerable()
-                                         where dr.Field<string>(Form1.Index_Col) != null
+                                         where dr.Field<int>(Form1.Lot_No_Index) == num && dr.Field<string>(Form1.Index_Col) != null
                                          select dr.Field<string>(Form1.Index_Col)).Distinct<string>().ToList<string>();
 
                     if (list.Count > 0)

@@ -244,15 +244,30 @@ namespace Ixranix.Tests
                     Field<ListBox>(w, "lb_parameters").SelectedIndex = 0;
                     Click(w, "btn_addF");
                     Assert.Equal("1.5", Field<TextBox>(w, "tb_Vhalue").Text);
+                    // The cut preview: from 1 for 2 gives ".5"; a cut past the value's end gives
+                    // nothing, and the input keeps that cut.
+                    Field<CheckBox>(w, "cb_RDictSelectChar").Checked = true;
+                    Field<TextBox>(w, "tb_RDicStartChar").Text = "1";
+                    Field<TextBox>(w, "tb_RDicEndChar").Text = "2";
+                    Assert.Equal(".5", Field<TextBox>(w, "tb_DMResult").Text);
+                    Field<TextBox>(w, "tb_RDicEndChar").Text = "9";
+                    Assert.Equal("", Field<TextBox>(w, "tb_DMResult").Text);
+                    Field<CheckBox>(w, "cb_RDictASCII").Checked = true;
+                    Field<CheckBox>(w, "cb_RDictASCII").Checked = false;
                     Click(w, "btn_addInput");
                     // The split preview on a value: an index of a lone minus sign is no number yet;
-                    // 1 takes the second part.
+                    // 1 takes the second part, -1 none.
                     Field<TextBox>(w, "tb_Vhalue").Text = "1.5";
                     Field<TextBox>(w, "tb_RDicSplit").Text = "\\.";
                     Field<TextBox>(w, "tb_RDicSplitIndex").Text = "-";
                     Assert.Equal(Color.Red, Field<TextBox>(w, "tb_RDicSplitIndex").BackColor);
                     Field<TextBox>(w, "tb_RDicSplitIndex").Text = "1";
                     Assert.Equal("5", Field<TextBox>(w, "tb_DMResult").Text);
+                    Field<TextBox>(w, "tb_RDicSplitIndex").Text = "-1";
+                    Assert.Equal("", Field<TextBox>(w, "tb_DMResult").Text);
+                    Field<CheckBox>(w, "cb_RDictSplitEnable").Checked = true;
+                    Field<CheckBox>(w, "cb_RDictASCII").Checked = true;
+                    Assert.Equal("", Field<TextBox>(w, "tb_DMResult").Text);
                     Field<TextBox>(w, "tb_RDicSplitIndex").Text = Field<TextBox>(w, "tb_RDicSplit").Text = Field<TextBox>(w, "tb_Vhalue").Text = "";
                     Click(w, "btn_submitdataManager");
                     DataGridView operations = Field<DataGridView>(w, "dataGridView1");
@@ -264,12 +279,40 @@ namespace Ixranix.Tests
                 Click(form, "filterEditMenuItem");
 
                 AssertAnswered();
-                // Saved to config.json under program and key name, then run on the result table.
+                // Saved to config.json under program and key name, then run on the result table,
+                // where the cut that does not fit keeps each value whole.
                 LocalConfig read = JsonConvert.DeserializeObject<LocalConfig>(File.ReadAllText(file));
-                Assert.Equal("TEST_7", read.DataProcessManager["PROG1<>STDF_LotId"].InputItems.Single().SourceField);
+                Assert.Equal("TEST_7 1 9", string.Join(" ", read.DataProcessManager["PROG1<>STDF_LotId"].InputItems.Select(i => $"{i.SourceField} {i.SubStrStart} {i.SubStrLength}")));
                 Assert.Equal(new[] { "1.5", "1.25" }, Form1.CurrentRawdataTable.AsEnumerable().Select(r => r["STDF_LotId"]));
                 Assert.Same(Form1.CurrentRawdataTable, Field<DataGridView>(form, "rawDataGrid").DataSource);
                 Assert.Equal(2, Field<TabControl>(form, "MainTabs").SelectedIndex);
+            }
+        }
+
+        [Fact]
+        public void DataManagerRunListsEachFilesOwnWafersAndKeepsAValueItCannotSplit()
+        {
+            var config = new LocalConfig(Path.Combine(dir, "config.json"));
+            config.DataProcessManager["K"] = new DataOperation { TargetField = "X_White", InputItems = { new InputItem { SourceField = "TEST_7" } } };
+            config.DataProcessManager["L"] = new DataOperation { TargetField = "Name", InputItems = { new InputItem { SourceField = "Name", ApplySplit = true, Splitter = "\\.", SplitIndex = -1 } } };
+            DataTable raw = Table("PROG1", "TEST_7 X_White DataFileId :STDF_WaferId STDF_WaferId_Idx :Name", typeof(int));
+            raw.Columns["TEST_7"].DataType = typeof(float);
+            raw.Columns["X_White"].DataType = typeof(short);
+            raw.Rows.Add(1f, null, 0, "A", null, "a.b");
+            raw.Rows.Add(2f, null, 1, "B", null, "c.d");
+            using (var form = new Form1())
+            {
+                Extracted(form, raw, Table("PROG1", "RDS_DataID", typeof(int)));
+                Form1.DataStore.WaferInfoTable = Table("wafers", "RDS_DataID DataFileId :UserFile_Name :STDF_WaferId PartTested YieldParts CurrentYield FailParts FailYield", typeof(int));
+                Form1.DataStore.LotInfoTable = Table("lots", ":UserFile_Name", typeof(int), new object[] { "f0" }, new object[] { "f1" });
+                Form1.DataStore.PartCountTable = Table("parts", "DataFileId PartTested YieldParts CurrentYield FailParts FailYield", typeof(int), new object[] { 0, 4, 3, 75, 1, 25 }, new object[] { 1, 2, 2, 100, 0, 0 });
+
+                using (var window = new DataManagerWin(config))
+                    Engine.Call(window, "ExecuteDataOperations", new List<string> { "K", "L" });
+
+                Assert.Equal(new[] { "0 0 f0 A 4", "1 1 f1 B 2" }, Form1.DataStore.WaferInfoTable.AsEnumerable().Select(r => $"{r["RDS_DataID"]} {r["DataFileId"]} {r["UserFile_Name"]} {r["STDF_WaferId"]} {r["PartTested"]}"));
+                Assert.Equal(new object[] { 0, 1 }, Form1.CurrentRawdataTable.AsEnumerable().Select(r => r["STDF_WaferId_Idx"]));
+                Assert.Equal(new[] { "a.b", "c.d" }, Form1.CurrentRawdataTable.AsEnumerable().Select(r => r["Name"]));
             }
         }
 
@@ -473,12 +516,13 @@ namespace Ixranix.Tests
             DataTable raw = Table("PROG1", ":Col5 :Col6 XCoord YCoord :wafID lotIndex", typeof(int));
             raw.Columns["XCoord"].DataType = raw.Columns["YCoord"].DataType = typeof(short);
             raw.Rows.Add("12.7", "-3.9", 0, 0, null, 0);
+            raw.Rows.Add("1", "2", 0, 0, "B", 1);
             using (var form = new Form1())
             {
                 Extracted(form, raw, tests);
                 Form1.DataStore.WaferInfoTable = Table("wafers", "rid lotIndex lotIndex1 :wafID goodCount rtestCount tstdCount tstdYield rTestYield", typeof(long));
-                Form1.DataStore.LotInfoTable = Table("lots", "lotIndex1", typeof(long), new object[] { 0 });
-                Form1.DataStore.PartCountTable = Table("parts", "lotIndex goodCount rtestCount tstdCount tstdYield rTestYield", typeof(long), new object[] { 0, 3, 1, 4, 75, 25 });
+                Form1.DataStore.LotInfoTable = Table("lots", "lotIndex1", typeof(long), new object[] { 0 }, new object[] { 1 });
+                Form1.DataStore.PartCountTable = Table("parts", "lotIndex goodCount rtestCount tstdCount tstdYield rTestYield", typeof(long), new object[] { 0, 3, 1, 4, 75, 25 }, new object[] { 1, 2, 0, 2, 100, 0 });
                 using (var window = new XY_CoordinateManange())
                 {
                     window.Show();
@@ -497,10 +541,11 @@ namespace Ixranix.Tests
                     Assert.False(window.Visible);
                 }
                 // Truncated toward zero into the raw and the engine's result rows; one wafer row
-                // for the lot, with its part counts.
+                // for each lot, with its own wafer (none for the first) and part counts.
                 Assert.Equal(new object[] { (short)12, (short)-3 }, new[] { Form1.CurrentRawdataTable.Rows[0]["XCoord"], Form1.CurrentRawdataTable.Rows[0]["YCoord"] });
                 Assert.Equal((short)12, Form1.DataStore.ResultDataTables.Tables[0].Rows[0]["XCoord"]);
-                Assert.Equal(new object[] { 0L, 0L, 0L, DBNull.Value, 3L, 1L, 4L, 75L, 25L }, Form1.DataStore.WaferInfoTable.Rows.Cast<DataRow>().Single().ItemArray);
+                Assert.Equal(new[] { new object[] { 0L, 0L, 0L, DBNull.Value, 3L, 1L, 4L, 75L, 25L }, new object[] { 1L, 1L, 1L, "B", 2L, 0L, 2L, 100L, 0L } },
+                    Form1.DataStore.WaferInfoTable.Rows.Cast<DataRow>().Select(r => r.ItemArray));
             }
         }
 
