@@ -305,10 +305,12 @@ namespace Ixranix
         /// <summary>
         /// The chosen files are handed to the plug-in through its FileNameList property as a
         /// List&lt;string&gt;, then Load starts on the worker. Cancelling the dialog or choosing no
-        /// files starts nothing.
+        /// files starts nothing, and so does a click while a plug-in is still running.
         /// </summary>
         private void OnPluginMenuClick(object c, EventArgs d)
         {
+            if (this.DllUpdateWorker.IsBusy)
+                return;
             this.selectedPluginIndex = (int)((ToolStripMenuItem)c).Tag;
             List<string> list = new List<string>();
             this.InputFileDialog.Filter = this.PluginFilters[selectedPluginIndex];
@@ -327,8 +329,6 @@ namespace Ixranix
                     this.progressBar.Value = 0;
                     this.progressBar.Visible = true;
                     this.RunStartTime = DateTime.Now;
-                    // RunWorkerAsync throws if the worker is still busy, so clicking a second
-                    // plug-in during a run fails.
                     this.DllUpdateWorker.RunWorkerAsync();
                 }
             }

@@ -293,6 +293,15 @@ namespace Ixranix.Tests
                 bool done = false;
                 worker.RunWorkerCompleted += (s, e) => done = true;
                 worker.RunWorkerAsync();
+                // A plug-in clicked while the run is busy starts nothing: no file dialog opens (any
+                // that does is closed), and the running plug-in stays selected.
+                using (var closer = new Timer { Interval = 300 })
+                {
+                    closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList().ForEach(f => f.Close());
+                    closer.Start();
+                    Priv.Call(form, "OnPluginMenuClick", items.First(i => i != item), EventArgs.Empty);
+                }
+                Assert.Equal(index, Priv.Get<int>(form, "selectedPluginIndex"));
                 for (DateTime end = DateTime.Now.AddSeconds(20); !done && DateTime.Now < end;)
                     Application.DoEvents();
 
