@@ -407,8 +407,17 @@ namespace Ixranix
 		{
 			historyFlowPanel.Controls.Clear();
 
-			// Unlike the variability path, the sizes are parsed without validation, so non-numeric
-			// text throws here.
+			// The sizes are checked as the variability path checks them, width first.
+			if (!RegText.ValidateNumber(logFilterTextBox.Text.Trim()))
+			{
+				MessageBox.Show(StringTable.StringTable.Lookup(53608), StringTable.StringTable.Lookup(53574), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			if (!RegText.ValidateNumber(logTextBox.Text.Trim()))
+			{
+				MessageBox.Show(StringTable.StringTable.Lookup(53484), StringTable.StringTable.Lookup(53574), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
 			int wid = int.Parse(logFilterTextBox.Text.Trim());
 			int hei = int.Parse(logTextBox.Text.Trim());
 

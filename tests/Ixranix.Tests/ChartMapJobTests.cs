@@ -52,6 +52,13 @@ namespace Ixranix.Tests
                 // "Waferset_name".
                 foreach (string handler in new[] { "BuildBinsParetoCharts", "BuildBinsParetoChartsAlt", "BuildTestsParetoCharts" })
                     Assert.Contains("'Waferset_name'", w.Stop<ArgumentException>(handler).Message);
+                // The yield trend's chart width must be a number: without one it says so and stops.
+                TextBox width = w.Get<TextBox>("logFilterTextBox");
+                string widthText = width.Text;
+                width.Text = "";
+                w.Click("OnYieldTrendRefreshClick");
+                Assert.Contains(w.Windows, t => t.StartsWith("MessageBoxForm") && t.Contains("S53608"));
+                width.Text = widthText;
                 // The yield trend and bin occurrence: lots by "DeviceYield", bin codes by "BinCode".
                 Assert.Contains("DeviceYield", w.Stop<IndexOutOfRangeException>("OnYieldTrendRefreshClick").Message);
                 Assert.Contains("DeviceYield", w.Stop<IndexOutOfRangeException>("BuildBinOccurrenceCharts").Message);
