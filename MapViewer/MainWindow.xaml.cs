@@ -1440,7 +1440,9 @@ namespace MapViewer
                         WaferInfoDataTable.Columns.Add("Pass_die", typeof(int));
                         WaferInfoDataTable.Columns.Add("Yield", typeof(string));
 
-                        short[] HardXYLimit = new short[4];
+                        // The bounds start past any coordinate, so the wafers' own minimum and
+                        // maximum are taken.
+                        short[] HardXYLimit = new short[4] { short.MaxValue, short.MinValue, short.MaxValue, short.MinValue };
                         WaferMapExcelExporter AutomicReportObj = new WaferMapExcelExporter();
                         AutomicReportObj.SetMapType(waferMapsDict[currentLotId][0].MapType);
                         string currentFileName = LotID;
@@ -1472,11 +1474,11 @@ namespace MapViewer
                         {
                             if (DieInfoObj.MaxXCoord > HardXYLimit[1])
                                 HardXYLimit[1] = DieInfoObj.MaxXCoord;
-                            if (DieInfoObj.MinXCoord > HardXYLimit[0])
+                            if (DieInfoObj.MinXCoord < HardXYLimit[0])
                                 HardXYLimit[0] = DieInfoObj.MinXCoord;
                             if (DieInfoObj.MaxYCoord > HardXYLimit[3])
                                 HardXYLimit[3] = DieInfoObj.MaxYCoord;
-                            if (DieInfoObj.MinYCoord > HardXYLimit[2])
+                            if (DieInfoObj.MinYCoord < HardXYLimit[2])
                                 HardXYLimit[2] = DieInfoObj.MinYCoord;
                             if (DieInfoObj.MapType == MapTypes.Parametric)
                             {
@@ -1503,20 +1505,19 @@ namespace MapViewer
                             WaferInfo[WaferInfo.Count - 1].Add("TotalDie", DieInfoObj.TotalCount.ToString());
                             if (DieInfoObj.MapType == MapTypes.Bin)
                             {
-                                WaferInfo[WaferInfo.Count - 1].Add("GoodCount", DieInfoObj.RetestCount.ToString());
-                                WaferInfo[WaferInfo.Count - 1].Add("Yield", DieInfoObj.GoodCount.ToString());
+                                WaferInfo[WaferInfo.Count - 1].Add("RetestCount", DieInfoObj.RetestCount.ToString());
+                                WaferInfo[WaferInfo.Count - 1].Add("GoodCount", DieInfoObj.GoodCount.ToString());
                                 WaferInfo[WaferInfo.Count - 1].Add("FailCount", DieInfoObj.FailCount.ToString());
                             }
 
                             Adjust_BinSumTable(WaferInfoDataTable, DieInfoObj.BinSumDict);
                             DataRow WaferInfoDataRow = WaferInfoDataTable.NewRow();
                             WaferInfoDataRow["Wafer_ID"] = DieInfoObj.LOT_ID + "-" + DieInfoObj.WAFER_ID;
+                            WaferInfoDataRow["Lot_ID"] = DieInfoObj.LOT_ID;
                             if (DieInfoObj.LotInfoDict.ContainsKey("Lot_Process"))
-                                WaferInfoDataRow["Lot_ID"] = DieInfoObj.LotInfoDict["Lot_Process"];
+                                WaferInfoDataRow["Lot_Process"] = DieInfoObj.LotInfoDict["Lot_Process"];
                             if (DieInfoObj.WaferInfoDict.ContainsKey("Wf_Process"))
-                                WaferInfoDataRow["Lot_Process"] = DieInfoObj.WaferInfoDict["Wf_Process"];
-                            if (DieInfoObj.LotInfoDict.ContainsKey("Lot_Process"))
-                                WaferInfoDataRow["Wf_Process"] = DieInfoObj.LotInfoDict["Lot_Process"];
+                                WaferInfoDataRow["Wf_Process"] = DieInfoObj.WaferInfoDict["Wf_Process"];
                             WaferInfoDataRow["Total_die"] = DieInfoObj.TotalCount;
                             WaferInfoDataRow["Pass_die"] = DieInfoObj.GoodCount;
                             WaferInfoDataRow["Yield"] = "0";
@@ -2886,12 +2887,25 @@ namespace MapViewer
                                 int XCoordIndex = blockYCoord - waferMapsDict[currentLotId][currentWaferIndex].MinYCoord;
                                 int YCoordIndex = blockXCoord - waferMapsDict[currentLotId][currentWaferIndex].MinXCoord;
                                 waferMapsDict[currentLotId][currentWaferIndex].MapTable.Rows[XCoordIndex][YCoordIndex] = blockBinVal;
+                                // The counts move back from the inked bin (the Tag) as the ink moved
+                                // them, and the die shows its old bin again.
+                                waferMapsDict[currentLotId][currentWaferIndex].BinSumDict[(ushort)block.Tag]--;
+                                waferMapsDict[currentLotId][currentWaferIndex].BinSumDict[blockBinVal]++;
+                                if (waferMapsDict[currentLotId][currentWaferIndex].PassBinList.Contains(blockBinVal))
+                                {
+                                    waferMapsDict[currentLotId][currentWaferIndex].GoodCount++;
+                                    waferMapsDict[currentLotId][currentWaferIndex].FailCount--;
+                                }
+                                block.Tag = blockBinVal;
+                                block.ToolTip = "X:" + blockXCoordStr + ",Y:" + blockYCoordStr + ",Bin:" + blockBinVal.ToString();
                             }
                         }
                     }
                 }
                 undoInkDict.Clear();
                 ToolUndoInk.IsEnabled = false;
+                Adjust_LegendListBox();
+                AdjustInfoListView();
             }
         }
 

@@ -1084,8 +1084,8 @@ namespace ReportExport
                         object secondValue = secondMap.Rows[r][c];
                         int secondRow = r;
                         int secondColumn = c;
-                        if (orientation == 2 || orientation == 3) secondRow = firstMap.Rows.Count - r - 1;
-                        if (orientation == 3 || orientation == 4) secondColumn = firstMap.Columns.Count - c - 1;
+                        if (orientation == 2 || orientation == 3) secondRow = secondMap.Rows.Count - r - 1;
+                        if (orientation == 3 || orientation == 4) secondColumn = secondMap.Columns.Count - c - 1;
                         if (secondRow >= 0 && secondRow < secondMap.Rows.Count && secondColumn >= 0 && secondColumn < secondMap.Columns.Count) secondValue = secondMap.Rows[secondRow][secondColumn];
                         else secondValue = DBNull.Value;
                         if (secondValue == null || secondValue == DBNull.Value)

@@ -178,7 +178,7 @@ namespace Ixranix.Tests
             var maps = new DataSet();
             foreach (WaferMapData w in lots["LOT1"])
             {
-                var info = new Dictionary<string, string>(w.WaferInfoDict) { ["TotalDie"] = w.TotalCount.ToString(), ["GoodCount"] = w.RetestCount.ToString(), ["Yield"] = w.GoodCount.ToString(), ["FailCount"] = w.FailCount.ToString() };
+                var info = new Dictionary<string, string>(w.WaferInfoDict) { ["TotalDie"] = w.TotalCount.ToString(), ["RetestCount"] = w.RetestCount.ToString(), ["GoodCount"] = w.GoodCount.ToString(), ["FailCount"] = w.FailCount.ToString() };
                 infos.Add(info);
                 foreach (ushort bin in w.BinSumDict.Keys)
                     if (!table.Columns.Contains("Bin " + bin)) table.Columns.Add("Bin " + bin, typeof(int)).DefaultValue = 0;
@@ -301,6 +301,23 @@ namespace Ixranix.Tests
             Assert.Equal(new[] { "5", "1", "7" }, new[] { 0, 1, 2 }.Select(c => Text(matrix, 0, c)));
             Assert.Equal(new[] { "1", "2", "1", "3", "0.4", "0.2" }, Enumerable.Range(0, 6).Select(c => Text(matrix, 1, c)));
             Assert.Equal(new[] { "7", "1", "", "2", "0", "0.4" }, Enumerable.Range(0, 6).Select(c => Text(matrix, 2, c)));
+        }
+
+        [Fact]
+        public void CompareMirroredReadsEachMapAtItsOwnSize()
+        {
+            var lots = new Dictionary<string, List<WaferMapData>> { ["LOT1"] = new List<WaferMapData> { Wafer("LOT1", "W01", "117", "1.7"), Wafer("LOT1", "W02", "11", "17") } };
+            foreach (WaferMapData w in lots["LOT1"])
+                foreach (int key in new[] { 490, 564, 612, 778, 820 })
+                    w.LotInfoDict["S" + key] = "V" + key;
+            string file = Path.Combine(folder, "compare.xlsx");
+
+            // Orientation 3 mirrors both axes: each map is read from its own last row and column.
+            new WaferMapExcelExporter().ExportWaferComparison(file, lots, 3);
+
+            ISheet list = Read(file).GetSheet("S1112");
+            Assert.Equal(new[] { "1 1  1", "0 1 1 ", "2 0 7 1", "0 0 1 " }, Enumerable.Range(1, 4).Select(r => string.Join(" ", Enumerable.Range(0, 4).Select(c => Text(list, r, c)))));
+            Assert.Null(list.GetRow(5));
         }
 
         [Fact]
