@@ -606,15 +606,15 @@ namespace Ixranix
 
                             string WhereStr = PropertyDictionary.STR_MRRQueryHeader + mrr[PropertyDictionary.SDF_Title_Name_ProbeNum].ToString() + PropertyDictionary.STR_MRRSTCRightHat;
 
-                            // Selecting the software-bin type adds the HBIN clause and any other
-                            // type adds the SBIN clause.
+                            // Selecting the software-bin type adds the SBIN clause and any other
+                            // type adds the HBIN clause.
                             if (BinReportType == PropertyDictionary.STR_SWBIN)
                             {
-                                WhereStr += PropertyDictionary.STR_HBIN;
+                                WhereStr += PropertyDictionary.STR_SBIN;
                             }
                             else
                             {
-                                WhereStr += PropertyDictionary.STR_SBIN;
+                                WhereStr += PropertyDictionary.STR_HBIN;
                             }
 
                             DataRow[] findRows = DataStore.BinInfoTable.Select(WhereStr, "");
