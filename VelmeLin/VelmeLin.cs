@@ -244,7 +244,8 @@ namespace Dalderen
                         else if (str.StartsWith("Date :"))
                         {
                             string[] lotInfoStr = Regex.Split(str, "Wafer Count :");
-                            lotInfoStr = Regex.Split(lotInfoStr[0].Trim(), ":");
+                            // Only the first colon ends the label, so a time of day stays in the value.
+                            lotInfoStr = lotInfoStr[0].Trim().Split(new[] { ':' }, 2);
                             if (lotInfoStr.Length > 1)
                             {
                                 #region try format start time
