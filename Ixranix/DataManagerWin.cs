@@ -362,7 +362,7 @@ namespace Ixranix
                                         }
                                     }
 
-                                    if (_inItm.ApplySubStr && _inItm.SubStrStart >= 0 && _inItm.SubStrLength >= 0 && _inItm.SubStrStart + _inItm.SubStrLength <= _item_value.Length)
+                                    if (_inItm.ApplySubStr && CutFits(_item_value, _inItm.SubStrStart, _inItm.SubStrLength))
                                     {
                                         // The second number is a length, not an end index. Start 2
                                         // with length 3 on "ABCDEFG" gives "CDE". Like the split, a
@@ -516,6 +516,13 @@ namespace Ixranix
             // Yes tells the caller that operations were applied and the data changed.
             DialogResult = DialogResult.Yes;
             this.Close();
+        }
+
+        // Whether a cut of the given start and length lies inside the text. The start and length
+        // boxes accept a minus sign, so both are checked too.
+        private static bool CutFits(string text, int start, int length)
+        {
+            return start >= 0 && length >= 0 && start + length <= text.Length;
         }
 
         protected string[] RegSplit(string InputTxt, string Splitter)
@@ -1213,7 +1220,7 @@ namespace Ixranix
                             // The second box is a length, not an end position. Start 2 with length
                             // 3 on "ABCDEFG" gives "CDE". A cut that does not fit the text gives
                             // "".
-                            ot = rDicStartChar_int >= 0 && rDicEndChar_int >= 0 && rDicStartChar_int + rDicEndChar_int <= ot.Length ? ot.Substring(rDicStartChar_int, rDicEndChar_int) : "";
+                            ot = CutFits(ot, rDicStartChar_int, rDicEndChar_int) ? ot.Substring(rDicStartChar_int, rDicEndChar_int) : "";
                         }
                         else
                         {
@@ -1381,7 +1388,7 @@ namespace Ixranix
                     tb_RDicEndChar.BackColor = Color.White;
                     // The preview cuts the raw source value in tb_Vhalue, not the split result. A cut
                     // that does not fit the value shows nothing.
-                    tb_DMResult.Text = _intValueSC >= 0 && _intValue >= 0 && _intValueSC + _intValue <= tb_Vhalue.Text.Length ? tb_Vhalue.Text.Substring(_intValueSC, _intValue) : "";
+                    tb_DMResult.Text = CutFits(tb_Vhalue.Text, _intValueSC, _intValue) ? tb_Vhalue.Text.Substring(_intValueSC, _intValue) : "";
                 }
             }
             else
