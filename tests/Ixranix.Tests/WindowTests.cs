@@ -89,8 +89,10 @@ namespace Ixranix.Tests
                     open.Close();
                 return;
             }
-            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && steps.Peek().Key(f));
-            if (form == null) return;
+            // Only the topmost window: a step for a window under a dialog waits until the dialog
+            // has closed, since Mono drops a close that comes while another modal window is open.
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+            if (form == null || !steps.Peek().Key(form)) return;
             Action<Form> act = steps.Dequeue().Value;
             ticks = 0;
             // Run outside the tick: Mono delivers no further ticks while one is handled, and the
