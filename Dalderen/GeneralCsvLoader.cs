@@ -442,11 +442,11 @@ namespace Dalderen
                                 nrow_master_wafer["WaferNo"] = 0;
                                 nrow_master_wafer["PF"] = lineNo - sRowStartInFile;
                                 nrow_master_wafer["Head"] = 1;
-                                // The site is reset on each row and set only when the loop reaches
-                                // the SiteNum column. Bins in columns left of that column are
-                                // therefore counted under site 0; for example, HBIN in column 2
-                                // with SiteNum in column 5 always counts under site 0.
+                                // The site is read before the field loop, so bins in columns left
+                                // of the SiteNum column count under the row's own site.
                                 siteNumber = 0;
+                                if (DataConfig.ColIdx_SiteNum.HasValue && DataConfig.ColIdx_SiteNum.Value < items.Length && IsUInt(items[DataConfig.ColIdx_SiteNum.Value].Trim()))
+                                    siteNumber = byte.Parse(items[DataConfig.ColIdx_SiteNum.Value].Trim());
                                 nrow_master_wafer["SiteNum"] = siteNumber;
                                 nrow_master_wafer["XCOORD"] = (short)(-32768);
                                 nrow_master_wafer["YCOORD"] = (short)(-32768);
@@ -500,6 +500,7 @@ namespace Dalderen
                                             // first-seen order. The same wafer text under two lots
                                             // gets separate numbers.
                                             lotWaferDict[sLotId][sWaferId] = lotWaferDict[sLotId].Count;
+                                            nrow_master_wafer["WaferNo"] = lotWaferDict[sLotId][sWaferId];
                                         }
                                     }
                                     if (DataConfig.ColIdx_PartId.HasValue && j == DataConfig.ColIdx_PartId.Value)
@@ -666,11 +667,11 @@ namespace Dalderen
                                         nrow_master_wafer["TNUM_" + unitNoMasterDescIdmDict[j].ToString()] = float.Parse(items[j]);
                                 }
                                 master_wir.Rows.Add(nrow_master_wafer);
-                                // Both counters of the 255 bucket rise together on every data row,
-                                // so All_Records and Fail_Records both equal the number of data
-                                // rows.
+                                // Every data row counts in All_Records; a row counts in Fail_Records
+                                // unless its pass/fail field marks it 'P'.
                                 bintestcount[255][0] += 1;
-                                bintestcount[255][1] += 1;
+                                if ((char)nrow_master_wafer["PFBIN"] != 'P')
+                                    bintestcount[255][1] += 1;
                             }
                         }
                     }
@@ -694,7 +695,7 @@ namespace Dalderen
                     dt_MasterKey.Rows.Add(nrow_data);
 
                     nrow_data = dt_MasterTest.NewRow();
-                    nrow_data["WaferID"] = waferIndex;
+                    nrow_data["WaferID"] = progTypeTable[key];
                     // TESTCOUNT is the number of distinct sites seen for this lot. The column is a
                     // byte, so it holds at most 255.
                     nrow_data["TESTCOUNT"] = master_wir.AsEnumerable().Where(row => row.Field<string>("LOTID") == key).Select(row => row.Field<byte>("SiteNum")).Distinct().Count();

@@ -1246,10 +1246,10 @@ namespace Ixranix
                     }
                 }
 
-                if (cb_padding_enable.Checked)
+                // Padding is left out while the length or the character is missing or invalid, as
+                // the saved item leaves it off.
+                if (cb_padding_enable.Checked && tb_paddingChar.Text.Length > 0 && CheckDigitText(tb_paddingLength.Text.Trim()))
                 {
-                    // This path assumes a numeric length and a non-empty character. The callers
-                    // check both before calling, apart from the check-box and add paths.
                     int _padding_count = int.Parse(tb_paddingLength.Text.Trim());
                     Char _padding_ch = tb_paddingChar.Text[0];
 

@@ -131,18 +131,20 @@ namespace Ixranix
                         Write_SumFile(F);
                     }
                     // Both spellings are tested, but any lot containing "ENGINE" also contains
-                    // "ENGIN", so the second test alone decides the branch.
+                    // "ENGIN", so the second test alone decides the branch. A later layout
+                    // replaces one already written: the writer closed F, so the file is made anew.
                     if (SumHeaderRow["LOT"].ToString().ToUpper().IndexOf("ENGINE") >= 0 ||
                         SumHeaderRow["LOT"].ToString().ToUpper().IndexOf("ENGIN") >= 0)
                     {
+                        if (SkipWrite) F = new FileStream(SumFileName, FileMode.Create, FileAccess.Write);
                         SkipWrite = true;
                         WriteSumFileEng(F);
                     }
                     if (SumHeaderRow["LOT"].ToString().ToUpper().IndexOf("DEBUG") >= 0)
                     {
                         // A lot containing "DEBUG" clears SkipWrite, so the evaluation layout is
-                        // written even when an earlier check has already written to the same
-                        // stream.
+                        // written, in place of any layout an earlier check has already written.
+                        if (SkipWrite) F = new FileStream(SumFileName, FileMode.Create, FileAccess.Write);
                         SkipWrite = false;
                     }
                     if (SkipWrite == false)

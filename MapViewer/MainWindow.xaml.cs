@@ -1422,9 +1422,11 @@ namespace MapViewer
                     foreach (string LotID in waferMapsDict.Keys)
                     {
                         // The export loop changes currentLotId to each lot in turn and leaves it
-                        // at the last one. The Adjust_* calls below rebuild colours and legends
-                        // for that lot.
+                        // at the last one. A lot with fewer wafers than the selected index is
+                        // taken at its last wafer. The Adjust_* calls below rebuild colours and
+                        // legends for that lot.
                         currentLotId = LotID;
+                        currentWaferIndex = Math.Min(currentWaferIndex, waferMapsDict[LotID].Count - 1);
                         DataSet MapsDataSet = new DataSet();
                         Dictionary<string, string> LotInfo = new Dictionary<string, string>();
                         List<Dictionary<string, string>> WaferInfo = new List<Dictionary<string, string>>();
@@ -1982,8 +1984,10 @@ namespace MapViewer
         {
             // Export plug-ins call ExtractComplete_Function, which clears this flag so the view is
             // not rebuilt. Load plug-ins call LoadComplete_Function, which sets it, so the new
-            // maps are shown.
-            if (refreshOnComplete)
+            // maps are shown. A run that threw is reported and nothing is rebuilt.
+            if (e.Error != null)
+                ReportError_Function((e.Error.InnerException ?? e.Error).Message);
+            else if (refreshOnComplete)
             {
                 StatusLabel.Content = "READY!";              
                 AdjusrInfoListView();             
@@ -2113,7 +2117,8 @@ namespace MapViewer
                 string className = StringTable.mDKWwM2ogx(2874);
                 string projName = myLibraryFile.GetName().Name;
                 Type nameClass = myLibraryFile.GetType(className + StringTable.mDKWwM2ogx(6626) + projName);
-                object worker = Activator.CreateInstance(nameClass);               // An instance of NameClass
+                // An assembly without the class is reported below, with its assembly name.
+                object worker = nameClass == null ? null : Activator.CreateInstance(nameClass);               // An instance of NameClass
                 if (worker != null)
                 {
                     string notifyThreadEvent = StringTable.mDKWwM2ogx(6632);
@@ -2164,7 +2169,7 @@ namespace MapViewer
                 }
                 else
                 {
-                    StatusLabel.Content = StringTable.mDKWwM2ogx(7066) + nameClass.ToString();
+                    StatusLabel.Content = StringTable.mDKWwM2ogx(7066) + (nameClass?.ToString() ?? projName);
                 }
             }
 
@@ -2180,7 +2185,8 @@ namespace MapViewer
                 string className = StringTable.mDKWwM2ogx(2874);
                 string projName = myLibraryFile.GetName().Name;
                 Type nameClass = myLibraryFile.GetType(className + StringTable.mDKWwM2ogx(6626) + projName);
-                object worker = Activator.CreateInstance(nameClass); 
+                // An assembly without the class is reported below, with its assembly name.
+                object worker = nameClass == null ? null : Activator.CreateInstance(nameClass); 
                 if (worker != null)
                 {
                     string notifyThreadEvent = StringTable.mDKWwM2ogx(6632);
@@ -2228,7 +2234,7 @@ namespace MapViewer
                 }
                 else
                 {
-                    StatusLabel.Content = StringTable.mDKWwM2ogx(7066) + nameClass.ToString();
+                    StatusLabel.Content = StringTable.mDKWwM2ogx(7066) + (nameClass?.ToString() ?? projName);
                 }
             }
             return exporterBtn;
@@ -2740,7 +2746,9 @@ namespace MapViewer
                 }
                 else
                 {
-                    if (!ushort.TryParse(customBin, out DieNewBin))
+                    // Inked dies count as fails, so a typed pass bin is refused, as the list
+                    // offers only fail bins.
+                    if (!ushort.TryParse(customBin, out DieNewBin) || waferMapsDict[currentLotId][currentWaferIndex].PassBinList.Contains(DieNewBin))
                         return;
                     // A typed bin not yet on the map gets a zero count and the next palette
                     // colour, chosen by the number of ink brushes. Example: 4 ink brushes gives

@@ -276,8 +276,8 @@ namespace Dalderen
                     else
                     {
                         #region data section
-                        if (str.StartsWith("-----"))
-                            continue;//skip seperate line
+                        if (str.StartsWith("-----") || str.Trim().Length == 0)
+                            continue;//skip seperate and blank lines
                         else if (str.StartsWith("WAF    "))
                         {
                             string []wafHeaStr=Regex.Split(str, @"[\s]+") ;

@@ -54,23 +54,52 @@ namespace Ixranix.Tests
             Assert.Equal(new object[] { "L2", 1L, 1.375f, DBNull.Value }, new[] { rows.Rows[2]["LOTID"], Convert.ToInt64(rows.Rows[2]["WaferID"]), rows.Rows[2]["TNUM_0"], rows.Rows[2]["TNUM_1"] });
         }
 
-        [Fact]
-        public void SemiTestLayoutWithoutBinColumnsCountsEachPartOnceInBinZero()
+        /// <summary>Loads the file with a SemiTest layout: names in row 0, numbers in row 1, the lot in column 0, and the columns given.</summary>
+        private void LoadSemiTest(CsvDataConfig config)
         {
-            File.WriteAllLines(file, new[] { "LOT,Vdd,Idd", "NUM,1,2", "L1,1.5,0.25", "L1,1.625,0.5" });
-            // Names in row 0, numbers in row 1, the lot in column 0; no hard- or soft-bin column.
-            var config = new CsvDataConfig { DataFormat = CsvDataFormats.SemiTest, RowIdx_Header = null, ColIdx_Series = null, RowIdx_Tnam = 0, RowIdx_Tnum = 1, ColIdx_LotId = 0 };
+            config.DataFormat = CsvDataFormats.SemiTest;
+            config.RowIdx_Header = null;
+            config.ColIdx_Series = null;
+            config.RowIdx_Tnam = 0;
+            config.RowIdx_Tnum = 1;
+            config.ColIdx_LotId = 0;
             config.RowIdxIconNameDict[1] = null;
             var loader = new GeneralCsvLoader(config) { FileName = file };
             loader.ExtractionComplete += (m, t, p) => { master = m; parts = p; };
             loader.ReportError += msg => errors.Add(msg);
             loader.ProgressChanged += percent => { };
-
             loader.Load();
+        }
+
+        [Fact]
+        public void SemiTestLayoutWithoutBinColumnsCountsEachPartOnceInBinZero()
+        {
+            File.WriteAllLines(file, new[] { "LOT,Vdd,Idd", "NUM,1,2", "L1,1.5,0.25", "L1,1.625,0.5" });
+
+            LoadSemiTest(new CsvDataConfig());
 
             Assert.Empty(errors);
             Assert.Equal(2, parts.Tables[0].Rows.Count);
             Assert.Equal(new[] { "S 0 0 2", "H 0 0 2" }, master.Tables["MasterTestRunSummarySBin"].AsEnumerable().Select(r => $"{r["DataType"]} {r["SiteNum"]} {r["DataBinType"]} {r["Para0"]}"));
+        }
+
+        [Fact]
+        public void SemiTestLayoutKeepsEachRowsWaferSiteLotAndPassFail()
+        {
+            // The hard-bin column stands left of the site column.
+            File.WriteAllLines(file, new[] { "LOT,WAF,HB,SITE,PF,Vdd", "L,W,B,S,P,1", "L1,W1,1,2,P,1.5", "L1,W2,3,2,F,1.25", "L2,W1,1,1,P,1.0" });
+
+            LoadSemiTest(new CsvDataConfig { ColIdx_WaferId = 1, ColIdx_HBin = 2, ColIdx_SiteNum = 3, ColIdx_PF = 4 });
+
+            Assert.Empty(errors);
+            // The first row of a lot's second wafer has that wafer's number.
+            Assert.Equal(new[] { "L1 0 0 2", "L1 0 1 2", "L2 1 0 1" }, parts.Tables[0].AsEnumerable().Select(r => $"{r["LOTID"]} {r["WaferID"]} {r["WaferNo"]} {r["SiteNum"]}"));
+            Assert.Equal(new[] { "2 1 1", "2 3 1", "1 1 1" }, master.Tables["MasterTestRunSummarySBin"].AsEnumerable()
+                .Where(r => (char)r["DataType"] == 'H' && Convert.ToInt32(r["Para0"]) > 0).Select(r => $"{r["SiteNum"]} {r["DataBinType"]} {r["Para0"]}"));
+            // Each lot's test row carries that lot's key.
+            Assert.Equal(new[] { "0 1", "1 1" }, master.Tables["MasterTest"].AsEnumerable().Select(r => $"{r["WaferID"]} {r["TESTCOUNT"]}"));
+            DataRow run = master.Tables["MasterTestRunSummary"].Rows[0];
+            Assert.Equal("3 1", $"{run["All_Records"]} {run["Fail_Records"]}");
         }
 
         [Fact]

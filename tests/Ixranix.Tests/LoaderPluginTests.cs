@@ -234,9 +234,10 @@ namespace Ixranix.Tests
             Assert.Equal(new[] { "0 VT V 0.5 1", "1 ID A 1.5 2" }, r.Spec.Tables["SPEC1"].AsEnumerable().Select(t => $"{t["TEST_NUM"]} {t["TEST_NAM"]} {t["UNITS"]} {t["LO_LIMIT"]} {t["HI_LIMIT"]}"));
             Assert.Equal(new[] { "01 0 0.5 1.5", "02 1 0.625 1.75" }, r.Raw.Tables["SPEC1"].AsEnumerable().Select(p => $"{p["WAFER_ID"]} {p["WID"]} {p["T0"]} {p["T1"]}"));
             Assert.Equal(new[] { "01", "02" }, r.Info.Tables["WAFERINFO"].AsEnumerable().Select(w => (string)w["WAFER_ID"]));
-            // A date with a time of day keeps both.
-            Sink timed = Load(new VelmeLin(), Write("timed.wat", VelmeLinFile.Select(l => l.Replace("2024/01/02", "2024/01/02 11:28:55")).ToArray()));
+            // A date with a time of day keeps both, and a blank line among the data rows adds no wafer.
+            Sink timed = Load(new VelmeLin(), Write("timed.wat", VelmeLinFile.Select(l => l.Replace("2024/01/02", "2024/01/02 11:28:55").Replace("W02", "\nW02")).ToArray()));
             Assert.Equal(new DateTime(2024, 1, 2, 11, 28, 55), timed.Info.Tables["LOTINFO"].Rows[0]["START_T"]);
+            Assert.Equal(new[] { "01", "02" }, timed.Info.Tables["WAFERINFO"].AsEnumerable().Select(w => (string)w["WAFER_ID"]));
         }
 
         [Fact]

@@ -74,6 +74,11 @@ namespace Ixranix.Tests
             text = File.ReadAllText(file);
             Assert.Matches(@"PASS COUNT : 30 +30\.000%", text);
             Assert.Matches(@"FAIL COUNT : 70 +70\.000%", text);
+            // A debug lot that also matches the missing-header check gets the evaluation layout alone.
+            Assert.True(Generator("NA_DEBUG", 30, 70).GenerateSummary(file));
+            text = File.ReadAllText(file);
+            Assert.Contains("EVALUATION BIN SUMMARY", text);
+            Assert.DoesNotContain("ERROR4", text);
         }
 
         [Fact]
@@ -116,6 +121,14 @@ namespace Ixranix.Tests
             string text = File.ReadAllText(file);
             Assert.Contains("Error : LOT Type is ENGINEERING", text);
             Assert.Matches(@"WHOLE FILE TEST SUMMARY\s+-+\s+FAIL +VDD +10 +1 ", text);
+            // An engineering lot that also matches the missing-header check gets the engineering layout alone.
+            gen.SumHeaderRow["LOT"] = "NA_ENGINE1";
+            gen.SumBinTable.Rows.RemoveAt(0);
+            gen.SumBinTable.Rows.RemoveAt(0);
+            Assert.True(gen.GenerateSummary(file), gen.ErrorMsg);
+            text = File.ReadAllText(file);
+            Assert.Contains("Error : LOT Type is ENGINEERING", text);
+            Assert.DoesNotContain("ERROR4", text);
         }
 
         [Fact]

@@ -254,8 +254,12 @@ namespace Ixranix.Tests
                     Assert.Equal(".5", Field<TextBox>(w, "tb_DMResult").Text);
                     Field<TextBox>(w, "tb_RDicEndChar").Text = "9";
                     Assert.Equal("", Field<TextBox>(w, "tb_DMResult").Text);
+                    // Padding ticked with no length yet leaves the preview unpadded.
+                    Field<CheckBox>(w, "cb_padding_enable").Checked = true;
                     Field<CheckBox>(w, "cb_RDictASCII").Checked = true;
                     Field<CheckBox>(w, "cb_RDictASCII").Checked = false;
+                    Assert.Equal("", Field<TextBox>(w, "tb_DMResult").Text);
+                    Field<CheckBox>(w, "cb_padding_enable").Checked = false;
                     Click(w, "btn_addInput");
                     // The split preview on a value: an index of a lone minus sign is no number yet;
                     // 1 takes the second part, -1 none.
