@@ -123,6 +123,7 @@ namespace Ixranix.Tests
             Assert.Matches(@"WHOLE FILE TEST SUMMARY\s+-+\s+FAIL +VDD +10 +1 ", text);
             // An engineering lot that also matches the missing-header check gets the engineering layout alone.
             gen.SumHeaderRow["LOT"] = "NA_ENGINE1";
+            // The missing-header layout written first reads each row's site, so the two rows without one go.
             gen.SumBinTable.Rows.RemoveAt(0);
             gen.SumBinTable.Rows.RemoveAt(0);
             Assert.True(gen.GenerateSummary(file), gen.ErrorMsg);
